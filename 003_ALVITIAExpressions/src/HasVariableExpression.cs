@@ -1,0 +1,73 @@
+using ALVITIA;
+using ALVITIA.Ast;
+using ALVITIA.Crypto;
+using ALVITIA.Expressions;
+using ALVITIA.Scripting;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Immutable;
+using System.Dynamic;
+using System.Threading.Tasks;
+
+namespace ALVITIA.Expressions
+{
+    public sealed class HasVariableExpression : BaseExpression
+    {
+        public HasVariableExpression(string @operator, ExpressionSource source) : base(@operator, source)
+        {
+        }
+
+        /// <summary>
+        /// Parameter 0 is evaluated as a variable name. A null or empty name is passed on as "", so
+        /// HasVariable always receives a string.
+        /// </summary>
+        protected override async Task<object?> _executeAsync(ExpressionInterpreter.Interpreter interpreter)
+        {
+            var context = interpreter.Context!;
+            var expression = interpreter.Expression!;
+
+            string name = (await ExpressionHelper
+                .GetStringDirectlyOrFromGetVariableAsync(context, expression, 0))
+                ?.NullIfEmpty()
+                ?? "";
+
+            return context.HasVariable(name);
+        }
+
+        protected override async Task<string> _compileSqlAsync(ExpressionCompiler.SqlCompiler compiler)
+        {
+            var context = compiler.Context!;
+            var expression = compiler.Expression!;
+
+            // Parameter 0 is compiled in the enclosing target language. That target is pushed here
+            // and popped right after, so later compilation sees the target unchanged.
+            var peek = context.PeekPreviousTarget();
+
+            if (peek == ExpressionTargetLanguage.EVALUATION)
+            {
+                context.PushTarget(peek);
+                var sVarname = (await ExpressionHelper.GetStringDirectlyOrFromGetVariableAsync(context, expression, 0))?
+                    .Trim('"')
+                    .NullIfEmpty()
+                    ?? "";
+                context.PopTarget();
+
+                // Under EVALUATION the name is looked up now and its value is inlined, quoted. An
+                // unknown name falls through to the SQL literal null.
+                if (context.TryGetVariable(sVarname, out object? variable))
+                    return $"(({ExpressionHelper.EscapeWithDoubleQuote(ExpressionHelper.ToString(variable))}) IS NULL OR ({ExpressionHelper.EscapeWithDoubleQuote(ExpressionHelper.ToString(variable))}) = 0)";
+            }
+            else if (peek != ExpressionTargetLanguage.NULL)
+            {
+                context.PushTarget(peek);
+                var sVarname = ExpressionHelper.ToString(await compiler.evaluate_param_async(0))
+                    .Trim('"');
+                context.PopTarget();
+
+                return $"(({sVarname}) IS NULL OR ({sVarname}) = 0)";
+            }
+
+            return "null";
+        }
+    }
+}

@@ -1,0 +1,202 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace ALVITIA.Forms
+{
+  /// <summary>
+  /// Dialog grid with day, month and year pickers in a 3x2 layout, Cancel and OK buttons below.
+  /// </summary>
+  public sealed class DatePickerControl : Xamarin.Forms.Grid
+  {
+    private readonly IWindowContext _window_context;
+    private readonly PickerControl _pickercontrol1;
+    private readonly PickerControl _pickercontrol2;
+    private readonly PickerControl _pickercontrol3;
+    private readonly TextButton _button_cancel;
+    private readonly TextButton _button_ok;
+    private Date _result_date;
+    private bool _result_is_valid;
+    private readonly ScheduledExecutionDelegateToken _scheduledInvalidation;
+    public Xamarin.Forms.Command Cancel;
+    public Xamarin.Forms.Command<Date> Done;
+    public DatePickerControl(IWindowContext window_context, DateControl control, Date? startDate = null)
+    {
+      _window_context = window_context;
+
+      RowSpacing = 10;
+      ColumnSpacing = 10;
+
+      RowDefinitions.Add(new RowDefinition() { Height = new GridLength(200) });
+      RowDefinitions.Add(new RowDefinition() { Height = new GridLength(32) });
+
+      ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
+      ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
+      ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
+
+      _pickercontrol1 = new PickerControl(window_context) { OptionSelectedCommand = new Xamarin.Forms.Command(_validate), HorizontalTextAlignment = TextAlignment.Center };
+      // Days always run 1 to 31; impossible dates like 31 February are rejected in _validate, not
+      // hidden.
+      _pickercontrol1.Source = OptionSource.Create(() => Enumerable.Range(1, 31).Select(i => Option.From((OptionKey)i.ToString(), _formatDay(i))));
+
+      SetColumn(_pickercontrol1, 0);
+      SetRow(_pickercontrol1, 0);
+
+      _pickercontrol2 = new PickerControl(window_context) { OptionSelectedCommand = new Xamarin.Forms.Command(_validate), HorizontalTextAlignment = TextAlignment.Center };
+      _pickercontrol2.Source = OptionSource.Create(() => _getMonthOptions());
+
+      SetColumn(_pickercontrol2, 1);
+      SetRow(_pickercontrol2, 0);
+
+      _pickercontrol3 = new PickerControl(window_context) { OptionSelectedCommand = new Xamarin.Forms.Command(_validate), HorizontalTextAlignment = TextAlignment.Center };
+      // Years run from 2000 to the current year, e.g. 2000 through 2024 gives 25 entries.
+      _pickercontrol3.Source = OptionSource.Create(() => Enumerable.Range(2000, UnixTimestamp.Now.Date.Year - 2000 + 1).Select(i => Option.From((OptionKey)i.ToString(), i.ToString())));
+
+      SetColumn(_pickercontrol3, 2);
+      SetRow(_pickercontrol3, 0);
+
+      // Initial date priority: the startDate argument, then the control's non-null Date, then
+      // today.
+      Date a;
+      if (startDate is not null)
+      {
+        a = startDate.GetValueOrDefault();
+      }
+      else if (control.Date.IsNotNull())
+      {
+        a = control.Date;
+      }
+      else
+      {
+        a = Date.Today;
+      }
+      _pickercontrol1.SelectedOption = Option.From((OptionKey)a.Day.ToString(), _formatDay(a.Day));
+      _pickercontrol2.SelectedOption = Option.From((OptionKey)a.Month.ToString(), _formatMonth(a.Month));
+      _pickercontrol3.SelectedOption = Option.From((OptionKey)a.Year.ToString(), a.Year.ToString());
+
+      _button_cancel = new TextButton(window_context) { Text = "#cancel", ClickedCommand = new Xamarin.Forms.Command((Action)(() => Cancel?.Execute(null))) };
+
+      SetColumn(_button_cancel, 0);
+      SetRow(_button_cancel, 1);
+
+      // Captures _result_date before waiting, then polls each picker every 50 ms until none is
+      // busy before calling Done.
+      _button_ok = new TextButton(window_context) { Text = "#ok", ClickedCommand = new Xamarin.Forms.Command(async () =>
+      {
+        Date result_date = _result_date;
+
+        while (_pickercontrol1.IsBusy)
+        {
+          await Task.Delay(50);
+        }
+        while (_pickercontrol2.IsBusy)
+        {
+          await Task.Delay(50);
+        }
+        while (_pickercontrol3.IsBusy)
+        {
+          await Task.Delay(50);
+        }
+        Done?.Execute(result_date);
+      }) };
+
+      SetColumn(_button_ok, 2);
+      SetRow(_button_ok, 1);
+
+      Children.Add(_pickercontrol1);
+      Children.Add(_pickercontrol2);
+      Children.Add(_pickercontrol3);
+      Children.Add(_button_cancel);
+      Children.Add(_button_ok);
+
+      // Enabling of OK is applied on the main thread, either at once or two seconds after a failed
+      // validation.
+      _scheduledInvalidation = new ScheduledExecutionDelegateToken($"{nameof(DatePickerControl)}-{Id}", TimeSpan.FromSeconds(2), () =>
+      {
+        Device.BeginInvokeOnMainThread(_validateDisplay);
+      });
+
+      // Validates once so the OK state matches the initial selection.
+      _validate();
+    }
+    /// <summary>
+    /// The branch taken when the language code is DE appends English ordinal suffixes by last
+    /// digit, so 11 gives "11st"; other languages get "11.".
+    /// </summary>
+    private String _formatDay(int i)
+    {
+      if ("#LANGUAGE".Translate() == "DE")
+      {
+        String text = $"{i}";
+        if (text.EndsWith("1"))
+        {
+          text += "st";
+        }
+        else if (text.EndsWith("2"))
+        {
+          text += "nd";
+        }
+        else if (text.EndsWith("3"))
+        {
+          text += "rd";
+        }
+        else
+        {
+          text += "th";
+        }
+        return text;
+      }
+      else
+      {
+        return $"{i}.";
+      }
+    }
+    private String _formatMonth(int month)
+    {
+      return $"month_{month}_long".Translate();
+    }
+    private Option[] _getMonthOptions()
+    {
+      Option[] options = new Option[12];
+      for (int i = 1; i <= options.Length; i++)
+      {
+        options[i - 1] = Option.From((OptionKey)i.ToString(), _formatMonth(i));
+      }
+      return options;
+    }
+    /// <summary>
+    /// DateTime throws ArgumentOutOfRangeException for combinations like 30 February; that case is
+    /// expected and not logged.
+    /// </summary>
+    private void _validate()
+    {
+      try
+      {
+        int day = (int)_pickercontrol1.SelectedOption.Key;
+        int month = (int)_pickercontrol2.SelectedOption.Key; ;
+        int year = (int)_pickercontrol3.SelectedOption.Key; ;
+
+        DateTime dt = new DateTime(year, month, day);
+        _result_date = Date.FromDateTime(dt);
+        _result_is_valid = true;
+        // A valid date pushes the display update now; an invalid one delays it.
+        _scheduledInvalidation?.ForceNow();
+      }
+      catch (Exception exc)
+      {
+        if (!(exc is ArgumentOutOfRangeException))
+        {
+          Log.Fatal(exc);
+        }
+
+        _result_is_valid = false;
+        _scheduledInvalidation?.Schedule();
+      }
+    }
+    private void _validateDisplay()
+    {
+      Properties.ValidationScope.IsEnabled[_button_ok] = _result_is_valid;
+    }
+  }
+}

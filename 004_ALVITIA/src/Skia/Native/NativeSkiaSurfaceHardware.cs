@@ -1,0 +1,48 @@
+using System;
+using SkiaSharp;
+
+namespace ALVITIA.Skia.Native
+{
+	public sealed class NativeSkiaSurfaceHardware : NativeSkiaSurface
+	{
+		public NativeSkiaSurfaceHardware (SKSurface surface, int surface_width, int surface_height, IntPtr backbuffer) : base (surface, surface_width, surface_height, backbuffer)
+		{
+		}
+
+		/// <summary>
+		/// Any failure is logged and reported as false so the caller can fall back to software;
+		/// out_surface stays null in that case.
+		/// </summary>
+		public static bool TryCreate (int surface_width, int surface_height, IntPtr backbuffer, out ISurface out_surface)
+		{
+			out_surface = null;
+			try {
+				var gl_context = GRContext.Create (GRBackend.OpenGL);
+				if (gl_context == null) {
+					throw new ArgumentNullException ("context");
+				}
+				// Framebuffer 0 is the default framebuffer of the current GL context.
+				var gl_framebufferinfo = new GRGlFramebufferInfo (0, SKColorType.Rgba8888.ToGlSizedFormat ());
+				var gl_render_target = new GRBackendRenderTarget (surface_width, surface_height, 0, 1, gl_framebufferinfo);
+				// A bottom-left origin matches GL's coordinate convention.
+				var surface_hardware = SKSurface.Create (gl_context, gl_render_target, GRSurfaceOrigin.BottomLeft, SKColorType.Rgba8888);
+				if (surface_hardware != null) {
+					out_surface = new NativeSkiaSurfaceHardware (surface_hardware, surface_width, surface_height, backbuffer);
+				} else {
+					throw new ArgumentNullException (nameof (surface_hardware));
+				}
+			} catch (Exception ex) {
+				Log.Warning (ex);
+			}
+			return out_surface != null;
+		}
+
+		protected override void _finishPixels ()
+		{
+			var image_info = new SKImageInfo (_surface_width, _surface_height, SKColorType.Bgra8888, SKAlphaType.Premul);
+			// Reads back as premultiplied BGRA with tightly packed rows of 4 bytes per pixel. For
+			// example, a width of 720 gives 2880 bytes per row.
+			_surface.ReadPixels (image_info, _backbuffer, 4 * _surface_width, 0, 0);
+		}
+	}
+}

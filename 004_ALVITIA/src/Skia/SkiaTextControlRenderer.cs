@@ -1,0 +1,32 @@
+using ALVITIA.Forms;
+using ALVITIA.Skia.Text;
+using Xamarin.Forms;
+using ALVITIA.Skia;
+
+namespace ALVITIA.Skia {
+    /// <summary>
+    /// Draws a read-only label. A null Text is treated as empty for both drawing and measuring.
+    /// </summary>
+    public class SkiaTextControlRenderer : SkiaVisualElementRenderer<TextControl> {
+
+        private readonly SimplifiedTextRendering _text_rendering;
+
+        public SkiaTextControlRenderer( SkiaPlatform platform, TextControl element ) : base( platform, element ) {
+            _text_rendering = new SimplifiedTextRendering( _textpaint_default );
+        }
+
+        protected override void _draw( ICanvas canvas, DrawInfo draw_info, DrawRect bounds ) {
+            TextPaint paint = _textpaint_default;
+            string text = Element.Text ?? string.Empty;
+            _text_rendering.Draw( canvas, bounds, paint, text, Element.LineBreakMode, Element.HorizontalTextAlignment, Element.VerticalTextAlignment );
+        }
+
+        protected override Size _getDesiredSize( int width, int height, bool is_width_specified, bool is_height_specified ) {
+            TextPaint paint = _textpaint_default;
+            string text = Element.Text ?? string.Empty;
+            return _text_rendering.GetDesiredSize( paint, text, Element.LineBreakMode, Element.HorizontalTextAlignment, Element.VerticalTextAlignment,
+                width, height, is_width_specified, is_height_specified );
+        }
+
+    }
+}

@@ -1,0 +1,15 @@
+namespace ALVITIA.Framework
+{
+	using ALVITIA.Models;
+
+
+	/// <summary>
+	/// Uses only the behaviour inherited from the generic base service.
+	/// </summary>
+	public class CmsFileService : AbstractService<CmsFileModel>
+	{
+
+
+	}
+
+}

@@ -1,0 +1,14 @@
+namespace ALVITIA.Framework
+{
+	using ALVITIA.Models;
+
+
+	/// <summary>
+	/// Uses only the behaviour inherited from the generic base service.
+	/// </summary>
+	public sealed class CommentService : AbstractService<CommentModel>
+	{
+
+	}
+
+}

@@ -1,0 +1,14 @@
+using System.Collections.Immutable;
+using ALVITIA.Forms;
+using ALVITIA.Models;
+using static ALVITIA.Models.FrameworkSettings;
+
+namespace ALVITIA.Framework
+{
+    /// <summary>
+    /// Adds nothing beyond the base service for consent rows.
+    /// </summary>
+    public sealed class LegalConsentService : AbstractService<LegalConsentModel>
+    {
+    }
+}

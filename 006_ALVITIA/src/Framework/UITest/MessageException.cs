@@ -1,0 +1,7 @@
+using System;
+
+namespace Framework.UITest {
+  public class MessageException : Exception {
+    public MessageException(string message) : base(message) {}
+  }
+}

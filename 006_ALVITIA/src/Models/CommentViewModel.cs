@@ -1,0 +1,13 @@
+namespace ALVITIA.Models
+{
+
+	/// <summary>
+	/// Has no members.
+	/// </summary>
+	public sealed class CommentViewModel
+	{
+		public CommentViewModel()
+		{
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using ALVITIA.DatabaseSchema;
+using ALVITIA.Framework;
+using ALVITIA.Models;
+
+namespace ALVITIA.Retail
+{
+   public class RequestFieldService : AbstractService<RequestFieldModel>
+   {
+      /// <summary>
+      /// Request fields are looked up from replication data, not local rows.
+      /// </summary>
+      public override LookupMode LookupMode => LookupMode.REPLICATION_DATA;
+   }
+}

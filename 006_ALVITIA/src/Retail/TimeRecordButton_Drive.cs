@@ -1,0 +1,119 @@
+using ALVITIA.Forms;
+using ALVITIA.Models;
+using ALVITIA.Logging;
+using ALVITIA.Standard;
+using System;
+using System.Threading.Tasks;
+
+namespace ALVITIA.Retail {
+    /// <summary>
+    /// Toggle tile for trips. The title shows the chosen sub-type once the record is saved, and the
+    /// subtitle shows elapsed time or the paused duration.
+    /// </summary>
+    public class TimeRecordButton_Drive : TimeRecordToggleButton {
+        public TimeRecordButton_Drive( IWindowContext window_context ) : base( window_context ) {
+            this.UpdateState();
+
+            this.icon.FontIcon = AssetsSyvonex.FONT_ICON_DIRECTIONS_WHITE;
+            this.layout.Children.Add( this.icon );
+
+            this.title.Text = "#trip".Translate();
+            this.layout.Children.Add( this.title );
+
+            this.layout.Children.Add( this.subtitle );
+        }
+        protected override void OnClicked() {
+            // The flag is flipped before any record check, so an auto-paused tap still changes the
+            // colour even though no page opens.
+            this.IsRunning = !this.IsRunning;
+            Log.Debug( "Drive IsRunning: {0}", IsRunning );
+
+            this.UpdateState();
+            // An auto-paused record is left as is on tap and no page is opened.
+            if (this.time_record is { } && this.time_record.IsAutoPaused) {
+                return;
+            }
+            else if (this.time_record is null || this.time_record.IsFinished) {
+                // A new record is only created when none exists or the last one is finished, so an
+                // unfinished trip is reopened rather than duplicated.
+                this.time_record = TimeRecordModel.Create( this._wrapper, TimeRecordType.DRIVE, ServerIdentifier.NONE );
+            }
+            this._window_context.GetNavigation().NavigateTo( new TimeRecordPage_Drive( this._window_context, time_record: this.time_record ) );
+        }
+        protected override void UpdateState() {
+            // A paused record keeps the running layout and subtitle so the paused duration stays
+            // visible.
+            this.layout.Mode = (this.IsRunning || this.IsAutoPaused) ? TimeRecordButtonLayoutMode.Running : TimeRecordButtonLayoutMode.NotRunning;
+            Properties.ValidationScope.IsVisible[this.subtitle] = this.IsRunning || this.IsAutoPaused;
+
+            this.layout.ForceLayout();
+
+            base.UpdateState();
+        }
+        public override Task OnTimeLoopAsync() {
+            if (this.time_record is { }) {
+                string service_name = "#trip".Translate();
+                // Only records with an id above zero look up a sub-type name; unsaved records keep
+                // the generic title.
+                if (this.time_record.id > 0) {
+                    if (!this.time_record.IsFinished || this.time_record.IsAutoPaused) {
+                        var options = this.Wrapper.Get<TimeRecordService>().ListRecordTypeSub[TimeRecordType.DRIVE];
+                        // A missing, empty or unknown sub-type key falls back to the generic
+                        // title.
+                        if (options is { } && !String.IsNullOrEmpty( this.time_record.time_record_param_text_2 ) && options.ContainsKey( this.time_record.time_record_param_text_2 )) {
+                            service_name = options[this.time_record.time_record_param_text_2];
+                        }
+                    }
+                }
+
+                this.title.Text = service_name;
+
+                if (this.time_record.IsAutoPaused) {
+                    // While paused, elapsed time runs up to the stop time, not up to now.
+                    var date_diff = this.time_record.time_record_time_stop - this.time_record.time_record_time_start;
+                    // Adding the span to midnight formats only the time-of-day part, so whole days
+                    // are shown separately. For example, 1 day 02:03:04 gives "02:03:04", and the
+                    // day prefix then gives "1 Tag 02:03:04".
+                    string time = (DateTime.Today + date_diff).ToString( "HH:mm:ss" );
+
+                    if (date_diff.Days > 1) {
+                        time = $"{date_diff.Days} Tage {time}";
+                    }
+                    else if (date_diff.Days == 1) {
+                        time = $"{date_diff.Days} Tag {time}";
+                    }
+
+                    time += $" {"#hint paused".Translate()}";
+
+                    this.subtitle.Text = time;
+                }
+                else if (!this.time_record.IsFinished) {
+                    var now = UnixTimestamp.Now;
+                    var date_diff = now - this.time_record.time_record_time_start;
+                    string time = (DateTime.Today + date_diff).ToString( "HH:mm:ss" );
+
+                    if (date_diff.Days > 1) {
+                        time = $"{date_diff.Days} Tage {time}";
+                    }
+                    else if (date_diff.Days == 1) {
+                        time = $"{date_diff.Days} Tag {time}";
+                    }
+
+                    this.subtitle.Text = time;
+                }
+                else if (this.time_record is { } && this.time_record.IsFinished) {
+                    var date_diff = this.time_record.time_record_time_stop - this.time_record.time_record_time_start;
+                    // A finished record of one day or more shows zeros instead of a wrapped time.
+                    string time = date_diff.Days > 0 ? "00:00:00" : (DateTime.Today + date_diff).ToString( "HH:mm:ss" );
+
+                    this.subtitle.Text = time;
+                }
+                else {
+                    this.subtitle.Text = "00:00:00";
+                }
+            }
+
+            return Task.CompletedTask;
+        }
+    }
+}
