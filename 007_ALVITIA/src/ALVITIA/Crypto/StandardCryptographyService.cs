@@ -4,6 +4,7 @@ using CryptSharp.Utility;
 using ALVITIA.Standard;
 using System;
 using System.Globalization;
+using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;

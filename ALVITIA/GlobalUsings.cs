@@ -1,0 +1,6 @@
+// The code was written with global usings: files without using lines rely on these.
+global using System;
+global using System.Collections.Generic;
+global using System.Linq;
+global using System.Threading.Tasks;
+global using ALVITIA.Standard;
