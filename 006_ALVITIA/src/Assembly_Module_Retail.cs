@@ -1,16 +1,16 @@
-using DK;
-using DK.Standard;
-using DK.DatabaseSchema;
-using DK.Logging;
+using ALVITIA;
+using ALVITIA.Standard;
+using ALVITIA.DatabaseSchema;
+using ALVITIA.Logging;
 using ALVITIA.Retail;
 using ALVITIA.Retail.Tourplanner.Services;
 using ALVITIA.Framework;
 using ALVITIA.Models;
 using ALVITIA.Forms;
-using DK.Standard.Services;
-using DK.SQLite.Generic;
+using ALVITIA.Standard.Services;
+using ALVITIA.SQLite.Generic;
 using ALVITIA.Crypto;
-using DK.Network.Http;
+using ALVITIA.Network.Http;
 using ALVITIA.Expressions;
 
 /// <summary>

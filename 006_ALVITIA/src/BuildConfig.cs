@@ -6,11 +6,11 @@ using System.Threading.Tasks;
 using ALVITIA.Forms;
 using ALVITIA.AppFramework;
 using ALVITIA.Framework;
-using DK.Logging;
+using ALVITIA.Logging;
 using ALVITIA.Models;
-using DK.Standard;
+using ALVITIA.Standard;
 
-public abstract class BuildConfig : DK.Standard.IApplicationInfo
+public abstract class BuildConfig : ALVITIA.Standard.IApplicationInfo
 {
     public virtual int DatabaseVersion { get { return 21; } }
 
@@ -319,7 +319,7 @@ public abstract class BuildConfig : DK.Standard.IApplicationInfo
         return table_name != "account_user";
     }
 
-    public bool ShouldDoTableCleanup(DK.DatabaseSchema.Table table)
+    public bool ShouldDoTableCleanup(ALVITIA.DatabaseSchema.Table table)
     {
         if (table == null)
         {

@@ -7,7 +7,7 @@ namespace ALVITIA.Retail {
 	/// and the app_user_activity log. All declarations are made in the constructor, so they are in
 	/// place as soon as an instance exists.
 	/// </summary>
-	public class SchemaDeclaration_Time : DK.DatabaseSchema.AbstractSchemaDeclaration {
+	public class SchemaDeclaration_Time : ALVITIA.DatabaseSchema.AbstractSchemaDeclaration {
 
 		public SchemaDeclaration_Time() {
 

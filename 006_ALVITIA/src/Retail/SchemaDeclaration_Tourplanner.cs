@@ -6,7 +6,7 @@ namespace ALVITIA.Retail {
 	/// Declares the tour-planning tables and the columns they need on shared tables such as shop,
 	/// operation, request_issue and visit.
 	/// </summary>
-	public class SchemaDeclaration_Tourplanner : DK.DatabaseSchema.AbstractSchemaDeclaration {
+	public class SchemaDeclaration_Tourplanner : ALVITIA.DatabaseSchema.AbstractSchemaDeclaration {
 
 		public SchemaDeclaration_Tourplanner() {
 

@@ -1,15 +1,15 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Threading.Tasks;
-using DK;
-using DK.Appls.Documents;
-using DK.Centric;
-using DK.Diagnostics;
+using ALVITIA;
+using ALVITIA.Appls.Documents;
+using ALVITIA.Centric;
+using ALVITIA.Diagnostics;
 using ALVITIA.Forms;
 using ALVITIA.Models;
 using ALVITIA.Retail;
-using DK.Standard;
-using DK.SyncEngine;
+using ALVITIA.Standard;
+using ALVITIA.SyncEngine;
 
 namespace daldetec {
   public sealed class BuildConfig_Local : BuildConfig {

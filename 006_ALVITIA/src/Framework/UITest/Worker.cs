@@ -6,14 +6,14 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 
-using DK;
-using DK.Appls;
-using DK.Appls.Documents;
+using ALVITIA;
+using ALVITIA.Appls;
+using ALVITIA.Appls.Documents;
 using ALVITIA.Expressions;
 using ALVITIA.Forms;
 using ALVITIA.Models;
-using DK.Standard;
-using DK.SyncEngine;
+using ALVITIA.Standard;
+using ALVITIA.SyncEngine;
 
 using Newtonsoft.Json;
 

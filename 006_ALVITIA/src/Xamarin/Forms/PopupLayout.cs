@@ -1,8 +1,8 @@
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
-using DK;
+using ALVITIA;
 using ALVITIA.Forms;
-using DK.Standard;
+using ALVITIA.Standard;
 using Xamarin.Forms;
 
 namespace Xamarin.Forms {
