@@ -1,4 +1,5 @@
 using ALVITIA.Standard;
+using ALVITIA.Logging;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,0 +1,238 @@
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using ALVITIA.SQLite;
+using Newtonsoft.Json;
+
+namespace ALVITIA.DatabaseSchema
+{
+    /// <summary>
+    /// A row of a table. The generated model properties keep their values in this row under the
+    /// hash of their column name (see <see cref="PropertyNameHashing"/>), so the database layer can
+    /// read and write every mapped column without reflection.
+    /// </summary>
+    public abstract class Model : IModel, INotifyPropertyChanged
+    {
+        /// <summary>
+        /// Rows created on the device get ids from here up to <see cref="MAX_QUEUE_ID_TRANSLATE"/>
+        /// until the server has given them their own, which are always below.
+        /// </summary>
+        public const RowIdentifier OFFSET_QUEUE_ID_TRANSLATE = (RowIdentifier)(1L << 40);
+        public const RowIdentifier MAX_QUEUE_ID_TRANSLATE = (RowIdentifier)(1L << 52);
+
+        private static readonly Random _random = new Random();
+        private readonly Dictionary<long, object> _values = new Dictionary<long, object>();
+        private readonly object _values_lock = new object();
+
+        protected Model(ModelParameters parameters)
+        {
+            parameters ??= new ModelParameters();
+            Wrapper = parameters.Wrapper;
+            CreationMode = parameters.Mode;
+            server_id = parameters.server_id;
+            id = parameters.id;
+            // A new row gets a temporary id in the queue range and its guid at once, so it can be
+            // referenced before the server knows it.
+            if (CreationMode == ModelCreationMode.Create && (long)id == 0)
+            {
+                lock (_random)
+                {
+                    id = (RowIdentifier)_random.NextInt64((long)OFFSET_QUEUE_ID_TRANSLATE, (long)MAX_QUEUE_ID_TRANSLATE);
+                }
+                guid = Guid.NewGuid().ToString();
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// The table this row belongs to.
+        /// </summary>
+        [JsonIgnore]
+        public abstract Table Table { get; }
+
+        [JsonIgnore]
+        public Wrapper Wrapper { get; set; }
+
+        [JsonIgnore]
+        protected Wrapper _wrapper => Wrapper;
+
+        [JsonIgnore]
+        public ModelCreationMode CreationMode { get; set; }
+
+        /// <summary>
+        /// Whether the row has been written to or read from the local table.
+        /// </summary>
+        [JsonIgnore]
+        public bool IsSavedLocally { get; set; }
+
+        [JsonIgnore]
+        public long primary_key { get => GetPropertyValue<long>(nameof(primary_key)); set => SetPropertyValue(nameof(primary_key), value); }
+
+        /// <summary>
+        /// A row is unique per server and id.
+        /// </summary>
+        [JsonIgnore]
+        public string unique_key => $"{(long)server_id}:{(long)id}";
+
+        [JsonProperty("server_id")]
+        public ServerIdentifier server_id { get => GetPropertyValue<ServerIdentifier>(nameof(server_id)); set => SetPropertyValue(nameof(server_id), value); }
+
+        [JsonProperty("id")]
+        public RowIdentifier id { get => GetPropertyValue<RowIdentifier>(nameof(id)); set => SetPropertyValue(nameof(id), value); }
+
+        [JsonProperty("guid")]
+        public string guid { get => GetPropertyValue<string>(nameof(guid)); set => SetPropertyValue(nameof(guid), value); }
+
+        [JsonProperty("ctime")]
+        public UnixTimestamp ctime { get => GetPropertyValue<UnixTimestamp>(nameof(ctime)); set => SetPropertyValue(nameof(ctime), value); }
+
+        [JsonProperty("mtime")]
+        public UnixTimestamp mtime { get => GetPropertyValue<UnixTimestamp>(nameof(mtime)); set => SetPropertyValue(nameof(mtime), value); }
+
+        [JsonProperty("stime")]
+        public UnixTimestamp stime { get => GetPropertyValue<UnixTimestamp>(nameof(stime)); set => SetPropertyValue(nameof(stime), value); }
+
+        public T GetPropertyValue<T>(long name_hash)
+        {
+            return GetPropertyValue<T>(name_hash, default(T));
+        }
+
+        public T GetPropertyValue<T>(long name_hash, T default_value)
+        {
+            object value;
+            lock (_values_lock)
+            {
+                if (!_values.TryGetValue(name_hash, out value))
+                {
+                    return default_value;
+                }
+            }
+            if (value is T typed)
+            {
+                return typed;
+            }
+            return value == null ? default_value : (T)SqlValues.FromSql(value, typeof(T));
+        }
+
+        public T GetPropertyValue<T>(PropertyNameHash name_hash) => GetPropertyValue<T>((long)name_hash);
+
+        public void SetPropertyValue<T>(PropertyNameHash name_hash, T value) => SetPropertyValue((long)name_hash, value);
+
+        /// <summary>
+        /// The value under a property name; without one, under the calling property's own name.
+        /// </summary>
+        public T GetPropertyValue<T>([CallerMemberName] string name = null) => GetPropertyValue<T>(PropertyNameHashing.Compute(name));
+
+        public T GetPropertyValue<T>(string name, T default_value) => GetPropertyValue<T>(PropertyNameHashing.Compute(name), default_value);
+
+        public void SetPropertyValue<T>(long name_hash, T value)
+        {
+            bool changed;
+            lock (_values_lock)
+            {
+                changed = !_values.TryGetValue(name_hash, out var old) || !Equals(old, value);
+                _values[name_hash] = value;
+            }
+            if (changed && PropertyChanged != null && Table?.Columns.TryGetValue(name_hash, out var column) == true)
+            {
+                SendPropertyChanged(column.PropertyName);
+            }
+        }
+
+        public void SetPropertyValue<T>(string name, T value) => SetPropertyValue(PropertyNameHashing.Compute(name), value);
+
+        /// <summary>
+        /// Sets the value under the calling property's own name.
+        /// </summary>
+        public void SetPropertyValue(object value, [CallerMemberName] string name = null) => SetPropertyValue(PropertyNameHashing.Compute(name), value);
+
+        /// <summary>
+        /// Whether the row holds a value (null included) under the name.
+        /// </summary>
+        public bool HasPropertyValue(long name_hash)
+        {
+            lock (_values_lock)
+            {
+                return _values.ContainsKey(name_hash);
+            }
+        }
+
+        /// <summary>
+        /// The value of a mapped column as it is written to the table.
+        /// </summary>
+        public object GetColumnValue(Column column)
+        {
+            if (column.Name == nameof(unique_key))
+            {
+                return unique_key;
+            }
+            lock (_values_lock)
+            {
+                return _values.TryGetValue(column.NameHash, out var value) ? value : null;
+            }
+        }
+
+        /// <summary>
+        /// Sets a mapped column from a value read from the table, converted to the column's type.
+        /// </summary>
+        public void SetColumnValue(Column column, object sql_value)
+        {
+            if (column.Name == nameof(unique_key))
+            {
+                return;
+            }
+            var value = SqlValues.FromSql(sql_value, column.Type);
+            lock (_values_lock)
+            {
+                _values[column.NameHash] = value;
+            }
+        }
+
+        public void SendPropertyChanged([CallerMemberName] string property_name = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property_name));
+        }
+
+        /// <summary>
+        /// Saves the row through the wrapper's table save service, which stores it in its table
+        /// and queues it for the server.
+        /// </summary>
+        public Task SaveAsync()
+        {
+            var service = Wrapper?.Get<ITableSaveService>() ?? throw new InvalidOperationException($"{GetType().Name}: no wrapper or no {nameof(ITableSaveService)} to save with.");
+            return service.SaveAsync(this);
+        }
+
+        /// <summary>
+        /// Saves the row and waits until it is stored.
+        /// </summary>
+        public void Save()
+        {
+            Task.Run(SaveAsync).GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// Called once the row's save has been queued for the server; rows that keep files next to
+        /// them move those here.
+        /// </summary>
+        public virtual void HandleQueued(ModelQueuedEventArgs e)
+        {
+        }
+
+        public override string ToString() => $"[{GetType().Name}: server_id={(long)server_id}, id={(long)id}]";
+    }
+
+    /// <summary>
+    /// A row of the table <typeparamref name="TTable"/>.
+    /// </summary>
+    public abstract class Model<TTable> : Model
+        where TTable : Table, new()
+    {
+        protected Model(ModelParameters parameters) : base(parameters)
+        {
+        }
+
+        [JsonIgnore]
+        public override Table Table => TableFactory<TTable>.StaticInstance;
+    }
+}

@@ -1,0 +1,18 @@
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// A row of a table, as the framework sees it.
+    /// </summary>
+    public interface IModel
+    {
+        RowIdentifier id { get; }
+
+        ServerIdentifier server_id { get; }
+
+        Wrapper Wrapper { get; }
+
+        void SendPropertyChanged(string property_name = null);
+
+        Task SaveAsync();
+    }
+}

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using ALVITIA.DatabaseQueries;
+using Xunit;
+
+namespace ALVITIA.Tests.Data
+{
+    public class ExpressionCompilerTests
+    {
+        private sealed class Row
+        {
+            public string Name { get; set; }
+            public int Age { get; set; }
+        }
+
+        private sealed class LowerCaseColumns : IExpressionCompilerContext
+        {
+            public string ConvertPropertyNameToColumnName(string property_name) => property_name.ToLowerInvariant();
+        }
+
+        private static (string Sql, List<object> Args) Compile<T>(Expression<T> lambda)
+        {
+            var args = new List<object>();
+            var sql = ExpressionCompiler.CompileExpression(lambda.Body, args, new LowerCaseColumns()).CommandText;
+            return (sql, args);
+        }
+
+        [Fact]
+        public void PredicateCompilesToSqlWithPositionalArguments()
+        {
+            var min_age = 18;
+            var (sql, args) = Compile<System.Func<Row, bool>>(r => r.Name.StartsWith("A") && r.Age >= min_age);
+
+            Assert.Equal("((\"name\" LIKE (? || '%')) and (\"age\" >= ?))", sql);
+            Assert.Equal(new object[] { "A", 18 }, args);
+        }
+
+        [Fact]
+        public void NullComparisonCompilesToIs()
+        {
+            var (sql, args) = Compile<System.Func<Row, bool>>(r => r.Name != null);
+
+            Assert.Equal("(\"name\" is not ?)", sql);
+            Assert.Equal(new object[] { null }, args);
+        }
+
+        [Fact]
+        public void MemberInitCompilesToTheAssignedValues()
+        {
+            var (sql, args) = Compile<System.Func<Row, Row>>(r => new Row { Name = "B", Age = r.Age });
+
+            Assert.Equal("?, \"age\"", sql);
+            Assert.Equal(new object[] { "B" }, args);
+        }
+
+        [Fact]
+        public void OrderingComparisonWithNullIsRefused()
+        {
+            int? missing = null;
+            Assert.Throws<ExpressionCompilerException>(() => Compile<System.Func<Row, bool>>(r => r.Age > missing));
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System.IO;
+using System.Linq;
+using ALVITIA.DatabaseQueries;
+using ALVITIA.DatabaseSchema;
+using ALVITIA.SQLite.Generic;
+using ALVITIA.Standard;
+using ALVITIA.Standard.Attributes;
+using Xunit;
+
+namespace ALVITIA.Tests.Data
+{
+    public class ModelRoundTripTests
+    {
+        public sealed class NoteTable : Table
+        {
+            public NoteTable() : base("test_note", typeof(NoteModel))
+            {
+                this.AddMapping("note_text", typeof(string));
+                this.AddMapping("note_count", typeof(uint), true);
+                this.AddMapping("note_time", typeof(UnixTimestamp));
+            }
+        }
+
+        [Table("test_note")]
+        public sealed class NoteModel : Model<NoteTable>
+        {
+            public NoteModel(ModelParameters parameters) : base(parameters) { }
+
+            [Column("note_text")]
+            public string note_text { get => GetPropertyValue<string>(6534292740723760028) ?? string.Empty; set => SetPropertyValue<string>(6534292740723760028, value); }
+
+            [Column("note_count")]
+            [Indexed]
+            public uint note_count { get => GetPropertyValue<uint>(453479544924130573); set => SetPropertyValue<uint>(453479544924130573, value); }
+
+            [Column("note_time")]
+            public UnixTimestamp note_time { get => GetPropertyValue<UnixTimestamp>(-1037567690101849532); set => SetPropertyValue<UnixTimestamp>(-1037567690101849532, value); }
+        }
+
+        [Fact]
+        public void ModelIsSavedAndReadBack()
+        {
+            Tables.Register(new[]
+            {
+                new TableDefinition("test_note", "default", "Note", typeof(NoteModel),
+                    () => TableFactory<NoteTable>.StaticInstance, p => new NoteModel(p), w => null),
+            });
+            var path = Path.Combine(Path.GetTempPath(), $"alvitia-test-{System.Guid.NewGuid():N}.db");
+            var service = new SQLiteService_Generic();
+            try
+            {
+                using (var connection = service.Connect(null, path))
+                {
+                    SchemaUpdater.UpdateTables(connection);
+                    var note = new NoteModel(TableInstance.Create(null, ServerIdentifier.Primary))
+                    {
+                        note_text = "hello",
+                        note_count = 3,
+                        note_time = UnixTimestamp.FromUnixTimeSeconds(1700000000),
+                    };
+                    connection.InsertOrReplace(note, typeof(NoteModel));
+
+                    var read = new DatabaseQuery<NoteModel>(null, connection).Where(n => n.note_count == 3u && n.note_text != null).ExecuteQuery().Single();
+
+                    Assert.Equal("hello", read.note_text);
+                    Assert.Equal(UnixTimestamp.FromUnixTimeSeconds(1700000000), read.note_time);
+                    Assert.Equal(note.id, read.id);
+                    Assert.Equal(ServerIdentifier.Primary, read.server_id);
+                    Assert.Equal(note.guid, read.guid);
+                    Assert.True(read.id >= Model.OFFSET_QUEUE_ID_TRANSLATE);
+                }
+            }
+            finally
+            {
+                Assert.True(service.DeleteDatabase(path));
+            }
+        }
+    }
+}
