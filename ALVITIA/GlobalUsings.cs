@@ -4,3 +4,4 @@ global using System.Collections.Generic;
 global using System.Linq;
 global using System.Threading.Tasks;
 global using ALVITIA.Standard;
+global using ALVITIA.Logging;

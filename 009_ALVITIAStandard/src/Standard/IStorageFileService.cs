@@ -1,0 +1,33 @@
+using System.IO;
+
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// File access the platform may redirect; the Try* methods log a failure and return false
+    /// instead of throwing.
+    /// </summary>
+    public interface IStorageFileService : IService
+    {
+        bool Exists(string path);
+        string ReadAllText(string path);
+        void WriteAllText(string path, string text);
+        void WriteAllBytes(string path, byte[] bytes);
+        Stream OpenStream(string path, FileMode mode, FileAccess access);
+        bool TryMove(string source, string destination);
+        bool TryCopy(string source, string destination);
+        bool TryDelete(string path);
+
+        /// <summary>
+        /// Marks a file to be left out of (or put back into) the device's cloud backup.
+        /// </summary>
+        void SetSkipBackupAttribute(string path, bool skip);
+    }
+
+    public interface IStorageDirectoryService : IService
+    {
+        /// <summary>
+        /// The full paths of the files in the directory; none when it does not exist.
+        /// </summary>
+        string[] ListFiles(string directory);
+    }
+}

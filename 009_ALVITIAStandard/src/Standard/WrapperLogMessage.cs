@@ -1,0 +1,28 @@
+namespace ALVITIA.Standard
+{
+    public enum WrapperLogLevel
+    {
+        Debug,
+        Information,
+        Warning,
+        Error,
+    }
+
+    /// <summary>
+    /// A message the wrapper logged about itself (service registration), kept until
+    /// <see cref="Wrapper.DumpLogMessages"/> takes it.
+    /// </summary>
+    public readonly struct WrapperLogMessage
+    {
+        public WrapperLogMessage(WrapperLogLevel level, string text)
+        {
+            Level = level;
+            Text = text;
+        }
+
+        public WrapperLogLevel Level { get; }
+        public string Text { get; }
+
+        public override string ToString() => $"[{Level}] {Text}";
+    }
+}

@@ -1,0 +1,49 @@
+using ALVITIA.Standard;
+using Xunit;
+
+namespace ALVITIA.Tests.Standard
+{
+    public interface ISampleClockService : IService
+    {
+    }
+
+    [ServiceScope("Platform", "Android")]
+    public class AndroidSampleClockService : BaseService, ISampleClockService
+    {
+    }
+
+    [ServiceScope("Platform", "LinuxConsole")]
+    public class ConsoleSampleClockService : BaseService, ISampleClockService
+    {
+    }
+
+    public class WrapperTests
+    {
+        [Fact]
+        public void ExcludedScopeLeavesItsServiceOut()
+        {
+            var wrapper = new Wrapper();
+            wrapper.ExcludeServiceScope("Platform", "Android");
+            wrapper.Services.AddFromAssembly<WrapperTests>();
+
+            Assert.IsType<ConsoleSampleClockService>(wrapper.Get<ISampleClockService>());
+            Assert.Null(wrapper.Services.Get(typeof(AndroidSampleClockService), canFail: false));
+        }
+
+        [Fact]
+        public void EachWrapperSharesOneInstancePerService()
+        {
+            var wrapper = new Wrapper();
+            wrapper.ExcludeServiceScope("Platform", "Android");
+            wrapper.Services.AddFromAssembly<WrapperTests>();
+            var other = new Wrapper();
+            other.ExcludeServiceScope("Platform", "Android");
+            other.Services.AddFromAssembly<WrapperTests>();
+
+            var service = wrapper.Get<ISampleClockService>();
+
+            Assert.Same(service, wrapper.Get<ConsoleSampleClockService>());
+            Assert.NotSame(service, other.Get<ISampleClockService>());
+        }
+    }
+}
