@@ -5,3 +5,5 @@ global using System.Linq;
 global using System.Threading.Tasks;
 global using ALVITIA.Standard;
 global using ALVITIA.Logging;
+// TicketIssueModel names UnixTimestamp by an older namespace name.
+global using velvifen = ALVITIA.Standard;

@@ -1,0 +1,43 @@
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// A distance on the earth's surface in whole meters.
+    /// </summary>
+    public readonly struct Distance : IEquatable<Distance>, IComparable<Distance>
+    {
+        public static readonly Distance ZERO = new Distance(0);
+        public static readonly Distance ONE_KILOMETER = new Distance(1_000);
+        public static readonly Distance HUNDRED_KILOMETERS = new Distance(100_000);
+
+        private Distance(long meters)
+        {
+            Meters = meters;
+        }
+
+        public long Meters { get; }
+
+        public static Distance FromMeters(long meters) => new Distance(meters);
+
+        public double ToKilometers() => Meters / 1000d;
+
+        public bool IsNull() => Meters == 0;
+
+        public int CompareTo(Distance other) => Meters.CompareTo(other.Meters);
+
+        public bool Equals(Distance other) => Meters == other.Meters;
+
+        public override bool Equals(object obj) => obj is Distance other && Equals(other);
+
+        public override int GetHashCode() => Meters.GetHashCode();
+
+        public static bool operator ==(Distance a, Distance b) => a.Meters == b.Meters;
+        public static bool operator !=(Distance a, Distance b) => a.Meters != b.Meters;
+        public static bool operator <(Distance a, Distance b) => a.Meters < b.Meters;
+        public static bool operator >(Distance a, Distance b) => a.Meters > b.Meters;
+        public static bool operator <=(Distance a, Distance b) => a.Meters <= b.Meters;
+        public static bool operator >=(Distance a, Distance b) => a.Meters >= b.Meters;
+        public static Distance operator +(Distance a, Distance b) => new Distance(a.Meters + b.Meters);
+
+        public override string ToString() => $"{Meters} m";
+    }
+}
