@@ -47,7 +47,7 @@ namespace ALVITIA.Models
             {
                 // A null list is treated as impossible, logged as fatal with the stack, and the
                 // conversion gives up rather than building a user without tenant data.
-                this.Log.Fatal($"user2tenants is null. This should never happen. {Environment.StackTrace}");
+                Log.Fatal($"user2tenants is null. This should never happen. {Environment.StackTrace}");
                 return null;
             }
 
