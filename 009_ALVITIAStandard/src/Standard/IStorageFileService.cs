@@ -22,12 +22,4 @@ namespace ALVITIA.Standard
         /// </summary>
         void SetSkipBackupAttribute(string path, bool skip);
     }
-
-    public interface IStorageDirectoryService : IService
-    {
-        /// <summary>
-        /// The full paths of the files in the directory; none when it does not exist.
-        /// </summary>
-        string[] ListFiles(string directory);
-    }
 }

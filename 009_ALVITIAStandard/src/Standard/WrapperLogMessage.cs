@@ -1,13 +1,5 @@
 namespace ALVITIA.Standard
 {
-    public enum WrapperLogLevel
-    {
-        Debug,
-        Information,
-        Warning,
-        Error,
-    }
-
     /// <summary>
     /// A message the wrapper logged about itself (service registration), kept until
     /// <see cref="Wrapper.DumpLogMessages"/> takes it.

@@ -1,0 +1,13 @@
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// The app's names and build comment (the edition's <c>BuildConfig</c> on the app).
+    /// </summary>
+    public interface IApplicationInfo
+    {
+        string AppTitleLong { get; }
+        string AppTitleShort { get; }
+        string AppNameShort { get; }
+        string BuildComment { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ALVITIA.Standard
+{
+    public enum RuntimeFramework
+    {
+        Unknown,
+        Mono,
+        DotNet,
+        DotNetFramework,
+        Wasm,
+    }
+}

@@ -1,0 +1,10 @@
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// The id of a user row.
+    /// </summary>
+    public enum UserIdentifier : long
+    {
+        Null = 0,
+    }
+}

@@ -1,0 +1,10 @@
+namespace ALVITIA.Standard
+{
+    public enum WrapperLogLevel
+    {
+        Debug,
+        Information,
+        Warning,
+        Error,
+    }
+}
