@@ -18,6 +18,7 @@ public sealed class Wrapper
     {
         Id = Interlocked.Increment(ref _last_id);
         Services = new ServiceRegistry(this);
+        AuthenticationDetails = new AuthenticationDetails(this);
         Wrappers.LatestInstance = this;
     }
 
@@ -27,6 +28,16 @@ public sealed class Wrapper
     public int Id { get; }
 
     public ServiceRegistry Services { get; }
+
+    /// <summary>
+    /// Who is logged in on this wrapper.
+    /// </summary>
+    public AuthenticationDetails AuthenticationDetails { get; }
+
+    /// <summary>
+    /// The graphics hardware the renderer found (empty until it reports).
+    /// </summary>
+    public HardwareGraphicsInfo HardwareGraphicsDetails { get; } = new HardwareGraphicsInfo();
 
     /// <summary>
     /// True until <see cref="Shutdown"/>; background loops of this wrapper run while it holds.

@@ -1,3 +1,5 @@
+using System.Collections.Immutable;
+
 namespace ALVITIA.Standard
 {
     /// <summary>
@@ -9,5 +11,10 @@ namespace ALVITIA.Standard
         string AppTitleShort { get; }
         string AppNameShort { get; }
         string BuildComment { get; }
+
+        /// <summary>
+        /// The servers the app is built for; none unless the app names them.
+        /// </summary>
+        ImmutableArray<Server> GetStaticServers() => ImmutableArray<Server>.Empty;
     }
 }

@@ -113,6 +113,8 @@ namespace ALVITIA.Standard
             var name = key.Name;
             if (parameters?.Differentiated == null)
                 return name;
+            if (parameters.Differentiated.Contains(DifferentiatedParameters.User))
+                name += "@user:" + (_wrapper?.AuthenticationDetails.CurrentUser?.user_guid ?? string.Empty);
             if (parameters.Differentiated.Contains(DifferentiatedParameters.Device))
                 name += "@device:" + (global::Platform.HardwareDetails?.MachineName ?? string.Empty);
             return name;

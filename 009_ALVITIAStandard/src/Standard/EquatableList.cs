@@ -1,0 +1,30 @@
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// A list that equals another list holding equal items in the same order.
+    /// </summary>
+    public sealed class EquatableList<T> : List<T>, IEquatable<EquatableList<T>>
+    {
+        public EquatableList()
+        {
+        }
+
+        public EquatableList(IEnumerable<T> items) : base(items)
+        {
+        }
+
+        public bool Equals(EquatableList<T> other) => other != null && this.SequenceEqual(other);
+
+        public override bool Equals(object obj) => obj is EquatableList<T> other && Equals(other);
+
+        public override int GetHashCode()
+        {
+            var hash = new HashCode();
+            foreach (var item in this)
+                hash.Add(item);
+            return hash.ToHashCode();
+        }
+
+        public override string ToString() => string.Join(",", this);
+    }
+}

@@ -1,0 +1,102 @@
+using System.Collections.Immutable;
+using System.Net.Http;
+using Newtonsoft.Json.Linq;
+
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// The servers of the app: those the application names (<see cref="IApplicationInfo.GetStaticServers"/>)
+    /// and those the account server listed (kept in the settings). The setting
+    /// <see cref="ServerUrlOverride"/> sends every server's requests to one URL (a test server).
+    /// </summary>
+    public class ServerService : BaseService
+    {
+        public static readonly SettingsKey ServerUrlOverride = "server.url.override";
+        public static readonly SettingsKey DynamicServers = "server.dynamic.list";
+
+        private static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+        public ImmutableArray<Server> GetAll()
+        {
+            var static_servers = global::Platform.ApplicationDetails?.GetStaticServers() ?? ImmutableArray<Server>.Empty;
+            var servers = static_servers.Concat(_dynamicServers().Where(d => static_servers.All(s => s.ServerId != d.ServerId)));
+            var url_override = (string)_wrapper.Settings().Get(ServerUrlOverride);
+            if (!string.IsNullOrEmpty(url_override))
+                servers = servers.Select(s => s.WithUrl(url_override));
+            return servers.ToImmutableArray();
+        }
+
+        public Server GetById(ServerIdentifier server_id)
+        {
+            return GetAll().FirstOrDefault(s => s.ServerId == server_id);
+        }
+
+        /// <summary>
+        /// The server to ping and to attach unbound rows to: the first one the user is logged in
+        /// on that is not the account server, else the first that is not, else any.
+        /// </summary>
+        public Server GetDefaultServerForPing()
+        {
+            var servers = GetAll();
+            return servers.FirstOrDefault(s => s.ProjectName != "account" && s.IsAuthenticated(_wrapper))
+                ?? servers.FirstOrDefault(s => s.ProjectName != "account")
+                ?? servers.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Asks the account server(s) for the server list ("server-list") and keeps it for
+        /// <see cref="GetAll"/>. False when no account server answered.
+        /// </summary>
+        public bool TryRetrieveDynamicServerList()
+        {
+            foreach (var account in GetAll().Where(s => s.ProjectName == "account"))
+            {
+                try
+                {
+                    var url = account.GetServerApiUrl("app/api/server-list") + "/app/api/server-list";
+                    var response = _http.PostAsync(url, new FormUrlEncodedContent(new Dictionary<string, string>())).GetAwaiter().GetResult();
+                    var json = JObject.Parse(response.Content.ReadAsStringAsync().GetAwaiter().GetResult());
+                    if ((string)json["result"] != "success" || !(json["servers"] is JArray servers))
+                        continue;
+                    _wrapper.Settings().Set(DynamicServers, servers.ToString(Newtonsoft.Json.Formatting.None));
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    Log.Warning($"Server list from {account.DisplayName} failed: {ex.Message}");
+                }
+            }
+            return false;
+        }
+
+        private IEnumerable<Server> _dynamicServers()
+        {
+            var json = (string)_wrapper.Settings().Get(DynamicServers);
+            if (string.IsNullOrEmpty(json))
+                yield break;
+            JArray servers;
+            try
+            {
+                servers = JArray.Parse(json);
+            }
+            catch (Exception ex)
+            {
+                Log.Warning($"Stored server list unreadable: {ex.Message}");
+                yield break;
+            }
+            foreach (var server in servers.OfType<JObject>())
+            {
+                var url = (string)server["url"];
+                var api_url = (string)server["api_url"];
+                yield return new Server(
+                    (ServerIdentifier)(byte)(long)server["server_id"],
+                    (ServerIdentifier)(byte)((long?)server["parent_server_id"] ?? 0),
+                    (TenantIdentifier)((long?)server["tenant_id"] ?? 0),
+                    (string)server["tenant_name"], (string)server["subtenant_name"], (string)server["project_name"],
+                    _ => url, _ => api_url,
+                    (bool?)server["is_visible"] ?? true, (bool?)server["is_sync_enabled"] ?? true, (bool?)server["is_read_only"] ?? false,
+                    false, false, ImmutableArray<string>.Empty);
+            }
+        }
+    }
+}
