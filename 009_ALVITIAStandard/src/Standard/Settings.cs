@@ -113,6 +113,8 @@ namespace ALVITIA.Standard
             var name = key.Name;
             if (parameters?.Differentiated == null)
                 return name;
+            if (parameters.Differentiated.Contains(DifferentiatedParameters.User))
+                name += "@user:" + (_wrapper?.AuthenticationDetails.CurrentUser?.user_guid ?? string.Empty);
             if (parameters.Differentiated.Contains(DifferentiatedParameters.Device))
                 name += "@device:" + (global::Platform.HardwareDetails?.MachineName ?? string.Empty);
             return name;
@@ -176,13 +178,5 @@ namespace ALVITIA.Standard
                 Log.Error($"Settings could not be written: {ex.Message}");
             }
         }
-    }
-
-    public static class SettingsWrapperExtensions
-    {
-        /// <summary>
-        /// The settings of the wrapper.
-        /// </summary>
-        public static Settings Settings(this global::Wrapper wrapper) => wrapper.Get<Settings>();
     }
 }
