@@ -1,0 +1,8 @@
+namespace ALVITIA.Skia
+{
+	public interface IMouseService : IService
+	{
+		MouseCursorState GetMouseCursorState();
+		void SetMouseCursorState(MouseCursorState value);
+	}
+}

@@ -1,0 +1,12 @@
+namespace ALVITIA.Skia
+{
+	public enum MouseCursorState
+	{
+		None,
+		DEFAULT,
+		ARROW,
+		HAND,
+		HAND_POINT,
+		N
+	}
+}

@@ -1,0 +1,7 @@
+namespace ALVITIA.Rendering
+{
+	public struct GreyImageData
+	{
+		public byte[] ByteArray;
+	}
+}
