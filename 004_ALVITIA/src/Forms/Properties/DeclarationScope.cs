@@ -1,0 +1,20 @@
+using Xamarin.Forms;
+
+namespace ALVITIA.Forms.Properties
+{
+    /// <summary>
+    /// Values a page or dialog declares for its views (e.g. a button shown only when it has a text). Each scope keeps its own entry in the views' scoped dictionaries
+    /// (ViewProperties.*ScopedProperty), so scopes never overwrite each other.
+    /// </summary>
+    public static class DeclarationScope
+    {
+        public const string SCOPE = "DeclarationScope";
+
+        public static readonly IndexPropertyDictionarySetter_NullableBool IsVisible = new IndexPropertyDictionarySetter_NullableBool(SCOPE, ViewProperties.IsVisibleScopedProperty);
+        public static readonly IndexPropertyDictionarySetter_NullableBool IsEnabled = new IndexPropertyDictionarySetter_NullableBool(SCOPE, ViewProperties.IsEnabledScopedProperty);
+        public static readonly IndexPropertyDictionarySetter_NullableBool IsValid = new IndexPropertyDictionarySetter_NullableBool(SCOPE, ViewProperties.IsValidScopedProperty);
+        public static readonly IndexPropertyDictionarySetter<Validatability> IsValidatable = new IndexPropertyDictionarySetter<Validatability>(SCOPE, ViewProperties.IsValidatableScopedProperty);
+
+        public static void SetIsValidatable(BindableObject bindable, Validatability value) => IsValidatable.SetValue(bindable, value);
+    }
+}
