@@ -41,6 +41,10 @@ namespace ALVITIA.Skia
 		bool CanHaveTooltip();
 		View GetTooltipElement();
 		double GetFontSize();
+		Color GetBackgroundColor(ControlInteractionState state);
+		Color GetTextColor(ControlInteractionState state);
+		Color GetBorderColor(ControlInteractionState state);
+		float GetBorderLength();
 		IWindowContext GetWindowContext();
 	}
 }
