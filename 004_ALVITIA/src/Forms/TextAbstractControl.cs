@@ -92,6 +92,11 @@ namespace ALVITIA.Forms
 
 		public virtual Color GetTextColor(ControlInteractionState state)
 		{
+			// The text of a button shows the button's text colour.
+			if (Parent is LayoutButton button && button.FillControl == this)
+			{
+				return button.GetTextColor(state);
+			}
 			return IsEnabled ? ColorProperties.GetTextColorNormal(this) : ColorProperties.GetTextColorDisabled(this);
 		}
 
