@@ -2,7 +2,7 @@ using System;
 using System.Collections.Immutable;
 using ALVITIA.Crypto;
 using ALVITIA.Expressions.Reflection;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 using Newtonsoft.Json;
 
 

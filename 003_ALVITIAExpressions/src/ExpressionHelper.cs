@@ -1,5 +1,4 @@
 using System;
-using System.ArrayExtended;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Immutable;

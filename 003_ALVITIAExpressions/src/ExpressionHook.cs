@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Immutable;
-using ALVITIA.DI;
 using ALVITIA.Standard;
 
 namespace ALVITIA.Expressions

@@ -3,7 +3,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using ALVITIA.Crypto;
 using ALVITIA.Expressions.Reflection;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 using Newtonsoft.Json;
 
 

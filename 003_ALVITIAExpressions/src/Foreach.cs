@@ -1,4 +1,4 @@
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 using System.Collections.Immutable;
 using System;
 using System.Linq;

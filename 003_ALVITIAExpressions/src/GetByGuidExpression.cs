@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 
 using ALVITIA.Standard;
 using ALVITIA.DatabaseSchema;
-using ALVITIA.ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 
 namespace ALVITIA.Expressions
 {

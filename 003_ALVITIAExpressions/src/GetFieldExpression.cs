@@ -5,8 +5,8 @@ using System.Threading.Tasks;
 
 using ALVITIA.Standard;
 using ALVITIA.DatabaseSchema;
-using ALVITIA.ExpressionInterpreter;
-using ALVITIA.ExpressionCompiler;
+using static ALVITIA.Expressions.ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionCompiler;
 
 namespace ALVITIA.Expressions
 {

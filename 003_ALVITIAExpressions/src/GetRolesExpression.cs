@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 
 using ALVITIA.Standard;
-using ALVITIA.ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 
 namespace ALVITIA.Expressions
 {

@@ -2,7 +2,7 @@ using System.Collections.Immutable;
 using ALVITIA.Crypto;
 using ALVITIA.Expressions.Reflection;
 using ALVITIA.Standard;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 using Newtonsoft.Json;
 
 

@@ -1,11 +1,9 @@
 namespace ALVITIA.Expressions
 {
 	using System.Threading.Tasks;
-	using ALVITIA.Expressions.AutoCompletition;
-	using ExpressionCompiler;
-	using ExpressionInterpreter;
+	using static ALVITIA.Expressions.ExpressionCompiler;
+	using static ALVITIA.Expressions.ExpressionInterpreter;
 #pragma warning disable 612, 618
-	using ALVITIA.Expressions.Legacy;
 #pragma warning restore 612, 618
 
 	/// <summary>

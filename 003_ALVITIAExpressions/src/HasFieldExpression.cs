@@ -1,9 +1,8 @@
 namespace ALVITIA.Expressions
 {
 	using System.Threading.Tasks;
-    using ALVITIA.Expressions.AutoCompletition;
-    using ExpressionCompiler;
-    using ExpressionInterpreter;
+    using static ALVITIA.Expressions.ExpressionCompiler;
+    using static ALVITIA.Expressions.ExpressionInterpreter;
 
 	/// <summary>
 	/// Evaluates to true if the given object has the given field/property.

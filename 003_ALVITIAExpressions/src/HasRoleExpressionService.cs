@@ -1,4 +1,3 @@
-using ALVITIA.Ast;
 using ALVITIA.Crypto;
 using System.Collections.Immutable;
 

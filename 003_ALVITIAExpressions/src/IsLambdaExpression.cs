@@ -1,7 +1,5 @@
 using ALVITIA;
-using ALVITIA.Ast;
 using ALVITIA.Crypto;
-using ALVITIA.Scripting;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Immutable;

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ALVITIA.Standard;
-using ALVITIA.Expressions.ExpressionInterpreter;
-using ALVITIA.Expressions.ExpressionCompiler;
+using static ALVITIA.Expressions.ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionCompiler;
 
 namespace ALVITIA.Expressions {
 

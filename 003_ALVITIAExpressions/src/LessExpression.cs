@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using ALVITIA.Expressions.ExpressionInterpreter;
-using ALVITIA.Expressions.ExpressionCompiler;
+using static ALVITIA.Expressions.ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionCompiler;
 
 namespace ALVITIA.Expressions {
 

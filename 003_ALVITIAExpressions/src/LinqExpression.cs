@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace ALVITIA.Expressions
 {
-	using ExpressionInterpreter;
+	using static ALVITIA.Expressions.ExpressionInterpreter;
 
 	/// <summary>
 	/// Evaluates the operators that manipulate data.

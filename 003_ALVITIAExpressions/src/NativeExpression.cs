@@ -7,7 +7,7 @@ using System.Text;
 using System.Threading.Tasks;
 using ALVITIA.Logging;
 using ALVITIA.Standard;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 
 namespace ALVITIA.Expressions
 {

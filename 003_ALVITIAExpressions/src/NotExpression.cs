@@ -1,6 +1,6 @@
 using System;
-using ExpressionCompiler;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionCompiler;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 using ALVITIA.Expressions.Reflection;
 using System.Threading.Tasks;
 using ALVITIA.Standard;

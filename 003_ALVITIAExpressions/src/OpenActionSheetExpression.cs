@@ -2,7 +2,7 @@ using System;
 using System.Collections.Immutable;
 using System.Threading;
 using System.Linq;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 using ALVITIA.Expressions.Reflection;
 using System.Threading.Tasks;
 using ALVITIA.Standard;

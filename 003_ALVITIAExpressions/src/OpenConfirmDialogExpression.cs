@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ALVITIA;
-using ALVITIA.WindowsApp;
 using ALVITIA.Standard;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 using System.Threading;
 
 namespace ALVITIA.Expressions

@@ -1,9 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using ALVITIA;
-using ALVITIA.WindowsApp;
 using ALVITIA.Standard;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 
 namespace ALVITIA.Expressions
 {

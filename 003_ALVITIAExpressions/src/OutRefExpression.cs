@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using ExpressionInterpreter;   
+using static ALVITIA.Expressions.ExpressionInterpreter;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;

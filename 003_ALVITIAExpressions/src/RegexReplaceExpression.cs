@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 using System.Text.RegularExpressions;
 
 namespace ALVITIA.Expressions

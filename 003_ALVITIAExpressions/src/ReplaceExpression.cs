@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 
 namespace ALVITIA.Expressions
 {

@@ -1,8 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using ExpressionInterpreter;
-using ExpressionCompiler;
-using ExpressionConverter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionCompiler;
 using ALVITIA.Data;
 
 namespace ALVITIA.Expressions

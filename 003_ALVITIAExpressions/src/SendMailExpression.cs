@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using ALVITIA.WindowsApp;
-using ExpressionInterpreter;
+using static ALVITIA.Expressions.ExpressionInterpreter;
 
 namespace ALVITIA.Expressions
 {

@@ -3,7 +3,7 @@ namespace ALVITIA.Expressions
 	using System;
 	using System.Threading.Tasks;
 	using ALVITIA.Framework;
-	using ExpressionInterpreter;
+	using static ALVITIA.Expressions.ExpressionInterpreter;
 	using Framework.Settings;
 	using Logging;
 

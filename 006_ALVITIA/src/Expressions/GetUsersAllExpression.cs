@@ -2,7 +2,7 @@ namespace ALVITIA.Expressions
 {
 	using System.Linq;
 	using System.Threading.Tasks;
-	using ExpressionInterpreter;
+	using static ALVITIA.Expressions.ExpressionInterpreter;
 	using Framework;
 	using Logging;
 

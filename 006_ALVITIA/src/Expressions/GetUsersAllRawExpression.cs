@@ -1,7 +1,7 @@
 namespace ALVITIA.Expressions
 {
 	using System.Threading.Tasks;
-	using ExpressionInterpreter;
+	using static ALVITIA.Expressions.ExpressionInterpreter;
 	using Framework;
 	using Logging;
 

@@ -4,7 +4,7 @@ namespace ALVITIA.Expressions
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Threading.Tasks;
-	using ExpressionInterpreter;
+	using static ALVITIA.Expressions.ExpressionInterpreter;
 	using Framework;
 	using Logging;
 

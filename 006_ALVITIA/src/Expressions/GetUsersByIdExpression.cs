@@ -1,6 +1,6 @@
 namespace ALVITIA.Expressions
 {
-	using ExpressionInterpreter;
+	using static ALVITIA.Expressions.ExpressionInterpreter;
 	using Framework;
 	using Logging;
 	using Models;

@@ -6,7 +6,7 @@ namespace ALVITIA.Expressions
 	using System.Reflection;
 	using System.Text.RegularExpressions;
 	using System.Threading.Tasks;
-	using ExpressionInterpreter;
+	using static ALVITIA.Expressions.ExpressionInterpreter;
 	using Forms;
 	using Logging;
 

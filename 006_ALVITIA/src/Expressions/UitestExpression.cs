@@ -2,7 +2,7 @@ namespace ALVITIA.Expressions
 {
 	using System;
 	using System.Threading.Tasks;
-	using ExpressionInterpreter;
+	using static ALVITIA.Expressions.ExpressionInterpreter;
 	using global::Framework.UITest;
 	using Logging;
 
