@@ -1,4 +1,4 @@
-namespace ALVITIA.Standard
+namespace ALVITIA.Expressions
 {
     /// <summary>
     /// Caches one value together with the key it was made for; Get makes the value again when
