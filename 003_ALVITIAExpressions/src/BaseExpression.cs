@@ -19,6 +19,11 @@ namespace ALVITIA.Expressions
 	{
 		#region fields
 
+		/// <summary>
+		/// Importance of the operators' own log entries: shown from debug level 1 on.
+		/// </summary>
+		protected const uint LOG_GROUP = 1;
+
 		private readonly string _operator;
 		private readonly ExpressionSource _source;
 		protected readonly ExpressionParameterDictionary _parameters = new ExpressionParameterDictionary();
@@ -55,7 +60,7 @@ namespace ALVITIA.Expressions
 		/// literal values are rendered as source text: null becomes the bare word null, and every
 		/// other value becomes a double-quoted string.
 		/// </summary>
-		public Task<object> GetParamProcessedAsync(IExpressionContext context, int param_index, object default_value)
+		public Task<object> GetParamProcessedAsync(IExpressionContext context, int param_index, object default_value = null)
 		{
 			var value = GetParamValue(param_index, default_value);
 			if(value == null || (value is string value_as_string && value_as_string.Equals("null")))
@@ -82,7 +87,7 @@ namespace ALVITIA.Expressions
 				return Task.FromResult(value);
 			}
 		}
-		public object GetParamValue(int param_index, object default_value)
+		public object GetParamValue(int param_index, object default_value = null)
 		{
 			if(_parameters.Count == 0) return default_value;
 			// Negative indices wrap by Count, for example -1 with 3 parameters gives 2. If the
@@ -242,7 +247,7 @@ namespace ALVITIA.Expressions
 				// Push and pop must stay paired. An exception thrown between them leaves the
 				// pushed target on the stack.
 				context.PushTarget(target_before_sql);
-				var result = await expression.ProcessExpressionAsync(context, indentation: 0);
+				var result = await context.ProcessExpressionAsync(expression, indentation: 0);
 				context.PopTarget();
 				return ExpressionHelper.ToString(result);
 			}

@@ -14,7 +14,7 @@ namespace ALVITIA.Expressions
 		/// Operator names are compared exactly against the upper-cased, underscore-free operator,
 		/// so they must be given in that form.
 		/// </summary>
-		protected BaseExpressionService(string[] matching_operators)
+		protected BaseExpressionService(params string[] matching_operators)
 		{
 			this._matching_operators = matching_operators.ToImmutableArray();
 		}

@@ -69,7 +69,7 @@ namespace ALVITIA.Expressions
                     // evaluated, so the body can read them.
                     context.SetCallParameterValues(
                         call_parameter_values.ToImmutableDictionary());
-                    ret = await InternalEvaluateExpressionAsync(
+                    ret = await ExpressionInterpreter.InternalEvaluateExpressionAsync(
                         context, func.GetExecuteExpression());
                     found_function = true;
                 }

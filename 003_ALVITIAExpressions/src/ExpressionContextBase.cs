@@ -18,7 +18,7 @@ namespace ALVITIA.Expressions
         protected readonly Wrapper _wrapper;
         protected readonly ServerIdentifier _server_id;
         protected readonly ImmutableArray<string> _module_names;
-        protected readonly ExpressionSource? _caller;
+        protected readonly ExpressionSource _caller;
         protected readonly FunctionStack _function_stack;
 
         protected readonly VariableBag<object> _global_variables = new VariableBag<object>( );
@@ -36,7 +36,7 @@ namespace ALVITIA.Expressions
         private static readonly ExpressionScriptCache _script_cache = new ExpressionScriptCache( );
         private ImmutableDictionary<int, object> _call_parameter_values;
         private Action<(string,string)>? _capture_output_print_line;
-        private ImmutableDictionary<string, ISetFunctionExpression> _functions = ImmutableDictionary<string, ISetFunctionExpression>.Empty;
+        private ImmutableDictionary<Identifier, ISetFunctionExpression> _functions = ImmutableDictionary<Identifier, ISetFunctionExpression>.Empty;
         private ImmutableDictionary<string, ITestExpression> _tests = ImmutableDictionary<string, ITestExpression>.Empty;
         private ImmutableArray<ExpressionTargetLanguage> _stackTargetLanguage = ImmutableArray<ExpressionTargetLanguage>.Empty;
         private ImmutableArray<INonGenericBaseTableService> _sql_services = ImmutableArray<INonGenericBaseTableService>.Empty;
@@ -52,7 +52,7 @@ namespace ALVITIA.Expressions
                 throw new ArgumentNullException( nameof( module_names ) );
             }
             _module_names = module_names.ToImmutableArray( );
-            _caller = caller;
+            _caller = caller ?? default;
             _function_stack = new FunctionStack( );
 
             // The debug level is read from settings once per process and held in statics. Every
@@ -113,7 +113,7 @@ namespace ALVITIA.Expressions
         }
 
         public ImmutableArray<string> ModuleNames => _module_names;
-        public ExpressionSource? Caller => _caller;
+        public ExpressionSource Caller => _caller;
 
         /// <summary>
         /// The cache key is the asset generation together with the code, so the same code parsed
@@ -550,7 +550,7 @@ namespace ALVITIA.Expressions
         /// first, then the FALLBACK prefix, then DEFAULT resolution, then INVALID mapping to BLOCK,
         /// and last the name prefix, which overrides whatever scope the earlier steps chose.
         /// </summary>
-        public void SetVariable( Identifier name, object value, VariableScope scope, VariableAccessOptions options = default )
+        public void SetVariable( Identifier name, object value, VariableScope scope = VariableScope.DEFAULT, VariableAccessOptions options = default )
         {
             // test for hardcoded variables
             if( name == "DEBUG" )

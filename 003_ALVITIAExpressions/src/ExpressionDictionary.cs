@@ -13,7 +13,7 @@ namespace ALVITIA.Expressions
     /// Entries keep insertion order and each operation returns a new instance, so one value can be
     /// shared between evaluations without copying.
     /// </summary>
-    public sealed class ExpressionDictionary : IEnumerable<(string, object)>
+    public sealed class ExpressionDictionary : IEnumerable<(string key, object value)>
     {
         private readonly ImmutableArray<(string, object)> _data;
         private readonly ImmutableHashSet<string> _keys;
@@ -279,13 +279,13 @@ namespace ALVITIA.Expressions
             }
         }
 
-        public IEnumerator<(string, object)> GetEnumerator()
-            => ((IEnumerable<(string, object)>)_data).GetEnumerator();
+        public IEnumerator<(string key, object value)> GetEnumerator()
+            => ((IEnumerable<(string key, object value)>)_data).GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator()
             => ((IEnumerable<(string, object)>)_data).GetEnumerator();
 
-        public string FormatForDebugOutput(bool inline)
+        public string FormatForDebugOutput(bool inline = true)
         {
             var sb = new StringBuilder();
             sb.Append("[");

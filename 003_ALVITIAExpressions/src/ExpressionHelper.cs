@@ -26,7 +26,7 @@ namespace ALVITIA.Expressions
         /// expression yields a value, parsable text or SQL depending on who pushed the target.
         /// Unknown targets yield a completed task holding null.
         /// </summary>
-        public static Task<object> ProcessExpressionAsync(this IExpressionContext context, IExpression expression, int indent = 0)
+        public static Task<object> ProcessExpressionAsync(this IExpressionContext context, IExpression expression, int indentation = 0)
         {
             var target = context.PeekTarget();
             Task<object> result;
@@ -39,11 +39,11 @@ namespace ALVITIA.Expressions
                 case ExpressionTargetLanguage.PARSABLE:
                     // The parsable compiler is synchronous, so its string is wrapped to keep a
                     // single Task<object> return shape.
-                    result = Task.FromResult((object)ExpressionCompiler.CompileExpressionParsable(context, expression, indent));
+                    result = Task.FromResult((object)ExpressionCompiler.CompileExpressionParsable(context, expression, indentation));
                     break;
 
                 case ExpressionTargetLanguage.SQL:
-                    result = ExpressionCompiler.CompileExpressionSqlAsync(context, expression, indent);
+                    result = ExpressionCompiler.CompileExpressionSqlAsync(context, expression, indentation);
                     break;
 
                 default:
@@ -189,7 +189,7 @@ namespace ALVITIA.Expressions
         /// -&gt; "            3.500000", so 3.5 sorts before 42. Negative numbers and values wider
         /// than 20 characters do not keep numeric order.
         /// </summary>
-        public static string ToValueSortable(object o)
+        public static string ToValueSortable(this object o)
         {
             // The input is normalised first, so numeric strings sort as numbers.
             var obj = (object)ExpressionHelper.ToActualValue(o);
@@ -210,7 +210,7 @@ namespace ALVITIA.Expressions
             }
         }
 
-        public static bool IsStringNull(string s)
+        public static bool IsStringNull(this string s)
         {
             return s is null || s == "null";
         }
@@ -362,7 +362,7 @@ namespace ALVITIA.Expressions
         /// If the parameter is a variable reference, the variable's name is returned without
         /// evaluating it; otherwise the parameter is evaluated and stringified.
         /// </summary>
-        public static async Task<string> GetStringDirectlyOrFromGetVariableAsync(IExpressionContext context, IExpression expression, int index)
+        public static async Task<string> GetStringDirectlyOrFromGetVariableAsync(this IExpressionContext context, IExpression expression, int index)
         {
             string output;
 
@@ -480,7 +480,7 @@ namespace ALVITIA.Expressions
         /// Backslashes are doubled before quotes are escaped; the other order would double the
         /// backslashes added for quotes. Throws on null input.
         /// </summary>
-        public static string EscapeWithDoubleQuote(string s)
+        public static string EscapeWithDoubleQuote(this string s)
         {
             return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
         }
@@ -494,7 +494,7 @@ namespace ALVITIA.Expressions
         /// Prints numbers bare but quotes doubles and booleans, e.g. 5 -&gt; 5, "2.5" -&gt;
         /// "\"2.5\"", true -&gt; "\"true\"", empty -&gt; "\"\"".
         /// </summary>
-        public static string FormatForDebugOutput(object obj, DebugOutputFormatStyle style = DebugOutputFormatStyle.DEFAULT)
+        public static string FormatForDebugOutput(this object obj, DebugOutputFormatStyle style = DebugOutputFormatStyle.DEFAULT)
         {
             obj = ToDictionaryIfLikeDictionary(obj);
 

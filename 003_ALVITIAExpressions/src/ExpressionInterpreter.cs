@@ -110,7 +110,7 @@ namespace ALVITIA.Expressions
                 return val;
             }
 
-            public object get_param_value(int index, object default_value)
+            public object get_param_value(int index, object default_value = null)
             {
                 var param_value = Expression.GetParamValue(index, default_value);
                 if (Context.Debug >= ExpressionDebugLevel.INTERPRETER)
@@ -159,11 +159,11 @@ namespace ALVITIA.Expressions
                 return ret;
             }
 
-            public async Task for_all_params_async(Action<int, object> func_operation, int skip = 0)
+            public async Task for_all_params_async(Action<int, object> func_operation, int adjusted_start_index = 0)
             {
-                // skip counts positions in the index list, not index values; skip = 1 drops the
+                // adjusted_start_index counts positions in the index list, not index values; adjusted_start_index = 1 drops the
                 // first present index, whatever its number.
-                foreach (var i in Expression.GetParamIndices().Skip(skip))
+                foreach (var i in Expression.GetParamIndices().Skip(adjusted_start_index))
                 {
                     var tmp = await evaluate_param_async(i);
                     func_operation(i, tmp);

@@ -410,7 +410,7 @@ namespace ALVITIA.Expressions
         /// Yields in ascending index order for fixed slots, then the overflow entries sorted by
         /// index; overflow keys below 0 therefore appear after 9.
         /// </summary>
-        public IEnumerable<(int param_index, object value)> Entries()
+        public IEnumerable<(int Key, object Value)> Entries()
         {
             if (_has_item_0)
             {

@@ -6,10 +6,14 @@ namespace ALVITIA.Expressions
     public enum ExpressionTargetLanguage
     {
         UNKNOWN,
+        DEFAULT = UNKNOWN,
+        NONE = UNKNOWN,
+        NULL = UNKNOWN,
         EVALUATION,
         SQL,
         PARSABLE,
         PSEUDO_CSHARP,
+        CSharp = PSEUDO_CSHARP,
         PSEUDO_PHP
     }
 }

@@ -20,8 +20,8 @@ namespace ALVITIA.Expressions
         /// Returns the parameter after processing it against the context, and falls back to the
         /// default value when there is none.
         /// </summary>
-        Task<object> GetParamProcessedAsync(IExpressionContext context, int param_index, object default_value);
-        object GetParamValue(int param_index, object default_value);
+        Task<object> GetParamProcessedAsync(IExpressionContext context, int param_index, object default_value = null);
+        object GetParamValue(int param_index, object default_value = null);
         bool HasParamValue(int param_index);
         void SetParamValue(int param_index, object value);
         ImmutableArray<int> GetParamIndices();

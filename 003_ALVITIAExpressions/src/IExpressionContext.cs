@@ -15,7 +15,7 @@ namespace ALVITIA.Expressions
         uint Debug { get; }
         bool DirectLoggingEnabled { get; set; }
         ImmutableArray<string> ModuleNames { get; }
-        ExpressionSource? Caller { get; }
+        ExpressionSource Caller { get; }
 
         IService GetService(IExpressionContext context, string wrapper_name, string service_name);
         IExpressionContext CreateNewContext(ExpressionSource caller);
@@ -24,6 +24,7 @@ namespace ALVITIA.Expressions
         IEnumerable<ScriptName> GetScriptNames();
 
         void AddLog(LogLevel level, uint importance, string s);
+        void AddLog(LogLevel level, string s) => AddLog(level, SpamControl.ALWAYS, s);
         void AddLog(LogLevel level, uint importance, Func<string> s_func);
         Task AddLogAsync(LogLevel level, uint importance, Func<Task<string>> s_func);
         void AddLogHandler(Action<string, uint, Func<string>> a);
@@ -43,7 +44,7 @@ namespace ALVITIA.Expressions
         bool HasVariable(Identifier name);
         bool TryGetVariable(Identifier name, out object value);
         object GetVariable(Identifier name, object default_value = null);
-        void SetVariable(Identifier name, object value, VariableScope scope, VariableAccessOptions options = default);
+        void SetVariable(Identifier name, object value, VariableScope scope = VariableScope.DEFAULT, VariableAccessOptions options = default);
         void SetVariables(IReadOnlyDictionary<Identifier, object> dict, VariableScope scope);
         IEnumerable<(Identifier, object)> GetAllGlobalVariables();
         IEnumerable<(Identifier, object)> GetAllVariables();

@@ -13,7 +13,7 @@ namespace ALVITIA.Expressions
 		/// The service list is rebuilt whenever the wrapper id or the count of registered
 		/// assemblies changes, so services from newly registered assemblies are picked up.
 		/// </summary>
-		public static ImmutableArray<BaseExpressionService> GetExpressionServices(Wrapper wrapper)
+		public static ImmutableArray<BaseExpressionService> GetExpressionServices(this Wrapper wrapper)
 		{
 			return _cache_expression_services.Get(wrapper,
 				() => (wrapper.Id, wrapper.GetRegisteredAssembliesCount()),
@@ -49,7 +49,7 @@ namespace ALVITIA.Expressions
 		}
 		private static readonly AtomicCache<(int n_assemblies, string @operator), BaseExpressionService> _cache_expression_service_of_operator = AtomicCache.Create<(int n_assemblies, string @operator), BaseExpressionService>();
 
-		public static IExpression CreateExpression(Wrapper wrapper, string @operator, ImmutableArray<(int param_index, object param_value)> parameters, ExpressionSource source)
+		public static IExpression CreateExpression(this Wrapper wrapper, string @operator, ImmutableArray<(int param_index, object param_value)> parameters, ExpressionSource source)
 		{
 			@operator = @operator?.ToUpper() ?? string.Empty;
 			// Underscores are removed before the lookup, so "ARRAY_ADD" finds the "ARRAYADD"

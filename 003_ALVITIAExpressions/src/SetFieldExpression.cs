@@ -37,7 +37,7 @@ namespace ALVITIA.Expressions
       // If the object is of a known type we can use the Reflection interface to retrieve
       // a property with the same name but with all upper case characters.
 
-      System.Collections.Immutable.ImmutableArray<string> possible_prop_names = ExpressionHelper.GetPropertyNamePossibilities(obj: prop_obj, name: prop_name_given);
+      System.Collections.Immutable.ImmutableArray<string> possible_prop_names = ExpressionHelper.GetPropertyNamePossibilities(prop_obj: prop_obj, prop_name_given: prop_name_given);
 
       bool success = false;
 
@@ -46,9 +46,9 @@ namespace ALVITIA.Expressions
       foreach (string prop_name_guess in possible_prop_names)
       {
         if (ExpressionHelper.TrySetPropertyValue(
-          obj: ref prop_obj,
-          name: prop_name_guess,
-          valueToSet: prop_value))
+          prop_obj: ref prop_obj,
+          prop_name: prop_name_guess,
+          prop_value: prop_value))
         {
           success = true;
           break;

@@ -55,7 +55,7 @@ namespace ALVITIA.Expressions
         int param_index = param.Item1;
         object param_value = param.Item2;
 
-        ret.SetParamValue(param_index: param_index, paramValue: param_value);
+        ret.SetParamValue(param_index: param_index, value: param_value);
       }
 
       return ret;

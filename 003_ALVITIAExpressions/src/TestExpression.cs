@@ -131,9 +131,9 @@ namespace ALVITIA.Expressions
       // The result carries both formatted values and both raw bodies, and errors is empty on
       // success.
       return await TestResult.CreateAsync(
-        executionData: context,
-        expression: this,
-        success: success,
+        context: context,
+        test_expression: this,
+        was_successful: success,
         value_actual: value_actual,
         value_expected: value_expected,
         body_actual: this.BodyActual,

@@ -31,8 +31,8 @@ namespace ALVITIA.Expressions
 			// afterwards.
 			var context_code = context.CreateNewContext(new ExpressionSource() { TestName = test_expression.TestName });
 			context_code.PushTarget(ExpressionTargetLanguage.PARSABLE);
-			var body_actual_code = body_actual is IExpression body_actual_expr ? ExpressionHelper.ToString(await body_actual_expr.ProcessExpressionAsync(context_code, indentation: 0)) : ExpressionHelper.FormatForDebugOutput(body_actual);
-			var body_expected_code = body_expected is IExpression body_expected_expr ? ExpressionHelper.ToString(await body_expected_expr.ProcessExpressionAsync(context_code, indentation: 0)) : ExpressionHelper.FormatForDebugOutput(body_expected);
+			var body_actual_code = body_actual is IExpression body_actual_expr ? ExpressionHelper.ToString(await context_code.ProcessExpressionAsync(body_actual_expr, indentation: 0)) : ExpressionHelper.FormatForDebugOutput(body_actual);
+			var body_expected_code = body_expected is IExpression body_expected_expr ? ExpressionHelper.ToString(await context_code.ProcessExpressionAsync(body_expected_expr, indentation: 0)) : ExpressionHelper.FormatForDebugOutput(body_expected);
 			return new TestResult(context, test_expression, was_successful, value_actual, value_expected, body_actual, body_expected, body_actual_code, body_expected_code, errors);
 		}
 		private TestResult(IExpressionContext context, ITestExpression test_expression, bool was_successful, object value_actual, object value_expected, object body_actual, object body_expected, string body_actual_code, string body_expected_code, ImmutableArray<string> errors)

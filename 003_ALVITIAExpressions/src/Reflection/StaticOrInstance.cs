@@ -1,4 +1,3 @@
-using ALVITIA.Expressions.i18n;
 using System;
 using System.Linq;
 using System.Text;

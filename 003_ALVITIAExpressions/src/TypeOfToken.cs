@@ -1,4 +1,4 @@
-namespace ALVITIA.Expressions.i18n
+namespace ALVITIA.Expressions
 {
     /// <summary>
     /// Kind of a token. A token read from the source starts as Unknown (empty Unknown tokens are
