@@ -23,5 +23,10 @@ namespace ALVITIA.Logging
         Error,
         ReportToUser,
         Fatal,
+
+        // The expression language's names of the same levels.
+        DEBUG = Debug,
+        WARNING = Warning,
+        ERROR = Error,
     }
 }
