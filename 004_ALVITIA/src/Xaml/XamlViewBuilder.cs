@@ -40,7 +40,7 @@ namespace ALVITIA.Xaml
 		private readonly Element _view;
 		private readonly object _window_context;
 		private readonly string[] _usings;
-		private readonly NameScope _names = new NameScope();
+		private readonly INameScope _names = new NameScope();
 		private readonly string _file;
 
 		private XamlViewBuilder(Element view, object window_context, string[] usings, string file)
