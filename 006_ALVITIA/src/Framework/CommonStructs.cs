@@ -5,7 +5,6 @@ using ALVITIA.Framework;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Exceptions;
 using Xamarin.Forms;
-using static ALVITIA.Framework.PollingQueue;
 
 namespace ALVITIA.Framework {
 	/// <summary>

@@ -5,7 +5,6 @@ namespace ALVITIA.Framework
 	using System.IO.Compression;
 	using System.Threading.Tasks;
 	using Standard;
-	using static ALVITIA.Framework.UserVisibleMessage;
 
 
 

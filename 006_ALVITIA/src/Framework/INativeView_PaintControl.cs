@@ -1,17 +1,7 @@
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
-using Android.Graphics;
-using AView = Android.Views.View;
 using XView = Xamarin.Forms.View;
-using AFile = Java.IO.File;
 using ALVITIA.Framework;
 using Xamarin.Forms;
 using Color = Xamarin.Forms.Color;
-using Android.Graphics.Drawables;
 
 namespace ALVITIA.Framework {
 	/// <summary>

@@ -2,7 +2,6 @@ using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Barcode;
 using Xamarin.Forms;
-using static ALVITIA.Android.App;
 
 namespace ALVITIA.Framework {
 	/// <summary>

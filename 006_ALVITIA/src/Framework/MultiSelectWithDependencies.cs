@@ -1,18 +1,7 @@
 using System.Collections.Immutable;
-using Android.App;
-using Android.Content;
-using Android.Content.PM;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Webkit;
-using Android.Widget;
 using ALVITIA.Framework;
 using ALVITIA.Standard;
 using Xamarin.Forms;
-using AView = global::Android.Views.View;
 
 namespace ALVITIA.Framework {
 	/// <summary>

@@ -7,7 +7,6 @@ using ALVITIA.Forms;
 using ALVITIA.Models;
 using ALVITIA.Skia;
 using ALVITIA.Standard;
-using Log;
 using Xamarin.Forms;
 
 namespace ALVITIA.Framework

@@ -9,7 +9,6 @@ using ALVITIA.Images;
 using ALVITIA.Forms;
 using ALVITIA.Forms.Properties;
 
-using AND = Android;
 
 namespace ALVITIA.Framework
 {

@@ -3,10 +3,6 @@ using ALVITIA.Framework;
 using ALVITIA.Forms;
 using ALVITIA.Standard;
 using Xamarin.Forms;
-using static ALVITIA.Android.App;
-using static ALVITIA.Framework.Log;
-using AView = Android.Views.View;
-using static Android.Views.GravityFlags;
 
 namespace ALVITIA.Framework {
 	public struct SyncState {

@@ -26,7 +26,7 @@ namespace ALVITIA.Framework
 
 		readonly ImmutableArray<SyncLogger> _loggers;
 
-		public override ImmutableArray<(string msg, SyncLoggerCollection lc)> GetLoggers ()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers ()
 			=> _loggers.Select (l => l.GetParent ()).Select (lc => (msg: lc.GetOwnMessage (), lc: lc)).ToImmutableArray ();
 
 		public override int GetMaxTries ()

@@ -21,7 +21,7 @@ namespace ALVITIA.Framework
 				logger.Factor = 0;
 		}
 
-		public override ImmutableArray<(string msg, SyncLoggerCollection lc)> GetLoggers ()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers ()
 			=> new[] { (msg: _wrapper.GetLanguage () == "DE" ? "Bilder herunterladen" : "Download pictures", lc: _logger) }.ToImmutableArray ();
 
 		/// <summary>

@@ -64,7 +64,7 @@ namespace ALVITIA.Framework
 		/// <remarks>For tests!</remarks>
 		public static bool IS_DISABLED_FOR_TESTS = false;
 
-		public override ImmutableArray<(string msg, SyncLoggerCollection lc)> GetLoggers ()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers ()
 			=> new[]
 			{
 				(msg: _wrapper.GetLanguage () == "DE" ? "Datenbank herunterladen" : "Download database", lc: _lc_download),

@@ -23,7 +23,7 @@ namespace ALVITIA.Framework
 
 		readonly SyncLogger _l;
 
-		public override ImmutableArray<(string msg, SyncLoggerCollection lc)> GetLoggers ()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers ()
 			=> new[] { (msg: _wrapper.GetLanguage () == "DE" ? "Ressourcen herunterladen" : "Download resources", lc: _logger) }.ToImmutableArray ();
 
 		protected override async Task<SyncStepAttemptResult> _runAsync (SyncProcessCancellation cancellation, SyncStepAttemptDiagnostics diag_step_attempt)

@@ -22,7 +22,7 @@ namespace ALVITIA.Framework
 
 		readonly SyncLogger _l1;
 
-		public override ImmutableArray<(string msg, SyncLoggerCollection lc)> GetLoggers ()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers ()
 			=> new[] { (msg: _wrapper.GetLanguage () == "DE" ? "Benachrichtigungen" : "Notifications", lc: _logger) }.ToImmutableArray ();
 
 		protected override async Task<SyncStepAttemptResult> _runAsync (SyncProcessCancellation cancellation, SyncStepAttemptDiagnostics diag_step_attempt)

@@ -18,7 +18,7 @@ namespace ALVITIA.Framework
 			this._l1 = logger.CreateChild(1);
 		}
 
-		public override ImmutableArray<(string Name, SyncLoggerCollection Logger)> GetLoggers()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers()
 		{
 			return ImmutableArray.ToImmutableArray(new[]
 			{

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using System.Threading.Tasks;
-using Log;
 
 namespace ALVITIA.Framework
 {
@@ -18,7 +17,7 @@ namespace ALVITIA.Framework
 			this._l = logger.CreateChild(1);
 		}
 
-		public override ImmutableArray<(string Name, SyncLoggerCollection Logger)> GetLoggers()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers()
 		{
 			return ImmutableArray.ToImmutableArray(new[]
 			{

@@ -1,4 +1,3 @@
-using Log;
 using System.Collections.Immutable;
 using System.Threading.Tasks;
 
@@ -20,7 +19,7 @@ namespace ALVITIA.Framework
 			this._l = logger.CreateChild(1);
 		}
 
-		public override ImmutableArray<(string Name, SyncLoggerCollection Logger)> GetLoggers()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers()
 		{
 			return ImmutableArray.ToImmutableArray(new[]
 			{

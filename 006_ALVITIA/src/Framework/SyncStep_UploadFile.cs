@@ -36,7 +36,7 @@ namespace ALVITIA.Framework
 			logger.Factor *= SyncService_UploadFile.GetAmountOfWork(this._window_context, this._server, SyncUploadQueueFileTable.File);
 		}
 
-		public override ImmutableArray<(string Name, SyncLoggerCollection Logger)> GetLoggers()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers()
 		{
 			return ImmutableArray.ToImmutableArray(new[]
 			{

@@ -2,7 +2,6 @@ using ALVITIA.Models;
 using System;
 using System.Collections.Immutable;
 using System.Threading.Tasks;
-using Log;
 
 namespace ALVITIA.Framework
 {
@@ -25,7 +24,7 @@ namespace ALVITIA.Framework
 			}
 		}
 
-		public override ImmutableArray<(string Name, SyncLoggerCollection Logger)> GetLoggers()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers()
 		{
 			return ImmutableArray.ToImmutableArray(new[]
 			{

@@ -27,7 +27,7 @@ namespace ALVITIA.Framework
 			logger.Factor *= SyncService_UploadRow.GetAmountOfWork(this._window_context, this._server);
 		}
 
-		public override ImmutableArray<(string Name, SyncLoggerCollection Logger)> GetLoggers()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers()
 		{
 			return ImmutableArray.ToImmutableArray(new[]
 			{

@@ -28,7 +28,7 @@ namespace ALVITIA.Framework
 			logger.Factor *= SyncService_UploadFile.GetAmountOfWork(this._window_context, this._server, SyncUploadQueueFileTable.ShopAsset);
 		}
 
-		public override ImmutableArray<(string Name, SyncLoggerCollection Logger)> GetLoggers()
+		public override ImmutableArray<(string, SyncLoggerCollection)> GetLoggers()
 		{
 			return ImmutableArray.ToImmutableArray(new[]
 			{

@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using Android.Content;
 using ALVITIA.Crypto;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Exceptions;
