@@ -1,5 +1,4 @@
 using ALVITIA.Forms;
-using Wrapper = global::Wrapper;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

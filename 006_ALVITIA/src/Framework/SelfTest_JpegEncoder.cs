@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using ALVITIA.Forms;
 using ALVITIA.Skia;
-using Wrapper = global::Wrapper;
 
 namespace ALVITIA.Framework
 {

@@ -3,7 +3,6 @@ using ALVITIA.Logging;
 using ALVITIA.Standard;
 using ALVITIA.Tests;
 using System.Threading.Tasks;
-using Wrapper = global::Wrapper;
 
 namespace ALVITIA.Framework
 {

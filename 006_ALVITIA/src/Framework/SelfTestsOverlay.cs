@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using ALVITIA.Forms;
 using ALVITIA.Forms.Properties;
 using Xamarin.Forms;
-using Wrapper = global::Wrapper;
 
 namespace ALVITIA.Framework
 {

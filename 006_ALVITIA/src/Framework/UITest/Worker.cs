@@ -7,13 +7,10 @@ using System.Text;
 using System.Threading.Tasks;
 
 using ALVITIA;
-using ALVITIA.Appls;
-using ALVITIA.Appls.Documents;
 using ALVITIA.Expressions;
 using ALVITIA.Forms;
 using ALVITIA.Models;
 using ALVITIA.Standard;
-using ALVITIA.SyncEngine;
 
 using Newtonsoft.Json;
 
