@@ -6,7 +6,7 @@ using ALVITIA.Logging;
 using ALVITIA.Models;
 using ALVITIA.Retail.Tourplanner.Algorithm.Rules;
 using ALVITIA.Retail.Tourplanner.Algorithm.Variables;
-using Routes;
+using static ALVITIA.Retail.Tourplanner.Algorithm.Routes;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -452,9 +452,9 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm
                                 // The radius covers the farthest shop from the group center, but
                                 // is at least 10 km.
                                 IntermediatePrioTooLateRadius prio_too_late_radius = new IntermediatePrioTooLateRadius(center
-                                    , max: DistanceExtensions.Max((Distance.FromMeters(10_000), group_of_too_late_shops.Max(s => s.Location.Distance(center))))
+                                    , radius: DistanceExtensions.Max((Distance.FromMeters(10_000), group_of_too_late_shops.Max(s => s.Location.Distance(center))))
                                     , prio_group: prio_group
-                                    , shop_count: group_of_too_late_shops.Count);
+                                    , count_shops: group_of_too_late_shops.Count);
 
                                 output.PrioTooLateRadii.Add(prio_too_late_radius);
                             }

@@ -1,4 +1,4 @@
-using ALVITIA.Retail.Tourplanner.Algorithm.Routes;
+using static ALVITIA.Retail.Tourplanner.Algorithm.Routes;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Result = ALVITIA.Retail.Tourplanner.Algorithm.Routes.Result;
