@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Android.Graphics;
 using ALVITIA.Forms;
 using ALVITIA.Retail;
 using ALVITIA.Retail.Tourplanner.Pages;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Threading.Tasks;
-using Android.Content;
 using ALVITIA.Exceptions;
 using ALVITIA.Forms;
 using ALVITIA.Retail;
