@@ -109,6 +109,9 @@ public static class Actions
         foreach (var row in rows)
         {
             var content = row["content"] as JsonObject ?? new JsonObject();
+            // passwords change only through change-password
+            content.Remove("user_pass_hash");
+            content.Remove("user_pass_hash2");
             var server_id = content["server_id"] != null ? Json.Long(content["server_id"]) : call.ServerId;
             var local_id = Json.Long(row["id"] ?? content["id"]);
             var saved = call.Store.SaveUploaded(row["table"].ToString(), server_id, row["type"]?.ToString(), local_id, row["queue_id"]?.ToString(), content, stime);

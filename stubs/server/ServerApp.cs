@@ -10,6 +10,7 @@
 //                 {table: [{id, columns...; server_id 0 or missing = every server}]}, "config"
 //                 {key: value} and "servers" [{server_id, ...}]; repeatable
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Http.Features;
 
 namespace ServerStandIn;
@@ -105,6 +106,13 @@ public static class ServerApp
 
         var app = builder.Build();
         app.Lifetime.ApplicationStopped.Register(store.Dispose);
+        // the editions' URLs end with "/" and the app adds "/app/api/...": "//app/api/auth"
+        app.Use((http, next) =>
+        {
+            http.Request.Path = new PathString(Regex.Replace(http.Request.Path.Value ?? string.Empty, "/{2,}", "/"));
+            return next(http);
+        });
+        app.UseRouting();
         app.MapMethods("/app/api/{action}/{**rest}", new[] { "GET", "POST" }, (HttpContext http, string action, string rest) => _dispatchAsync(http, store, action, rest));
         return app;
     }

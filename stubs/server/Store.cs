@@ -174,8 +174,9 @@ public sealed class Store : IDisposable
     /// </summary>
     public StoredRow SaveUploaded(string table, long server_id, string type, long local_id, string queue_id, JsonObject content, long stime) => Atomic(() =>
     {
-        if (!string.IsNullOrEmpty(queue_id) && Scalar("SELECT id FROM queue_done WHERE queue_id = $1", queue_id) is long done)
-            return Get(table, server_id, done);
+        if (!string.IsNullOrEmpty(queue_id) && Scalar("SELECT id FROM queue_done WHERE queue_id = $1", queue_id) is long done
+            && Get(table, server_id, done) is StoredRow again)
+            return again;
 
         var id = Convert.ToInt64(Scalar("SELECT id FROM id_map WHERE tbl = $1 AND server_id = $2 AND local_id = $3", table, server_id, local_id) ?? 0L);
         if (id == 0 && type != "insert" && Get(table, server_id, local_id) != null)
