@@ -103,6 +103,8 @@ public static class ServerApp
             f.MultipartBodyLengthLimit = 1L << 30;
         });
         builder.Logging.SetMinimumLevel(LogLevel.Warning);
+        // the app may gzip its request bodies (BuildRequest's compress_request)
+        builder.Services.AddRequestDecompression();
 
         var app = builder.Build();
         app.Lifetime.ApplicationStopped.Register(store.Dispose);
@@ -112,6 +114,7 @@ public static class ServerApp
             http.Request.Path = new PathString(Regex.Replace(http.Request.Path.Value ?? string.Empty, "/{2,}", "/"));
             return next(http);
         });
+        app.UseRequestDecompression();
         app.UseRouting();
         app.MapMethods("/app/api/{action}/{**rest}", new[] { "GET", "POST" }, (HttpContext http, string action, string rest) => _dispatchAsync(http, store, action, rest));
         return app;
