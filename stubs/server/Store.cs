@@ -13,7 +13,7 @@ namespace ServerStandIn;
 /// </summary>
 public sealed record StoredRow(string Table, long ServerId, long Id, long Stime, bool Removed, JsonObject Content)
 {
-    public string Guid => (string)(Content["guid"] ?? Content[Table + "_guid"])?.ToString();
+    public string Guid => (Content["guid"] ?? Content[Table + "_guid"])?.ToString();
 }
 
 public sealed class Store : IDisposable
