@@ -32,7 +32,7 @@ namespace ALVITIA.Framework
 				// the setting opens the review dialog; null counts as disabled.
 				await MainThread.Of(_wrapper).InvokeOnMainThreadAsync(async () =>
 				{
-					bool? review_disabled = options.OverrideReviewDialogDisabled ?? SettingsServiceExtensions.Settings(this._wrapper).Get(FrameworkSettings.CameraReviewDisabled);
+					bool? review_disabled = options.OverrideReviewDialogDisabled ?? this._wrapper.Settings().Get(FrameworkSettings.CameraReviewDisabled);
 					if (review_disabled == false)
 					{
 					// The review dialog receives the same PhotoTakenCommand and is opened before
@@ -55,7 +55,7 @@ namespace ALVITIA.Framework
 			Size window_size = window_context.GetWindowBounds().Size;
 			double window_larger_size = Math.Max(window_size.Width, window_size.Height);
 			double window_smaller_size = Math.Min(window_size.Width, window_size.Height);
-			double sensor_aspect = SettingsServiceExtensions.Settings(this._wrapper).GetOrEnsureExists(FrameworkSettings.CameraSensorAspectRatio, () => (4.0 / 3.0).ToString(CultureInfo.InvariantCulture)).Value.ToDouble();
+			double sensor_aspect = this._wrapper.Settings().GetOrEnsureExists(FrameworkSettings.CameraSensorAspectRatio, () => (4.0 / 3.0).ToString(CultureInfo.InvariantCulture)).Value.ToDouble();
 			// Long window side left over once the preview fills the short side at the sensor
 			// aspect. Example: 1280x720 at 4:3 gives 1280 - 960 = 320.
 			double free_space = window_larger_size - (window_smaller_size * sensor_aspect);

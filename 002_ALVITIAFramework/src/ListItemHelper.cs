@@ -1,4 +1,3 @@
-using ALVITIA.Collections;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Standard;
 using System;

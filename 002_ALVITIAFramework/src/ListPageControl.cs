@@ -10,7 +10,7 @@ using ALVITIA.Framework;
 using ALVITIA.Standard;
 using ALVITIA.SQLite;
 using Xamarin.Forms;
-using Log = ALVITIA.Standard.Log;
+using Log = ALVITIA.Logging.Log;
 
 namespace ALVITIA.Framework
 {

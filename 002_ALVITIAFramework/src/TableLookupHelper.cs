@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Collections.Immutable;
-using static ALVITIA.Framework.Logger;
 using ALVITIA.DatabaseQueries;
 using System.Collections.Generic;
 using ALVITIA.Crypto;

@@ -4,7 +4,6 @@ using ALVITIA.Crypto;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using static ALVITIA.Framework.Logger;
 
 namespace ALVITIA.Framework
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using ALVITIA.Diagnostics;
-using ALVITIA.Framework.Settings;
 using ALVITIA.AppModels;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Logging;
