@@ -54,6 +54,12 @@ namespace ALVITIA.Skia
 		public void Offset(DrawPoint p) => Offset(p.X, p.Y);
 
 		/// <summary>
+		/// Grows the rectangle by dx on the left and right and dy on top and bottom (negative
+		/// values shrink it).
+		/// </summary>
+		public void Inflate(float dx, float dy) => this = Inflated(dx, dy);
+
+		/// <summary>
 		/// A copy grown by dx on the left and right and dy on top and bottom (negative values shrink).
 		/// </summary>
 		public DrawRect Inflated(float dx, float dy) => new DrawRect(Left - dx, Top - dy, Right + dx, Bottom + dy);
