@@ -1,0 +1,27 @@
+using System;
+
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// A message with up to three buttons (an empty text leaves a button out); HandleResult gets
+    /// the text of the button pressed, or null when the dialog closed without one.
+    /// </summary>
+    public class ButtonDialogParameters : DialogParameters
+    {
+        public ButtonDialogParameters(IBaseWindowHandle context) : base(context)
+        {
+        }
+
+        public string Title { get; set; }
+
+        public string Message { get; set; }
+
+        public string ButtonPositive { get; set; }
+
+        public string ButtonNeutral { get; set; }
+
+        public string ButtonNegative { get; set; }
+
+        public Action<string> HandleResult { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// A short notice that needs no answer.
+    /// </summary>
+    public class ToastDialogParameters : DialogParameters
+    {
+        public ToastDialogParameters(IBaseWindowHandle context) : base(context)
+        {
+        }
+
+        public string Title { get; set; }
+
+        public string Message { get; set; }
+
+        public ToastType Type { get; set; }
+    }
+}
