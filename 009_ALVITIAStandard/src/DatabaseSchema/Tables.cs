@@ -38,25 +38,15 @@ namespace ALVITIA.DatabaseSchema
         public static ImmutableArray<TableDefinition> GetTableDefinitionsRaw() => _definitions;
 
         /// <summary>
-        /// The tables the given wrapper synchronises with a server: those whose service this
-        /// wrapper provides.
+        /// The tables the app syncs with the server (<see cref="IApplicationInfo.IsTableSyncable(Wrapper, string)"/>);
+        /// all of them when the app says nothing.
         /// </summary>
-        public static ImmutableArray<TableDefinition> GetTableDefinitionsSyncable(Wrapper wrapper, object server)
+        public static ImmutableArray<TableDefinition> GetTableDefinitionsSyncable(Wrapper wrapper, Server server)
         {
-            return _definitions.Where(d => _getServiceOrNull(d, wrapper) != null).ToImmutableArray();
-        }
-
-        private static object _getServiceOrNull(TableDefinition definition, Wrapper wrapper)
-        {
-            try
-            {
-                return definition.ServiceFunc?.Invoke(wrapper);
-            }
-            catch (Exception)
-            {
-                // A service that this edition does not register.
-                return null;
-            }
+            var app = global::Platform.ApplicationDetails;
+            return _definitions
+                .Where(d => app == null || (app.IsTableSyncable(wrapper, d.TableName) && app.IsTableSyncable(wrapper, d.TableName, server)))
+                .ToImmutableArray();
         }
 
         /// <summary>

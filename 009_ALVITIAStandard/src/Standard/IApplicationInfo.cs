@@ -16,5 +16,17 @@ namespace ALVITIA.Standard
         /// The servers the app is built for; none unless the app names them.
         /// </summary>
         ImmutableArray<Server> GetStaticServers() => ImmutableArray<Server>.Empty;
+
+        /// <summary>
+        /// The file name of the app's local database (in the internal app directory).
+        /// </summary>
+        string GetDatabaseFileName(Wrapper wrapper, DatabaseOptions options) => AppNameShort + ".sqlite";
+
+        /// <summary>
+        /// Whether the app syncs the table at all, and with the given server.
+        /// </summary>
+        bool IsTableSyncable(Wrapper wrapper, string table_name) => true;
+
+        bool IsTableSyncable(Wrapper wrapper, string table_name, Server server) => true;
     }
 }
