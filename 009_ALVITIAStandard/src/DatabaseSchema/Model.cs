@@ -194,6 +194,24 @@ namespace ALVITIA.DatabaseSchema
         }
 
         /// <summary>
+        /// The row of <typeparamref name="TModel"/> with the given id on this row's server, found
+        /// through its table service; empty for id 0 or no such row.
+        /// </summary>
+        public IReadOnlyList<TModel> GetRelated<TModel>(RowIdentifier related_id)
+            where TModel : Model
+        {
+            if (related_id == RowIdentifier.Zero)
+            {
+                return System.Collections.Immutable.ImmutableArray<TModel>.Empty;
+            }
+            var service = Tables.GetService(typeof(TModel))?.Invoke(Wrapper) as INonGenericBaseTableService
+                ?? throw new InvalidOperationException($"No table service for {typeof(TModel).Name}.");
+            return service.GetById(server_id, related_id) is TModel row
+                ? System.Collections.Immutable.ImmutableArray.Create(row)
+                : System.Collections.Immutable.ImmutableArray<TModel>.Empty;
+        }
+
+        /// <summary>
         /// Saves the row through the wrapper's table save service, which stores it in its table
         /// and queues it for the server.
         /// </summary>

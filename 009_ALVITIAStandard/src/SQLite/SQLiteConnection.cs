@@ -47,7 +47,9 @@ namespace ALVITIA.SQLite
             return _run(() =>
             {
                 using var command = _createCommand(sql, args);
-                return command.ExecuteNonQuery();
+                var count = command.ExecuteNonQuery();
+                TableChanges.Changed();
+                return count;
             });
         }
 
@@ -190,6 +192,7 @@ namespace ALVITIA.SQLite
                     model.primary_key = (long)last.ExecuteScalar();
                 }
                 model.IsSavedLocally = true;
+                TableChanges.Changed();
                 return count;
             });
         }
@@ -254,6 +257,8 @@ namespace ALVITIA.SQLite
                 else
                 {
                     transaction.Rollback();
+                    // Caches may hold rows written in the transaction.
+                    TableChanges.Changed();
                 }
                 transaction.Dispose();
                 return 0;

@@ -1,4 +1,5 @@
 using SQLite.Net.Interop;
+using ALVITIA.DatabaseSchema;
 using SQLitePCL;
 
 namespace ALVITIA.SQLite
@@ -83,6 +84,7 @@ namespace ALVITIA.SQLite
                 {
                     _check(rc);
                 }
+                TableChanges.Changed();
                 return raw.sqlite3_changes(_db);
             }
             finally
