@@ -37,15 +37,31 @@ namespace ALVITIA.Tests.Data
             public UnixTimestamp note_time { get => GetPropertyValue<UnixTimestamp>(-1037567690101849532); set => SetPropertyValue<UnixTimestamp>(-1037567690101849532, value); }
         }
 
-        [Fact]
-        public void ModelIsSavedAndReadBack()
+        private sealed class NoteSchema : AbstractSchemaDeclaration
+        {
+            public NoteSchema()
+            {
+                RequireTable("test_note");
+                RequireColumn("test_note", "note_extra", "int", RequireIndex.Index);
+            }
+        }
+
+        private static void Register()
         {
             Tables.Register(new[]
             {
                 new TableDefinition("test_note", "default", "Note", typeof(NoteModel),
                     () => TableFactory<NoteTable>.StaticInstance, p => new NoteModel(p), w => null),
             });
-            var path = Path.Combine(Path.GetTempPath(), $"alvitia-test-{System.Guid.NewGuid():N}.db");
+        }
+
+        private static string TempPath() => Path.Combine(Path.GetTempPath(), $"alvitia-test-{System.Guid.NewGuid():N}.db");
+
+        [Fact]
+        public void ModelIsSavedAndReadBack()
+        {
+            Register();
+            var path = TempPath();
             var service = new SQLiteService_Generic();
             try
             {
@@ -68,6 +84,78 @@ namespace ALVITIA.Tests.Data
                     Assert.Equal(ServerIdentifier.Primary, read.server_id);
                     Assert.Equal(note.guid, read.guid);
                     Assert.True(read.id >= Model.OFFSET_QUEUE_ID_TRANSLATE);
+                }
+            }
+            finally
+            {
+                Assert.True(service.DeleteDatabase(path));
+            }
+        }
+
+        [Fact]
+        public void SchemaUpdateAddsDeclaredColumnsToAnExistingTable()
+        {
+            Register();
+            var path = TempPath();
+            var service = new SQLiteService_Generic();
+            try
+            {
+                using (var connection = service.Connect(null, path))
+                {
+                    connection.Execute("CREATE TABLE \"test_note\" (\"primary_key\" INTEGER PRIMARY KEY, \"id\" INTEGER)");
+                    new NoteSchema();
+
+                    SchemaUpdater.UpdateTables(connection);
+
+                    var columns = connection.QueryRows("PRAGMA table_info(\"test_note\")").Select(r => (string)r["name"]).ToList();
+                    Assert.Contains("note_text", columns);
+                    Assert.Contains("note_extra", columns);
+                    Assert.Equal(1L, connection.ExecuteScalar<long>("SELECT COUNT(*) FROM sqlite_master WHERE type = 'index' AND name = ?", "idx_test_note_note_extra"));
+                }
+            }
+            finally
+            {
+                Assert.True(service.DeleteDatabase(path));
+            }
+        }
+
+        [Fact]
+        public void TableCacheLoadsAgainAfterAWrite()
+        {
+            Register();
+            var path = TempPath();
+            var service = new SQLiteService_Generic();
+            try
+            {
+                using (var connection = service.Connect(null, path))
+                {
+                    SchemaUpdater.UpdateTables(connection);
+                    var cache = new TableCache<NoteModel>(null, () => new DatabaseQuery<NoteModel>(null, connection).ExecuteQuery());
+                    Assert.Empty(cache.GetAll());
+
+                    var note = new NoteModel(TableInstance.Create(null, ServerIdentifier.Primary)) { note_text = "new" };
+                    connection.Insert(note, typeof(NoteModel));
+
+                    Assert.Equal("new", cache.GetById(ServerIdentifier.Primary, note.id).note_text);
+                }
+            }
+            finally
+            {
+                Assert.True(service.DeleteDatabase(path));
+            }
+        }
+
+        [Fact]
+        public void AFileThatIsNoDatabaseIsReportedCorrupted()
+        {
+            var path = TempPath();
+            File.WriteAllText(path, "this is not an SQLite database, just some text that is long enough to fill a header");
+            var service = new SQLiteService_Generic();
+            try
+            {
+                using (var connection = service.Connect(null, path))
+                {
+                    Assert.Throws<ALVITIA.SQLite.DatabaseCorruptedException>(() => connection.ExecuteScalar<long>("SELECT COUNT(*) FROM sqlite_master"));
                 }
             }
             finally
