@@ -1,10 +1,13 @@
 namespace ALVITIA.Standard
 {
     /// <summary>
-    /// A list that equals another list holding equal items in the same order.
+    /// A list that equals another list with the same items in the same order, so records holding
+    /// lists (user roles, names) compare by content.
     /// </summary>
     public sealed class EquatableList<T> : List<T>, IEquatable<EquatableList<T>>
     {
+        public static EquatableList<T> Empty => new EquatableList<T>();
+
         public EquatableList()
         {
         }
@@ -21,10 +24,10 @@ namespace ALVITIA.Standard
         {
             var hash = new HashCode();
             foreach (var item in this)
+            {
                 hash.Add(item);
+            }
             return hash.ToHashCode();
         }
-
-        public override string ToString() => string.Join(",", this);
     }
 }
