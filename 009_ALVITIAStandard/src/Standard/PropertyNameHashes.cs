@@ -16,5 +16,7 @@ namespace ALVITIA.Standard
             return _cache.GetOrAdd(property_name, name =>
                 (PropertyNameHash)System.Buffers.Binary.BinaryPrimitives.ReadInt64LittleEndian(SHA256.HashData(Encoding.UTF8.GetBytes(name))));
         }
+
+        public static PropertyNameHash GetPropertyNameHash(this string property_name) => Of(property_name);
     }
 }

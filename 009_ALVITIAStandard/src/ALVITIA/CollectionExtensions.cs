@@ -1,0 +1,48 @@
+using System.Collections.Immutable;
+
+namespace ALVITIA
+{
+    public static class CollectionExtensions
+    {
+        /// <summary>
+        /// The empty array for a default (uninitialized) one.
+        /// </summary>
+        public static ImmutableArray<T> EmptyIfDefault<T>(this ImmutableArray<T> array) => array.IsDefault ? ImmutableArray<T>.Empty : array;
+
+        /// <summary>
+        /// The value of the key, or the default when the dictionary or the key is missing.
+        /// </summary>
+        public static TValue Get<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue default_value = default)
+        {
+            return dictionary != null && key != null && dictionary.TryGetValue(key, out var value) ? value : default_value;
+        }
+
+        /// <summary>
+        /// The items followed by more items.
+        /// </summary>
+        public static ImmutableArray<T> Extend<T>(this IEnumerable<T> items, params T[] more)
+        {
+            return (items ?? Enumerable.Empty<T>()).Concat(more ?? Array.Empty<T>()).ToImmutableArray();
+        }
+
+        /// <summary>
+        /// The array (empty where it is default) followed by more items.
+        /// </summary>
+        public static ImmutableArray<T> Extend<T>(this ImmutableArray<T> array, params T[] more)
+        {
+            return array.EmptyIfDefault().AddRange(more ?? Array.Empty<T>());
+        }
+
+        /// <summary>
+        /// A dictionary of the items where a later item with a key already seen replaces the
+        /// earlier one (no exception for duplicates).
+        /// </summary>
+        public static Dictionary<TKey, TValue> ToDictionarySafe<TItem, TKey, TValue>(this IEnumerable<TItem> items, Func<TItem, TKey> key, Func<TItem, TValue> value)
+        {
+            var result = new Dictionary<TKey, TValue>();
+            foreach (var item in items ?? Enumerable.Empty<TItem>())
+                result[key(item)] = value(item);
+            return result;
+        }
+    }
+}
