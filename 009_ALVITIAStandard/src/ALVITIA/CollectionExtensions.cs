@@ -18,6 +18,16 @@ namespace ALVITIA
         }
 
         /// <summary>
+        /// Whether no item matches.
+        /// </summary>
+        public static bool None<T>(this IEnumerable<T> items, Func<T, bool> predicate) => !items.Any(predicate);
+
+        /// <summary>
+        /// Whether there is no item.
+        /// </summary>
+        public static bool None<T>(this IEnumerable<T> items) => !items.Any();
+
+        /// <summary>
         /// The items followed by more items.
         /// </summary>
         public static ImmutableArray<T> Extend<T>(this IEnumerable<T> items, params T[] more)

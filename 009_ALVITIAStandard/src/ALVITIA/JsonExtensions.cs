@@ -8,11 +8,11 @@ namespace ALVITIA
         /// The object as JSON; <paramref name="ignore_errors"/> leaves out what cannot be written
         /// (loops, failing getters) instead of throwing, for log output.
         /// </summary>
-        public static string ToJson(this object obj, bool indented = false, bool ignore_errors = false)
+        public static string ToJson(this object obj, bool indent = false, bool ignore_errors = false)
         {
             var settings = new JsonSerializerSettings
             {
-                Formatting = indented ? Formatting.Indented : Formatting.None,
+                Formatting = indent ? Formatting.Indented : Formatting.None,
             };
             if (ignore_errors)
             {

@@ -12,4 +12,16 @@ public enum OperatingSystem
     MacOS,
     Linux,
     Web,
+    ANDROID = Android,
+    UWP = Uwp,
+
+    /// <summary>
+    /// Any Apple system: <see cref="Platform.Is(OperatingSystem)"/> holds on iOS and macOS.
+    /// </summary>
+    apple = 100,
+
+    /// <summary>
+    /// Not a system: <see cref="Platform.Is(OperatingSystem)"/> holds in a debug build.
+    /// </summary>
+    DEBUG = 101,
 }

@@ -116,7 +116,32 @@ public static class Platform
 
     private static bool RuntimeFeature_IsDynamicCodeSupported() => System.Runtime.CompilerServices.RuntimeFeature.IsDynamicCodeSupported;
 
-    public static bool Is(global::OperatingSystem operating_system) => OperatingSystem == operating_system;
+    /// <summary>
+    /// Whether the app runs on the system; <c>apple</c> holds on iOS and macOS, <c>DEBUG</c> in a
+    /// debug build.
+    /// </summary>
+    public static bool Is(global::OperatingSystem operating_system)
+    {
+        switch (operating_system)
+        {
+            case global::OperatingSystem.apple:
+                return OperatingSystem == global::OperatingSystem.iOS || OperatingSystem == global::OperatingSystem.MacOS;
+            case global::OperatingSystem.DEBUG:
+                return IsDebugBuild;
+            default:
+                return OperatingSystem == operating_system;
+        }
+    }
+
+    /// <summary>
+    /// True when the app was built for debugging.
+    /// </summary>
+    public static bool IsDebugBuild =>
+#if DEBUG
+        true;
+#else
+        false;
+#endif
     public static bool IsNot(global::OperatingSystem operating_system) => !Is(operating_system);
 
     /// <summary>
@@ -139,6 +164,12 @@ public static class Platform
                 return current == user_interface || Is(global::OperatingSystem.Uwp);
             case UserInterface.MAC:
                 return current == user_interface || Is(global::OperatingSystem.MacOS);
+            case UserInterface.MATERIAL:
+                return Is(global::OperatingSystem.Android);
+            case UserInterface.PC:
+                return current == UserInterface.Desktop || current == UserInterface.FULL;
+            case UserInterface.DesktopWPF:
+                return (current == UserInterface.Desktop || current == UserInterface.FULL) && Is(global::OperatingSystem.Windows);
             default:
                 return current == user_interface;
         }

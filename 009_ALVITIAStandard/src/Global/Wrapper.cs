@@ -19,13 +19,13 @@ public sealed class Wrapper
         Id = Interlocked.Increment(ref _last_id);
         Services = new ServiceRegistry(this);
         AuthenticationDetails = new AuthenticationDetails(this);
-        Wrappers.LatestInstance = this;
+        Wrappers.Add(this);
     }
 
     /// <summary>
     /// Number of this wrapper, unique in the process.
     /// </summary>
-    public int Id { get; }
+    public WrapperIdentifier Id { get; }
 
     public ServiceRegistry Services { get; }
 

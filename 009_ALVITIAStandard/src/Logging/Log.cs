@@ -150,6 +150,15 @@ namespace ALVITIA.Logging
         public static void Fatal(string format, params object[] args) => Write(LogLevel.Fatal, _format(format, args));
 
         /// <summary>
+        /// The message followed by the exception.
+        /// </summary>
+        public static void Debug(Exception exception, string message) => Write(LogLevel.Debug, $"{message}: {exception}");
+        public static void Information(Exception exception, string message) => Write(LogLevel.Information, $"{message}: {exception}");
+        public static void Warning(Exception exception, string message) => Write(LogLevel.Warning, $"{message}: {exception}");
+        public static void Error(Exception exception, string message) => Write(LogLevel.Error, $"{message}: {exception}");
+        public static void Fatal(Exception exception, string message) => Write(LogLevel.Fatal, $"{message}: {exception}");
+
+        /// <summary>
         /// Controls how entries reach the log handlers.
         /// </summary>
         public static class LogHandler

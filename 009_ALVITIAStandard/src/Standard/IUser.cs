@@ -35,9 +35,9 @@ namespace ALVITIA.Standard
         /// <summary>
         /// The roles on all servers, lowercase.
         /// </summary>
-        IReadOnlyList<string> Roles { get; }
+        EquatableList<string> Roles { get; }
 
-        IReadOnlyList<string> Companies { get; }
+        EquatableList<string> Companies { get; }
 
         /// <summary>
         /// Whether the user has one of the roles (case does not matter).

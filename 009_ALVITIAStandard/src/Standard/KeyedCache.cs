@@ -25,7 +25,7 @@ namespace ALVITIA.Standard
 
         public TValue Get(global::Wrapper wrapper, TKey key, Func<TKey, TValue> factory)
         {
-            var cache_key = (wrapper?.Id ?? 0, key);
+            var cache_key = (wrapper?.Id.Value ?? 0, key);
             if (_values.TryGetValue(cache_key, out var stored) && Reference.TryRead(stored.value, stored.created, _flags, out TValue value))
                 return value;
             value = factory(key);
@@ -41,7 +41,7 @@ namespace ALVITIA.Standard
 
         public void Reset(global::Wrapper wrapper)
         {
-            foreach (var key in _values.Keys.Where(k => k.wrapper_id == wrapper.Id).ToList())
+            foreach (var key in _values.Keys.Where(k => k.wrapper_id == wrapper.Id.Value).ToList())
                 _values.TryRemove(key, out _);
         }
 

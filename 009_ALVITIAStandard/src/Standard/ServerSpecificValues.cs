@@ -39,6 +39,11 @@ namespace ALVITIA.Standard
 
         public IEnumerable<T> Values => _values.Select(v => v.value).Distinct();
 
+        /// <summary>
+        /// How many distinct values there are (0: the user is known to no server).
+        /// </summary>
+        public int Length => Values.Count();
+
         public IEnumerator<T> GetEnumerator() => Values.GetEnumerator();
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();

@@ -40,7 +40,7 @@ namespace ALVITIA.Standard
         /// </summary>
         public DateTime LocalDate => DateTime.ToLocalTime().Date;
 
-        public static UnixTimestamp FromUnixTimeSeconds(long seconds) => new UnixTimestamp(seconds);
+        public static UnixTimestamp FromUnixTimeSeconds(long unixTimeSeconds) => new UnixTimestamp(unixTimeSeconds);
 
         public static UnixTimestamp FromDateTime(DateTime date_time)
         {

@@ -25,8 +25,8 @@ namespace ALVITIA.Standard
             user_division_cluster_ids = _divisions(u => u.user_division_cluster_ids);
             user_division_ids = _divisions(u => u.user_division_ids);
             user_division_sub_ids = _divisions(u => u.user_division_sub_ids);
-            Roles = _users.SelectMany(u => u.user_roles).Where(r => !string.IsNullOrEmpty(r)).Select(r => r.ToLowerInvariant()).Distinct().ToImmutableArray();
-            Companies = _users.SelectMany(u => u.user_companies).Where(c => !string.IsNullOrEmpty(c)).Distinct().ToImmutableArray();
+            Roles = _users.SelectMany(u => u.user_roles).Where(r => !string.IsNullOrEmpty(r)).Select(r => r.ToLowerInvariant()).Distinct().ToEquatableList();
+            Companies = _users.SelectMany(u => u.user_companies).Where(c => !string.IsNullOrEmpty(c)).Distinct().ToEquatableList();
             allowed_server_ids = _users.Where(u => u.user_roles.Any(r => !string.IsNullOrEmpty(r))).Select(u => u.server_id).Distinct().ToImmutableArray();
             user_company_default = default_company ?? Companies.FirstOrDefault() ?? string.Empty;
             user_role_default = default_role ?? Roles.FirstOrDefault() ?? string.Empty;
@@ -54,8 +54,8 @@ namespace ALVITIA.Standard
         public string user_role_default { get; }
         public string user_company_default { get; }
         public string user_email => _users.Select(u => u.user_email).FirstOrDefault(e => !string.IsNullOrEmpty(e)) ?? string.Empty;
-        public IReadOnlyList<string> Roles { get; }
-        public IReadOnlyList<string> Companies { get; }
+        public EquatableList<string> Roles { get; }
+        public EquatableList<string> Companies { get; }
 
         public bool HasRole(params string[] roles)
         {

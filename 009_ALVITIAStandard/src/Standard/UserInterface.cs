@@ -15,5 +15,28 @@ namespace ALVITIA.Standard
         Android,
         UWP,
         MAC,
+
+        /// <summary>
+        /// A locked-down device that runs only this app.
+        /// </summary>
+        Android_Kiosk,
+        Droid = Android,
+
+        /// <summary>
+        /// The Material look (Android's): <see cref="Platform.Is(UserInterface)"/> holds on Android.
+        /// </summary>
+        MATERIAL = 100,
+
+        /// <summary>
+        /// A desktop computer: <see cref="Platform.Is(UserInterface)"/> holds for desktop
+        /// interfaces.
+        /// </summary>
+        PC = 101,
+
+        /// <summary>
+        /// The Windows desktop: <see cref="Platform.Is(UserInterface)"/> holds for desktop
+        /// interfaces on Windows.
+        /// </summary>
+        DesktopWPF = 102,
     }
 }
