@@ -1,0 +1,48 @@
+using System;
+
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// A calendar day (no time, no zone) as date controls hold it; default is "no date".
+    /// </summary>
+    public readonly struct Date : IEquatable<Date>, IComparable<Date>
+    {
+        public static readonly Date Default = default;
+
+        private readonly DateTime _date;
+
+        private Date(DateTime date)
+        {
+            _date = DateTime.SpecifyKind(date.Date, DateTimeKind.Unspecified);
+        }
+
+        public static Date FromDateTime(DateTime date_time) => new Date(date_time);
+
+        public static Date Today => new Date(DateTime.Now);
+
+        public bool IsNull() => _date == default;
+        public bool IsNotNull() => _date != default;
+
+        /// <summary>
+        /// Midnight at the start of the day.
+        /// </summary>
+        public DateTime DateTime => _date;
+        public int Year => _date.Year;
+        public int Month => _date.Month;
+        public int Day => _date.Day;
+
+        /// <summary>
+        /// The start of the day in local time; the null date gives the epoch (0).
+        /// </summary>
+        public UnixTimestamp UnixTimestamp => IsNull() ? UnixTimestamp.Epoch : UnixTimestamp.FromDateTime(DateTime.SpecifyKind(_date, DateTimeKind.Local).ToUniversalTime());
+
+        public bool Equals(Date other) => _date == other._date;
+        public override bool Equals(object obj) => obj is Date other && Equals(other);
+        public override int GetHashCode() => _date.GetHashCode();
+        public int CompareTo(Date other) => _date.CompareTo(other._date);
+        public override string ToString() => IsNull() ? string.Empty : _date.ToString("yyyy-MM-dd");
+
+        public static bool operator ==(Date a, Date b) => a.Equals(b);
+        public static bool operator !=(Date a, Date b) => !a.Equals(b);
+    }
+}
