@@ -8,60 +8,22 @@ using Xamarin.Forms;
 namespace ALVITIA.Forms
 {
 	/// <summary>
-	/// A button made of views: an optional LeftControl (icon, image) and a FillControl (text,
-	/// icon) laid out inside Padding. Its colours follow ColorType (see ColorTypeMapping) and its
-	/// interaction state; a click runs the Clicked handlers, then awaits ClickedCommand.
+	/// A button made of views (see CompositeControl). Its colours follow ColorType (see
+	/// ColorTypeMapping) and its interaction state; a click runs the Clicked handlers, then awaits
+	/// ClickedCommand.
 	/// </summary>
-	public class LayoutButton : Layout<View>, IButtonController, IStyledControl, IWindowContextReference
+	public class LayoutButton : CompositeControl, IButtonController, IStyledControl
 	{
 		/// <summary>
 		/// Colour of each ColorType; the app's style may replace entries.
 		/// </summary>
 		public static readonly ColorTypeMap ColorTypeMapping = new ColorTypeMap();
 
-		protected readonly IWindowContext _window_context;
-		protected readonly Wrapper _wrapper;
-
-		private View _fill_control;
-		private View _left_control;
-
 		public event EventHandler Clicked;
 
-		public LayoutButton(IWindowContext window_context)
+		public LayoutButton(IWindowContext window_context) : base(window_context)
 		{
-			_window_context = window_context;
-			_wrapper = window_context?.Wrapper;
 			Padding = new Thickness(8, 4);
-		}
-
-		public IWindowContext GetWindowContext() => _window_context;
-
-		public View FillControl
-		{
-			get => _fill_control;
-			set => _replaceChild(ref _fill_control, value);
-		}
-
-		public View LeftControl
-		{
-			get => _left_control;
-			set => _replaceChild(ref _left_control, value);
-		}
-
-		private void _replaceChild(ref View field, View value)
-		{
-			if (field != null)
-			{
-				Children.Remove(field);
-			}
-			field = value;
-			if (value != null)
-			{
-				// The parts only show the button's state; taps belong to the button.
-				value.InputTransparent = true;
-				Children.Add(value);
-			}
-			InvalidateLayout();
 		}
 
 		public ICommand ClickedCommand
@@ -184,34 +146,6 @@ namespace ALVITIA.Forms
 		public virtual Color GetBorderColor(ControlInteractionState state) => Color.Transparent;
 
 		#endregion
-
-		/// <summary>
-		/// The left control gets its requested width at full height; the fill control takes the
-		/// rest.
-		/// </summary>
-		protected override void LayoutChildren(double x, double y, double width, double height)
-		{
-			var left_width = 0d;
-			if (_left_control != null && _left_control.IsVisible)
-			{
-				left_width = Math.Min(width, _left_control.Measure(width, height).Request.Width);
-				LayoutChildIntoBoundingRegion(_left_control, new Rectangle(x, y, left_width, height));
-			}
-			if (_fill_control != null)
-			{
-				LayoutChildIntoBoundingRegion(_fill_control, new Rectangle(x + left_width, y, Math.Max(0, width - left_width), height));
-			}
-		}
-
-		protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
-		{
-			var inner_width = widthConstraint - Padding.HorizontalThickness;
-			var inner_height = heightConstraint - Padding.VerticalThickness;
-			var left = _left_control?.IsVisible == true ? _left_control.Measure(inner_width, inner_height).Request : Size.Zero;
-			var fill = _fill_control?.Measure(inner_width - left.Width, inner_height).Request ?? Size.Zero;
-			var size = new Size(left.Width + fill.Width + Padding.HorizontalThickness, Math.Max(left.Height, fill.Height) + Padding.VerticalThickness);
-			return new SizeRequest(size);
-		}
 
 		/// <summary>
 		/// Colours per ColorType; Default (and any type without an entry) keeps the given colour.
