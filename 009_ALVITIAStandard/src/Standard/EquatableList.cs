@@ -1,20 +1,10 @@
 namespace ALVITIA.Standard
 {
     /// <summary>
-<<<<<<< HEAD
-    /// A list that equals another list with the same items in the same order, so records holding
-    /// lists (user roles, names) compare by content.
-    /// </summary>
-    public sealed class EquatableList<T> : List<T>, IEquatable<EquatableList<T>>
-    {
-        public static EquatableList<T> Empty => new EquatableList<T>();
-
-=======
     /// A list that equals another list holding equal items in the same order.
     /// </summary>
     public sealed class EquatableList<T> : List<T>, IEquatable<EquatableList<T>>
     {
->>>>>>> std
         public EquatableList()
         {
         }
@@ -31,18 +21,10 @@ namespace ALVITIA.Standard
         {
             var hash = new HashCode();
             foreach (var item in this)
-<<<<<<< HEAD
-            {
-                hash.Add(item);
-            }
-            return hash.ToHashCode();
-        }
-=======
                 hash.Add(item);
             return hash.ToHashCode();
         }
 
         public override string ToString() => string.Join(",", this);
->>>>>>> std
     }
 }
