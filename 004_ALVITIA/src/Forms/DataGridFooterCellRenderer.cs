@@ -24,7 +24,7 @@ namespace ALVITIA.Forms
         private DataGridCaptionCell _neighbor_left => Element.GetNeighborLeft();
         private DataGridCaptionCell _neighbor_right => Element.GetNeighborRight();
 
-        protected override (bool line_left, bool line_top, bool line_right, bool line_bottom) _getBorderLocations()
+        protected override (bool left, bool top, bool right, bool bottom) _getBorderLocations()
         {
             // Footer rule: only empty cells merge, unlike the header, where equal non-empty text
             // merges. An empty cell drops its top line.

@@ -71,7 +71,7 @@ namespace ALVITIA.Forms
             }
         }
 
-        protected override (bool line_left, bool line_top, bool line_right, bool line_bottom) _getBorderLocations()
+        protected override (bool left, bool top, bool right, bool bottom) _getBorderLocations()
         {
             bool calc_line_top = _neighbor_top != null && string.IsNullOrEmpty(Element.GetText());
             // The bottom line goes when the cell below has empty text, so an empty lower row joins

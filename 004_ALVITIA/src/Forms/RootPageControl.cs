@@ -518,7 +518,7 @@ namespace ALVITIA.Forms {
         /// Restoring replaces the whole history: it is cleared first, then HISTORY children are
         /// added in index order, then the CURRENT child is navigated to.
         /// </summary>
-        async Task ISerializableControl.RestoreSerializedStateAsync(ALVITIA.Standard.SerializedState state) {
+        async Task ISerializableControl.RestoreSerializedStateAsync(SerializedState state) {
             await _navigation.ClearHistoryAsync();
             var regular_child_states =
                 state.Children
@@ -546,7 +546,7 @@ namespace ALVITIA.Forms {
             }
         }
 
-        private async Task _restoreHistoryChildStateAsync(ALVITIA.Standard.SerializedState child_state) {
+        private async Task _restoreHistoryChildStateAsync(SerializedState child_state) {
             const string tag = "Serialized State: Restore of history page";
             var child_page = await _constructChildPageAsync(tag, child_state);
             try {
@@ -560,7 +560,7 @@ namespace ALVITIA.Forms {
             }
         }
 
-        private async Task _restoreCurrentChildStateAsync(ALVITIA.Standard.SerializedState child_state) {
+        private async Task _restoreCurrentChildStateAsync(SerializedState child_state) {
             const string tag = "Serialized State: Restore of current page";
             var child_page = await _constructChildPageAsync(tag, child_state);
             try {
@@ -578,7 +578,7 @@ namespace ALVITIA.Forms {
         /// Returns null on any failure, with the reason logged: no type name, an unresolvable type,
         /// no usable constructor, or a constructor that throws or yields a non-page.
         /// </summary>
-        private async Task<BasePageControl> _constructChildPageAsync(string tag, ALVITIA.Standard.SerializedState child_state) {
+        private async Task<BasePageControl> _constructChildPageAsync(string tag, SerializedState child_state) {
             var page_assembly_qualified_name = (string)child_state.GetValue("RootPageControl_child_fulltype");
             if (!string.IsNullOrEmpty(page_assembly_qualified_name)) {
                 Log.Information(tag + ": try going to " + page_assembly_qualified_name);
@@ -592,7 +592,7 @@ namespace ALVITIA.Forms {
                     // the fallback, and the page then starts fresh.
                     var constructor_with_state = page_type.GetConstructors().FirstOrDefault(c => {
                         var p = c.GetParameters();
-                        return p != null && p.Length == 2 && (p[0].ParameterType == typeof(IWindowContext) && p[1].ParameterType == typeof(ALVITIA.Standard.SerializedState));
+                        return p != null && p.Length == 2 && (p[0].ParameterType == typeof(IWindowContext) && p[1].ParameterType == typeof(SerializedState));
                     });
                     Func<BasePageControl> constructor_func;
                     if (constructor_with_state != null) {

@@ -13,7 +13,7 @@ namespace ALVITIA.Forms
     public interface ICameraService : IService
     {
         bool ShouldUseExternalCamera();
-        (int, int) GetPictureDimensions(string fullPath);
+        (int width, int height) GetPictureDimensions(string fullPath);
         bool IsCameraAvailable { get; }
         bool IsTakePhotoSupported { get; }
         bool IsPickPhotoSupported { get; }

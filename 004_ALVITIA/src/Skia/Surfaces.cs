@@ -14,7 +14,7 @@ namespace ALVITIA.Skia
 		/// <param name="surface_width">Surface width.</param>
 		/// <param name="surface_height">Surface height.</param>
 		/// <param name="backbuffer">Backbuffer.</param>
-		public static ISurface Create(ALVITIA.Skia.Managed.Wrapper wrapper, int surface_width, int surface_height, IntPtr backbuffer)
+		public static ISurface Create(Wrapper wrapper, int surface_width, int surface_height, IntPtr backbuffer)
 		{
 			// Native Skia is tried first when enabled. A null result falls back to the managed
 			// surface.
