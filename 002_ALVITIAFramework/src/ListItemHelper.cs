@@ -1,3 +1,4 @@
+using ALVITIA.Collections;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Standard;
 using System;

@@ -8,6 +8,7 @@ using ALVITIA.Logging;
 using ALVITIA.Standard;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using ALVITIA.ViewModels;
 using System.Collections.Immutable;
 
 namespace ALVITIA.Framework
