@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using ALVITIA.PlatformConsole;
+using Xamarin.Forms;
+using Xunit;
+
+namespace ALVITIA.Tests.App
+{
+    public class ConsolePlatformTests
+    {
+        public ConsolePlatformTests()
+        {
+            ConsoleForms.Init(Path.Combine(Path.GetTempPath(), "alvitia-tests-forms"), new Size(800, 600));
+            ConsoleMainThread.StartThread();
+        }
+
+        [Fact]
+        public async Task BeginInvokeOnMainThreadRunsOnTheLoop()
+        {
+            var ran = new TaskCompletionSource<bool>();
+            Device.BeginInvokeOnMainThread(() => ran.SetResult(Device.IsInvokeRequired));
+
+            Assert.True(Device.IsInvokeRequired);
+            Assert.False(await ran.Task);
+        }
+
+        [Fact]
+        public async Task AttachedApplicationLaysOutItsPage()
+        {
+            var label = new Label { Text = "Hello" };
+            await Device.InvokeOnMainThreadAsync(() =>
+            {
+                var application = new Application { MainPage = new ContentPage { Content = new StackLayout { Children = { label } } } };
+                ConsoleForms.Attach(application);
+            });
+
+            Assert.Equal(800, label.Width);
+            Assert.True(label.Height > 0);
+        }
+    }
+}
