@@ -24,10 +24,10 @@ namespace ALVITIA.Standard
         {
             var hash = new HashCode();
             foreach (var item in this)
-            {
                 hash.Add(item);
-            }
             return hash.ToHashCode();
         }
+
+        public override string ToString() => string.Join(",", this);
     }
 }
