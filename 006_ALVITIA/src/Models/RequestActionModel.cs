@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ALVITIA.Wrappers;
 using Newtonsoft.Json;
-using ALVITIA.Translation;
 
 namespace ALVITIA.Models
 {

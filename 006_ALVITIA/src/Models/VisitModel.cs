@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using System.Collections.Immutable;
 using static ALVITIA.Retail.VisitConfigService;
 using System.Linq.Expressions;
-using static ALVITIA.Standard.Translation;
 
 
 namespace ALVITIA.Models
