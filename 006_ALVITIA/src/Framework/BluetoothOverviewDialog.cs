@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using ALVITIA;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
-using ALVITIA.Security;
 using ALVITIA.Standard;
 
 namespace ALVITIA.Framework

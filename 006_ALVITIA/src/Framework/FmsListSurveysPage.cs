@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using ALVITIA.Collections;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Forms;
-using ALVITIA.Framework.Table;
 using ALVITIA.Models;
 using ALVITIA.Standard;
 

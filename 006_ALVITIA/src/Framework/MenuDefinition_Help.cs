@@ -3,7 +3,6 @@ using ALVITIA.Forms;
 using ALVITIA.Models;
 using ALVITIA.Standard;
 using Xamarin.Forms;
-using ALVITIA.Framework.Models;
 using MenuItem = ALVITIA.Forms.MenuItem;
 
 namespace ALVITIA.Framework

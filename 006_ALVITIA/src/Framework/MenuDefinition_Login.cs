@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using ALVITIA.Forms;
 using ALVITIA.Standard;
 using Xamarin.Forms;
-using ALVITIA.Framework.Models;
 using MenuItem = ALVITIA.Forms.MenuItem;
 
 namespace ALVITIA.Framework

@@ -13,7 +13,6 @@ using ALVITIA.Helpers;
 using ALVITIA.Json;
 using ALVITIA.Skia;
 using ALVITIA.Standard;
-using ALVITIA.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using ALVITIA.Models;

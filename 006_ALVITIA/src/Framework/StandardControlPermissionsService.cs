@@ -5,7 +5,6 @@ using ALVITIA.Logging;
 using ALVITIA.Models;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Extensions;
-using Platform;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -7,7 +7,7 @@ namespace ALVITIA.Framework {
 		/// The flags are checked in a fixed order and the first match wins, so a status carrying
 		/// several flags maps to the earliest one here; reordering these checks changes the result.
 		/// </summary>
-		public static SyncDetailedStatus FromNetworkStatus(Network.NetworkStatus networkstatus) {
+		public static SyncDetailedStatus FromNetworkStatus(this Network.NetworkStatus networkstatus) {
 			var status = networkstatus;
 			if (status.HasFlag(Network.NetworkStatus.CustomTLSRenegotiationBugInTargetSoftware))
 				return SyncDetailedStatus.ConnectivityBad;
