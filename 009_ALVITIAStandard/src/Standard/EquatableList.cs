@@ -30,4 +30,7 @@ namespace ALVITIA.Standard
             return hash.ToHashCode();
         }
     }
+
+        public override string ToString() => string.Join(",", this);
+    }
 }
