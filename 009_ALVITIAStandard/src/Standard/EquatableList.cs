@@ -29,7 +29,6 @@ namespace ALVITIA.Standard
             }
             return hash.ToHashCode();
         }
-    }
 
         public override string ToString() => string.Join(",", this);
     }
