@@ -1,0 +1,18 @@
+using System.IO;
+using ALVITIA.PlatformConsole;
+using Xamarin.Forms;
+
+namespace ALVITIA.Tests
+{
+    /// <summary>
+    /// Starts Xamarin.Forms for tests on App.Console's LinuxConsole platform (its services and
+    /// main-thread loop), once per test run.
+    /// </summary>
+    public static class FormsTestPlatform
+    {
+        public static void Init()
+        {
+            ConsoleForms.Init(Path.Combine(Path.GetTempPath(), "alvitia-tests-forms"), new Size(800, 600));
+        }
+    }
+}
