@@ -66,7 +66,7 @@ namespace ALVITIA.Framework
       s.EnsureExists(FrameworkSettings.ReadyForBackgroundSync, () => __ReadyForBackgroundSync, parameters);
       // Also refreshes the static debug flag on every load, creating the key as false in the app
       // file the first time.
-      Settings.DEBUG = (bool)s.GetOrEnsureExists(
+      Standard.Settings.DEBUG = (bool)s.GetOrEnsureExists(
         new SettingsKey("debug.settings"),
         () => false,
         new SettingsStorageParameters
