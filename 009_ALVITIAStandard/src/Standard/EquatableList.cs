@@ -24,18 +24,10 @@ namespace ALVITIA.Standard
         {
             var hash = new HashCode();
             foreach (var item in this)
-<<<<<<< HEAD
-                hash.Add(item);
-            return hash.ToHashCode();
-        }
-
-        public override string ToString() => string.Join(",", this);
-=======
             {
                 hash.Add(item);
             }
             return hash.ToHashCode();
         }
->>>>>>> std
     }
 }
