@@ -85,7 +85,7 @@ namespace ALVITIA.Expressions
                 // Takes keys 1 to the highest key in order and fills gaps with null. For example,
                 // keys {0, 1, 3} give [arg1, null, arg3]. With only key 0 the list is empty.
                 ImmutableArray<object> method_params =
-                    Enumerable.Range(0, Math.Max(1, 1 + call_parameter_values.Keys.MaxBy(k => k)))
+                    Enumerable.Range(0, Math.Max(1, 1 + call_parameter_values.Keys.DefaultIfEmpty().Max()))
                           .Skip(1)
                           .Select(k => call_parameter_values.TryGetValue(k, out object item) ? item : null)
                           .ToImmutableArray();

@@ -1,8 +1,11 @@
+using System.Collections.Immutable;
+using System.Reflection;
+
 namespace ALVITIA.Expressions
 {
     /// <summary>
-    /// Names the operator an expression class implements, with its other spellings; the class's
-    /// expression service registers the same names.
+    /// Names the operator an expression class implements, with its other spellings; together with
+    /// the names its service lists, these are the operators the service answers.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class ExpressionAttribute : Attribute
@@ -14,6 +17,21 @@ namespace ALVITIA.Expressions
         {
             Name = name;
             Aliases = aliases ?? Array.Empty<string>();
+        }
+
+        /// <summary>
+        /// The service's operator names plus the names on the [Expression] attribute of the class
+        /// it creates.
+        /// </summary>
+        public static ImmutableArray<string> AddOperatorNames(ImmutableArray<string> names, BaseExpressionService service)
+        {
+            var type = service.CreateExpression(names.FirstOrDefault() ?? string.Empty, new ExpressionSource())?.GetType();
+            var attribute = type?.GetCustomAttribute<ExpressionAttribute>();
+            if (attribute == null)
+            {
+                return names;
+            }
+            return names.Union(new[] { attribute.Name }.Concat(attribute.Aliases)).ToImmutableArray();
         }
     }
 }

@@ -115,7 +115,7 @@ namespace ALVITIA.Expressions
             // Keys that are not numeric or are zero are left out. The next key starts at the
             // largest numeric key, and the loop below moves past any key already taken. With keys
             // "1", "5" and "a", appended values get "6", "7" and so on.
-            var num = keys.Select(d => d.ToLong()).Where(d => d != 0).MaxBy(d => d);
+            var num = keys.Select(d => d.ToLong()).Where(d => d != 0).DefaultIfEmpty().Max();
             foreach (var v in array)
             {
                 // This probe is what stops a new key from overwriting an existing one. It also
@@ -236,7 +236,7 @@ namespace ALVITIA.Expressions
                 var used_keys = new HashSet<string>();
                 // The key set starts empty, so the first key comes from an empty sequence, and the
                 // loop then moves it forward past used keys.
-                var next_numeric_key = used_keys.Select(d => d.ToLong()).Where(d => d != 0).MaxBy(d => d);
+                var next_numeric_key = used_keys.Select(d => d.ToLong()).Where(d => d != 0).DefaultIfEmpty().Max();
                 foreach (var v in enumerable)
                 {
                     while (used_keys.Contains(next_numeric_key.ToString()))
@@ -253,7 +253,7 @@ namespace ALVITIA.Expressions
             else if (obj is Array array)
             {
                 var used_keys = new HashSet<string>();
-                var next_numeric_key = used_keys.Select(d => d.ToLong()).Where(d => d != 0).MaxBy(d => d);
+                var next_numeric_key = used_keys.Select(d => d.ToLong()).Where(d => d != 0).DefaultIfEmpty().Max();
                 foreach (var v in array)
                 {
                     while (used_keys.Contains(next_numeric_key.ToString()))

@@ -1,4 +1,5 @@
 using System;
+using System.ArrayExtended;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Immutable;

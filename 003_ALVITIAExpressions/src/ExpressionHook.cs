@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Immutable;
+using ALVITIA.DI;
 using ALVITIA.Standard;
 
 namespace ALVITIA.Expressions

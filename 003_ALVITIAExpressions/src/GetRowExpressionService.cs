@@ -1,3 +1,4 @@
+using ALVITIA.Ast;
 using ALVITIA.Crypto;
 using System.Collections.Immutable;
 

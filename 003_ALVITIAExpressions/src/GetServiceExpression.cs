@@ -1,6 +1,8 @@
 namespace ALVITIA.Expressions
 {
 	using System.Threading.Tasks;
+	using ALVITIA.Expressions.AutoCompletition;
+	using ALVITIA.Expressions.Legacy;
 	using static ALVITIA.Expressions.ExpressionCompiler;
 	using static ALVITIA.Expressions.ExpressionInterpreter;
 	using ALVITIA.Logging;

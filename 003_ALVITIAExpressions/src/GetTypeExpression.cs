@@ -1,7 +1,9 @@
 namespace ALVITIA.Expressions
 {
 	using System.Threading.Tasks;
+	using ALVITIA.Expressions.AutoCompletition;
 	using ALVITIA.Expressions.Reflection;
+	using ALVITIA.Expressions.Legacy;
 	using static ALVITIA.Expressions.ExpressionCompiler;
 	using static ALVITIA.Expressions.ExpressionInterpreter;
 	using System;

@@ -1,9 +1,11 @@
 namespace ALVITIA.Expressions
 {
 	using System.Threading.Tasks;
+	using ALVITIA.Expressions.AutoCompletition;
 	using static ALVITIA.Expressions.ExpressionCompiler;
 	using static ALVITIA.Expressions.ExpressionInterpreter;
 #pragma warning disable 612, 618
+	using ALVITIA.Expressions.Legacy;
 #pragma warning restore 612, 618
 
 	/// <summary>

@@ -1,6 +1,7 @@
 namespace ALVITIA.Expressions
 {
 	using System.Threading.Tasks;
+    using ALVITIA.Expressions.AutoCompletition;
     using static ALVITIA.Expressions.ExpressionCompiler;
     using static ALVITIA.Expressions.ExpressionInterpreter;
 

@@ -1,9 +1,12 @@
 namespace ALVITIA.Expressions
 {
 	using System.Threading.Tasks;
+    using ALVITIA.Expressions.AutoCompletition;
     using static ALVITIA.Expressions.ExpressionCompiler;
     using static ALVITIA.Expressions.ExpressionInterpreter;
     using ALVITIA.DatabaseSchema;
+    using ALVITIA.Expressions.Legacy;
+    using ALVITIA.Sql;
     using System.Linq;
     using ALVITIA.Standard;
     using ALVITIA.Logging;

@@ -1,5 +1,7 @@
 using ALVITIA;
+using ALVITIA.Ast;
 using ALVITIA.Crypto;
+using ALVITIA.Scripting;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Immutable;

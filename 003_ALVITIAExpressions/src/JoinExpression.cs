@@ -1,6 +1,8 @@
 using ALVITIA;
+using ALVITIA.Ast;
 using ALVITIA.Crypto;
 using ALVITIA.Expressions;
+using ALVITIA.Scripting;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Immutable;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ALVITIA;
+using ALVITIA.WindowsApp;
 using ALVITIA.Standard;
 using static ALVITIA.Expressions.ExpressionInterpreter;
 using System.Threading;

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using ALVITIA;
+using ALVITIA.WindowsApp;
 using ALVITIA.Standard;
 using static ALVITIA.Expressions.ExpressionInterpreter;
 

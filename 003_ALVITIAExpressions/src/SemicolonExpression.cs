@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using ExpressionConverter;
 using static ALVITIA.Expressions.ExpressionInterpreter;
 using static ALVITIA.Expressions.ExpressionCompiler;
 using ALVITIA.Data;

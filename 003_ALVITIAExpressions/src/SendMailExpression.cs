@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using ALVITIA.WindowsApp;
 using static ALVITIA.Expressions.ExpressionInterpreter;
 
 namespace ALVITIA.Expressions

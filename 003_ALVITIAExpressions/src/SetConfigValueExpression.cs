@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using ALVITIA;
 using ALVITIA.Standard;
+using ALVITIA.WindowsApp;
 using static ALVITIA.Expressions.ExpressionInterpreter;
 
 namespace ALVITIA.Expressions

@@ -1,13 +1,15 @@
 namespace ALVITIA.Expressions
 {
     /// <summary>
-    /// Where a variable lives (see ExpressionContextBase.SetVariable). A name that starts with a
-    /// scope's name (e.g. "GLOBALcounter") takes that scope.
+    /// Where a variable lives (see ExpressionContextBase.SetVariable). DEFAULT is the same value as
+    /// INVALID: the scope is taken from where the name already lives, and a new name goes to the
+    /// innermost block. A name that starts with a scope's name (e.g. "GLOBALcounter") takes that
+    /// scope.
     /// </summary>
     public enum VariableScope
     {
-        DEFAULT,
         INVALID,
+        DEFAULT = INVALID,
         BLOCK,
         FUNCTION,
         GLOBAL,

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Text;
+using ALVITIA.Expressions.i18n;
 
 namespace ALVITIA.Expressions.Parser
 {

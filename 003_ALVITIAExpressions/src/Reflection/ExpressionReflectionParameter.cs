@@ -1,3 +1,4 @@
+using ALVITIA.Expressions.i18n;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Reflection;

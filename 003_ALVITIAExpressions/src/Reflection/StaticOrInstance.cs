@@ -1,3 +1,4 @@
+using ALVITIA.Expressions.i18n;
 using System;
 using System.Linq;
 using System.Text;
