@@ -2,11 +2,14 @@ namespace ALVITIA.Standard
 {
     /// <summary>
 <<<<<<< HEAD
+<<<<<<< HEAD
     /// A list that equals another list holding equal items in the same order.
     /// </summary>
     public sealed class EquatableList<T> : List<T>, IEquatable<EquatableList<T>>
     {
 =======
+=======
+>>>>>>> data
     /// A list that equals another list with the same items in the same order, so records holding
     /// lists (user roles, names) compare by content.
     /// </summary>
@@ -14,7 +17,10 @@ namespace ALVITIA.Standard
     {
         public static EquatableList<T> Empty => new EquatableList<T>();
 
+<<<<<<< HEAD
 >>>>>>> std
+=======
+>>>>>>> data
         public EquatableList()
         {
         }
@@ -32,17 +38,23 @@ namespace ALVITIA.Standard
             var hash = new HashCode();
             foreach (var item in this)
 <<<<<<< HEAD
+<<<<<<< HEAD
                 hash.Add(item);
             return hash.ToHashCode();
         }
 
         public override string ToString() => string.Join(",", this);
 =======
+=======
+>>>>>>> data
             {
                 hash.Add(item);
             }
             return hash.ToHashCode();
         }
+<<<<<<< HEAD
 >>>>>>> std
+=======
+>>>>>>> data
     }
 }
