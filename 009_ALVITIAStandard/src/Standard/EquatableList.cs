@@ -3,10 +3,14 @@ namespace ALVITIA.Standard
     /// <summary>
 <<<<<<< HEAD
 <<<<<<< HEAD
+<<<<<<< HEAD
+=======
+>>>>>>> ui
     /// A list that equals another list holding equal items in the same order.
     /// </summary>
     public sealed class EquatableList<T> : List<T>, IEquatable<EquatableList<T>>
     {
+<<<<<<< HEAD
 =======
 =======
 >>>>>>> data
@@ -21,6 +25,8 @@ namespace ALVITIA.Standard
 >>>>>>> std
 =======
 >>>>>>> data
+=======
+>>>>>>> ui
         public EquatableList()
         {
         }
@@ -39,11 +45,15 @@ namespace ALVITIA.Standard
             foreach (var item in this)
 <<<<<<< HEAD
 <<<<<<< HEAD
+<<<<<<< HEAD
+=======
+>>>>>>> ui
                 hash.Add(item);
             return hash.ToHashCode();
         }
 
         public override string ToString() => string.Join(",", this);
+<<<<<<< HEAD
 =======
 =======
 >>>>>>> data
@@ -56,5 +66,7 @@ namespace ALVITIA.Standard
 >>>>>>> std
 =======
 >>>>>>> data
+=======
+>>>>>>> ui
     }
 }
