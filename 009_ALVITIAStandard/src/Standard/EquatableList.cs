@@ -1,19 +1,6 @@
 namespace ALVITIA.Standard
 {
     /// <summary>
-<<<<<<< HEAD
-<<<<<<< HEAD
-<<<<<<< HEAD
-=======
->>>>>>> ui
-    /// A list that equals another list holding equal items in the same order.
-    /// </summary>
-    public sealed class EquatableList<T> : List<T>, IEquatable<EquatableList<T>>
-    {
-<<<<<<< HEAD
-=======
-=======
->>>>>>> data
     /// A list that equals another list with the same items in the same order, so records holding
     /// lists (user roles, names) compare by content.
     /// </summary>
@@ -21,12 +8,6 @@ namespace ALVITIA.Standard
     {
         public static EquatableList<T> Empty => new EquatableList<T>();
 
-<<<<<<< HEAD
->>>>>>> std
-=======
->>>>>>> data
-=======
->>>>>>> ui
         public EquatableList()
         {
         }
@@ -43,30 +24,10 @@ namespace ALVITIA.Standard
         {
             var hash = new HashCode();
             foreach (var item in this)
-<<<<<<< HEAD
-<<<<<<< HEAD
-<<<<<<< HEAD
-=======
->>>>>>> ui
-                hash.Add(item);
-            return hash.ToHashCode();
-        }
-
-        public override string ToString() => string.Join(",", this);
-<<<<<<< HEAD
-=======
-=======
->>>>>>> data
             {
                 hash.Add(item);
             }
             return hash.ToHashCode();
         }
-<<<<<<< HEAD
->>>>>>> std
-=======
->>>>>>> data
-=======
->>>>>>> ui
     }
 }
