@@ -370,7 +370,7 @@ namespace ALVITIA.Expressions
       string file_name = Process.GetCurrentProcess().ProcessName;
 
       Console.WriteLine("Usage: " + file_name + " [OPTIONS]");
-      Console.WriteLine("Version: " + ALVITIA.Standard.Platform.MSBuild.AppVersionName);
+      Console.WriteLine("Version: " + Platform.MSBuild.AppVersionName);
       Console.WriteLine();
       Console.WriteLine("Options:");
       p.WriteOptionDescriptions(Console.Out);
@@ -395,7 +395,7 @@ namespace ALVITIA.Expressions
       string file_name = Process.GetCurrentProcess().ProcessName;
 
       Console.WriteLine("Usage: " + file_name + " [OPTIONS]");
-      Console.WriteLine("Version: " + ALVITIA.Standard.Platform.MSBuild.AppVersionName);
+      Console.WriteLine("Version: " + Platform.MSBuild.AppVersionName);
       Console.WriteLine();
       Console.WriteLine("Options:");
       p.WriteOptionDescriptions(Console.Out);
