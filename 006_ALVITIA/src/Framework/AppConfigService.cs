@@ -8,8 +8,8 @@ using Newtonsoft.Json;
 namespace ALVITIA.Framework
 {
     /// <summary>
-    /// Settings that the servers hand out (action "config": a JSON object of setting keys and
-    /// text values). Download keeps each server's answer in a file; WriteData puts the values of
+    /// Settings that the servers hand out (action "download-config": a JSON object of setting keys
+    /// and values). Download keeps each server's answer in a file; WriteData puts the values of
     /// all files into the settings, servers in id order, so a later server wins on a shared key.
     /// </summary>
     public sealed class AppConfigService : BaseService
@@ -29,7 +29,7 @@ namespace ALVITIA.Framework
         public void Download(IWindowContext window_context, SyncLogger logger, Server server)
         {
             logger.PushMessage("#download config".Translate());
-            var request = ZendHelper.BuildRequest(_wrapper, server, "app", "api", "config");
+            var request = ZendHelper.BuildRequest(_wrapper, server, "app", "api", "download-config");
             string body;
             using (var response = request.Post())
             {
@@ -37,7 +37,8 @@ namespace ALVITIA.Framework
             }
 
             // Only a valid object replaces the stored config of that server.
-            var values = JsonConvert.DeserializeObject<Dictionary<string, string>>(body ?? string.Empty);
+            var values = (JsonConvert.DeserializeObject<Dictionary<string, object>>(body ?? string.Empty))
+                ?.ToDictionary(kv => kv.Key, kv => kv.Value?.ToString() ?? string.Empty);
             if (values == null)
             {
                 Log.Warning($"Config of server {server.DisplayName}: empty answer");

@@ -9,7 +9,7 @@ namespace ALVITIA.Framework
 {
     /// <summary>
     /// Sends the queued files (photos) or shop assets of one server in chunks with the
-    /// "upload-files" or "upload-shop-assets" action. Each accepted chunk is marked, so an
+    /// "upload-file" or "upload-shop-asset" action. Each accepted chunk is marked, so an
     /// interrupted upload goes on where it stopped; a fully sent file moves to the uploaded folder.
     /// </summary>
     public sealed class SyncService_UploadFile : AbstractSyncService
@@ -43,7 +43,7 @@ namespace ALVITIA.Framework
 
         protected override async Task<SyncServiceResult> InternalSynchronizeAsync(BaseSyncDiagnostics diag)
         {
-            var action = _table == SyncUploadQueueFileTable.File ? "upload-files" : "upload-shop-assets";
+            var action = _table == SyncUploadQueueFileTable.File ? "upload-file" : "upload-shop-asset";
             var files = _listQueued(_window_context, _server, _table);
             diag.Info($"Count of queued {_table}: {files.Length}");
 
@@ -76,9 +76,8 @@ namespace ALVITIA.Framework
                         var ok = await UploadHelper.PostAsync(_wrapper, _server, action, diag_chunk,
                             ("file_name", Path.GetFileName(file.FullPathAsset)),
                             ("offset", offset.ToString()),
-                            ("size_total", bytes.Length.ToString()),
                             ("is_last_chunk", is_last_chunk ? "1" : "0"),
-                            ("data_base64", Convert.ToBase64String(bytes, offset, size)));
+                            ("data", Convert.ToBase64String(bytes, offset, size)));
                         if (!ok)
                         {
                             return new SyncServiceResult(SyncDetailedStatus.UnknownError, NetworkStatus.WebErrorOccured, "file upload refused: " + Path.GetFileName(file.FullPathAsset));

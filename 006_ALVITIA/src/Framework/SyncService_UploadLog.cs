@@ -47,8 +47,7 @@ namespace ALVITIA.Framework
                 using (diag_log.TrackNetTime())
                 {
                     var ok = await UploadHelper.PostAsync(_wrapper, _server, "upload-logs", diag_log,
-                        ("file_name", Path.GetFileName(files[i])),
-                        ("log", File.ReadAllText(files[i])));
+                        ("logs", File.ReadAllText(files[i])));
                     if (!ok)
                     {
                         return new SyncServiceResult(SyncDetailedStatus.UnknownError, NetworkStatus.WebErrorOccured, "log upload refused: " + Path.GetFileName(files[i]));

@@ -8,9 +8,9 @@ using Newtonsoft.Json.Linq;
 namespace ALVITIA.Framework
 {
     /// <summary>
-    /// Sends the queued row files of one server, oldest first, with the "upload-rows" action; each
-    /// row the server accepts is moved to the uploaded folder. The first refused row ends the run,
-    /// so rows stay in order.
+    /// Sends the queued row files of one server, oldest first, with the "upload-rows" action (rows:
+    /// a JSON list holding the queued row); each row the server accepts is moved to the uploaded
+    /// folder. The first refused row ends the run, so rows stay in order.
     /// </summary>
     public sealed class SyncService_UploadRow : AbstractSyncService
     {
@@ -51,8 +51,7 @@ namespace ALVITIA.Framework
                 using (diag_row.TrackNetTime())
                 {
                     var ok = await UploadHelper.PostAsync(_wrapper, _server, "upload-rows", diag_row,
-                        ("file_name", Path.GetFileName(row.FullPath)),
-                        ("row_json", row.ContentData()));
+                        ("rows", "[" + row.ContentData() + "]"));
                     if (!ok)
                     {
                         return new SyncServiceResult(SyncDetailedStatus.UnknownError, NetworkStatus.WebErrorOccured, "row upload refused: " + Path.GetFileName(row.FullPath));
@@ -67,7 +66,7 @@ namespace ALVITIA.Framework
     }
 
     /// <summary>
-    /// Posts one upload request and reads the server's JSON answer {"success": true|false}.
+    /// Posts one upload request; the server's JSON answer has "result": "success" when it took it.
     /// </summary>
     internal static class UploadHelper
     {
@@ -86,7 +85,7 @@ namespace ALVITIA.Framework
                     var body = response.ReadAsString();
                     try
                     {
-                        return JObject.Parse(body).Value<bool?>("success") == true;
+                        return JObject.Parse(body).Value<string>("result") == "success";
                     }
                     catch (Newtonsoft.Json.JsonException)
                     {
