@@ -4,6 +4,7 @@ using ALVITIA.Diagnostics;
 using System;
 using System.Collections.Generic;
 using ALVITIA.Expressions;
+using ALVITIA.Models;
 using Newtonsoft.Json;
 using Variables = ALVITIA.Retail.Tourplanner.Algorithm.Variables;
 
