@@ -18,6 +18,8 @@ namespace ALVITIA.Forms
 
 		public Task InternalExecuteAsync() => _execute();
 
+		public Task ExecuteAsync() => _execute();
+
 		Task IAsyncCommandInternalGeneric.InternalExecuteAsync(object parameter) => _execute();
 
 		protected override Task _executeAsync(object parameter) => _execute();
@@ -36,6 +38,8 @@ namespace ALVITIA.Forms
 		}
 
 		public Task InternalExecuteAsync(T parameter) => _execute(parameter);
+
+		public Task ExecuteAsync(T parameter) => _execute(parameter);
 
 		Task IAsyncCommandInternalGeneric.InternalExecuteAsync(object parameter) => _execute((T)parameter);
 
