@@ -1,13 +1,10 @@
 namespace ALVITIA.Standard
 {
     /// <summary>
-    /// A list that equals another list with the same items in the same order, so records holding
-    /// lists (user roles, names) compare by content.
+    /// A list that equals another list holding equal items in the same order.
     /// </summary>
     public sealed class EquatableList<T> : List<T>, IEquatable<EquatableList<T>>
     {
-        public static EquatableList<T> Empty => new EquatableList<T>();
-
         public EquatableList()
         {
         }
@@ -24,10 +21,10 @@ namespace ALVITIA.Standard
         {
             var hash = new HashCode();
             foreach (var item in this)
-            {
                 hash.Add(item);
-            }
             return hash.ToHashCode();
         }
+
+        public override string ToString() => string.Join(",", this);
     }
 }
