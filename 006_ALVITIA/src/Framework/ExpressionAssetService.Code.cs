@@ -12,7 +12,7 @@ namespace ALVITIA.Framework
     {
         public class JustCodeColumn
         {
-            [Column("expression_function_code")]
+            [ALVITIA.Standard.Attributes.Column("expression_function_code")]
             public string? expression_function_code { get; set; } = null;
         }
 

@@ -25,3 +25,12 @@ namespace ALVITIA.TypeResolution { }
 namespace ALVITIA.ViewModels { }
 namespace ALVITIA.WsdlCompiler { }
 namespace Sqlite { }
+namespace ALVITIA.Compression { }
+namespace ALVITIA.Conversion { }
+namespace ALVITIA.Expressions.Functions { }
+namespace ALVITIA.Images { }
+namespace ALVITIA.Json { }
+namespace ALVITIA.Standard.Exceptions { }
+namespace ALVITIA.Standard.Extensions { }
+namespace ALVITIA.Standard.Threading { }
+namespace ALVITIA.Standard.Util { }
