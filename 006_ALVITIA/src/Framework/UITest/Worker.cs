@@ -26,7 +26,7 @@ namespace Framework.UITest {
         var path_str = msg.Message.Split(' ')?.Skip(1).FirstOrDefault()?.TrimStart('/') ?? string.Empty;
         var parts = path_str.Split('/');
         string command = parts.FirstOrDefault();
-        string[] commandArgs = parts.Skip(1).Select(p => Uri.UnescapeDataString(p).Replace("+", " ")).ToArray();
+        string[] commandArgs = parts.Skip(1).Select(p => Uri.UnescapeDataString(p.Replace("+", " "))).ToArray();
 
         DK_Benchmark.StartMethod(command, nameof(HandleMessageAsync));
         try {
