@@ -1,6 +1,6 @@
 using System;
 
-namespace ALVITIA.DatabaseSchema
+namespace ALVITIA.Standard
 {
     /// <summary>
     /// How a table service looks rows up (by id, by id or guid, by key and name) and what kind of
