@@ -98,7 +98,11 @@ public abstract class BuildConfig : ALVITIA.Standard.IApplicationInfo
     {
         return true;
     }
-    public virtual bool AllowUnencryptedHttpPassword(Wrapper wrapper) { return false; }
+    /// <summary>
+    /// Plain http carries the password only to a server URL override on this machine's loopback
+    /// (a local test server), where it does not cross a network; editions may allow more.
+    /// </summary>
+    public virtual bool AllowUnencryptedHttpPassword(Wrapper wrapper) { return Uri.TryCreate((string)wrapper.Settings().Get(ServerService.ServerUrlOverride), UriKind.Absolute, out var url) && url.IsLoopback; }
 
     public virtual bool CanGetSystemUsername { get { return true; } }
     public virtual bool SendUserGuidToServer { get { return true; } }
