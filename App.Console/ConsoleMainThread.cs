@@ -63,11 +63,14 @@ namespace ALVITIA.PlatformConsole
         /// </summary>
         public static void StartThread()
         {
-            if (IsRunning)
-                return;
-            var thread = new Thread(Run) { IsBackground = true, Name = "MainThread" };
-            thread.Start();
-            SpinWait.SpinUntil(() => IsRunning);
+            lock (_queue)
+            {
+                if (IsRunning)
+                    return;
+                var thread = new Thread(Run) { IsBackground = true, Name = "MainThread" };
+                thread.Start();
+                SpinWait.SpinUntil(() => IsRunning);
+            }
         }
 
         /// <summary>

@@ -38,5 +38,16 @@ namespace ALVITIA.Tests.App
             Assert.Equal(800, label.Width);
             Assert.True(label.Height > 0);
         }
+
+        [Fact]
+        public async Task AnimationRunsToItsEnd()
+        {
+            var label = new Label { Text = "Hello" };
+
+            var finished = await Device.InvokeOnMainThreadAsync(() => label.FadeTo(0, 50));
+
+            Assert.False(finished);
+            Assert.Equal(0, label.Opacity);
+        }
     }
 }
