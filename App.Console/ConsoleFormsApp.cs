@@ -1,0 +1,34 @@
+using ALVITIA.Forms;
+using ALVITIA.PlatformConsole.Services;
+using ALVITIA.Retail;
+
+namespace ALVITIA.PlatformConsole
+{
+    /// <summary>
+    /// What the phone's main activity does once the start is done: the app's styles, the test
+    /// dialogs in test mode, then the retail FormsApp on the console window, shown and started;
+    /// and the test server that drives it.
+    /// </summary>
+    public static class ConsoleFormsApp
+    {
+        public static FormsApp Application { get; private set; }
+
+        public static void Load(ConsoleOptions options)
+        {
+            var wrapper = ConsoleStart.Wrapper;
+            ConsoleMainThread.BeginInvokeOnMainThread(() =>
+            {
+                ALVITIA.Framework.AppStyle.Initialize(wrapper);
+                if (global::Platform.TestMode)
+                    wrapper.Services.Add<ALVITIA.Framework.TestDialogService, ALVITIA.Standard.BaseDialogService>(2000, () => new ALVITIA.Framework.TestDialogService());
+
+                Application = new FormsApp(new ConsoleRootPageNativeContext(wrapper, options.WindowSize));
+                ConsoleForms.Attach(Application);
+                Application.SendStart();
+            });
+
+            if (options.Port > 0)
+                wrapper.Get<TestServerService>().Start(options.Port);
+        }
+    }
+}
