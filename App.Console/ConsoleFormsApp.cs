@@ -20,7 +20,7 @@ namespace ALVITIA.PlatformConsole
             {
                 ALVITIA.Framework.AppStyle.Initialize(wrapper);
                 if (global::Platform.TestMode)
-                    wrapper.Services.Add<ALVITIA.Framework.TestDialogService, ALVITIA.Standard.BaseDialogService>(2000, () => new ALVITIA.Framework.TestDialogService());
+                    wrapper.Services.Add<ALVITIA.Framework.TestDialogService, ALVITIA.Standard.Services.BaseDialogService>(2000, () => new ALVITIA.Framework.TestDialogService());
 
                 Application = new FormsApp(new ConsoleRootPageNativeContext(wrapper, options.WindowSize));
                 ConsoleForms.Attach(Application);
