@@ -47,11 +47,13 @@ namespace ALVITIA.PlatformConsole
             _applyBuildProperties();
 
             MutexHelper.Implementation = new SingleProcessMutexImplementation();
-
-            global::ALVITIA.Forms.StartupPerformance.Add("ConsoleStart: Assemblies loaded");
-
             Wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
             Wrapper.Services.AddFromAssembly<ALVITIA.Crypto.StandardCryptographyService>();
+
+            foreach (string line in global::Platform.ToFormattedLines(Wrapper))
+                Console.WriteLine(line);
+
+            global::ALVITIA.Forms.StartupPerformance.Add("ConsoleStart: Assemblies loaded");
 
             Directory.CreateDirectory(options.Storage);
             var storage = Wrapper.Get<IStoragePathService>();
