@@ -21,7 +21,7 @@ using ALVITIA.Settings;
 
 
 
-using NumericExtensions = ALVITIA.NumericExtensions;
+using NumericExtensions = global::NumericExtensions;
 using StandardCollectionExtensions = ALVITIA.StandardCollectionExtensions;
 
 namespace ALVITIA.Forms

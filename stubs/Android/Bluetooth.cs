@@ -1,0 +1,101 @@
+// Stand-in for Mono.Android's Android.Bluetooth: the members the project's Bluetooth classes call.
+// This machine has no Bluetooth adapter, so the host hands out no devices.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace Android.Bluetooth
+{
+    public enum Bond { None = 10, Bonding = 11, Bonded = 12 }
+
+    public enum BluetoothDeviceType { Unknown = 0, Classic = 1, Le = 2, Dual = 3 }
+
+    public enum MajorDeviceClass { Misc = 0, Computer = 256, Phone = 512, Peripheral = 1280, Uncategorized = 7936 }
+
+    public enum GattStatus { Success = 0, Failure = 257 }
+
+    public enum ProfileState { Disconnected = 0, Connecting = 1, Connected = 2, Disconnecting = 3 }
+
+    public sealed class BluetoothClass : Java.Lang.Object
+    {
+        public MajorDeviceClass MajorDeviceClass { get; set; } = MajorDeviceClass.Uncategorized;
+    }
+
+    public sealed class ParcelUuid : Java.Lang.Object
+    {
+        public ParcelUuid(Java.Util.UUID uuid) => Uuid = uuid;
+
+        public Java.Util.UUID Uuid { get; }
+    }
+
+    public class BluetoothDevice : Java.Lang.Object
+    {
+        public string Address { get; set; }
+        public string Name { get; set; }
+        public BluetoothClass BluetoothClass { get; set; } = new BluetoothClass();
+        public BluetoothDeviceType Type { get; set; }
+        public Bond BondState { get; set; } = Bond.None;
+
+        public ParcelUuid[] GetUuids() => Array.Empty<ParcelUuid>();
+
+        public bool CreateBond() => false;
+
+        public BluetoothGatt ConnectGatt(Android.Content.Context context, bool autoConnect, BluetoothGattCallback callback) => null;
+
+        public BluetoothSocket CreateInsecureRfcommSocketToServiceRecord(Java.Util.UUID uuid) => null;
+    }
+
+    public class BluetoothSocket : Java.Lang.Object
+    {
+        public Stream InputStream { get; } = Stream.Null;
+        public Stream OutputStream { get; } = Stream.Null;
+
+        public void Connect() => throw new IOException("no Bluetooth adapter");
+
+        public void Close()
+        {
+        }
+    }
+
+    public class BluetoothGatt : Java.Lang.Object
+    {
+        public IList<BluetoothGattService> Services { get; } = new List<BluetoothGattService>();
+
+        public bool DiscoverServices() => false;
+
+        public bool SetCharacteristicNotification(BluetoothGattCharacteristic characteristic, bool enable) => false;
+    }
+
+    public class BluetoothGattService : Java.Lang.Object
+    {
+        public Java.Util.UUID Uuid { get; set; }
+        public IList<BluetoothGattCharacteristic> Characteristics { get; } = new List<BluetoothGattCharacteristic>();
+    }
+
+    public class BluetoothGattCharacteristic : Java.Lang.Object
+    {
+        private byte[] _value = Array.Empty<byte>();
+
+        public Java.Util.UUID Uuid { get; set; }
+        public BluetoothGattService Service { get; set; }
+
+        public byte[] GetValue() => _value;
+    }
+
+    public class BluetoothGattDescriptor : Java.Lang.Object
+    {
+        public Java.Util.UUID Uuid { get; set; }
+    }
+
+    public abstract class BluetoothGattCallback : Java.Lang.Object
+    {
+        public virtual void OnServicesDiscovered(BluetoothGatt gatt, GattStatus status) { }
+        public virtual void OnConnectionStateChange(BluetoothGatt gatt, GattStatus status, ProfileState newState) { }
+        public virtual void OnCharacteristicChanged(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic) { }
+        public virtual void OnCharacteristicRead(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic, GattStatus status) { }
+        public virtual void OnCharacteristicWrite(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic, GattStatus status) { }
+        public virtual void OnDescriptorRead(BluetoothGatt gatt, BluetoothGattDescriptor descriptor, GattStatus status) { }
+        public virtual void OnDescriptorWrite(BluetoothGatt gatt, BluetoothGattDescriptor descriptor, GattStatus status) { }
+        public virtual void OnReliableWriteCompleted(BluetoothGatt gatt, GattStatus status) { }
+    }
+}
