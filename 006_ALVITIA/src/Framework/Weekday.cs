@@ -1,0 +1,19 @@
+using System.Collections.Immutable;
+
+namespace ALVITIA.Framework
+{
+    /// <summary>
+    /// A day of the week, Monday = 0 to Sunday = 6.
+    /// </summary>
+    public struct Weekday : IEquatable<Weekday>
+    {
+        public static readonly ImmutableArray<Weekday> All = Enumerable.Range(0, 7).Select(i => new Weekday { Value = i }).ToImmutableArray();
+
+        public int Value { get; set; }
+
+        public bool Equals(Weekday other) => Value == other.Value;
+        public override bool Equals(object obj) => obj is Weekday other && Equals(other);
+        public override int GetHashCode() => Value;
+        public override string ToString() => Value.ToString();
+    }
+}
