@@ -6,7 +6,8 @@ namespace ALVITIA.Network.Http
     /// <summary>
     /// A response body that fails with <see cref="NetworkStatus.Timeout"/> when, over a window of
     /// the given seconds, fewer than the given bytes a second arrive, and with
-    /// <see cref="NetworkStatus.ConnectionLost"/> when the connection breaks.
+    /// <see cref="NetworkStatus.ConnectionLost"/> when the connection breaks; reports each read's
+    /// byte count.
     /// </summary>
     internal sealed class LowSpeedStream : Stream
     {
@@ -16,9 +17,12 @@ namespace ALVITIA.Network.Http
         private readonly Stopwatch _window = Stopwatch.StartNew();
         private long _window_bytes;
 
-        public LowSpeedStream(Stream inner, (int speed_bps, int speed_time_seconds) limit)
+        private readonly Action<int> _counted;
+
+        public LowSpeedStream(Stream inner, (int speed_bps, int speed_time_seconds) limit, Action<int> counted)
         {
             _inner = inner;
+            _counted = counted;
             _bytes_per_second = limit.speed_bps;
             _window_seconds = limit.speed_time_seconds;
         }
@@ -38,6 +42,7 @@ namespace ALVITIA.Network.Http
             {
                 throw new StandardHttpException(NetworkStatus.Timeout, "Timeout while receiving", 0, ex);
             }
+            _counted?.Invoke(read);
             _check(read);
             return read;
         }

@@ -69,9 +69,9 @@ namespace ALVITIA.Network.Http
                 throw new StandardHttpException(NetworkStatus.WebErrorOccured, $"HTTP {status_code}: {request.Url}", status_code);
             }
 
-            Stream body = response.Content.ReadAsStream(cancellation.Token);
-            if (!read_body || request.LowSpeedLimit.speed_bps > 0)
-                body = new LowSpeedStream(body, request.LowSpeedLimit);
+            var transfer_log = request.Wrapper.Services.Get(typeof(IHttpTransferLogService), canFail: false) as IHttpTransferLogService;
+            transfer_log?.AddUploaded(message.Content.Headers.ContentLength ?? 0);
+            Stream body = new LowSpeedStream(response.Content.ReadAsStream(cancellation.Token), request.LowSpeedLimit, read => transfer_log?.AddDownloaded(read));
             return new HttpResponse(response, body);
         }
 

@@ -1,0 +1,13 @@
+namespace ALVITIA.Network.Http
+{
+    /// <summary>
+    /// How fetching the sync configuration from a server went.
+    /// </summary>
+    public enum SyncConfigurationGetResultStatus
+    {
+        Unknown,
+        Success,
+        NotModified,
+        Failed,
+    }
+}
