@@ -1,13 +1,14 @@
-using System.Globalization;
-using System.Text;
-using Newtonsoft.Json;
-
 namespace ALVITIA
 {
+    /// <summary>
+    /// Text helpers called by class name; the extension methods themselves are in
+    /// <see cref="ALVITIA.Standard.TextExtensions"/>.
+    /// </summary>
     public static class StringExtensions
     {
         /// <summary>
-        /// What <see cref="ToAlphaNumericOnly"/> keeps besides letters and digits.
+        /// What <see cref="ALVITIA.Standard.TextExtensions.ToAlphaNumericOnly"/> keeps besides letters
+        /// and digits.
         /// </summary>
         [Flags]
         public enum AlphaNumericFlags
@@ -17,98 +18,8 @@ namespace ALVITIA
             MinusDash = 2,
         }
 
-        /// <summary>
-        /// Null for a null or empty text, else the text.
-        /// </summary>
-        public static string NullIfEmpty(this string text) => string.IsNullOrEmpty(text) ? null : text;
+        public static string ToNumericOnly(string text) => ALVITIA.Standard.TextExtensions.ToNumericOnly(text);
 
-        /// <summary>
-        /// The text with the prefix replaced when it starts with it.
-        /// </summary>
-        public static string ReplaceStart(this string text, string prefix, string replacement)
-        {
-            return !string.IsNullOrEmpty(prefix) && text != null && text.StartsWith(prefix, StringComparison.Ordinal)
-                ? replacement + text.Substring(prefix.Length)
-                : text;
-        }
-
-        /// <summary>
-        /// The text with the suffix replaced when it ends with it.
-        /// </summary>
-        public static string ReplaceEnd(this string text, string suffix, string replacement)
-        {
-            return !string.IsNullOrEmpty(suffix) && text != null && text.EndsWith(suffix, StringComparison.Ordinal)
-                ? text.Substring(0, text.Length - suffix.Length) + replacement
-                : text;
-        }
-
-        public static string UppercaseFirst(this string text)
-        {
-            return string.IsNullOrEmpty(text) ? text : char.ToUpperInvariant(text[0]) + text.Substring(1);
-        }
-
-        public static bool EqualsWithIgnoreCase(this string text, string other)
-        {
-            return string.Equals(text, other, StringComparison.OrdinalIgnoreCase);
-        }
-
-        /// <summary>
-        /// Only the digits of the text.
-        /// </summary>
-        public static string ToNumericOnly(this string text)
-        {
-            return new string((text ?? string.Empty).Where(char.IsDigit).ToArray());
-        }
-
-        /// <summary>
-        /// Only the letters and digits of the text, and what the flags keep.
-        /// </summary>
-        public static string ToAlphaNumericOnly(this string text, AlphaNumericFlags flags = AlphaNumericFlags.None)
-        {
-            return new string((text ?? string.Empty).Where(c => char.IsLetterOrDigit(c)
-                || (flags.HasFlag(AlphaNumericFlags.WhiteSpace) && char.IsWhiteSpace(c))
-                || (flags.HasFlag(AlphaNumericFlags.MinusDash) && (c == '-' || c == '_'))).ToArray());
-        }
-
-        /// <summary>
-        /// The text with letters of any script and printable ASCII kept, line breaks and tabs kept,
-        /// and every other character (controls, symbols outside ASCII) left out.
-        /// </summary>
-        public static string ToUnicodeLettersAndAscii(this string text)
-        {
-            if (string.IsNullOrEmpty(text))
-                return text;
-            var sb = new StringBuilder(text.Length);
-            foreach (var c in text)
-            {
-                if ((c >= ' ' && c <= '~') || c == '\n' || c == '\r' || c == '\t' || char.IsLetterOrDigit(c))
-                    sb.Append(c);
-            }
-            return sb.ToString();
-        }
-
-        public static T FromJson<T>(this string json)
-        {
-            return string.IsNullOrEmpty(json) ? default : JsonConvert.DeserializeObject<T>(json);
-        }
-
-        /// <summary>
-        /// Appends "key=value" (both URL-encoded), with "&amp;" before it when the builder holds
-        /// text already.
-        /// </summary>
-        public static StringBuilder AppendUrlEncoded(this StringBuilder sb, string key, string value)
-        {
-            if (sb.Length > 0)
-                sb.Append('&');
-            sb.Append(Uri.EscapeDataString(key ?? string.Empty));
-            sb.Append('=');
-            sb.Append(Uri.EscapeDataString(value ?? string.Empty));
-            return sb;
-        }
-
-        public static string ToHexString(this byte[] bytes)
-        {
-            return Convert.ToHexString(bytes ?? Array.Empty<byte>()).ToLowerInvariant();
-        }
+        public static T FromJson<T>(string json) => ALVITIA.Standard.JsonExtensions.FromJson<T>(json);
     }
 }

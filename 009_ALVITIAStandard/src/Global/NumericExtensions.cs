@@ -55,7 +55,7 @@ public static class NumericExtensions
     public static uint? NullIfZero(this uint value) => value == 0 ? (uint?)null : value;
     public static double? NullIfZero(this double value) => value == 0 ? (double?)null : value;
 
-    public static T Clamp<T>(T value, T min, T max) where T : IComparable<T>
+    public static T Clamp<T>(this T value, T min, T max) where T : IComparable<T>
     {
         if (value.CompareTo(min) < 0)
             return min;

@@ -23,9 +23,9 @@ namespace ALVITIA.Standard
         string user_guid { get; }
         ServerSpecificValues<RowIdentifier> user_ids { get; }
         ServerSpecificValues<string> user_names { get; }
-        ServerSpecificValues<ImmutableArray<RowIdentifier>> user_division_cluster_ids { get; }
-        ServerSpecificValues<ImmutableArray<RowIdentifier>> user_division_ids { get; }
-        ServerSpecificValues<ImmutableArray<RowIdentifier>> user_division_sub_ids { get; }
+        ServerSpecificLists<RowIdentifier> user_division_cluster_ids { get; }
+        ServerSpecificLists<RowIdentifier> user_division_ids { get; }
+        ServerSpecificLists<RowIdentifier> user_division_sub_ids { get; }
         RowIdentifier user_id_default { get; }
         string user_name_default { get; }
         string user_role_default { get; }

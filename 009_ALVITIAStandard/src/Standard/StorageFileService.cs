@@ -8,30 +8,30 @@ namespace ALVITIA.Standard
     /// </summary>
     public class StorageFileService : BaseService, IStorageFileService, IStorageDirectoryService
     {
-        public bool Exists(string path) => File.Exists(path);
+        public virtual bool Exists(string path) => File.Exists(path);
 
-        public string ReadAllText(string path) => File.ReadAllText(path);
+        public virtual string ReadAllText(string path) => File.ReadAllText(path);
 
-        public void WriteAllText(string path, string text)
+        public virtual void WriteAllText(string path, string text)
         {
             _ensureDirectory(path);
             File.WriteAllText(path, text);
         }
 
-        public void WriteAllBytes(string path, byte[] bytes)
+        public virtual void WriteAllBytes(string path, byte[] bytes)
         {
             _ensureDirectory(path);
             File.WriteAllBytes(path, bytes);
         }
 
-        public Stream OpenStream(string path, FileMode mode, FileAccess access)
+        public virtual Stream OpenStream(string path, FileMode mode, FileAccess access)
         {
             if (access != FileAccess.Read)
                 _ensureDirectory(path);
             return new FileStream(path, mode, access);
         }
 
-        public bool TryMove(string source, string destination)
+        public virtual bool TryMove(string source, string destination)
         {
             try
             {
@@ -46,7 +46,7 @@ namespace ALVITIA.Standard
             }
         }
 
-        public bool TryCopy(string source, string destination)
+        public virtual bool TryCopy(string source, string destination)
         {
             try
             {
@@ -61,7 +61,7 @@ namespace ALVITIA.Standard
             }
         }
 
-        public bool TryDelete(string path)
+        public virtual bool TryDelete(string path)
         {
             try
             {
@@ -82,7 +82,7 @@ namespace ALVITIA.Standard
         {
         }
 
-        public string[] ListFiles(string directory)
+        public virtual string[] ListFiles(string directory)
         {
             return Directory.Exists(directory) ? Directory.GetFiles(directory) : Array.Empty<string>();
         }

@@ -46,9 +46,9 @@ namespace ALVITIA.Standard
         public string user_guid => _users.FirstOrDefault()?.user_guid ?? string.Empty;
         public ServerSpecificValues<RowIdentifier> user_ids { get; }
         public ServerSpecificValues<string> user_names { get; }
-        public ServerSpecificValues<ImmutableArray<RowIdentifier>> user_division_cluster_ids { get; }
-        public ServerSpecificValues<ImmutableArray<RowIdentifier>> user_division_ids { get; }
-        public ServerSpecificValues<ImmutableArray<RowIdentifier>> user_division_sub_ids { get; }
+        public ServerSpecificLists<RowIdentifier> user_division_cluster_ids { get; }
+        public ServerSpecificLists<RowIdentifier> user_division_ids { get; }
+        public ServerSpecificLists<RowIdentifier> user_division_sub_ids { get; }
         public RowIdentifier user_id_default => user_ids.DefaultValue;
         public string user_name_default => user_names.DefaultValue;
         public string user_role_default { get; }
@@ -68,11 +68,10 @@ namespace ALVITIA.Standard
             return user != null;
         }
 
-        private ServerSpecificValues<ImmutableArray<RowIdentifier>> _divisions(Func<IServerSpecificUser, EquatableList<RowIdentifier>> ids)
+        private ServerSpecificLists<RowIdentifier> _divisions(Func<IServerSpecificUser, EquatableList<RowIdentifier>> ids)
         {
-            return new ServerSpecificValues<ImmutableArray<RowIdentifier>>(
-                _users.Select(u => (u.server_id, (ids(u) ?? new EquatableList<RowIdentifier>()).ToImmutableArray())),
-                ImmutableArray<RowIdentifier>.Empty);
+            return new ServerSpecificLists<RowIdentifier>(
+                _users.Select(u => (u.server_id, (ids(u) ?? new EquatableList<RowIdentifier>()).ToImmutableArray())));
         }
 
         public override string ToString() => is_empty ? "[User: none]" : $"[User: {user_name_default} ({user_guid})]";

@@ -1,4 +1,4 @@
-namespace ALVITIA
+namespace ALVITIA.Standard
 {
     public static class DateTimeExtensions
     {

@@ -1,8 +1,8 @@
 using System.Collections.Immutable;
 
-namespace ALVITIA
+namespace ALVITIA.Standard
 {
-    public static class CollectionExtensions
+    public static class SequenceExtensions
     {
         /// <summary>
         /// The empty array for a default (uninitialized) one.
