@@ -26,8 +26,8 @@ namespace ALVITIA.Framework
 
             // Anything that is not a Model is ignored, and adapter rows save through their own
             // Save instead of this service.
-            if (modelRow.IsAdapterRow())
-                modelRow.Save();
+            if (AdapterExtensions.IsAdapterRow(modelRow))
+                AdapterExtensions.Save(modelRow);
             else
                 await this._saveNormallyAsync(modelRow.Wrapper, modelRow);
         }

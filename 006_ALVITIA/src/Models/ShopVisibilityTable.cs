@@ -11,7 +11,7 @@ namespace ALVITIA.Models
     /// Column schema for shop_visibility. Load picks its debug parameters from the source and
     /// target names listed here, so a renamed mapping changes that output.
     /// </summary>
-    public sealed class ShopVisibilityTable : Table
+    public sealed partial class ShopVisibilityTable : Table
     {
         #region Constructors
 

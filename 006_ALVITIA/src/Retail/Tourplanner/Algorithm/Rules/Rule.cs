@@ -26,7 +26,7 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm.Rules {
 		/// Returns 0 when context or result is null; subclasses treat lower values as better within
 		/// their own scale.
 		/// </summary>
-		public abstract double Evaluate(Models.TourplannerContext context, AlgorithmResult algorithm_result);
+		public abstract double Evaluate(ALVITIA.Models.TourplannerContext context, AlgorithmResult algorithm_result);
 
 		public virtual void IntermediateSave() { }
 		public virtual void IntermediateReset() { }

@@ -6,7 +6,7 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm.Rules {
 		/// <summary>
 		/// Returns the share of shops without an assignment, so 0 means every shop is assigned.
 		/// </summary>
-		public override double Evaluate(Models.TourplannerContext context, AlgorithmResult algorithm_result) {
+		public override double Evaluate(ALVITIA.Models.TourplannerContext context, AlgorithmResult algorithm_result) {
 			if (algorithm_result == null) {
 				return 0;
 			}

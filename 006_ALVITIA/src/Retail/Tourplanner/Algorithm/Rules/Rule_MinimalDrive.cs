@@ -17,7 +17,7 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm.Rules {
 		/// Returns total driving distance relative to the first baseline, so 1.0 equals the
 		/// baseline and lower is better.
 		/// </summary>
-		public override double Evaluate(Models.TourplannerContext context, AlgorithmResult algorithm_result) {
+		public override double Evaluate(ALVITIA.Models.TourplannerContext context, AlgorithmResult algorithm_result) {
 			if (algorithm_result == null) {
 				return 0;
 			}

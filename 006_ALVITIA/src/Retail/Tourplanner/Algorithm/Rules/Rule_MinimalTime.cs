@@ -17,7 +17,7 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm.Rules {
 		/// <summary>
 		/// Same scheme as the distance rule, using minutes used per tour day.
 		/// </summary>
-		public override double Evaluate(Models.TourplannerContext context, AlgorithmResult algorithm_result) {
+		public override double Evaluate(ALVITIA.Models.TourplannerContext context, AlgorithmResult algorithm_result) {
 			if (algorithm_result == null) {
 				return 0;
 			}
