@@ -122,6 +122,18 @@ namespace ALVITIA.DatabaseQueries
             return (text, args.ToImmutable());
         }
 
+        /// <summary>
+        /// The number of rows (of non-null values of the expression, e.g. a column) the query
+        /// selects, without its limit.
+        /// </summary>
+        public int Count(string expression = "*")
+        {
+            var (sql, args) = _with(q => { q._limit = null; q._offset = null; q._orderings = q._orderings.Clear(); }).ToSql();
+            var from = sql.IndexOf(" FROM ", StringComparison.Ordinal);
+            var count_args = args.Skip(_custom_columns.Sum(c => c.Args.Length)).ToArray();
+            return (int)_connection.ExecuteScalar<long>($"SELECT COUNT({expression}){sql.Substring(from)}", count_args);
+        }
+
         public ImmutableArray<T> ExecuteQuery()
         {
             var (sql, args) = ToSql();

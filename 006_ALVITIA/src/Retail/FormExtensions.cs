@@ -27,7 +27,7 @@ namespace ALVITIA.Retail
 		{
 			// The main tab is rendered before the configured tabs, so its controls always come
 			// first in the result.
-			await FormExtensions.RenderItemAsync(window_context, result, row, form_datas, form_blocks, form_tabs, ALVITIA.Models.FormTabExtensions.MainTab, view_collection, (depth + 1), style_id_history+$"MainTab > ");
+			await FormExtensions.RenderItemAsync(window_context, result, row, form_datas, form_blocks, form_tabs, FormTabExtensions.MainTab, view_collection, (depth + 1), style_id_history+$"MainTab > ");
 			await FormExtensions.RenderItemsAsync(window_context, result, row, form_datas, form_blocks, form_tabs, form_tabs, view_collection, (depth + 1), style_id_history + $"form_tabs > ");
 		}
 

@@ -9,5 +9,7 @@ namespace ALVITIA.SQLite
     public interface IQueryConnection
     {
         ImmutableArray<T> Query<T>(string sql, params object[] args) where T : class;
+
+        T ExecuteScalar<T>(string sql, params object[] args);
     }
 }

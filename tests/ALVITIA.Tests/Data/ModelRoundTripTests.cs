@@ -84,6 +84,7 @@ namespace ALVITIA.Tests.Data
                     Assert.Equal(ServerIdentifier.Primary, read.server_id);
                     Assert.Equal(note.guid, read.guid);
                     Assert.True(read.id >= Model.OFFSET_QUEUE_ID_TRANSLATE);
+                    Assert.Equal(1, new DatabaseQuery<NoteModel>(null, connection).Where(n => n.note_text == "hello").Count());
                 }
             }
             finally
