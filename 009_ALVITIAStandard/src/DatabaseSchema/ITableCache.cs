@@ -7,7 +7,10 @@ namespace ALVITIA.DatabaseSchema
     {
         Model GetById(ServerIdentifier server_id, RowIdentifier id);
 
-        Model GetByGuid(ServerIdentifier server_id, string guid);
+        /// <summary>
+        /// The rows with the guid on the server; empty when there is none.
+        /// </summary>
+        IReadOnlyList<Model> GetByGuid(ServerIdentifier server_id, string guid);
     }
 
     public interface ITableCache<T> : ITableCache
@@ -19,6 +22,6 @@ namespace ALVITIA.DatabaseSchema
 
         new T GetById(ServerIdentifier server_id, RowIdentifier id);
 
-        new T GetByGuid(ServerIdentifier server_id, string guid);
+        new IReadOnlyList<T> GetByGuid(ServerIdentifier server_id, string guid);
     }
 }

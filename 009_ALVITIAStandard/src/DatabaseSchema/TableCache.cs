@@ -15,7 +15,7 @@ namespace ALVITIA.DatabaseSchema
             public long Version;
             public ImmutableArray<T> Rows;
             public ImmutableDictionary<(ServerIdentifier, RowIdentifier), T> ById;
-            public ImmutableDictionary<(ServerIdentifier, string), T> ByGuid;
+            public ILookup<(ServerIdentifier, string), T> ByGuid;
         }
 
         private readonly Wrapper _wrapper;
@@ -46,16 +46,11 @@ namespace ALVITIA.DatabaseSchema
                 var rows = (_loader() ?? Array.Empty<T>()).Where(r => r != null).ToImmutableArray();
                 // The first row of a key wins, as the loader orders them.
                 var by_id = ImmutableDictionary.CreateBuilder<(ServerIdentifier, RowIdentifier), T>();
-                var by_guid = ImmutableDictionary.CreateBuilder<(ServerIdentifier, string), T>();
                 foreach (var row in rows)
                 {
                     by_id.TryAdd((row.server_id, row.id), row);
-                    if (!string.IsNullOrEmpty(row.guid))
-                    {
-                        by_guid.TryAdd((row.server_id, row.guid), row);
-                    }
                 }
-                _snapshot = new Snapshot { Version = version, Rows = rows, ById = by_id.ToImmutable(), ByGuid = by_guid.ToImmutable() };
+                _snapshot = new Snapshot { Version = version, Rows = rows, ById = by_id.ToImmutable(), ByGuid = rows.Where(r => !string.IsNullOrEmpty(r.guid)).ToLookup(r => (r.server_id, r.guid)) };
                 return _snapshot;
             }
         }
@@ -66,10 +61,10 @@ namespace ALVITIA.DatabaseSchema
 
         public T GetById(ServerIdentifier server_id, RowIdentifier id) => _current().ById.TryGetValue((server_id, id), out var row) ? row : null;
 
-        public T GetByGuid(ServerIdentifier server_id, string guid) => guid != null && _current().ByGuid.TryGetValue((server_id, guid), out var row) ? row : null;
+        public IReadOnlyList<T> GetByGuid(ServerIdentifier server_id, string guid) => guid == null ? ImmutableArray<T>.Empty : _current().ByGuid[(server_id, guid)].ToImmutableArray();
 
         Model ITableCache.GetById(ServerIdentifier server_id, RowIdentifier id) => GetById(server_id, id);
 
-        Model ITableCache.GetByGuid(ServerIdentifier server_id, string guid) => GetByGuid(server_id, guid);
+        IReadOnlyList<Model> ITableCache.GetByGuid(ServerIdentifier server_id, string guid) => GetByGuid(server_id, guid);
     }
 }
