@@ -23,7 +23,8 @@ namespace ALVITIA.Xaml
 	/// element in the view's field of that name and in its name scope (FindByName).
 	/// Element names resolve in Xamarin.Forms, then in the namespaces of the root's Usings
 	/// attribute; a "clr-namespace:" prefix names its namespace (its assembly part is ignored: the
-	/// parts build into one assembly).
+	/// parts build into one assembly). Attribute values may be {Binding Path, Mode=...} (also
+	/// written {x:Bind ...}) and {x:Reference name}, set once every element exists.
 	/// </summary>
 	public sealed class XamlViewBuilder
 	{
@@ -32,7 +33,7 @@ namespace ALVITIA.Xaml
 		private const string ClrNamespace = "clr-namespace:";
 
 		// Root attributes that only the XAML step reads (plain or with the x: prefix).
-		private static readonly string[] _root_only = { "Class", "Usings", "ConstructorArguments", "TypeArguments" };
+		private static readonly string[] _root_only = { "Class", "Usings", "ConstructorArguments", "TypeArguments", "DataType" };
 
 		private static readonly ConcurrentDictionary<Assembly, Dictionary<string, string>> _xaml_by_class = new ConcurrentDictionary<Assembly, Dictionary<string, string>>();
 		private static readonly ConcurrentDictionary<string, Type> _types = new ConcurrentDictionary<string, Type>();
@@ -42,6 +43,7 @@ namespace ALVITIA.Xaml
 		private readonly string[] _usings;
 		private readonly INameScope _names = new NameScope();
 		private readonly string _file;
+		private readonly List<Action> _references = new List<Action>();
 
 		private XamlViewBuilder(Element view, object window_context, string[] usings, string file)
 		{
@@ -70,6 +72,7 @@ namespace ALVITIA.Xaml
 			var builder = new XamlViewBuilder(view, window_context, usings, type.Name + ".xaml");
 			NameScope.SetNameScope(view, builder._names);
 			builder.Fill(view, root);
+			builder._references.ForEach(set => set());
 		}
 
 		private static Dictionary<string, string> ReadXamlResources(Assembly assembly)
@@ -117,6 +120,10 @@ namespace ALVITIA.Xaml
 				}
 				if (attribute.Name.NamespaceName == XamlNamespace)
 				{
+					if (local == "DataType")
+					{
+						continue;
+					}
 					if (local != "Name")
 					{
 						throw Error(attribute, "x:" + local + " is not supported");
@@ -130,11 +137,11 @@ namespace ALVITIA.Xaml
 					// Attached property, e.g. Grid.Row="1".
 					var owner_namespace = attribute.Name.Namespace == XNamespace.None ? element.GetDefaultNamespace() : attribute.Name.Namespace;
 					var owner = ResolveType(owner_namespace + local.Substring(0, dot), attribute);
-					SetBindable(target, owner, local.Substring(dot + 1), attribute.Value, attribute);
+					SetMember(target, owner, local.Substring(dot + 1), attribute.Value, attribute);
 				}
 				else
 				{
-					SetProperty(target, local, attribute.Value, attribute);
+					SetMember(target, null, local, attribute.Value, attribute);
 				}
 			}
 			foreach (var child in element.Elements())
@@ -202,27 +209,62 @@ namespace ALVITIA.Xaml
 			}
 		}
 
-		private void SetProperty(object target, string name, string text, IXmlLineInfo where)
+		/// <summary>
+		/// Sets a property (owner null) or an attached property of owner from an attribute value.
+		/// </summary>
+		private void SetMember(object target, Type owner, string name, string text, IXmlLineInfo where)
 		{
-			var property = FindProperty(target.GetType(), name);
-			if (property != null && property.CanWrite)
+			if (text.StartsWith("{}", StringComparison.Ordinal))
 			{
-				property.SetValue(target, Convert(text, property.PropertyType, property, where));
+				text = text.Substring(2);
 			}
-			else
+			else if (text.StartsWith("{", StringComparison.Ordinal))
 			{
-				SetBindable(target, target.GetType(), name, text, where);
+				var parts = text.Trim('{', '}').Split(new[] { ' ' }, 2);
+				var arguments = (parts.Length > 1 ? parts[1] : String.Empty).Split(',').Select(a => a.Trim()).ToList();
+				switch (parts[0])
+				{
+					case "x:Reference":
+						_references.Add(() => Assign(target, owner, name, (type, member) => _names.FindByName(arguments[0]) ?? throw Error(where, "no element is named " + arguments[0]), where));
+						return;
+					case "Binding":
+					case "x:Bind":
+						var property = BindableProperty(owner ?? target.GetType(), name) ?? throw Error(where, name + " cannot be bound");
+						var mode = arguments.FirstOrDefault(a => a.StartsWith("Mode=", StringComparison.Ordinal));
+						((BindableObject)target).SetBinding(property, new Binding(
+							arguments[0].StartsWith("Path=", StringComparison.Ordinal) ? arguments[0].Substring(5) : arguments[0],
+							mode == null ? BindingMode.Default : (BindingMode)Enum.Parse(typeof(BindingMode), mode.Substring(5))));
+						return;
+					default:
+						throw Error(where, "markup extension not supported: " + text);
+				}
 			}
+			Assign(target, owner, name, (type, member) => Convert(text, type, member), where);
 		}
 
-		private void SetBindable(object target, Type owner, string name, string text, IXmlLineInfo where)
+		private void Assign(object target, Type owner, string name, Func<Type, MemberInfo, object> make_value, IXmlLineInfo where)
 		{
-			var field = owner.GetField(name + "Property", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
-			if (!(field?.GetValue(null) is BindableProperty property) || !(target is BindableObject bindable))
+			if (owner == null)
+			{
+				var property = FindProperty(target.GetType(), name);
+				if (property != null && property.CanWrite)
+				{
+					property.SetValue(target, make_value(property.PropertyType, property));
+					return;
+				}
+				owner = target.GetType();
+			}
+			var bindable_property = BindableProperty(owner, name);
+			if (bindable_property == null || !(target is BindableObject bindable))
 			{
 				throw Error(where, owner.Name + " has no settable property " + name);
 			}
-			bindable.SetValue(property, Convert(text, property.ReturnType, owner.GetMethod("Get" + name), where));
+			bindable.SetValue(bindable_property, make_value(bindable_property.ReturnType, owner.GetMethod("Get" + name)));
+		}
+
+		private static BindableProperty BindableProperty(Type owner, string name)
+		{
+			return owner.GetField(name + "Property", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy)?.GetValue(null) as BindableProperty;
 		}
 
 		/// <summary>
@@ -241,12 +283,8 @@ namespace ALVITIA.Xaml
 			return null;
 		}
 
-		private object Convert(string text, Type type, MemberInfo member, IXmlLineInfo where)
+		private static object Convert(string text, Type type, MemberInfo member)
 		{
-			if (text.StartsWith("{", StringComparison.Ordinal))
-			{
-				throw Error(where, "markup extensions are not supported: " + text);
-			}
 			var converter = member?.GetCustomAttribute<TypeConverterAttribute>() ?? type.GetCustomAttribute<TypeConverterAttribute>();
 			if (converter != null)
 			{
