@@ -6,7 +6,7 @@ namespace ALVITIA.Standard
 {
     /// <summary>
     /// The servers of the app: those the application names (<see cref="IApplicationInfo.GetStaticServers"/>)
-    /// and those the account server listed (kept in the settings). The setting
+    /// and, where it has dynamic servers, those the account server listed (kept in the settings). The setting
     /// <see cref="ServerUrlOverride"/> sends every server's requests to one URL (a test server).
     /// </summary>
     public class ServerService : BaseService
@@ -19,7 +19,9 @@ namespace ALVITIA.Standard
         public ImmutableArray<Server> GetAll()
         {
             var static_servers = global::Platform.ApplicationDetails?.GetStaticServers() ?? ImmutableArray<Server>.Empty;
-            var servers = static_servers.Concat(_dynamicServers().Where(d => static_servers.All(s => s.ServerId != d.ServerId)));
+            var servers = _hasDynamicServers()
+                ? static_servers.Concat(_dynamicServers().Where(d => static_servers.All(s => s.ServerId != d.ServerId)))
+                : static_servers;
             var url_override = (string)_wrapper.Settings().Get(ServerUrlOverride);
             if (!string.IsNullOrEmpty(url_override))
                 servers = servers.Select(s => s.WithUrl(url_override));
@@ -49,6 +51,8 @@ namespace ALVITIA.Standard
         /// </summary>
         public bool TryRetrieveDynamicServerList()
         {
+            if (!_hasDynamicServers())
+                return false;
             foreach (var account in GetAll().Where(s => s.ProjectName == "account"))
             {
                 try
@@ -68,6 +72,8 @@ namespace ALVITIA.Standard
             }
             return false;
         }
+
+        private static bool _hasDynamicServers() => global::Platform.ApplicationDetails?.HasDynamicServers ?? false;
 
         private IEnumerable<Server> _dynamicServers()
         {
