@@ -24,7 +24,7 @@ namespace ALVITIA.Forms
     {
       // The editor is created once per renderer and uses the default text paint, tail truncation
       // and a visible cursor.
-      _editor = new TextEditor(this, Element, _textpaint_default, LineBreakMode.TailTruncation, is_show_text_cursor: true);
+      _editor = new TextEditor(this, Element, _textpaint_default, LineBreakMode.TailTruncation, true, true);
     }
     protected override void _draw(ICanvas canvas, DrawInfo draw_info, DrawRect bounds)
     {

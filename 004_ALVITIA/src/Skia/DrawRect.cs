@@ -67,6 +67,16 @@ namespace ALVITIA.Skia
 		public bool Contains(DrawPoint p) => p.X >= Left && p.X < Right && p.Y >= Top && p.Y < Bottom;
 		public bool Contains(float x, float y) => Contains(new DrawPoint(x, y));
 
+		/// <summary>
+		/// Shrinks the rectangle to its overlap with r (empty when they do not overlap).
+		/// </summary>
+		public void Intersect(DrawRect r)
+		{
+			this = IntersectsWith(r)
+				? new DrawRect(Math.Max(Left, r.Left), Math.Max(Top, r.Top), Math.Min(Right, r.Right), Math.Min(Bottom, r.Bottom))
+				: Empty;
+		}
+
 		public bool IntersectsWith(DrawRect r) => Left < r.Right && r.Left < Right && Top < r.Bottom && r.Top < Bottom;
 
 		public static bool operator ==(DrawRect a, DrawRect b) => a.Left == b.Left && a.Top == b.Top && a.Right == b.Right && a.Bottom == b.Bottom;

@@ -20,7 +20,7 @@ namespace ALVITIA.Skia
 		void DrawLineStroke(DrawPoint p1, DrawPoint p2, DrawColor color, float stroke_width = 1, bool antialias = false);
 		void DrawPathFill(DrawPath path, DrawColor color, bool antialias = true);
 		void DrawPathStroke(DrawPath path, DrawColor color, float stroke_width = 1, bool antialias = true);
-		void DrawText(string text, DrawPoint p, DrawSize? max_size, TextPaint paint, LineBreakMode line_break_mode, TextAlignment alignment_horizontal);
+		void DrawText(string text, DrawPoint p, DrawSize? max_size = null, TextPaint textpaint = null, LineBreakMode line_break_mode = LineBreakMode.NoWrap, TextAlignment alignment_horizontal = TextAlignment.Start);
 		void DrawIcon(Wrapper wrapper, DrawRect bounds, string glyph, DrawColor color, float size, string font_name);
 		void DrawImage(DrawImage image, DrawRect bounds);
 		void DrawToCanvas(ICanvas canvas, DrawPoint point);

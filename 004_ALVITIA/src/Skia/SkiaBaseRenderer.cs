@@ -14,7 +14,7 @@ namespace ALVITIA.Skia
   /// and subscribes to its child and property events, so the renderer tree follows the model tree
   /// from then on.
   /// </summary>
-  public class SkiaBaseRenderer
+  public partial class SkiaBaseRenderer
   {
     /// <summary>
     /// Shared by every renderer and incremented without locking, so ids stay unique only while

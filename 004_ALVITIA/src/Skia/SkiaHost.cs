@@ -118,7 +118,7 @@ namespace ALVITIA.Skia
             {
                 System.Console.WriteLine("_root_renderer = null");
             }
-            _root_renderer.DoHitTest(purposes, p, result);
+            _root_renderer.DoHitTest(purposes, p, result, 0);
             if (SkiaPlatform.IS_DEBUG)
             {
                 Log.Debug($"hit test result: {purposes}, {p} => {result.Renderer} {result.Depth} {result.Renderer?.Model} {result.Renderer?.Model.StyleId}");

@@ -46,7 +46,7 @@ namespace ALVITIA.Skia
                 // and the current one would give it up.
                 foreach (var focused_element in focused_elements)
                 {
-                    if (_host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.FOCUS_GET), p, out var left_target))
+                    if (_host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.FOCUS_GET), p, out SkiaBaseRenderer left_target))
                     {
                         if (focused_element != left_target && left_target.WouldGrabFocusFrom(focused_element) && focused_element.WouldGiveFocusTo(left_target))
                         {
@@ -64,7 +64,7 @@ namespace ALVITIA.Skia
                 HitTestPurposeKind.BUTTON_LEFT_DRAG);
 
             // Determine which renderer(s) to notify
-            if (_host.DoHitTest(hit_test_purpose, p, out var result))
+            if (_host.DoHitTest(hit_test_purpose, p, out HitTestResult result))
             {
                 // The purpose lists click first and drag second, so index 0 is the click target
                 // and index 1 is the drag target.
@@ -107,7 +107,7 @@ namespace ALVITIA.Skia
             // Determine which renderer to unfocus (element under p doesn't really matter)
             if (_host.FindFocusedElement(out var focused_element))
             {
-                if (_host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.FOCUS_GET), p, out var left_target))
+                if (_host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.FOCUS_GET), p, out SkiaBaseRenderer left_target))
                 {
                     // Unlike the left button, the right button checks only WouldGrabFocusFrom and
                     // not WouldGiveFocusTo.
@@ -125,7 +125,7 @@ namespace ALVITIA.Skia
                 HitTestPurposeKind.BUTTON_RIGHT_CLICK);
 
             // Determine which renderer(s) to notify
-            if (_host.DoHitTest(hit_test_purpose, p, out var result))
+            if (_host.DoHitTest(hit_test_purpose, p, out HitTestResult result))
             {
                 var right_click_target = result.SingleResults[0].Renderer;
 
@@ -151,7 +151,7 @@ namespace ALVITIA.Skia
             else
             {
                 var old_hover = _current_hover_renderer;
-                _host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.HOVER), p, out var new_hover);
+                _host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.HOVER), p, out SkiaBaseRenderer new_hover);
 
                 // The old target is told it is no longer hovered only when the target changed. The
                 // new target gets a hover state on every move.
@@ -177,7 +177,7 @@ namespace ALVITIA.Skia
         public bool SendMouseWheel(DrawPoint p, int delta)
         {
             var result = false;
-            if (_host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.WHEEL), p, out var target))
+            if (_host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.WHEEL), p, out SkiaBaseRenderer target))
             {
                 result = target.SendMouseWheel(p, delta);
             }
@@ -192,7 +192,7 @@ namespace ALVITIA.Skia
 
         public void SendMouseEnter(DrawPoint p)
         {
-            if (_host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.HOVER), p, out var renderer))
+            if (_host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.HOVER), p, out SkiaBaseRenderer renderer))
             {
                 renderer.SendHoverState(p, true);
             }

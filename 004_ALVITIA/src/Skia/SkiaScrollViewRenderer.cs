@@ -12,7 +12,7 @@ namespace ALVITIA.Skia {
         private readonly SkiaScrollVertical _scroll;
 
         public SkiaScrollViewRenderer( SkiaPlatform platform, ScrollView element ) : base( platform, element ) {
-            _scroll = new SkiaScrollVertical( this, vertical: true, horizontal: true, arrows: true );
+            _scroll = new SkiaScrollVertical( this, true, true, true );
             _scroll.ApplyScrollbarPadding( element );
         }
 

@@ -17,7 +17,7 @@ namespace ALVITIA.Skia {
 
         public SkiaTextEditMultilineControlRenderer( SkiaPlatform platform, TextEditMultilineControl element ) : base( platform, element ) {
             _editor = new TextEditor( this, Element, _textpaint_default, LineBreakMode.CharacterWrap, true, true );
-            _scroll = new SkiaScrollVertical( this, vertical: true, horizontal: false, arrows: true );
+            _scroll = new SkiaScrollVertical( this, true, false, true );
             _invalidating_properties.AddRange( new[] { "IsValid", "IsValidatable" } );
         }
 

@@ -65,7 +65,7 @@ namespace ALVITIA.Skia.Native
 		{
 			if (color != default && color.Alpha != 0)
 			{
-				var skia_paint = SkiaHelper.GetFillPaint(color, isAntialias: true);
+				var skia_paint = SkiaHelper.GetFillPaint(color, antialias: true);
 
 				_canvas.DrawCircle(center.ToSkia(), radius, skia_paint);
 			}
@@ -107,7 +107,7 @@ namespace ALVITIA.Skia.Native
 		{
 			if (color != default && color.Alpha != 0)
 			{
-				var skia_paint = SkiaHelper.GetFillPaint(color, isAntialias: true);
+				var skia_paint = SkiaHelper.GetFillPaint(color, antialias: true);
 
 				_canvas.DrawRoundRect(rect.ToSkia(), r.ToSkia(), skia_paint);
 			}

@@ -102,7 +102,7 @@ namespace ALVITIA.Skia.Text
 
 			foreach (var string_character in string_characters)
 			{
-				var character = new TextCharacter(string_character, paint, context, isReal: true);
+				var character = new TextCharacter(string_character, paint, context, is_real: true);
 				var node_new = new TextNodeCharacter(character);
 
 				node_current = node_current.Append(node_new)!;

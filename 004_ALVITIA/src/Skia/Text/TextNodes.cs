@@ -202,7 +202,7 @@ namespace ALVITIA.Skia.Text
 					var cursor_color_base = HardcodedStyles.ColorTextCursor;
 					var cursor_color = new Color(cursor_color_base.R, cursor_color_base.G, cursor_color_base.B, draw_constraints.CursorPulseIntensity);
 
-					canvas.DrawTextCursor(origin + _layout!.Rect.Location, _paint!, (DrawColor)cursor_color);
+					canvas.DrawTextCursor(origin + _layout!.Value.Rect.Location, _paint!, (DrawColor)cursor_color);
 				}
 			}
 		}
