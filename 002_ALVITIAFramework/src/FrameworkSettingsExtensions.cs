@@ -5,6 +5,7 @@ using ALVITIA.Logging;
 using ALVITIA.Standard;
 
 using static ALVITIA.Framework.FrameworkSettings;
+using TimeUserGeotrackingMode = ALVITIA.Standard.TimeUserGeotrackingMode;
 
 namespace ALVITIA.Framework
 {
