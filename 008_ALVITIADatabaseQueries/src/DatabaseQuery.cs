@@ -52,6 +52,16 @@ namespace ALVITIA.DatabaseQueries
             return _with(q => q._wheres = q._wheres.Add(where));
         }
 
+        /// <summary>
+        /// A condition given as SQL text, the format arguments written into it
+        /// (<see cref="string.Format(IFormatProvider, string, object[])"/>, invariant culture).
+        /// </summary>
+        public DatabaseQuery<T> Where(string sql_format, params object[] format_args)
+        {
+            var where = ("(" + string.Format(System.Globalization.CultureInfo.InvariantCulture, sql_format, format_args) + ")", ImmutableArray<object>.Empty);
+            return _with(q => q._wheres = q._wheres.Add(where));
+        }
+
         public DatabaseQuery<T> OrderBy<TKey>(Expression<Func<T, TKey>> key) => _orderBy(_compile(key.Body), true);
 
         public DatabaseQuery<T> OrderByDescending<TKey>(Expression<Func<T, TKey>> key) => _orderBy(_compile(key.Body), false);
