@@ -194,6 +194,34 @@ namespace ALVITIA.DatabaseSchema
         }
 
         /// <summary>
+        /// Loads the stored values of the row (by its server and id, through its table service)
+        /// into the columns this model holds no value for; rows read from the table have theirs
+        /// already. Models override it to work out values from the loaded columns.
+        /// </summary>
+        public virtual void Load()
+        {
+            if (IsSavedLocally || (long)id == 0 || Wrapper == null)
+            {
+                return;
+            }
+            var service = Tables.GetService(GetType())?.Invoke(Wrapper) as INonGenericBaseTableService;
+            if (service?.GetById(server_id, id) is Model stored && !ReferenceEquals(stored, this))
+            {
+                foreach (var column in Table.OrderedColumns)
+                {
+                    if (!HasPropertyValue(column.NameHash) && stored.HasPropertyValue(column.NameHash))
+                    {
+                        lock (_values_lock)
+                        {
+                            _values[column.NameHash] = stored.GetColumnValue(column);
+                        }
+                    }
+                }
+                IsSavedLocally = true;
+            }
+        }
+
+        /// <summary>
         /// The row of <typeparamref name="TModel"/> with the given id on this row's server, found
         /// through its table service; empty for id 0 or no such row.
         /// </summary>

@@ -121,6 +121,7 @@ namespace ALVITIA.SQLite
                     }
                 }
                 model.IsSavedLocally = true;
+                model.Load();
                 return model;
             }
             var obj = Activator.CreateInstance(type, true);

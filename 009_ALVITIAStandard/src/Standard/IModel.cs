@@ -14,5 +14,10 @@ namespace ALVITIA.Standard
         void SendPropertyChanged(string property_name = null);
 
         Task SaveAsync();
+
+        /// <summary>
+        /// Loads the row's stored values and what the model works out from them.
+        /// </summary>
+        void Load();
     }
 }
