@@ -52,6 +52,16 @@ namespace ALVITIA.DatabaseQueries
             return _with(q => q._wheres = q._wheres.Add(where));
         }
 
+        /// <summary>
+        /// A condition given as SQL text, the format arguments written into it
+        /// (<see cref="string.Format(IFormatProvider, string, object[])"/>, invariant culture).
+        /// </summary>
+        public DatabaseQuery<T> Where(string sql_format, params object[] format_args)
+        {
+            var where = ("(" + string.Format(System.Globalization.CultureInfo.InvariantCulture, sql_format, format_args) + ")", ImmutableArray<object>.Empty);
+            return _with(q => q._wheres = q._wheres.Add(where));
+        }
+
         public DatabaseQuery<T> OrderBy<TKey>(Expression<Func<T, TKey>> key) => _orderBy(_compile(key.Body), true);
 
         public DatabaseQuery<T> OrderByDescending<TKey>(Expression<Func<T, TKey>> key) => _orderBy(_compile(key.Body), false);
@@ -120,6 +130,18 @@ namespace ALVITIA.DatabaseQueries
                 args.Add(_offset ?? 0);
             }
             return (text, args.ToImmutable());
+        }
+
+        /// <summary>
+        /// The number of rows (of non-null values of the expression, e.g. a column) the query
+        /// selects, without its limit.
+        /// </summary>
+        public int Count(string expression = "*")
+        {
+            var (sql, args) = _with(q => { q._limit = null; q._offset = null; q._orderings = q._orderings.Clear(); }).ToSql();
+            var from = sql.IndexOf(" FROM ", StringComparison.Ordinal);
+            var count_args = args.Skip(_custom_columns.Sum(c => c.Args.Length)).ToArray();
+            return (int)_connection.ExecuteScalar<long>($"SELECT COUNT({expression}){sql.Substring(from)}", count_args);
         }
 
         public ImmutableArray<T> ExecuteQuery()
