@@ -55,7 +55,7 @@ namespace ALVITIA.Forms
           // pages.
           _layout.Children.Add(new_page);
           this.BackgroundColor = new_page.BackgroundColor;
-          _layout.BackgroundColor = Platform.Is(OperatingSystem.MacOS) ? AppStyleBase.ToolbarBackgroundColor : new_page.BackgroundColor;
+          _layout.BackgroundColor = global::Platform.Is(OperatingSystem.MacOS) ? AppStyleBase.ToolbarBackgroundColor : new_page.BackgroundColor;
         }
         if (page_old != null)
         {

@@ -67,7 +67,7 @@ namespace ALVITIA.Forms
       _layout.Children.Add(_progress_overlay);
       _layout.Children.Add(_debug_overlay);
 
-      if (Platform.Is(UserInterface.Desktop))
+      if (global::Platform.Is(UserInterface.Desktop))
       {
         this.Content = new DesktopContextMenuContainer(_layout);
       }
@@ -199,7 +199,7 @@ namespace ALVITIA.Forms
 
       _debug_panel.UpdateVisibility();
       this.BackgroundColor = new_page.BackgroundColor;
-      _layout.BackgroundColor = Platform.Is(OperatingSystem.MacOS) ? AppStyleBase.ToolbarBackgroundColor : new_page.BackgroundColor;
+      _layout.BackgroundColor = global::Platform.Is(OperatingSystem.MacOS) ? AppStyleBase.ToolbarBackgroundColor : new_page.BackgroundColor;
       if (page_old != null)
       {
         Log.RemoveLater("detail page: start remove old page");

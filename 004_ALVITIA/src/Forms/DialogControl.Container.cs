@@ -2,6 +2,7 @@ using Xamarin.Forms.Shapes;
 using System;
 using System.Linq;
 using Xamarin.Forms;
+using Rectangle = Xamarin.Forms.Rectangle;
 
 #pragma warning disable 0168
 #pragma warning disable 0414

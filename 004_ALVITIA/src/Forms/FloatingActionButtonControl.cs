@@ -42,7 +42,7 @@ namespace ALVITIA.Forms
 
 			// The touch effect is attached only off Android, so on Android the release callbacks
 			// depend on whatever else raises them.
-			if (!Platform.IsAndroid())
+			if (!global::Platform.IsAndroid())
 			{
 				Effects.Add(Xamarin.Forms.Effect.Resolve("ALVITIA.TouchEffect"));
 			}

@@ -30,7 +30,7 @@ namespace ALVITIA.Forms
 			_window_context = window_context;
 			_wrapper = window_context.Wrapper;
 
-			if (Platform.IsIos())
+			if (global::Platform.IsIos())
 			{
 				HasShadow = false;
 				CornerRadius = 4;
@@ -38,7 +38,7 @@ namespace ALVITIA.Forms
 				BackgroundColor = Xamarin.Forms.Color.White;
 			}
 
-			if (Platform.IsAndroid())
+			if (global::Platform.IsAndroid())
 			{
 				HasShadow = false;
 				CornerRadius = 4;

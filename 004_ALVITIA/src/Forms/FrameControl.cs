@@ -34,14 +34,14 @@ namespace ALVITIA.Forms
 		private void _updateColors()
 		{
 			var b = BorderColorType;
-			if (Platform.IsIos())
+			if (global::Platform.IsIos())
 			{
 				HasShadow = false;
 				CornerRadius = 4;
 				BorderColor = Xamarin.Forms.Color.FromHex((b == FrameBorderColorType.Light ? "#e0e0e0" : "#4c4c4c"));
 			}
 
-			if (Platform.IsAndroid())
+			if (global::Platform.IsAndroid())
 			{
 				// Android cards use a shadow and square corners; the other platforms use a border
 				// with 4-unit rounded corners.

@@ -93,12 +93,12 @@ namespace ALVITIA.Forms
 
 				// Only on WinPhone is Detail2 kept in InternalChildren, so the old page is removed
 				// before the swap to avoid a stale child.
-				if (Platform.Is(OperatingSystem.WinPhone) && _detail2 != null)
+				if (global::Platform.Is(OperatingSystem.WinPhone) && _detail2 != null)
 					InternalChildren.Remove(_detail2);
 
 				_detail2 = value;
 
-				if (Platform.Is(OperatingSystem.WinPhone))
+				if (global::Platform.Is(OperatingSystem.WinPhone))
 					InternalChildren.Add(_detail2);
 
 				OnPropertyChanged();
@@ -113,7 +113,7 @@ namespace ALVITIA.Forms
 			{
 				_detail2Bounds = value;
 
-				if (Platform.Is(OperatingSystem.WinPhone))
+				if (global::Platform.Is(OperatingSystem.WinPhone))
 				{
 					if (Detail2 == null)
 						throw new InvalidOperationException("Detail2 must be set before using a MasterDetail2Page");
@@ -128,7 +128,7 @@ namespace ALVITIA.Forms
 		/// </summary>
 		protected override void LayoutChildren(double x, double y, double width, double height)
 		{
-			if (Platform.Is(OperatingSystem.WinPhone))
+			if (global::Platform.Is(OperatingSystem.WinPhone))
 			{
 				if (Detail2 == null)
 					throw new InvalidOperationException("Detail2 must be set before using a MasterDetail2Page");

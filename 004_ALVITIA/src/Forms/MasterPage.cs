@@ -54,7 +54,7 @@ namespace ALVITIA.Forms
 
         private void _fix_background()
         {
-            if ( Platform.Is( OperatingSystem.iOS ) )
+            if ( global::Platform.Is( OperatingSystem.iOS ) )
             {
                 _layout.BackgroundColor = AppStyleBase.MenuColor;
                 BackgroundColor = AppStyleBase.MenuColor;
@@ -70,7 +70,7 @@ namespace ALVITIA.Forms
 
             // On iOS the area behind toolbar and grid uses the darker toolbar colour; elsewhere it
             // matches the page.
-            _masterlayout.BackgroundColor = Platform.Is( OperatingSystem.iOS ) ? AppStyleBase.ToolbarBackgroundColorDarker : BackgroundColor;
+            _masterlayout.BackgroundColor = global::Platform.Is( OperatingSystem.iOS ) ? AppStyleBase.ToolbarBackgroundColorDarker : BackgroundColor;
         }
 
         public abstract Task SetPageAsync( BasePageControl new_page );

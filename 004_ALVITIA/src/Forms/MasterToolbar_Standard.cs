@@ -98,12 +98,12 @@ namespace ALVITIA.Forms
         /// </summary>
         private void _updateVisibility()
         {
-            TitleLabel.Text = Platform.ApplicationDetails.AppTitleShort;
-            VersionLabel.Text = Platform.MSBuild.AppVersionName;
+            TitleLabel.Text = global::Platform.ApplicationDetails.AppTitleShort;
+            VersionLabel.Text = global::Platform.MSBuild.AppVersionName;
 
             if ( _window_context.IsMasterBehaviorPopover() )
             {
-                Properties.ValidationScope.IsVisible[CloseIcon] = Platform.Is( UserInterface.iOS );
+                Properties.ValidationScope.IsVisible[CloseIcon] = global::Platform.Is( UserInterface.iOS );
                 Properties.ValidationScope.IsVisible[BackIcon] = false;
             }
             else if ( _window_context.GetHistory().Any() )
@@ -115,7 +115,7 @@ namespace ALVITIA.Forms
             }
             else
             {
-                Properties.ValidationScope.IsVisible[CloseIcon] = Platform.Is( UserInterface.iOS );
+                Properties.ValidationScope.IsVisible[CloseIcon] = global::Platform.Is( UserInterface.iOS );
                 Properties.ValidationScope.IsVisible[BackIcon] = false;
                 Padding = new Thickness( 10, 0, 10, 0 );
             }

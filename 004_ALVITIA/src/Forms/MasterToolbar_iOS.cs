@@ -66,8 +66,8 @@ namespace ALVITIA.Forms
         /// </summary>
         private void _updateVisibility()
         {
-            TitleLabel.Text = Platform.ApplicationDetails.AppTitleShort;
-            VersionLabel.Text = Platform.MSBuild.AppVersionName;
+            TitleLabel.Text = global::Platform.ApplicationDetails.AppTitleShort;
+            VersionLabel.Text = global::Platform.MSBuild.AppVersionName;
         }
 
         protected override void OnSizeAllocated( double width, double height )

@@ -47,7 +47,7 @@ namespace ALVITIA.Forms {
             _menu_current = MenuDefinition.GetEmpty(this);
             // Ios splits the menu in landscape. Every other platform uses a popover. The same
             // value is kept in _masterbehavior for IsMasterBehaviorPopover.
-            switch (Platform.OperatingSystem) {
+            switch (global::Platform.OperatingSystem) {
                 case global::ALVITIA.OperatingSystem.Ios: {
                         this.MasterBehavior = global::Xamarin.Forms.MasterBehavior.SplitOnLandscape;
                         _masterbehavior = global::Xamarin.Forms.MasterBehavior.SplitOnLandscape;
@@ -287,7 +287,7 @@ namespace ALVITIA.Forms {
             var time_now = DateTime.UtcNow;
             // Presses closer than 600 ms to the previous one are dropped, or 10 ms in test mode.
             // The timestamp is static, so this window is shared by every RootPageControl instance.
-            if ((time_now - _previous_backbutton_press).TotalMilliseconds < (Platform.TestMode ? 10 : 600)) {
+            if ((time_now - _previous_backbutton_press).TotalMilliseconds < (global::Platform.TestMode ? 10 : 600)) {
                 Log.Information("handled by: too soon.");
                 return;
             }

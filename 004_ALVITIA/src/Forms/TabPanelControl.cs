@@ -98,7 +98,7 @@ namespace ALVITIA.Forms
             // current page asks for a tab panel. A missing page counts as no tab panel.
             LayoutScope.IsVisible[this] = (_items.Length > 0) && (
                 (_window_context.GetDeviceOrientation() == DeviceOrientation.Portrait) ||
-                Platform.Is(OperatingSystem.Android)
+                global::Platform.Is(OperatingSystem.Android)
                 ) ? (_window_context.GetCurrentPage()?.HasTabPanel ?? false) : false;
         }
 

@@ -28,8 +28,8 @@ namespace ALVITIA.Forms
 
 			_background = new BoxView()
 			{
-				Color = Platform.Is(UserInterface.MATERIAL) ? Color.Black : Color.FromRgba(0, 0, 0, 0),
-				Opacity = Platform.Is(UserInterface.MATERIAL) ? 0 : 1,
+				Color = global::Platform.Is(UserInterface.MATERIAL) ? Color.Black : Color.FromRgba(0, 0, 0, 0),
+				Opacity = global::Platform.Is(UserInterface.MATERIAL) ? 0 : 1,
 			};
 			_text = new TextControl(window_context)
 			{

@@ -61,13 +61,13 @@ namespace ALVITIA.Forms.Properties {
                 .GetSlaves (bindable);
 
         public static IEnumerable<(VisualElement master_control, MasterSlaveRelationshipType relationship_type)>
-            GetMasters (VisualElement bindable) => GetMasterSlaveInfo (bindable)
+            GetMasters (this VisualElement bindable) => GetMasterSlaveInfo (bindable)
                 .GetMasters (bindable);
 
         public static readonly BindableProperty GroupsProperty = BindableProperty.Create ("Groups",
             typeof (List<Group>), typeof (BindingProperties), propertyChanged: OnGroupsChanged, defaultValue: null);
 
-        public static List<Group> GetGroups (BindableObject bindable) =>
+        public static List<Group> GetGroups (this BindableObject bindable) =>
             (List<Group>) bindable.GetValue (GroupsProperty);
 
         public static void SetGroups (BindableObject bindable, List<Group> value) =>
@@ -242,7 +242,7 @@ namespace ALVITIA.Forms.Properties {
         public static Color GetBackgroundColorNormal (BindableObject bindable) =>
             (Color) bindable.GetValue (BackgroundColorNormalProperty);
 
-        public static void SetBackgroundColorNormal (BindableObject bindable, Color value) =>
+        public static void SetBackgroundColorNormal (this BindableObject bindable, Color value) =>
             bindable.SetValue (BackgroundColorNormalProperty, value);
 
 
@@ -250,7 +250,7 @@ namespace ALVITIA.Forms.Properties {
             BindableProperty.Create ("BackgroundColorDisabled", typeof (Color), typeof (ColorProperties),
                 Color.FromHex ("#dcdcdc"), propertyChanged: OnBackgroundColorDisabledChanged);
 
-        public static Color GetBackgroundColorDisabled (BindableObject bindable) =>
+        public static Color GetBackgroundColorDisabled (this BindableObject bindable) =>
             (Color) bindable.GetValue (BackgroundColorDisabledProperty);
 
         public static void SetBackgroundColorDisabled (BindableObject bindable, Color value) =>

@@ -178,7 +178,7 @@ namespace ALVITIA.Forms.Properties
         public static readonly BindableProperty IsValidProperty =
             BindableProperty.Create("IsValid", typeof(bool), typeof(ViewProperties), true, BindingMode.OneWay);
 
-        public static bool GetIsValid(BindableObject bindable)
+        public static bool GetIsValid(this BindableObject bindable)
         {
             return (bool)bindable.GetValue(IsValidProperty);
         }

@@ -25,7 +25,7 @@ namespace ALVITIA.Forms.Properties
         /// <summary>
         /// Groups only feed visibility and enablement, so only those two are recomputed here.
         /// </summary>
-        public static void SendGroupPropertiesChanged(BindableObject bindable)
+        public static void SendGroupPropertiesChanged(this BindableObject bindable)
         {
             if (bindable is VisualElement e)
             {
@@ -68,7 +68,7 @@ namespace ALVITIA.Forms.Properties
             }
             // A control with no groups is treated as having an empty list, and All over an empty
             // list is true, so groups never hide it.
-            var groups = BindingProperties.GetGroups(e) ?? ImmutableArray<Group>.Empty;
+            var groups = (IEnumerable<Group>)BindingProperties.GetGroups(e) ?? ImmutableArray<Group>.Empty;
             isCurrentlyVisible = isCurrentlyVisible && groups.All(g => g.IsVisible);
 
             // The property is written only when it changes, which avoids needless change
@@ -120,7 +120,7 @@ namespace ALVITIA.Forms.Properties
                 // entries means enabled.
                 isCurrentlyEnabled = isCurrentlyEnabled && value != NullableBool.False;
             }
-            var groups = BindingProperties.GetGroups(e) ?? ImmutableArray<Group>.Empty;
+            var groups = (IEnumerable<Group>)BindingProperties.GetGroups(e) ?? ImmutableArray<Group>.Empty;
             isCurrentlyEnabled = isCurrentlyEnabled && groups.All(g => g.IsEnabled);
 
             if (e.IsEnabled != isCurrentlyEnabled)

@@ -367,7 +367,7 @@ namespace ALVITIA.Forms.Properties
 			{
 				if (submit_element is IValidationSubmitElement submit_element_extended)
 				{
-					await submit_element_extended.SetValidationResultAsync(result: this);
+					await submit_element_extended.SetValidationResultAsync(validation_result: this);
 					// An extended submit element is always left enabled and handles the result
 					// itself; plain submit elements are instead enabled only when the whole result
 					// is valid.
