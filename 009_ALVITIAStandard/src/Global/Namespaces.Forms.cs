@@ -2,7 +2,6 @@
 // files use: declared here so the using lines resolve.
 namespace ALVITIA.AcccessControl { }
 namespace ALVITIA.AppEnvironment { }
-namespace ALVITIA.Assets.PredefinedFonts { }
 namespace ALVITIA.Barcode { }
 namespace ALVITIA.Bluetooth { }
 namespace ALVITIA.DatabaseSchema { }
