@@ -8,7 +8,7 @@ namespace ALVITIA.Forms
 		/// Depth first: a relay offers its children before itself, and the first Handled result
 		/// stops the walk. PassThrough and Unhandled both let the walk continue.
 		/// </summary>
-		public static BarcodeHandleResult RecursiveBarcodeEvent(IBarcodeEventHandlerBase possible_handler, string name, Func<IBarcodeEventHandler, BarcodeHandleResult> action)
+		public static BarcodeHandleResult RecursiveBarcodeEvent(this IBarcodeEventHandlerBase possible_handler, string name, Func<IBarcodeEventHandler, BarcodeHandleResult> action)
 		{
 			try
 			{

@@ -3,6 +3,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
+using Rectangle = Xamarin.Forms.Rectangle;
 using ALVITIA.Forms.Properties;
 
 #pragma warning disable 0168

@@ -8,7 +8,7 @@ namespace ALVITIA.Forms
 		/// Same walk as the barcode chain: children first, first Handled wins. With silent set, or
 		/// without debug, only failures are logged.
 		/// </summary>
-		public static BluetoothHandleResult RecursiveBluetoothEvent(IBluetoothEventHandlerBase possible_handler, string name, Func<IBluetoothEventHandler, BluetoothHandleResult> action, bool silent)
+		public static BluetoothHandleResult RecursiveBluetoothEvent(this IBluetoothEventHandlerBase possible_handler, string name, Func<IBluetoothEventHandler, BluetoothHandleResult> action, bool silent)
 		{
 			try
 			{

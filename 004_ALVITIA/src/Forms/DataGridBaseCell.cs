@@ -74,12 +74,17 @@ namespace ALVITIA.Forms
 			_parent.Rows.Refresh();
 		}
 
+		/// <summary>
+		/// False when the column marks the row's value invalid.
+		/// </summary>
+		public bool IsValid => !(_column.ColumnDefintion.PropertyIsInvalid?.Load(_rowContext) ?? false);
+
 		public abstract DataGridBaseCellRenderer MakeRenderer(SkiaPlatform platform);
 
 		public override Color GetBackgroundColor(ControlInteractionState state)
 		{
 			var definition = _column.ColumnDefintion;
-			if (definition.PropertyIsInvalid != null && definition.PropertyIsInvalid.Load(_rowContext))
+			if (!IsValid)
 			{
 				return HardcodedStyles.ColorDataGridCellInvalidBackground;
 			}

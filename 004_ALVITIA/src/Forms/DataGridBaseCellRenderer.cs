@@ -87,7 +87,7 @@ namespace ALVITIA.Forms
                     DrawRect rect = new DrawRect(bounds.Left, bounds.Top, bounds.Right, bounds.Bottom);
                     // Read-only columns get their own highlight colour, so focus shows the cell
                     // cannot be edited.
-                    canvas.DrawRectStroke(in rect, Element.Column.ColumnDefintion.IsReadonly == false ? HardcodedStyles.ColorDataGridCellBorderHighlight : HardcodedStyles.ColorDataGridCellBorderHighlightReadonly);
+                    canvas.DrawRectStroke(rect, Element.Column.ColumnDefintion.IsReadonly == false ? HardcodedStyles.ColorDataGridCellBorderHighlight : HardcodedStyles.ColorDataGridCellBorderHighlightReadonly);
                 });
             }
         }

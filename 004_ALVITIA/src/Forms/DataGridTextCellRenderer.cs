@@ -6,6 +6,7 @@ using Xamarin.Forms;
 
 using ISkiaCanvasView = ALVITIA.Skia.ICanvasView;
 using ISkiaButton = ALVITIA.Skia.IViewButtonControl;
+using Paint = ALVITIA.Skia.TextPaint;
 
 namespace ALVITIA.Forms
 {

@@ -46,7 +46,7 @@ namespace ALVITIA.Forms
 				BackgroundColor = Xamarin.Forms.Color.White;
 			}
 
-			if (Platform.IsUwp())
+			if (global::Platform.IsUwp())
 			{
 				HasShadow = false;
 				CornerRadius = 4;

@@ -50,7 +50,7 @@ namespace ALVITIA.Forms
 				BorderColor = Xamarin.Forms.Color.FromHex((b == FrameBorderColorType.Light ? "#e0e0e0" : "#4c4c4c"));
 			}
 
-			if (Platform.IsUwp())
+			if (global::Platform.IsUwp())
 			{
 				HasShadow = false;
 				CornerRadius = 4;

@@ -129,11 +129,11 @@ namespace ALVITIA.Forms
 			}
 			if (state.IsMouseLeftDown)
 			{
-				return color.A == 0 ? HardcodedStyles.ColorBlockPressed : color.AddLuminosity(-0.1);
+				return color.A == 0 ? HardcodedStyles.ColorBlockPressed : color.ToPressedColor();
 			}
 			if (state.IsHovering)
 			{
-				return color.A == 0 ? HardcodedStyles.ColorBlockHighlight : color.AddLuminosity(0.05);
+				return color.A == 0 ? HardcodedStyles.ColorBlockHighlight : color.ToHoveredColor();
 			}
 			return color;
 		}

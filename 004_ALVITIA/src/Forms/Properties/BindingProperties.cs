@@ -70,7 +70,7 @@ namespace ALVITIA.Forms.Properties {
         public static List<Group> GetGroups (this BindableObject bindable) =>
             (List<Group>) bindable.GetValue (GroupsProperty);
 
-        public static void SetGroups (BindableObject bindable, List<Group> value) =>
+        public static void SetGroups (this BindableObject bindable, List<Group> value) =>
             bindable.SetValue (GroupsProperty, value);
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace ALVITIA.Forms.Properties {
             typeof (ControlTransparency), typeof (ColorProperties), ControlTransparency.Opaque,
             propertyChanged: OnTransparencyChanged);
 
-        public static ControlTransparency GetTransparency (BindableObject bindable) =>
+        public static ControlTransparency GetTransparency (this BindableObject bindable) =>
             (ControlTransparency) bindable.GetValue (TransparencyProperty);
 
         public static void SetTransparency (BindableObject bindable, ControlTransparency value) =>

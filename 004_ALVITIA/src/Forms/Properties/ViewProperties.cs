@@ -369,7 +369,7 @@ namespace ALVITIA.Forms.Properties
             SetIsEnabledScoped(bindable, GetIsEnabledScoped(bindable).SetItem(scope, value.HasValue ? (value.Value ? NullableBool.True : NullableBool.False) : NullableBool.Unknown));
         }
 
-        public static ScopedExecution SetIsEnabledDisposable(BindableObject bindable, string scope, bool value)
+        public static ScopedExecution SetIsEnabledDisposable(this BindableObject bindable, string scope, bool value)
         {
             scope += $"-disposable-{_random.NextLong()}";
 
@@ -410,7 +410,7 @@ namespace ALVITIA.Forms.Properties
             SetIsValidScoped(bindable, GetIsValidScoped(bindable).SetItem(scope, value));
         }
 
-        public static void SetIsValidScoped(BindableObject bindable, string scope, bool? value)
+        public static void SetIsValidScoped(this BindableObject bindable, string scope, bool? value)
         {
             SetIsValidScoped(bindable, GetIsValidScoped(bindable).SetItem(scope, value.HasValue ? (value.Value ? NullableBool.True : NullableBool.False) : NullableBool.Unknown));
         }

@@ -82,7 +82,7 @@ namespace ALVITIA.Forms.Properties
 
 		public static void PerformElementValidation(VisualElement bindable)
 		{
-			ViewProperties.GetPreValidationFunction(element: bindable)?.Invoke(obj: bindable);
+			ViewProperties.GetPreValidationFunction(bindable)?.Invoke(bindable);
 
 			NullableBool is_valid;
 			if (ViewProperties.GetSupportsElementValidation(element: bindable))
@@ -220,7 +220,7 @@ namespace ALVITIA.Forms.Properties
 				// Any failure in a hook or check is logged and shown in a message box instead of
 				// reaching the caller, so submit elements may keep their previous state.
 				Log.Fatal(ex);
-				Dialogs.OpenMessageBox(owner: window, message: $"Validation failure: \n \n{ex}");
+				Dialogs.OpenMessageBox(window, $"Validation failure: \n \n{ex}");
 			}
 		}
 
@@ -228,7 +228,7 @@ namespace ALVITIA.Forms.Properties
 		/// Triggers the validation.
 		/// </summary>
 		/// <param name="element"></param>
-		public static async Task TriggerValidationAsync(VisualElement element, ValidationReason reason)
+		public static async Task TriggerValidationAsync(this VisualElement element, ValidationReason reason)
 		{
 			// A custom trigger function fully replaces the default path, including the change
 			// check, page validation and hooks.
@@ -243,7 +243,7 @@ namespace ALVITIA.Forms.Properties
 		{
 			// Elements with TriggersValidationOnChange off skip both validation and the "changed"
 			// hooks.
-			if (ViewProperties.GetTriggersValidationOnChange(element: element))
+			if (ViewProperties.GetTriggersValidationOnChange(element))
 			{
 				Log.Information($"Validation: Trigger because element '{element.StyleId}' of type {element.GetType().FullName} was changed.");
 			}
@@ -256,9 +256,9 @@ namespace ALVITIA.Forms.Properties
 			try
 			{
 				// - If element supports full page (view) validation then perform that validation
-				var page = ViewProperties.GetPage(element: element)
+				var page = ViewProperties.GetPage(element)
 					?? BindingProperties.GetMasters(element, MasterSlaveRelationshipType.Any)
-						.Select(m => ViewProperties.GetPage(element: m))
+						.Select(m => ViewProperties.GetPage(m))
 						.Where(p => p != null)
 						.FirstOrDefault();
 
@@ -270,13 +270,13 @@ namespace ALVITIA.Forms.Properties
 				else
 				{
 					Log.Information($"Validation: Perform self-contained element validation on element.");
-					PerformElementValidation(element: element);
+					PerformElementValidation(element);
 				}
 			}
 			catch (Exception e1)
 			{
 				Log.Fatal(exception: e1);
-				Dialogs.OpenMessageBox(owner: WindowContext.Find(element: element, throw_exceptions: true), message: e1);
+				Dialogs.OpenMessageBox(WindowContext.Find(element, true), e1);
 			}
 
 			// Hooks run in a separate try after validation, even when validation threw, and their
@@ -287,7 +287,7 @@ namespace ALVITIA.Forms.Properties
 				var event_name = "changed";
 				// Passing false here, unlike the error path above, allows a missing window
 				// context, which simply skips the hooks.
-				var window_context = WindowContext.Find(element: element, false);
+				var window_context = WindowContext.Find(element, false);
 				if (window_context != null)
 				{
 					var wrapper = window_context.Wrapper;
@@ -460,7 +460,7 @@ namespace ALVITIA.Forms.Properties
 					catch (Exception e)
 					{
 						Log.Fatal($"Scroll to first invalid control failed: {e}");
-						Dialogs.OpenMessageBox(owner: _window_context, message: $"Scroll to first invalid control failed: {e}");
+						Dialogs.OpenMessageBox(_window_context, $"Scroll to first invalid control failed: {e}");
 					}
 				}
 			}
