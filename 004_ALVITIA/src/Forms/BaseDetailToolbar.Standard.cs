@@ -129,7 +129,7 @@ namespace ALVITIA.Forms {
             _stacklayout.Children.Add (MaximizeIcon);
             _stacklayout.Children.Add (CloseIcon);
 
-            if (ALVITIA.Forms.Platform.Is (UserInterface.Android)) {
+            if (global::Platform.Is (UserInterface.Android)) {
                 _title_label.Margin = new Thickness (10, 0, 0, 0);
             }
         }

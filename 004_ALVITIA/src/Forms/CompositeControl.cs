@@ -24,6 +24,8 @@ namespace ALVITIA.Forms
 
 		public IWindowContext GetWindowContext() => _window_context;
 
+		public Wrapper Wrapper => _wrapper;
+
 		public double Spacing { get; set; } = 4;
 
 		public View FillControl

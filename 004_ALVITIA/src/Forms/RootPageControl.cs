@@ -48,14 +48,14 @@ namespace ALVITIA.Forms {
             // Ios splits the menu in landscape. Every other platform uses a popover. The same
             // value is kept in _masterbehavior for IsMasterBehaviorPopover.
             switch (global::Platform.OperatingSystem) {
-                case global::ALVITIA.OperatingSystem.Ios: {
+                case global::OperatingSystem.Ios: {
                         this.MasterBehavior = global::Xamarin.Forms.MasterBehavior.SplitOnLandscape;
                         _masterbehavior = global::Xamarin.Forms.MasterBehavior.SplitOnLandscape;
                         break;
                     }
-                case global::ALVITIA.OperatingSystem.Android:
-                case global::ALVITIA.OperatingSystem.Uwp:
-                case global::ALVITIA.OperatingSystem.WindowsPhone: {
+                case global::OperatingSystem.Android:
+                case global::OperatingSystem.Uwp:
+                case global::OperatingSystem.WindowsPhone: {
                         this.MasterBehavior = global::Xamarin.Forms.MasterBehavior.Popover;
                         _masterbehavior = global::Xamarin.Forms.MasterBehavior.Popover;
                         break;

@@ -9,7 +9,7 @@ namespace ALVITIA.Forms
         public BaseDetailToolbar CreateDetailToolbar(IWindowContext window_context)
         {
             // iOS gets its own detail toolbar; every other system gets the standard one.
-            return Platform.OperatingSystem == ALVITIA.OperatingSystem.iOS
+            return Platform.OperatingSystem == global::OperatingSystem.iOS
                 ? (BaseDetailToolbar)new DetailToolbar_iOS(window_context)
                 : new DetailToolbar_Standard(window_context);
         }
@@ -29,7 +29,7 @@ namespace ALVITIA.Forms
         {
             // The master toolbar follows the same split: iOS gets its own, all others get the
             // standard one.
-            return Platform.OperatingSystem == ALVITIA.OperatingSystem.iOS
+            return Platform.OperatingSystem == global::OperatingSystem.iOS
                 ? (BaseMasterToolbar)new MasterToolbar_iOS(window_context)
                 : new MasterToolbar_Standard(window_context);
         }

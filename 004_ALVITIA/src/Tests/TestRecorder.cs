@@ -21,7 +21,7 @@ namespace ALVITIA.Tests
 			_add($"touch {element.GetType().Name} '{element.AutomationId}'");
 		}
 
-		public static void LogPageNavigation(Page page)
+		public static void LogPageNavigation(Element page)
 		{
 			_add($"navigate {page.GetType().Name}");
 		}

@@ -28,7 +28,7 @@ namespace ALVITIA.Forms.Properties {
         /// a null info and is skipped.
         /// </summary>
         public static void AddMasterSlaveBinding (VisualElement slave_control, VisualElement master_control,
-            MasterSlaveRelationshipType relationship_type) {
+            MasterSlaveRelationshipType relationship_type = MasterSlaveRelationshipType.Regular) {
             GetMasterSlaveInfo (slave_control)
                 ?.AddBinding (slave_control, master_control, relationship_type);
 

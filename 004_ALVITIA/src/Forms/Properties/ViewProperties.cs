@@ -31,7 +31,7 @@ namespace ALVITIA.Forms.Properties
             return (bool)bindable.GetValue(TriggersValidationOnChangeProperty);
         }
 
-        public static void SetTriggersValidationOnChange(BindableObject bindable, bool value)
+        public static void SetTriggersValidationOnChange(this BindableObject bindable, bool value)
         {
             bindable.SetValue(TriggersValidationOnChangeProperty, value);
         }
@@ -52,7 +52,7 @@ namespace ALVITIA.Forms.Properties
             return (bool)bindable.GetValue(SupportsElementValidationProperty);
         }
 
-        public static void SetSupportsElementValidation(BindableObject bindable, bool value)
+        public static void SetSupportsElementValidation(this BindableObject bindable, bool value)
         {
             bindable.SetValue(SupportsElementValidationProperty, value);
         }
@@ -311,7 +311,7 @@ namespace ALVITIA.Forms.Properties
             SetIsVisibleScoped(bindable, GetIsVisibleScoped(bindable).SetItem(scope, value));
         }
 
-        public static void SetIsVisibleScoped(BindableObject bindable, string scope, bool? value)
+        public static void SetIsVisibleScoped(this BindableObject bindable, string scope, bool? value)
         {
             // Maps a nullable bool onto the three-state value: true to True, false to False, null
             // to Unknown, so "no opinion" can be stored under a scope like any other value.

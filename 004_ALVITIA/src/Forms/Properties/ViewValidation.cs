@@ -85,7 +85,7 @@ namespace ALVITIA.Forms.Properties
 			ViewProperties.GetPreValidationFunction(bindable)?.Invoke(bindable);
 
 			NullableBool is_valid;
-			if (ViewProperties.GetSupportsElementValidation(element: bindable))
+			if (ViewProperties.GetSupportsElementValidation(bindable))
 			{
 				switch (ViewProperties.GetIsValidatable(bindable))
 				{
@@ -412,7 +412,7 @@ namespace ALVITIA.Forms.Properties
 			if (_wrapper.Settings().Get(FormsSettings.DebugValidationDiagnostics))
 			{
 				Dialogs.OpenMessageBox(
-					owner: _window_context,
+					_window_context,
 					title: "Validation",
 					message: $"{this}");
 			}
@@ -423,7 +423,7 @@ namespace ALVITIA.Forms.Properties
 				// validation layout are skipped.
 				var validation_layout = ValidatableElementLayout.Nearest(entry.Control);
 				if (validation_layout is not null)
-					await validation_layout.HandleSubmitAttemptedAsync(owner: this, entry: entry);
+					await validation_layout.HandleSubmitAttemptedAsync(this, entry);
 			}
 		}
 
@@ -452,8 +452,8 @@ namespace ALVITIA.Forms.Properties
 						await scroll_view.ScrollToAsync(
 							x: 0,
 							y: scroll_view.GetScrollPositionForElement(
-								element: validation_layout,
-								position: ScrollToPosition.Center).Y,
+								validation_layout,
+								ScrollToPosition.Center).Y,
 							animated: true);
 						scolled_somewhere = true;
 					}
@@ -488,7 +488,7 @@ namespace ALVITIA.Forms.Properties
 					Log.Information(
 						message: $"Ensure that collapse parent is open: {collapsible_control}");
 					await collapsible_control.SetIsCollapsedAsync(
-						isCollapsed: false);
+						false);
 				}
 
 				parent = parent.Parent;
