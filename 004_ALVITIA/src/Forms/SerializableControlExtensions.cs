@@ -6,7 +6,7 @@ namespace ALVITIA.Forms
         /// Prefers the control's own serializable name, then a non-empty StyleId; null when both
         /// are missing or empty.
         /// </summary>
-        public static string GetSerializableName(object view)
+        public static string GetSerializableName(this object view)
         {
             if (view is ISerializableControl si && si.GetSerializableName() is string name1 && name1.NullIfEmpty() is string name2)
                 return name2;
