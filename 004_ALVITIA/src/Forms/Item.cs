@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ALVITIA.Forms
 {
@@ -11,13 +12,26 @@ namespace ALVITIA.Forms
 	public abstract class Item
 	{
 		private Dictionary<string, object> _params;
+		private readonly object _payload;
+
+		protected Item()
+		{
+		}
+
+		protected Item(object payload)
+		{
+			_payload = payload;
+		}
 
 		/// <summary>
 		/// The position in the list the control shows.
 		/// </summary>
 		public int Index { get; set; }
 
-		public virtual object Payload => null;
+		/// <summary>
+		/// The row, header key or value the entry shows.
+		/// </summary>
+		public virtual object Payload => _payload;
 
 		public ItemSearchability IsSearchable { get; set; } = ItemSearchability.Default;
 
@@ -40,6 +54,69 @@ namespace ALVITIA.Forms
 		public T GetParam<T>() => GetParam<T>(typeof(T).FullName);
 
 		public T GetParam<T>(string name) => _params != null && _params.TryGetValue(name, out var value) && value is T t ? t : default;
+
+		/// <summary>
+		/// How well the entry matches a search: 0 when a term is found in none of its texts
+		/// (the payload's search texts, or the payload's text), otherwise one point per term and
+		/// one more for each term that starts a text. No terms match everything with 1.
+		/// </summary>
+		public virtual int SearchRanking(string[] search_terms, SearchOptions search_options)
+		{
+			var terms = search_terms?.Where(t => !string.IsNullOrWhiteSpace(t)).ToArray() ?? Array.Empty<string>();
+			if (terms.Length == 0)
+			{
+				return 1;
+			}
+			var texts = (Payload is ISearchableValue searchable ? searchable.GetSearchTexts() : new[] { Payload?.ToString() })
+				.Where(t => !string.IsNullOrEmpty(t))
+				.ToArray();
+			var ranking = 0;
+			foreach (var term in terms)
+			{
+				if (!texts.Any(t => t.Contains(term, StringComparison.OrdinalIgnoreCase)))
+				{
+					return 0;
+				}
+				ranking += texts.Any(t => t.StartsWith(term, StringComparison.OrdinalIgnoreCase)) ? 2 : 1;
+			}
+			return ranking;
+		}
+	}
+
+	/// <summary>
+	/// A header entry of a grouped list.
+	/// </summary>
+	public interface IHeaderItem
+	{
+		object Payload { get; }
+		/// <summary>
+		/// The header's depth in nested groups: 0 for the outermost.
+		/// </summary>
+		int HeaderLevel { get; set; }
+		/// <summary>
+		/// Whether a tap on the header folds and unfolds its group.
+		/// </summary>
+		bool IsExpandLogicEnabled { get; set; }
+		bool CanExpand { get; set; }
+		ItemSearchability IsSearchable { get; set; }
+	}
+
+	/// <summary>
+	/// A header of a grouped list shown by the header cell of T; search shows it above matching
+	/// entries of its group.
+	/// </summary>
+	public class HeaderItem2<T> : Item, IHeaderItem
+	{
+		public HeaderItem2(T payload) : base(payload)
+		{
+			IsSearchable = ItemSearchability.Always;
+		}
+
+		public new T Payload => (T)base.Payload;
+		object IHeaderItem.Payload => base.Payload;
+		public int HeaderLevel { get; set; }
+		public bool IsExpandLogicEnabled { get; set; } = true;
+		public bool CanExpand { get; set; } = true;
 	}
 
 	/// <summary>
