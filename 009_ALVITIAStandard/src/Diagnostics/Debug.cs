@@ -8,3 +8,14 @@ namespace ALVITIA.Diagnostics
     {
     }
 }
+
+namespace ALVITIA.Diagnostics
+{
+    /// <summary>
+    /// The stopwatch under the name code inside ALVITIA namespaces writes
+    /// (<c>Diagnostics.Stopwatch.StartNew()</c>).
+    /// </summary>
+    public sealed class Stopwatch : System.Diagnostics.Stopwatch
+    {
+    }
+}

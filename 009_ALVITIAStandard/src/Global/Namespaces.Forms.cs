@@ -13,7 +13,6 @@ namespace ALVITIA.Forms.Exceptions { }
 namespace ALVITIA.Forms.Forms.Properties { }
 namespace ALVITIA.Forms.Interactions { }
 namespace ALVITIA.Forms.Validation.Special { }
-namespace ALVITIA.HapticFeedback { }
 namespace ALVITIA.Localization { }
 namespace ALVITIA.Localization.Effects { }
 namespace ALVITIA.Localization.Properties { }
