@@ -73,7 +73,7 @@ namespace ALVITIA.Web {
     }
   }
 
-  public class PlatformServices_Web : IPlatformServices {
+  public partial class PlatformServices_Web : IPlatformServices {
 
     public PlatformServices_Web() {
       WebMainThread.Init();

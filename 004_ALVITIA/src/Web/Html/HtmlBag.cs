@@ -59,7 +59,7 @@ namespace ALVITIA.Web.Html {
         /// Lazy: a key is marked clean only as the caller reaches it, and removed keys come back
         /// with default_value so the receiver can clear them.
         /// </summary>
-        public IEnumerable<(string key, TValue value)> GetDirtyItemsAndMarkClean(TValue default_value) {
+        public IEnumerable<(string name, TValue value)> GetDirtyItemsAndMarkClean(TValue default_value = default) {
             foreach (var key in _dirty_keys.ImmutableArray) {
                 var value = _values.GetValueOrDefault(key, default_value);
                 _dirty_keys.Remove(key);
