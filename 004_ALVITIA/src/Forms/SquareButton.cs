@@ -48,6 +48,9 @@ namespace ALVITIA.Forms
 			base.LayoutChildren(x, y, width, height);
 		}
 
+		public IconControl IconControl => _control_icon;
+		public TextControl TextControl => _control_text;
+
 		public FontIcon FontIcon
 		{
 			get => _control_icon.FontIcon;
