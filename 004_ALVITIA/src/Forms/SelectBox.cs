@@ -5,6 +5,8 @@ using System.Linq;
 using System.Windows.Input;
 using ALVITIA.Forms.Properties;
 using ALVITIA.Standard.Services;
+using ALVITIA.Xaml;
+using ALVITIA.Xaml.Extensions;
 using Xamarin.Forms;
 
 namespace ALVITIA.Forms
@@ -16,7 +18,7 @@ namespace ALVITIA.Forms
 	/// NothingSelectedCommand, any other choice becomes SelectedOption and runs
 	/// OptionSelectedCommand.
 	/// </summary>
-	public class SelectBox : TextBoxBaseControl, IButtonController, IOptionListControl
+	public class SelectBox : TextBoxBaseControl, IButtonController, IOptionListControl, IXamlBindableControl<OptionKey>
 	{
 		/// <summary>
 		/// Applied to every new SelectBox; the app's style sets it.
@@ -143,9 +145,27 @@ namespace ALVITIA.Forms
 			return value;
 		}
 
+		private Action<XamlValueChangedEventArgs<OptionKey>> _xaml_value_changed_handler;
+		private Func<XamlStringValue> _xaml_value_load_handler;
+
+		void IXamlBindableSaveControl<OptionKey>.XamlSetValueChangedHandler(Action<XamlValueChangedEventArgs<OptionKey>> handler) => _xaml_value_changed_handler = handler;
+		void IXamlBindableLoadControl<OptionKey>.XamlSetValueLoadHandler(Func<XamlStringValue> handler) => _xaml_value_load_handler = handler;
+
+		/// <summary>
+		/// Selects the key the binding's value gives (the empty option for none).
+		/// </summary>
+		void IXamlBindableLoadControl.XamlTriggerLoadValue()
+		{
+			if (_xaml_value_load_handler != null)
+			{
+				SelectedOptionKey = (OptionKey)(string)(_xaml_value_load_handler() ?? new XamlStringValue(string.Empty));
+			}
+		}
+
 		private void _onSelectedOptionChanged(Option old_value, Option new_value)
 		{
 			Text = TextForDisplay;
+			_xaml_value_changed_handler?.Invoke(new XamlValueChangedEventArgs<OptionKey>((old_value ?? Option.EmptyOption).Key, new_value.Key));
 			OptionSelectedCommand.ExecuteCommandAsync(new OptionSelectedEventArgs(old_value, new_value)).Forget();
 			ViewValidation.TriggerValidationAsync(this, ValidationReason.CHANGED).Forget();
 		}
