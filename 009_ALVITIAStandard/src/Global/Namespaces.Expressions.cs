@@ -1,6 +1,7 @@
 // Namespaces that 003_ALVITIAExpressions's files import with `using` but that hold none of the
 // types those files use: declared here so the using lines resolve.
 namespace ALVITIA.Ast { }
+namespace ALVITIA.Data { }
 namespace ALVITIA.DI { }
 namespace ALVITIA.Expressions.AutoCompletition { }
 namespace ALVITIA.Expressions.i18n { }
