@@ -28,5 +28,15 @@ namespace ALVITIA.Standard
         bool IsTableSyncable(Wrapper wrapper, string table_name) => true;
 
         bool IsTableSyncable(Wrapper wrapper, string table_name, Server server) => true;
+
+        /// <summary>
+        /// Whether this build is an extended support release (kept on an older version).
+        /// </summary>
+        bool IsExtendedSupportRelease => false;
+
+        /// <summary>
+        /// Whether the account server may add servers (<see cref="ServerService.TryRetrieveDynamicServerList"/>).
+        /// </summary>
+        bool HasDynamicServers => false;
     }
 }
