@@ -59,7 +59,7 @@ namespace ALVITIA.Expressions
             // later context starts from that copy.
             if( !_is_initialized_static )
             {
-                _debug_static = wrapper.Settings( ).Get( ExpressionSettings.DebugLevel );
+                _debug_static = (uint)wrapper.Settings( ).Get( ExpressionSettings.DebugLevel );
                 _is_initialized_static = true;
             }
             _debug = _debug_static;

@@ -94,7 +94,7 @@ namespace ALVITIA.Expressions
                 {
                     if (!_is_initialized)
                     {
-                        this._wrapper.Get<IExpressionHookExecutionService>().GetContextForHook().LoadScriptIfNotLoaded("hooks");
+                        this._wrapper.Get<IExpressionHookExecutionService>().GetContextForHook().LoadScriptIfNotLoaded((ScriptName)"hooks");
 
                         _is_initialized = true;
                     }

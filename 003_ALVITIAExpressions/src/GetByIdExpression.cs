@@ -31,7 +31,7 @@ namespace ALVITIA.Expressions
 			var svc = service as INonGenericBaseTableService;
 			if (svc != null)
 			{
-				var id = ExpressionHelper.ToLong(await interpreter.evaluate_param_async(1));
+				var id = (RowIdentifier)ExpressionHelper.ToLong(await interpreter.evaluate_param_async(1));
 				try
 				{
 					// With CACHE_ONLY set in the lookup mode, both lookups go to the unfiltered
