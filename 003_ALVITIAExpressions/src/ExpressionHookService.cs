@@ -75,7 +75,7 @@ namespace ALVITIA.Expressions
             }
             catch (Exception ex)
             {
-                this.Log.Fatal(ex);
+                Log.Fatal(ex);
             }
 
             return ret_values;

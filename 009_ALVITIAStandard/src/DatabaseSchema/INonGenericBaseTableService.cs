@@ -21,5 +21,10 @@ namespace ALVITIA.DatabaseSchema
         Model CreateModel(ServerIdentifier server_id);
 
         ITableCache GetTableCacheUnfiltered();
+
+        /// <summary>
+        /// The column name as the table's SQL writes it (GETFIELD in SQL).
+        /// </summary>
+        string TransformColumnNameForSql(string column_name_given);
     }
 }
