@@ -6,7 +6,6 @@ namespace ALVITIA.Assets.PredefinedFonts { }
 namespace ALVITIA.Barcode { }
 namespace ALVITIA.Bluetooth { }
 namespace ALVITIA.DatabaseSchema { }
-namespace ALVITIA.Diagnostics { }
 namespace ALVITIA.Exceptions { }
 namespace ALVITIA.Extensions { }
 namespace ALVITIA.Forms.Controls.Layouts { }

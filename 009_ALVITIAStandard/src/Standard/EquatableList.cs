@@ -29,5 +29,7 @@ namespace ALVITIA.Standard
             }
             return hash.ToHashCode();
         }
+
+        public override string ToString() => string.Join(",", this);
     }
 }
