@@ -42,12 +42,11 @@ namespace ALVITIA.Logging
         {
             var entry = new LogEntry(level, message ?? string.Empty, DateTime.Now, Environment.CurrentManagedThreadId);
 
+            // The console log goes to standard error, so a program's standard output carries only
+            // its results (the expression shell's script mode).
             if (ConsoleOutput && level >= ConsoleLevel)
             {
-                if (level >= LogLevel.Warning)
-                    Console.Error.WriteLine(entry.ToString());
-                else
-                    Console.WriteLine(entry.ToString());
+                Console.Error.WriteLine(entry.ToString());
             }
 
             if (_handlers.Length == 0)

@@ -122,7 +122,10 @@ namespace ALVITIA.Standard
 
         private string _path()
         {
-            return _wrapper == null ? null : Path.Combine(_wrapper.Get<IStoragePathService>().GetInternalAppDirectory(), "settings.json");
+            // Without a storage service yet (a program sets settings before it registers its
+            // services), the settings stay in memory.
+            var storage = _wrapper?.Services.Get(typeof(IStoragePathService), canFail: false) as IStoragePathService;
+            return storage == null ? null : Path.Combine(storage.GetInternalAppDirectory(), "settings.json");
         }
 
         private Dictionary<string, Entry> _load()
