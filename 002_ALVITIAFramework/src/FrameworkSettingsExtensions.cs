@@ -211,7 +211,7 @@ namespace ALVITIA.Framework
         }
       };
       // The default "1" makes showing the sync state the initial behaviour.
-      return wrapper.Settings()
+      return (string)wrapper.Settings()
          .GetOrEnsureExists(
            SyncShouldShowSyncStateOnMainPage,
            () => "1",
@@ -344,7 +344,7 @@ namespace ALVITIA.Framework
   "expression_function"
 }
               .Concat(wrapper.Settings().Get(DatabaseDirtyTables)
-                .Value.Split(','))
+                .ToString().Split(','))
               .Where(s => !string.IsNullOrEmpty(s))
               .Join(","));
 
