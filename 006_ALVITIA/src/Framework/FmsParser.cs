@@ -9,6 +9,7 @@ using ALVITIA.Forms;
 using ALVITIA.Forms.Properties;
 using ALVITIA.Models;
 using ALVITIA.Standard;
+using View = Xamarin.Forms.View;
 
 namespace ALVITIA.Framework
 {

@@ -34,3 +34,5 @@ namespace ALVITIA.Standard.Exceptions { }
 namespace ALVITIA.Standard.Extensions { }
 namespace ALVITIA.Standard.Threading { }
 namespace ALVITIA.Standard.Util { }
+namespace ALVITIA.Forms.Async { }
+namespace ALVITIA.Standard.Reactive { }

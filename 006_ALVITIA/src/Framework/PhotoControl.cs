@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 
 using ALVITIA.Forms;
 using ALVITIA.Forms.Properties;
+using Properties = ALVITIA.Forms.Properties;
 using ALVITIA.Models;
 using ALVITIA.Standard;
 using System.IO;

@@ -5,8 +5,6 @@ using ALVITIA.Forms;
 using ALVITIA.Models;
 using ALVITIA.Network.Http;
 using ALVITIA.SQLite;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 using System.Collections.Immutable;
 using System.Net.Http;
 using System.Security.Cryptography;
