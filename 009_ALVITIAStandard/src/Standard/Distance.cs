@@ -37,6 +37,12 @@ namespace ALVITIA.Standard
         public static bool operator <=(Distance a, Distance b) => a.Meters <= b.Meters;
         public static bool operator >=(Distance a, Distance b) => a.Meters >= b.Meters;
         public static Distance operator +(Distance a, Distance b) => new Distance(a.Meters + b.Meters);
+        public static Distance operator -(Distance a, Distance b) => new Distance(a.Meters - b.Meters);
+
+        /// <summary>
+        /// The distance scaled by the factor, rounded to whole meters.
+        /// </summary>
+        public static Distance operator *(IFactor factor, Distance d) => new Distance((long)Math.Round(factor.FactorValue * d.Meters));
 
         public override string ToString() => $"{Meters} m";
     }

@@ -1,9 +1,10 @@
 using System;
+using ALVITIA.Standard;
 
 namespace ALVITIA.Retail.Tourplanner.Algorithm
 {
     /// <summary>
-    /// Row id of a TourplannerStartingpoint as the planner uses it; 0 (default) means none.
+    /// Row id of a tourplanner startingpoint as the planner uses it; 0 (default) means none.
     /// </summary>
     public readonly struct TourplannerStartingpointIdentifier : IEquatable<TourplannerStartingpointIdentifier>, IComparable<TourplannerStartingpointIdentifier>
     {
@@ -19,6 +20,8 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm
 
         public static implicit operator TourplannerStartingpointIdentifier(long value) => new TourplannerStartingpointIdentifier(value);
         public static explicit operator long(TourplannerStartingpointIdentifier id) => id.Value;
+        public static implicit operator TourplannerStartingpointIdentifier(RowIdentifier id) => new TourplannerStartingpointIdentifier((long)id);
+        public static implicit operator RowIdentifier(TourplannerStartingpointIdentifier id) => (RowIdentifier)id.Value;
 
         public static bool operator ==(TourplannerStartingpointIdentifier a, TourplannerStartingpointIdentifier b) => a.Value == b.Value;
         public static bool operator !=(TourplannerStartingpointIdentifier a, TourplannerStartingpointIdentifier b) => a.Value != b.Value;

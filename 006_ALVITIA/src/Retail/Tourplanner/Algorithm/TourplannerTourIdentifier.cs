@@ -1,9 +1,10 @@
 using System;
+using ALVITIA.Standard;
 
 namespace ALVITIA.Retail.Tourplanner.Algorithm
 {
     /// <summary>
-    /// Row id of a TourplannerTour as the planner uses it; 0 (default) means none.
+    /// Row id of a tourplanner tour as the planner uses it; 0 (default) means none.
     /// </summary>
     public readonly struct TourplannerTourIdentifier : IEquatable<TourplannerTourIdentifier>, IComparable<TourplannerTourIdentifier>
     {
@@ -19,6 +20,8 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm
 
         public static implicit operator TourplannerTourIdentifier(long value) => new TourplannerTourIdentifier(value);
         public static explicit operator long(TourplannerTourIdentifier id) => id.Value;
+        public static implicit operator TourplannerTourIdentifier(RowIdentifier id) => new TourplannerTourIdentifier((long)id);
+        public static implicit operator RowIdentifier(TourplannerTourIdentifier id) => (RowIdentifier)id.Value;
 
         public static bool operator ==(TourplannerTourIdentifier a, TourplannerTourIdentifier b) => a.Value == b.Value;
         public static bool operator !=(TourplannerTourIdentifier a, TourplannerTourIdentifier b) => a.Value != b.Value;

@@ -1,4 +1,4 @@
-namespace ALVITIA.Retail
+namespace ALVITIA.Standard
 {
     /// <summary>
     /// A multiplier (for example a planner variable) that scales a quantity such as a Distance.
