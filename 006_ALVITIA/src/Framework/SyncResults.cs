@@ -1,7 +1,7 @@
-using Network=ALVITIA.Network.Http;
-using Standard=ALVITIA.Standard;
-
 namespace ALVITIA.Framework {
+	using Network=ALVITIA.Network.Http;
+	using Standard=ALVITIA.Standard;
+
 	public static class SyncDetailedStatusExtensions {
 		/// <summary>
 		/// The flags are checked in a fixed order and the first match wins, so a status carrying
