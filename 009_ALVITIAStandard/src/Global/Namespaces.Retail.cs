@@ -62,3 +62,4 @@ namespace ALVITIA.Standard.Network { }
 namespace ALVITIA.Standard.Http { }
 namespace ALVITIA.Framework.Rules { }
 namespace ALVITIA.Framework.Rules.Functions { }
+namespace ALVITIA.Retail.Tourplanner.Models { }
