@@ -63,3 +63,7 @@ namespace ALVITIA.Standard.Http { }
 namespace ALVITIA.Framework.Rules { }
 namespace ALVITIA.Framework.Rules.Functions { }
 namespace ALVITIA.Retail.Tourplanner.Models { }
+namespace ALVITIA.App { }
+namespace ALVITIA.Models.Helpers { }
+namespace ALVITIA.Models.Providers { }
+namespace ALVITIA.Retail.Tourplanner.Algorithm.Helpers { }
