@@ -31,7 +31,7 @@ namespace ALVITIA.Forms.Properties
             return (bool)bindable.GetValue(TriggersValidationOnChangeProperty);
         }
 
-        public static void SetTriggersValidationOnChange(BindableObject bindable, bool value)
+        public static void SetTriggersValidationOnChange(this BindableObject bindable, bool value)
         {
             bindable.SetValue(TriggersValidationOnChangeProperty, value);
         }
@@ -52,7 +52,7 @@ namespace ALVITIA.Forms.Properties
             return (bool)bindable.GetValue(SupportsElementValidationProperty);
         }
 
-        public static void SetSupportsElementValidation(BindableObject bindable, bool value)
+        public static void SetSupportsElementValidation(this BindableObject bindable, bool value)
         {
             bindable.SetValue(SupportsElementValidationProperty, value);
         }
@@ -178,7 +178,7 @@ namespace ALVITIA.Forms.Properties
         public static readonly BindableProperty IsValidProperty =
             BindableProperty.Create("IsValid", typeof(bool), typeof(ViewProperties), true, BindingMode.OneWay);
 
-        public static bool GetIsValid(BindableObject bindable)
+        public static bool GetIsValid(this BindableObject bindable)
         {
             return (bool)bindable.GetValue(IsValidProperty);
         }
@@ -311,7 +311,7 @@ namespace ALVITIA.Forms.Properties
             SetIsVisibleScoped(bindable, GetIsVisibleScoped(bindable).SetItem(scope, value));
         }
 
-        public static void SetIsVisibleScoped(BindableObject bindable, string scope, bool? value)
+        public static void SetIsVisibleScoped(this BindableObject bindable, string scope, bool? value)
         {
             // Maps a nullable bool onto the three-state value: true to True, false to False, null
             // to Unknown, so "no opinion" can be stored under a scope like any other value.
@@ -369,7 +369,7 @@ namespace ALVITIA.Forms.Properties
             SetIsEnabledScoped(bindable, GetIsEnabledScoped(bindable).SetItem(scope, value.HasValue ? (value.Value ? NullableBool.True : NullableBool.False) : NullableBool.Unknown));
         }
 
-        public static ScopedExecution SetIsEnabledDisposable(BindableObject bindable, string scope, bool value)
+        public static ScopedExecution SetIsEnabledDisposable(this BindableObject bindable, string scope, bool value)
         {
             scope += $"-disposable-{_random.NextLong()}";
 
@@ -410,7 +410,7 @@ namespace ALVITIA.Forms.Properties
             SetIsValidScoped(bindable, GetIsValidScoped(bindable).SetItem(scope, value));
         }
 
-        public static void SetIsValidScoped(BindableObject bindable, string scope, bool? value)
+        public static void SetIsValidScoped(this BindableObject bindable, string scope, bool? value)
         {
             SetIsValidScoped(bindable, GetIsValidScoped(bindable).SetItem(scope, value.HasValue ? (value.Value ? NullableBool.True : NullableBool.False) : NullableBool.Unknown));
         }
