@@ -1,10 +1,10 @@
 namespace ALVITIA.Forms
 {
-	/// <summary>
-	/// A control whose own fields are searched for further controls when a page collects the
-	/// elements its permissions apply to.
-	/// </summary>
-	public interface IPermissionsEnable
-	{
-	}
+    /// <summary>
+    /// A control whose own fields hold controls that get permissions too: the page's permission
+    /// search goes on into it.
+    /// </summary>
+    public interface IPermissionsEnable
+    {
+    }
 }

@@ -1,4 +1,5 @@
 using ALVITIA.Framework;
+using ALVITIA.Forms;
 
 namespace ALVITIA.Retail
 {

@@ -3,6 +3,7 @@ using ALVITIA.DatabaseSchema;
 using ALVITIA.Expressions;
 using ALVITIA.Standard;
 using ALVITIA.Forms;
+using ALVITIA.Models;
 
 namespace ALVITIA.Retail
 {

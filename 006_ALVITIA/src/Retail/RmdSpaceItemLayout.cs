@@ -6,6 +6,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using Xamarin.Forms;
+using ALVITIA.Forms;
 
 
 namespace ALVITIA.Retail

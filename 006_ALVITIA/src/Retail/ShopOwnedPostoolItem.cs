@@ -1,5 +1,6 @@
 using ALVITIA.Framework;
 using ALVITIA.Standard;
+using ALVITIA.Forms;
 
 namespace ALVITIA.Retail
 {

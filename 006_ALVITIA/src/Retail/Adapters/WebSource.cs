@@ -5,6 +5,7 @@ using ALVITIA.Framework;
 using ALVITIA.Network.Http;
 using ALVITIA.Standard;
 using Newtonsoft.Json;
+using ALVITIA.DatabaseSchema;
 
 namespace ALVITIA.Retail.Adapters
 {
