@@ -13,6 +13,7 @@ namespace ALVITIA.Tests
         public static void Init()
         {
             ConsoleForms.Init(Path.Combine(Path.GetTempPath(), "alvitia-tests-forms"), new Size(800, 600));
+            ConsoleMainThread.StartThread();
         }
     }
 }

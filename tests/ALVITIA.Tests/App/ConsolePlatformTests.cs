@@ -11,8 +11,7 @@ namespace ALVITIA.Tests.App
     {
         public ConsolePlatformTests()
         {
-            ConsoleForms.Init(Path.Combine(Path.GetTempPath(), "alvitia-tests-forms"), new Size(800, 600));
-            ConsoleMainThread.StartThread();
+            FormsTestPlatform.Init();
         }
 
         [Fact]
