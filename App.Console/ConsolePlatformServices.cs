@@ -140,11 +140,15 @@ namespace ALVITIA.PlatformConsole
         }
 
         /// <summary>
-        /// Animations' clock: while enabled, it signals every 16 ms on the main thread.
+        /// Animations' clock: while enabled, it signals every 16 ms on the main thread. As on the
+        /// phone (PlatformAndroid's MockAndroidTicker), the app runs with system animations off,
+        /// so an animation jumps to its end.
         /// </summary>
         private sealed class ConsoleTicker : Ticker
         {
             private Timer _timer;
+
+            public override bool SystemEnabled => false;
 
             protected override void EnableTimer()
             {

@@ -39,13 +39,12 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
-        public async Task AnimationRunsToItsEnd()
+        public async Task AnimationJumpsToItsEnd()
         {
             var label = new Label { Text = "Hello" };
 
-            var finished = await Device.InvokeOnMainThreadAsync(() => label.FadeTo(0, 50));
+            await Device.InvokeOnMainThreadAsync(() => label.FadeTo(0, 60000));
 
-            Assert.False(finished);
             Assert.Equal(0, label.Opacity);
         }
     }
