@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using ALVITIA.PlatformConsole;
 using Xunit;
 
@@ -20,9 +22,19 @@ namespace ALVITIA.Tests.App
                 "--edition", "demo_valteria",
                 "--storage", Path.Combine(Path.GetTempPath(), "alvitia-tests-app-" + Guid.NewGuid().ToString("N")),
                 "--server", "http://127.0.0.1:5999/",
+                "--port", _freePort().ToString(),
             });
             ConsoleMainThread.StartThread();
             Program.Start(Options);
+        }
+
+        private static int _freePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
     }
 
