@@ -3,6 +3,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
+using Rectangle = Xamarin.Forms.Rectangle;
 using ALVITIA.Forms.Properties;
 
 #pragma warning disable 0168
@@ -128,7 +129,7 @@ namespace ALVITIA.Forms {
             _stacklayout.Children.Add (MaximizeIcon);
             _stacklayout.Children.Add (CloseIcon);
 
-            if (ALVITIA.Forms.Platform.Is (UserInterface.Android)) {
+            if (global::Platform.Is (UserInterface.Android)) {
                 _title_label.Margin = new Thickness (10, 0, 0, 0);
             }
         }
