@@ -31,6 +31,16 @@ namespace ALVITIA.Tests.Standard
         }
 
         [Fact]
+        public void PlatformNamespaceOfAServiceIsItsScope()
+        {
+            var wrapper = new Wrapper();
+            wrapper.ExcludeServiceScope("Platform", "Android");
+            wrapper.Services.AddFromAssembly<WrapperTests>();
+
+            Assert.Null(wrapper.Services.Get(typeof(PlatformAndroid.AndroidOnlySampleService), canFail: false));
+        }
+
+        [Fact]
         public void EachWrapperSharesOneInstancePerService()
         {
             var wrapper = new Wrapper();
@@ -45,5 +55,12 @@ namespace ALVITIA.Tests.Standard
             Assert.Same(service, wrapper.Get<ConsoleSampleClockService>());
             Assert.NotSame(service, other.Get<ISampleClockService>());
         }
+    }
+}
+
+namespace ALVITIA.Tests.Standard.PlatformAndroid
+{
+    public class AndroidOnlySampleService : ALVITIA.Standard.BaseService
+    {
     }
 }
