@@ -6,7 +6,7 @@ using ALVITIA.Forms;
 using ALVITIA.Forms.Properties;
 using ALVITIA.Std.Attributes;
 using Xamarin.Forms;
-using static StandardCollectionExtensions;
+using static ALVITIA.StandardCollectionExtensions;
 
 namespace ALVITIA.Framework
 {

@@ -1,7 +1,8 @@
-using Network=ALVITIA.Network.Http;
 using Standard=ALVITIA.Standard;
 
 namespace ALVITIA.Framework {
+	// Inside the namespace, so the alias wins over the namespace ALVITIA.Network.
+	using Network=ALVITIA.Network.Http;
 	public static class SyncDetailedStatusExtensions {
 		/// <summary>
 		/// The flags are checked in a fixed order and the first match wins, so a status carrying

@@ -6,7 +6,7 @@ using ALVITIA.Forms.Properties;
 
 using static AssetsSyvonex;
 
-using static StringExtensions;
+using static ALVITIA.StringExtensions;
 
 namespace ALVITIA.Framework
 {
