@@ -6,6 +6,7 @@ using Xamarin.Forms;
 
 using ISkiaCanvasView = ALVITIA.Skia.ICanvasView;
 using ISkiaButton = ALVITIA.Skia.IViewButtonControl;
+using Paint = ALVITIA.Skia.TextPaint;
 
 namespace ALVITIA.Forms
 {
@@ -24,7 +25,7 @@ namespace ALVITIA.Forms
     {
       // The editor is created once per renderer and uses the default text paint, tail truncation
       // and a visible cursor.
-      _editor = new TextEditor(this, Element, _textpaint_default, LineBreakMode.TailTruncation, is_show_text_cursor: true);
+      _editor = new TextEditor(this, Element, _textpaint_default, LineBreakMode.TailTruncation, true, true);
     }
     protected override void _draw(ICanvas canvas, DrawInfo draw_info, DrawRect bounds)
     {

@@ -2,7 +2,6 @@
 // files use: declared here so the using lines resolve.
 namespace ALVITIA.AcccessControl { }
 namespace ALVITIA.AppEnvironment { }
-namespace ALVITIA.Assets.PredefinedFonts { }
 namespace ALVITIA.Barcode { }
 namespace ALVITIA.Bluetooth { }
 namespace ALVITIA.DatabaseSchema { }
@@ -14,7 +13,6 @@ namespace ALVITIA.Forms.Exceptions { }
 namespace ALVITIA.Forms.Forms.Properties { }
 namespace ALVITIA.Forms.Interactions { }
 namespace ALVITIA.Forms.Validation.Special { }
-namespace ALVITIA.HapticFeedback { }
 namespace ALVITIA.Localization { }
 namespace ALVITIA.Localization.Effects { }
 namespace ALVITIA.Localization.Properties { }

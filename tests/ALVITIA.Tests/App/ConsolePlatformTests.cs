@@ -11,8 +11,7 @@ namespace ALVITIA.Tests.App
     {
         public ConsolePlatformTests()
         {
-            ConsoleForms.Init(Path.Combine(Path.GetTempPath(), "alvitia-tests-forms"), new Size(800, 600));
-            ConsoleMainThread.StartThread();
+            FormsTestPlatform.Init();
         }
 
         [Fact]
@@ -40,13 +39,12 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
-        public async Task AnimationRunsToItsEnd()
+        public async Task AnimationJumpsToItsEnd()
         {
             var label = new Label { Text = "Hello" };
 
-            var finished = await Device.InvokeOnMainThreadAsync(() => label.FadeTo(0, 50));
+            await Device.InvokeOnMainThreadAsync(() => label.FadeTo(0, 60000));
 
-            Assert.False(finished);
             Assert.Equal(0, label.Opacity);
         }
     }
