@@ -58,38 +58,39 @@ namespace ALVITIA.Tests.Data
         private static string TempPath() => Path.Combine(Path.GetTempPath(), $"alvitia-test-{System.Guid.NewGuid():N}.db");
 
         [Fact]
-        public void ModelIsSavedAndReadBack()
+        public void ModelIsSavedAndReadBackThroughTheDatabaseService()
         {
             Register();
-            var path = TempPath();
-            var service = new SQLiteService_Generic();
+            var directory = Path.Combine(Path.GetTempPath(), $"alvitia-test-{System.Guid.NewGuid():N}");
+            var wrapper = new Wrapper();
+            wrapper.Services.Add<SQLiteService_Generic, ALVITIA.SQLite.ISQLiteService>();
+            wrapper.Services.Add<StoragePathService, IStoragePathService>();
+            ((StoragePathService)wrapper.Get<IStoragePathService>()).SetInternalBaseDirectory(directory);
+            var connection = ALVITIA.Framework.Database.Of(wrapper).GetPersistentConnection();
             try
             {
-                using (var connection = service.Connect(null, path))
+                var note = new NoteModel(TableInstance.Create(wrapper, ServerIdentifier.Primary))
                 {
-                    SchemaUpdater.UpdateTables(connection);
-                    var note = new NoteModel(TableInstance.Create(null, ServerIdentifier.Primary))
-                    {
-                        note_text = "hello",
-                        note_count = 3,
-                        note_time = UnixTimestamp.FromUnixTimeSeconds(1700000000),
-                    };
-                    connection.InsertOrReplace(note, typeof(NoteModel));
+                    note_text = "hello",
+                    note_count = 3,
+                    note_time = UnixTimestamp.FromUnixTimeSeconds(1700000000),
+                };
+                connection.InsertOrReplace(note, typeof(NoteModel));
 
-                    var read = new DatabaseQuery<NoteModel>(null, connection).Where(n => n.note_count == 3u && n.note_text != null).ExecuteQuery().Single();
+                var read = connection.GetTableQuery<NoteModel>().Where(n => n.note_count == 3u && n.note_text != null).ExecuteQuery().Single();
 
-                    Assert.Equal("hello", read.note_text);
-                    Assert.Equal(UnixTimestamp.FromUnixTimeSeconds(1700000000), read.note_time);
-                    Assert.Equal(note.id, read.id);
-                    Assert.Equal(ServerIdentifier.Primary, read.server_id);
-                    Assert.Equal(note.guid, read.guid);
-                    Assert.True(read.id >= Model.OFFSET_QUEUE_ID_TRANSLATE);
-                    Assert.Equal(1, new DatabaseQuery<NoteModel>(null, connection).Where(n => n.note_text == "hello").Count());
-                }
+                Assert.Equal("hello", read.note_text);
+                Assert.Equal(UnixTimestamp.FromUnixTimeSeconds(1700000000), read.note_time);
+                Assert.Equal(note.id, read.id);
+                Assert.Equal(ServerIdentifier.Primary, read.server_id);
+                Assert.Equal(note.guid, read.guid);
+                Assert.True(read.id >= Model.OFFSET_QUEUE_ID_TRANSLATE);
+                Assert.Equal(1, connection.GetTableQuery<NoteModel>().Where(n => n.note_text == "hello").Count());
             }
             finally
             {
-                Assert.True(service.DeleteDatabase(path));
+                connection.Close();
+                Directory.Delete(directory, true);
             }
         }
 
