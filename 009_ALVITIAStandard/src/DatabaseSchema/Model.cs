@@ -10,7 +10,7 @@ namespace ALVITIA.DatabaseSchema
     /// hash of their column name (see <see cref="PropertyNameHashing"/>), so the database layer can
     /// read and write every mapped column without reflection.
     /// </summary>
-    public abstract class Model : IModel, INotifyPropertyChanged
+    public abstract class Model : IModel, INotifyPropertyChanged, IComparable
     {
         /// <summary>
         /// Rows created on the device get ids from here up to <see cref="MAX_QUEUE_ID_TRANSLATE"/>
@@ -241,12 +241,65 @@ namespace ALVITIA.DatabaseSchema
 
         /// <summary>
         /// Saves the row through the wrapper's table save service, which stores it in its table
-        /// and queues it for the server.
+        /// and queues it for the server; the model's OnSaving hooks run before, its OnSaved hooks
+        /// after.
         /// </summary>
-        public Task SaveAsync()
+        public async Task SaveAsync()
         {
             var service = Wrapper?.Get<ITableSaveService>() ?? throw new InvalidOperationException($"{GetType().Name}: no wrapper or no {nameof(ITableSaveService)} to save with.");
-            return service.SaveAsync(this);
+            OnSaving();
+            await OnSavingAsync();
+            await service.SaveAsync(this);
+            OnSaved();
+            await OnSavedAsync();
+        }
+
+        /// <summary>
+        /// Hooks around <see cref="SaveAsync"/> for models that complete or check their values
+        /// before they are stored, or act on them after.
+        /// </summary>
+        public virtual void OnSaving()
+        {
+        }
+
+        public virtual Task OnSavingAsync() => Task.CompletedTask;
+
+        public virtual void OnSaved()
+        {
+        }
+
+        public virtual Task OnSavedAsync() => Task.CompletedTask;
+
+        /// <summary>
+        /// The row's names for people: long (lists, details), short (headers), and the text it is
+        /// found by in searches. Models give their own; by default the table and the id.
+        /// </summary>
+        protected virtual string _getDisplayNameLong() => $"{Table?.TableName} #{(long)id}";
+
+        protected virtual string _getDisplayNameShort() => _getDisplayNameLong();
+
+        protected virtual string _getSearchLabel() => _getDisplayNameLong();
+
+        [JsonIgnore]
+        public string DisplayNameLong => _getDisplayNameLong();
+
+        [JsonIgnore]
+        public string DisplayNameShort => _getDisplayNameShort();
+
+        [JsonIgnore]
+        public string SearchLabel => _getSearchLabel();
+
+        /// <summary>
+        /// Rows sort by server, then by id.
+        /// </summary>
+        public int CompareTo(object obj)
+        {
+            if (obj is not Model other)
+            {
+                return obj == null ? 1 : throw new ArgumentException($"A {GetType().Name} compares only with models.", nameof(obj));
+            }
+            var by_server = ((long)server_id).CompareTo((long)other.server_id);
+            return by_server != 0 ? by_server : ((long)id).CompareTo((long)other.id);
         }
 
         /// <summary>

@@ -76,6 +76,10 @@ namespace ALVITIA.DatabaseSchema
             return _columns.TryGetValue(PropertyNameHashing.Compute(column_name), out var column) ? column : null;
         }
 
+        public static string ToLabelLong(Model model, string null_text = "") => model.ToLabelLong(null_text);
+
+        public static string ToLabelShort(Model model, string null_text = "") => model.ToLabelShort(null_text);
+
         public override string ToString() => TableName;
     }
 }
