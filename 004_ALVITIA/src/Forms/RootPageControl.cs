@@ -47,15 +47,15 @@ namespace ALVITIA.Forms {
             _menu_current = MenuDefinition.GetEmpty(this);
             // Ios splits the menu in landscape. Every other platform uses a popover. The same
             // value is kept in _masterbehavior for IsMasterBehaviorPopover.
-            switch (Platform.OperatingSystem) {
-                case global::ALVITIA.OperatingSystem.Ios: {
+            switch (global::Platform.OperatingSystem) {
+                case global::OperatingSystem.Ios: {
                         this.MasterBehavior = global::Xamarin.Forms.MasterBehavior.SplitOnLandscape;
                         _masterbehavior = global::Xamarin.Forms.MasterBehavior.SplitOnLandscape;
                         break;
                     }
-                case global::ALVITIA.OperatingSystem.Android:
-                case global::ALVITIA.OperatingSystem.Uwp:
-                case global::ALVITIA.OperatingSystem.WindowsPhone: {
+                case global::OperatingSystem.Android:
+                case global::OperatingSystem.Uwp:
+                case global::OperatingSystem.WindowsPhone: {
                         this.MasterBehavior = global::Xamarin.Forms.MasterBehavior.Popover;
                         _masterbehavior = global::Xamarin.Forms.MasterBehavior.Popover;
                         break;
@@ -287,7 +287,7 @@ namespace ALVITIA.Forms {
             var time_now = DateTime.UtcNow;
             // Presses closer than 600 ms to the previous one are dropped, or 10 ms in test mode.
             // The timestamp is static, so this window is shared by every RootPageControl instance.
-            if ((time_now - _previous_backbutton_press).TotalMilliseconds < (Platform.TestMode ? 10 : 600)) {
+            if ((time_now - _previous_backbutton_press).TotalMilliseconds < (global::Platform.TestMode ? 10 : 600)) {
                 Log.Information("handled by: too soon.");
                 return;
             }
