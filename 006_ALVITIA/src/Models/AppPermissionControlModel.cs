@@ -6,7 +6,6 @@ using ALVITIA.Ctx;
 using ALVITIA.Migration;
 using ALVITIA.Utility;
 using ALVITIA.Schema;
-using ALVITIA.Worker;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Standard.Attributes;
 using ALVITIA.Standard.JsonConverters;

@@ -4,9 +4,7 @@ using ALVITIA.AppFramework;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
-using ALVITIA.Standard.Database;
 using ALVITIA.Standard.Extensions;
-using ALVITIA.Standard.Json;
 using ALVITIA.Standard.JsonConverters;
 using Newtonsoft.Json;
 

@@ -3,7 +3,6 @@ using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
 using System.Collections.Generic;
 using System.Linq;
-using ALVITIA.Wrappers;
 using Newtonsoft.Json;
 
 namespace ALVITIA.Models

@@ -8,7 +8,6 @@ using ALVITIA.Standard.JsonConverters;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ALVITIA.Wrappers;
 using Newtonsoft.Json;
 
 namespace ALVITIA.Models

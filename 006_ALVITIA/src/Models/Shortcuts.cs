@@ -1,5 +1,4 @@
 using ALVITIA;
-using ALVITIA.Text;
 using ALVITIA.Tours;
 using System;
 namespace ALVITIA.Models

@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-using Table = ALVITIA.Retail.TicketIssueTable;
+using Table = ALVITIA.Models.TicketIssueTable;
 
 
 namespace ALVITIA.Models

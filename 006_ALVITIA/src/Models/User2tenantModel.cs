@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using ALVITIA.Standard.Attributes;
 using ALVITIA.Standard;
 using ALVITIA.Framework;
-using ALVITIA.Wrappers;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Localization;
 using ALVITIA.ViewModels.PropertyValueEditors;

@@ -5,7 +5,6 @@ using ALVITIA.Standard.Attributes;
 using ALVITIA.Standard;
 using ALVITIA.Framework;
 using ALVITIA.Localization;
-using ALVITIA.Wrappers;
 using ALVITIA.DatabaseSchema;
 using Newtonsoft.Json;
 using ALVITIA.Services;
