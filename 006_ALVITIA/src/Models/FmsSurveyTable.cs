@@ -9,7 +9,7 @@ namespace ALVITIA.Models
 {
     // tbl_table = fms_survey
 
-    public sealed class FmsSurveyTable : Table
+    public sealed partial class FmsSurveyTable : Table
     {
         /// <summary>
         /// This table does not use shared data.

@@ -7,7 +7,7 @@ namespace ALVITIA.Models
     /// column name carries the table name as prefix, so a new column must follow the same pattern
     /// to stay consistent with the other request tables.
     /// </summary>
-    public sealed class RequestOrderlimitRuleTable : Table
+    public sealed partial class RequestOrderlimitRuleTable : Table
     {
         /// <summary>
         /// Column names here must match the model's Column and JsonProperty names exactly. A

@@ -3,7 +3,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.DatabaseSchema;
-using ALVITIA.Events;
+using static ALVITIA.Events;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Logging;

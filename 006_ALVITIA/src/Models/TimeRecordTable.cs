@@ -4,7 +4,7 @@ namespace ALVITIA.Models {
 	/// Column names here are the keys the mapping uses, so renaming one breaks reading rows stored
 	/// under the old name and JSON exchanged under it.
 	/// </summary>
-	public sealed class TimeRecordTable : ALVITIA.DatabaseSchema.Table {
+	public sealed partial class TimeRecordTable : ALVITIA.DatabaseSchema.Table {
 
 		public TimeRecordTable() : base("time_record", typeof(TimeRecordModel)) {
 

@@ -13,7 +13,7 @@ namespace ALVITIA.Models
     /// Links a user row to a tenant; company, group, role and team are kept as strings on the link
     /// itself.
     /// </summary>
-    public sealed class User2tenantTable : Table
+    public sealed partial class User2tenantTable : Table
     {
         public User2tenantTable() : base("user2tenant", typeof(User2tenantModel))
         {

@@ -12,7 +12,7 @@ namespace ALVITIA.Models
     /// <summary>
     /// Links roles by their string keys, scoped to a user company, rather than by row identifiers.
     /// </summary>
-    public sealed class UserRoleHierarchyTable : Table
+    public sealed partial class UserRoleHierarchyTable : Table
     {
         public UserRoleHierarchyTable() : base("user_role_hierarchy", typeof(UserRoleHierarchyModel))
         {

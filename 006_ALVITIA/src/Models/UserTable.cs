@@ -9,7 +9,7 @@ namespace ALVITIA.Models
 {
     // tbl_table = user
 
-    public sealed class UserTable : Table
+    public sealed partial class UserTable : Table
     {
         /// <summary>
         /// This table does not use shared data.
