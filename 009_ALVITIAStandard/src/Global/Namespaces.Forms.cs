@@ -35,7 +35,6 @@ namespace ALVITIA.Utils { }
 namespace ALVITIA.Web.Controls { }
 namespace ALVITIA.Web.Js { }
 namespace ALVITIA.Web.Messaging { }
-namespace ALVITIA.Web.Services { }
 namespace ALVITIA.WidgetWrapper { }
 namespace ALVITIA.WidgetWrapper.App.Interfaces { }
 namespace ALVITIA.WidgetWrapper.Generics { }
