@@ -187,7 +187,7 @@ namespace ALVITIA.Web {
         result.Minimum = result.Request;
       }
 
-      return new SizeRequest( size: new Size( result.Request.Width, result.Request.Height ), minimum: new Size( result.Minimum.Width, result.Minimum.Height ) );
+      return new SizeRequest( request: new Size( result.Request.Width, result.Request.Height ), minimum: new Size( result.Minimum.Width, result.Minimum.Height ) );
     }
 
     public Color GetNamedColor( string name ) => Color.HotPink;
