@@ -5,7 +5,6 @@ namespace ALVITIA.Framework
     using Xamarin.Forms;
 
     using ALVITIA.Forms;
-    using Option = global::Option;
 
     /// <summary>
     /// The daytime dialog class.
