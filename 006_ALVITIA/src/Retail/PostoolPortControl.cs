@@ -4,7 +4,6 @@ using System.Collections.Immutable;
 using System.Linq;
 
 using ALVITIA;
-using ALVITIA.Android.Widget;
 using ALVITIA.Models;
 using ALVITIA.Network;
 using ALVITIA.Framework;
