@@ -67,3 +67,4 @@ namespace ALVITIA.App { }
 namespace ALVITIA.Models.Helpers { }
 namespace ALVITIA.Models.Providers { }
 namespace ALVITIA.Retail.Tourplanner.Algorithm.Helpers { }
+namespace ALVITIA.App.Framework { }
