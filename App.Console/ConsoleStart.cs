@@ -62,8 +62,9 @@ namespace ALVITIA.PlatformConsole
             storage.SetExternalBaseDirectory(Path.Combine(options.Storage, "external"));
             storage.SetPossibleSdcardBaseDirectories(() => Array.Empty<string>());
 
+            // Kept in memory only: a later start without --server goes to the editions' own URLs.
             if (!string.IsNullOrEmpty(options.Server))
-                Wrapper.Settings().Set(ServerService.ServerUrlOverride, options.Server);
+                Wrapper.Settings().Set(ServerService.ServerUrlOverride, options.Server, new SettingsStorageParameters { Storage = SettingsStorage.UNKNOWN });
 
             global::ALVITIA.Forms.StartupPerformance.Add("ConsoleStart: finished");
         }

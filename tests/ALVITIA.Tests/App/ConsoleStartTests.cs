@@ -1,3 +1,4 @@
+using System.IO;
 using ALVITIA.PlatformConsole;
 using ALVITIA.Standard;
 using Mono.Options;
@@ -22,6 +23,14 @@ namespace ALVITIA.Tests.App
 
             Assert.Equal(_app.Options.Storage, storage.GetInternalAppDirectory());
             Assert.StartsWith(_app.Options.Storage, storage.GetExternalAppDirectory());
+        }
+
+        [Fact]
+        public void ServerUrlOfTheCommandLineIsNotStored()
+        {
+            Assert.Equal(_app.Options.Server, (string)ConsoleStart.Wrapper.Settings().Get(ServerService.ServerUrlOverride));
+            var stored = Path.Combine(_app.Options.Storage, "settings.json");
+            Assert.False(File.Exists(stored) && File.ReadAllText(stored).Contains(ServerService.ServerUrlOverride.Name));
         }
 
         [Fact]
