@@ -6,7 +6,7 @@ namespace ALVITIA.Tests
 {
     /// <summary>
     /// Starts Xamarin.Forms for tests on App.Console's LinuxConsole platform (its services and
-    /// main-thread loop), once per test run.
+    /// main-thread loop), once per test run; work posted to the main thread runs on that loop.
     /// </summary>
     public static class FormsTestPlatform
     {
