@@ -265,15 +265,13 @@ namespace ALVITIA.Framework
             }
             else if (Type == FmsControlType.DeliveryPostool)
             {
-                // The Postool delivery branch is tested three times. Only this first one can ever
-                // match, so the two below it are never reached.
                 control = new FmsDeliveryButton_Postool(window_context, this, depth);
             } 
-            else if (Type == FmsControlType.DeliveryPostool)
+            else if (Type == FmsControlType.DeliveryProduct)
             {
                 control = new FmsDeliveryButton_Product(window_context, this, depth);
             } 
-            else if (Type == FmsControlType.DeliveryPostool)
+            else if (Type == FmsControlType.DeliveryMaterial)
             {
                 control = new FmsDeliveryButton_Material(window_context, this, depth);
             }

@@ -5,9 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using ALVITIA.Models;
 using ALVITIA.Standard;
-using static ALVITIA.Models.FrameworkDependencyInjections;
-using static ALVITIA.Models.FrameworkRowProtocolConstants;
-using static ALVITIA.Models.FrameworkSettings;
+using static ALVITIA.Framework.FrameworkSettings;
 
 namespace ALVITIA.Framework
 {

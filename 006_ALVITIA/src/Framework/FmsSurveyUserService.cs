@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.Models;
 using ALVITIA.Standard;
-using static ALVITIA.Models.FrameworkSettings;
+using static ALVITIA.Framework.FrameworkSettings;
 
 namespace ALVITIA.Framework
 {
