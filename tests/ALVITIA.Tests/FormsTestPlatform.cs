@@ -12,7 +12,7 @@ namespace ALVITIA.Tests
     {
         public static void Init()
         {
-            ConsoleForms.Init(Path.Combine(Path.GetTempPath(), "alvitia-tests-forms"), new Size(800, 600));
+            ConsoleForms.Init(Path.Combine(Path.GetTempPath(), "alvitia-tests-forms"), new Size(1280, 800));
             ConsoleMainThread.StartThread();
         }
     }

@@ -34,7 +34,7 @@ namespace ALVITIA.Tests.App
                 ConsoleForms.Attach(application);
             });
 
-            Assert.Equal(800, label.Width);
+            Assert.Equal(1280, label.Width);
             Assert.True(label.Height > 0);
         }
 
