@@ -4,10 +4,11 @@ using System.Threading;
 namespace ALVITIA.Logging
 {
     /// <summary>
-    /// The app's log. Every entry is written to the console (while <see cref="ConsoleOutput"/> is
-    /// on and its level reaches <see cref="ConsoleLevel"/>) and handed to the registered log
-    /// handlers, on a background thread unless <see cref="LogHandler.DisableBackgroundLogging"/>
-    /// is in force.
+    /// The app's log. Every entry is written to the console's standard error (while
+    /// <see cref="ConsoleOutput"/> is on, its level reaches <see cref="ConsoleLevel"/> and the app's
+    /// <see cref="ILogHookService"/>, if it registered one, wants console output) and handed to the
+    /// registered log handlers, on a background thread unless
+    /// <see cref="LogHandler.DisableBackgroundLogging"/> is in force.
     /// </summary>
     public static class Log
     {
@@ -44,9 +45,10 @@ namespace ALVITIA.Logging
 
             // The console log goes to standard error, so a program's standard output carries only
             // its results (the expression shell's script mode).
-            if (ConsoleOutput && level >= ConsoleLevel)
+            var hook = _currentHook();
+            if (ConsoleOutput && level >= ConsoleLevel && (hook?.IsConsoleOutputEnabled() ?? true))
             {
-                Console.Error.WriteLine(entry.ToString());
+                Console.Error.WriteLine(hook?.IsConsoleOutputCompact() == true ? entry.Message : entry.ToString());
             }
 
             if (_handlers.Length == 0)
@@ -61,6 +63,25 @@ namespace ALVITIA.Logging
             {
                 _dispatch(entry);
             }
+        }
+
+        private static (global::Wrapper wrapper, ILogHookService hook) _hook;
+
+        /// <summary>
+        /// The log hook service of the latest wrapper, if the app registered one.
+        /// </summary>
+        private static ILogHookService _currentHook()
+        {
+            var wrapper = global::Wrappers.LatestInstance;
+            if (wrapper == null)
+                return null;
+            var cached = _hook;
+            if (cached.wrapper == wrapper && cached.hook != null)
+                return cached.hook;
+            // Logging must never wait for the service registry (a service being made may log).
+            var hook = wrapper.Services.TryGetWithoutWaiting(typeof(ILogHookService), out var service) ? service as ILogHookService : null;
+            _hook = (wrapper, hook);
+            return hook;
         }
 
         private static void _dispatch(LogEntry entry)

@@ -135,6 +135,28 @@ namespace ALVITIA.Standard
         }
 
         /// <summary>
+        /// The instance serving the registered type, made if needed, when the registry is free right
+        /// now; false (without waiting) when it is busy or nothing serves the type.
+        /// </summary>
+        public bool TryGetWithoutWaiting(Type service_type, out object service)
+        {
+            service = null;
+            if (!System.Threading.Monitor.TryEnter(_lock))
+                return false;
+            try
+            {
+                if (!_registrations.TryGetValue(service_type, out var registration))
+                    return false;
+                service = _instance(registration);
+                return true;
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(_lock);
+            }
+        }
+
+        /// <summary>
         /// One instance of every registered class whose type passes the filter.
         /// </summary>
         public IEnumerable<object> GetMultiple(Func<Type, bool> filter)
