@@ -3,7 +3,7 @@ using ALVITIA.DatabaseSchema.Querying;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
 using ALVITIA.Standard.Data.DataSource;
-using ALVITIA.Standard.Settings;
+using static ALVITIA.Standard.Settings;
 using Newtonsoft.Json;
 
 namespace ALVITIA.Models

@@ -194,6 +194,16 @@ namespace ALVITIA.DatabaseSchema
         }
 
         /// <summary>
+        /// The server the row belongs to, or null when the wrapper knows no server of its
+        /// server_id.
+        /// </summary>
+        public Server GetServer()
+        {
+            var server_id = this.server_id;
+            return Wrapper?.Get<ServerService>().GetAll().FirstOrDefault(s => s.ServerId == server_id);
+        }
+
+        /// <summary>
         /// Loads the stored values of the row (by its server and id, through its table service)
         /// into the columns this model holds no value for; rows read from the table have theirs
         /// already. Models override it to work out values from the loaded columns.
