@@ -7,6 +7,7 @@ using Xunit;
 
 namespace ALVITIA.Tests.Framework
 {
+    [Collection(nameof(DatabaseTests))]
     public class DatabaseConnectionTests
     {
         [Fact]

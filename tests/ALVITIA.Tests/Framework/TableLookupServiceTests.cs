@@ -7,6 +7,16 @@ using Xunit;
 
 namespace ALVITIA.Tests.Framework
 {
+    /// <summary>
+    /// Database tests run alone: other tests register tables and open connections in the same
+    /// process.
+    /// </summary>
+    [CollectionDefinition(nameof(DatabaseTests), DisableParallelization = true)]
+    public sealed class DatabaseTests
+    {
+    }
+
+    [Collection(nameof(DatabaseTests))]
     public class TableLookupServiceTests
     {
         public sealed class VisitTable : Table
