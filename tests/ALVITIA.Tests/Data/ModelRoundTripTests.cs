@@ -9,6 +9,7 @@ using Xunit;
 
 namespace ALVITIA.Tests.Data
 {
+    [Collection("DatabaseTests")]
     public class ModelRoundTripTests
     {
         public sealed class NoteTable : Table
