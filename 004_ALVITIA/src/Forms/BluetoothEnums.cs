@@ -6,6 +6,7 @@ namespace ALVITIA.Forms
     public enum BluetoothBondState
     {
         Unknown = 0,
+        None = Unbonded,
         Unbonded = 1,
         Bonding = 2,
         Bonded = 4,
@@ -87,6 +88,7 @@ namespace ALVITIA.Forms
         Idle = 0,
         Starting = 1,
         Running = 2,
+        Stopped = Idle,
     }
 
     /// <summary>
@@ -154,6 +156,9 @@ namespace ALVITIA.Forms
         Unknown = 2,
         Known = 4,
         ReadyToUse = 8,
+        ExpectationOnly = 16,
+        PartialExpectation = 32,
+        FullExpectation = 64,
     }
 
     /// <summary>
