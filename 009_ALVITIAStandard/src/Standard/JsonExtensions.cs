@@ -24,9 +24,20 @@ namespace ALVITIA.Standard
             return JsonConvert.SerializeObject(obj, settings);
         }
 
-        public static T FromJson<T>(this string json)
+        /// <summary>
+        /// The object that the JSON text describes (default for empty text);
+        /// <paramref name="ignore_max_depth"/> reads nesting of any depth (deep survey trees)
+        /// instead of stopping at Json.NET's limit of 64 levels.
+        /// </summary>
+        public static T FromJson<T>(this string json, bool ignore_max_depth = false)
         {
-            return string.IsNullOrEmpty(json) ? default : JsonConvert.DeserializeObject<T>(json);
+            if (string.IsNullOrEmpty(json))
+            {
+                return default;
+            }
+            return ignore_max_depth
+                ? JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { MaxDepth = null })
+                : JsonConvert.DeserializeObject<T>(json);
         }
     }
 }
