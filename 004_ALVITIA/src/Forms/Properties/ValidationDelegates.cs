@@ -37,7 +37,11 @@ namespace ALVITIA.Forms.Properties
 	{
 		FUNC_BEFORE,
 		ELEMENT,
-		FUNC_AFTER
+		FUNC_AFTER,
+		/// <summary>
+		/// A control whose own check (a survey control's PerformValidation) gave the result.
+		/// </summary>
+		SubmitControl
 	}
 
 	/// <summary>
