@@ -622,6 +622,7 @@ namespace ALVITIA.Expressions
                 }
 
                 case VariableScope.FUNCTION:
+                case VariableScope.LocalFunction:
                 {
                     _function_stack.GetFrame( -1 ).SetVariable( name, value );
                     break;

@@ -19,5 +19,10 @@ namespace ALVITIA.Expressions
         STATIC,
         UNTILSYNC,
         APC,
+
+        /// <summary>
+        /// The innermost function frame, like FUNCTION (a page's own expression variables).
+        /// </summary>
+        LocalFunction,
     }
 }

@@ -12,7 +12,7 @@ namespace ALVITIA.Forms
 
 		private static FormsAppWebEffectiveRestrictions _getEffectiveRestrictions(Wrapper wrapper)
 		{
-			var restriction = (FormsAppWebRestriction)wrapper.Settings().Get(FormsSettings.AppWebRestrictionHandling);
+			var restriction = (FormsAppWebRestriction)(int)wrapper.Settings().Get(FormsSettings.AppWebRestrictionHandling);
 			bool use_in_app, use_in_web;
 			switch (restriction)
 			{

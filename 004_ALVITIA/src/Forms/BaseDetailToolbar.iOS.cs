@@ -4,6 +4,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 using ALVITIA.Forms.Properties;
+using Rectangle = Xamarin.Forms.Rectangle;
 
 #pragma warning disable 0168
 #pragma warning disable 0414

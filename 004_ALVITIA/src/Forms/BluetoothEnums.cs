@@ -7,6 +7,7 @@ namespace ALVITIA.Forms
     {
         Unknown = 0,
         None = Unbonded,
+        BondNone = Unbonded,
         Unbonded = 1,
         Bonding = 2,
         Bonded = 4,
@@ -78,6 +79,7 @@ namespace ALVITIA.Forms
     public enum BluetoothDiscoveredState
     {
         Unknown = 0,
+        None = Unknown,
         FoundByDiscovery = 1,
         LostAfterDiscovery = 2,
         NeverFoundByDiscovery = 4,
@@ -185,8 +187,10 @@ namespace ALVITIA.Forms
         None = 0,
         Connecting = 2,
         Connected = 4,
+        CONNECTED = Connected,
         Disconnecting = 8,
         Disconnected = 16,
+        DISCONNECTED = Disconnected,
         ConnectionFailed = 32,
     }
 

@@ -23,7 +23,7 @@ namespace ALVITIA.Forms
         public static bool HasSounds()
         => _use_sounds;
 
-        public static void UpdateDebug(Wrapper wrapper)
+        public static void UpdateDebug(this Wrapper wrapper)
         {
             _use_enabled = (bool)wrapper.Settings().GetOrEnsureExists(FormsSettings.BluetoothEnabled, () => false);
             _use_sounds = (bool)wrapper.Settings().GetOrEnsureExists(FormsSettings.BluetoothSoundsEnabled, () => true);

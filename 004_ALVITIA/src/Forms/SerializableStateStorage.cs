@@ -42,7 +42,7 @@ namespace ALVITIA.Forms
 
                 // Any slot that is empty or fails to parse gives a null JSON object, which is
                 // passed on to FromJsonObject unchanged.
-                return SerializedState.FromJsonObject(str?.FromJson<ALVITIA.Forms.SerializedStateJson>());
+                return SerializedState.FromJsonObject(str.Value?.FromJson<ALVITIA.Forms.SerializedStateJson>());
             }
         }
 

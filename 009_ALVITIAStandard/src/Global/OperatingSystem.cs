@@ -14,6 +14,8 @@ public enum OperatingSystem
     Web,
     ANDROID = Android,
     UWP = Uwp,
+    Ios = iOS,
+    WindowsPhone = WinPhone,
 
     /// <summary>
     /// Any Apple system: <see cref="Platform.Is(OperatingSystem)"/> holds on iOS and macOS.
@@ -24,4 +26,10 @@ public enum OperatingSystem
     /// Not a system: <see cref="Platform.Is(OperatingSystem)"/> holds in a debug build.
     /// </summary>
     DEBUG = 101,
+
+    /// <summary>
+    /// Not a system: <see cref="Platform.Is(OperatingSystem)"/> holds while a test runtime
+    /// (<see cref="Platform.IsTestRuntime"/>) drives the app.
+    /// </summary>
+    TEST_RUNTIME_HAS_BLAZED = 102,
 }

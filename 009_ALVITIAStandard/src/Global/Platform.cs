@@ -128,6 +128,8 @@ public static class Platform
                 return OperatingSystem == global::OperatingSystem.iOS || OperatingSystem == global::OperatingSystem.MacOS;
             case global::OperatingSystem.DEBUG:
                 return IsDebugBuild;
+            case global::OperatingSystem.TEST_RUNTIME_HAS_BLAZED:
+                return IsTestRuntime;
             default:
                 return OperatingSystem == operating_system;
         }
@@ -136,6 +138,22 @@ public static class Platform
     /// <summary>
     /// True when the app was built for debugging.
     /// </summary>
+    /// <summary>
+    /// Android host facts, set by the Android head when it starts.
+    /// </summary>
+    public static class Android
+    {
+        /// <summary>
+        /// The application context (native calls that need one, e.g. a Bluetooth GATT connection).
+        /// </summary>
+        public static global::Android.Content.Context AppContext { get; set; }
+    }
+
+    /// <summary>
+    /// Set by a host whose test runtime drives the app (the console test server).
+    /// </summary>
+    public static bool IsTestRuntime { get; set; }
+
     public static bool IsDebugBuild =>
 #if DEBUG
         true;

@@ -176,6 +176,7 @@ namespace ALVITIA.Logging
         public static void Information(Exception exception, string message) => Write(LogLevel.Information, $"{message}: {exception}");
         public static void Warning(Exception exception, string message) => Write(LogLevel.Warning, $"{message}: {exception}");
         public static void Error(Exception exception, string message) => Write(LogLevel.Error, $"{message}: {exception}");
+        public static void Fatal(Exception exception) => Write(LogLevel.Fatal, exception?.ToString());
         public static void Fatal(Exception exception, string message) => Write(LogLevel.Fatal, $"{message}: {exception}");
 
         /// <summary>

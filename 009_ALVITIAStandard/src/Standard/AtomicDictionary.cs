@@ -43,6 +43,7 @@ namespace ALVITIA.Standard
         public TValue GetOrAdd(TKey key, Func<TKey, TValue> factory) => ImmutableInterlocked.GetOrAdd(ref _items, key, factory);
 
         public TValue GetOrAddValue(TKey key, Func<TKey, TValue> factory) => GetOrAdd(key, factory);
+        public TValue GetOrAddValue(TKey key, Func<TValue> factory) => GetOrAdd(key, _ => factory());
 
         public bool ContainsKey(TKey key) => _items.ContainsKey(key);
         public bool TryGetValue(TKey key, out TValue value) => _items.TryGetValue(key, out value);

@@ -25,7 +25,7 @@ namespace ALVITIA.Standard
         public static explicit operator OptionKey(long value) => new OptionKey(value.ToString(CultureInfo.InvariantCulture));
         public static explicit operator OptionKey(RowIdentifier value) => (OptionKey)(long)value;
 
-        public static explicit operator string(OptionKey key) => key.Value;
+        public static implicit operator string(OptionKey key) => key.Value;
         public static explicit operator long(OptionKey key) => long.TryParse(key.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : 0;
         public static explicit operator int(OptionKey key) => (int)(long)key;
         public static explicit operator uint(OptionKey key) => (uint)(long)key;

@@ -5,6 +5,17 @@ namespace ALVITIA.Standard
     public static class ReflectionExtensions
     {
         /// <summary>
+        /// The instance fields (public and private) of the type and of all its base types, most
+        /// derived first.
+        /// </summary>
+        public static IEnumerable<FieldInfo> GetAllFields(this Type type)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return field;
+        }
+
+        /// <summary>
         /// The value of a field or property of the object (of the type, for static members).
         /// </summary>
         public static object GetMemberValue(this object obj, MemberInfo member)

@@ -166,7 +166,7 @@ namespace ALVITIA.Standard
             {
                 json[pair.Key] = new JObject
                 {
-                    ["value"] = new JValue(pair.Value.Value.Value),
+                    ["value"] = new JValue(pair.Value.Value.Raw),
                     ["parameters"] = JObject.FromObject(pair.Value.Parameters),
                 };
             }

@@ -13,6 +13,7 @@ namespace ALVITIA.Standard
         public string Name { get; }
 
         public static implicit operator SettingsKey(string name) => new SettingsKey(name);
+        public static implicit operator string(SettingsKey key) => key.Name;
 
         public bool Equals(SettingsKey other) => string.Equals(Name ?? string.Empty, other.Name ?? string.Empty, StringComparison.Ordinal);
         public override bool Equals(object obj) => obj is SettingsKey other && Equals(other);

@@ -10,6 +10,11 @@ namespace ALVITIA.Standard
         public static string NullIfEmpty(this string text) => string.IsNullOrEmpty(text) ? null : text;
 
         /// <summary>
+        /// Whether the text contains any of the parts (ordinal, case-sensitive).
+        /// </summary>
+        public static bool ContainsAny(this string text, params string[] parts) => text != null && parts.Any(p => text.Contains(p));
+
+        /// <summary>
         /// The text with the prefix replaced when it starts with it.
         /// </summary>
         public static string ReplaceStart(this string text, string prefix, string replacement)

@@ -36,6 +36,11 @@ namespace ALVITIA.Standard
         public DateTime DateTime => _epoch.AddSeconds(_seconds);
 
         /// <summary>
+        /// The calendar day of the time (UTC).
+        /// </summary>
+        public DateTime Date => DateTime.Date;
+
+        /// <summary>
         /// The local calendar day of the time.
         /// </summary>
         public DateTime LocalDate => DateTime.ToLocalTime().Date;
