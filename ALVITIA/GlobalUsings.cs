@@ -7,3 +7,4 @@ global using ALVITIA.Standard;
 global using ALVITIA.Logging;
 // TicketIssueModel names UnixTimestamp by an older namespace name.
 global using velvifen = ALVITIA.Standard;
+global using ALVITIA.Forms;

@@ -29,7 +29,7 @@ namespace ALVITIA.Framework
 
         public Task<T> ExecuteScalarAsync<T>(string query, params object[] args) => Task.Run(() => _connection.ExecuteScalar<T>(query, args));
 
-        public ImmutableArray<T> Query<T>(string query, params object[] args) where T : class => _connection.Query<T>(query, args);
+        public ImmutableArray<T> Query<T>(string query, params object[] args) => _connection.Query<T>(query, args);
 
         public Task<ImmutableArray<T>> QueryAsync<T>(string query, params object[] args) where T : class => Task.Run(() => _connection.Query<T>(query, args));
 

@@ -13,7 +13,6 @@ namespace ALVITIA.DatabaseQueries
     /// returns a new query; <see cref="ExecuteQuery"/> runs it.
     /// </summary>
     public sealed class DatabaseQuery<T> : IExpressionCompilerContext
-        where T : class
     {
         private readonly Wrapper _wrapper;
         private readonly IQueryConnection _connection;

@@ -1,6 +1,7 @@
 using System;
 using ALVITIA.Framework;
 using ALVITIA.Standard;
+using ALVITIA.Forms;
 
 namespace ALVITIA.Models
 {

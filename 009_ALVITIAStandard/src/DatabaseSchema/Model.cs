@@ -300,6 +300,11 @@ namespace ALVITIA.DatabaseSchema
         public string SearchLabel => _getSearchLabel();
 
         /// <summary>
+        /// The record as a select box choice: its id as key, its short display name as title.
+        /// </summary>
+        public virtual ALVITIA.Forms.Option ToOption() => ALVITIA.Forms.Option.From((OptionKey)id, DisplayNameShort);
+
+        /// <summary>
         /// Rows sort by server, then by id.
         /// </summary>
         public int CompareTo(object obj)

@@ -8,7 +8,7 @@ namespace ALVITIA.SQLite
     /// </summary>
     public interface IQueryConnection
     {
-        ImmutableArray<T> Query<T>(string sql, params object[] args) where T : class;
+        ImmutableArray<T> Query<T>(string sql, params object[] args);
 
         T ExecuteScalar<T>(string sql, params object[] args);
     }

@@ -91,19 +91,19 @@ namespace ALVITIA.SQLite
         }
 
         /// <summary>
-        /// The rows as <typeparamref name="T"/>: models of a registered table, strings (the first
-        /// column), or plain classes whose properties or fields are named like the columns.
+        /// The rows as <typeparamref name="T"/>: models of a registered table, strings and values
+        /// (the first column), or plain classes whose properties or fields are named like the columns.
         /// </summary>
-        public ImmutableArray<T> Query<T>(string sql, params object[] args) where T : class
+        public ImmutableArray<T> Query<T>(string sql, params object[] args)
         {
             return QueryRows(sql, args).Select(row => (T)Materialize(typeof(T), row)).ToImmutableArray();
         }
 
         public object Materialize(Type type, IReadOnlyDictionary<string, object> row)
         {
-            if (type == typeof(string))
+            if (type == typeof(string) || type.IsValueType)
             {
-                return row.Values.FirstOrDefault() is object first ? SqlValues.FromSql(first, typeof(string)) : null;
+                return row.Values.FirstOrDefault() is object first ? SqlValues.FromSql(first, type) : (type.IsValueType ? Activator.CreateInstance(type) : null);
             }
             if (typeof(Model).IsAssignableFrom(type))
             {
