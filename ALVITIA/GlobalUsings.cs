@@ -8,3 +8,6 @@ global using ALVITIA.Logging;
 // TicketIssueModel names UnixTimestamp by an older namespace name.
 global using velvifen = ALVITIA.Standard;
 global using ALVITIA.Forms;
+global using ALVITIA.Models;
+global using ALVITIA.Framework;
+global using ALVITIA.DatabaseQueries;
