@@ -72,7 +72,7 @@ namespace ALVITIA.Forms
 						{
 							// Falls back to the hash text when the table has no matching column,
 							// so the log line still names the property.
-							var prop_label = model.Table.Columns.FirstOrDefault(p => p.Key == prop_hash).Value?.PropertyName ?? prop_hash.ToString();
+							var prop_label = model.Table.Columns.FirstOrDefault(p => p.Key == (long)prop_hash).Value?.PropertyName ?? prop_hash.ToString();
 							existing.TryGetValue(prop_hash, out string prev_value);
 							Log.Information($"Restore model of service {typeof(TService).Name} with id {model_id} and server_id {server_id}: set prop {prop_label} from {prev_value} to {value}");
 							model.SetPropertyValue(prop_hash, value);

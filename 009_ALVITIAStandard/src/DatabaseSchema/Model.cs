@@ -114,6 +114,19 @@ namespace ALVITIA.DatabaseSchema
             return value == null ? default_value : (T)SqlValues.FromSql(value, typeof(T));
         }
 
+        /// <summary>
+        /// Every stored property value as text (its SQL form), by property name hash.
+        /// </summary>
+        public IReadOnlyList<(PropertyNameHash, string)> GetData()
+        {
+            lock (_values_lock)
+            {
+                return _values
+                    .Select(pair => ((PropertyNameHash)pair.Key, (string)SqlValues.FromSql(SqlValues.ToSql(pair.Value), typeof(string))))
+                    .ToList();
+            }
+        }
+
         public T GetPropertyValue<T>(PropertyNameHash name_hash) => GetPropertyValue<T>((long)name_hash);
 
         public void SetPropertyValue<T>(PropertyNameHash name_hash, T value) => SetPropertyValue((long)name_hash, value);

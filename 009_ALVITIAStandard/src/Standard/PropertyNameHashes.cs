@@ -18,5 +18,7 @@ namespace ALVITIA.Standard
         }
 
         public static PropertyNameHash GetPropertyNameHash(this string property_name) => Of(property_name);
+
+        public static PropertyNameHash GetHash(string property_name) => Of(property_name);
     }
 }
