@@ -12,6 +12,12 @@ namespace ALVITIA.Forms
 		/// </summary>
 		public static Action<TextEditControl> DefaultStyle = v => { };
 
+		public ALVITIA.Forms.Properties.ControlTransparency Transparency
+		{
+			get => ALVITIA.Forms.Properties.ColorProperties.GetTransparency(this);
+			set => ALVITIA.Forms.Properties.ColorProperties.SetTransparency(this, value);
+		}
+
 		public TextEditControl(IWindowContext window_context) : base(window_context)
 		{
 			DefaultStyle(this);

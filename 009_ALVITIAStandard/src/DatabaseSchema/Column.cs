@@ -26,7 +26,14 @@ namespace ALVITIA.DatabaseSchema
 
         public long NameHash { get; }
 
+        public long PropertyHash => NameHash;
+
         public Type Type { get; }
+
+        /// <summary>
+        /// The type of the model property that holds the column.
+        /// </summary>
+        public Type ClassPropertyType => Type;
 
         public bool IsIndexed { get; }
 
