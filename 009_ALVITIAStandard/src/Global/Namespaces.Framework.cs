@@ -4,3 +4,4 @@ namespace ALVITIA.AppModels { }
 namespace ALVITIA.Collections { }
 namespace ALVITIA.Sequences { }
 namespace ALVITIA.ViewModels { }
+namespace ALVITIA.Framework.Modules.Forms { }

@@ -12,6 +12,14 @@ namespace ALVITIA.Forms.Properties
         Opaque = 1,
         TransparentIfStateNormal = 2,
         TransparentAlways = 3,
+
+        // Names other parts use for the same values.
+        Normal = Opaque,
+        TRANSPARENCY_NONE = Opaque,
+        Transparency0 = Opaque,
+        TextBox = Opaque,
+        Transparent = TransparentAlways,
+        TransparentNormal = TransparentIfStateNormal,
     }
 
     public delegate Task<bool> CustomPageValidateFunction();
