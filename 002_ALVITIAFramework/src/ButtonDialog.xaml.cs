@@ -27,7 +27,7 @@ namespace ALVITIA.Framework
             {
                 // Wide screens centre a 400 wide dialog with a smaller title; others stretch it
                 // along the bottom.
-                if (Platform.Is(UserInterface.Wide))
+                if (global::Platform.Is(UserInterface.Wide))
                 {
                     DialogPlacement = Forms.DialogPlacement.Center;
                     WidthRequest = 400;
@@ -84,7 +84,7 @@ namespace ALVITIA.Framework
         /// </summary>
         public static void Open(IWindowContext window_context, string title, string message, string positiveButton, string neutralButton, string negativeButton, Action<string> on_result)
         {
-            if (Platform.TestMode)
+            if (global::Platform.TestMode)
             {
                 on_result(positiveButton);
                 return;

@@ -24,7 +24,7 @@ namespace ALVITIA.Framework
         {
             try
             {
-                if (Platform.Is(UserInterface.Wide))
+                if (global::Platform.Is(UserInterface.Wide))
                 {
                     DialogPlacement = Forms.DialogPlacement.Center;
                     WidthRequest = 400;
@@ -85,7 +85,7 @@ namespace ALVITIA.Framework
         /// </summary>
         public static Task<bool> Open(IWindowContext window_context, string title, string message, string accept, string cancel = null)
         {
-            if (Platform.TestMode)
+            if (global::Platform.TestMode)
             {
                 return Task.FromResult(true);
             }
@@ -107,7 +107,7 @@ namespace ALVITIA.Framework
         /// </summary>
         public static void Open(IWindowContext window_context, string title, string message, string accept, string cancel, Action<bool> on_result)
         {
-            if (Platform.TestMode)
+            if (global::Platform.TestMode)
             {
                 on_result(true);
                 return;

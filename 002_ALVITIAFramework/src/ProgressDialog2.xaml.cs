@@ -29,7 +29,7 @@ namespace ALVITIA.Framework
 			this._key = key;
 
 
-			if (Platform.Is(UserInterface.PC))
+			if (global::Platform.Is(UserInterface.PC))
 			{
 				this.DialogPlacement = Forms.DialogPlacement.Center;
 				this.WidthRequest = 400;
@@ -80,7 +80,7 @@ namespace ALVITIA.Framework
 		/// </summary>
 		public static void Start(Forms.IWindowContext window_context, string title, string key, Func<bool> isRunning, out Action<(double min, double max, double current, string message)> send_progress)
 		{
-			if (Platform.TestMode)
+			if (global::Platform.TestMode)
 			{
 				send_progress = Events.Empty<(double min, double max, double current, string message)>;
 				return;
@@ -129,7 +129,7 @@ namespace ALVITIA.Framework
 		/// </summary>
 		public static void StartCaching(Forms.IWindowContext window_context, string title, string key, Func<bool> isRunning, out Action<string> send_progress)
 		{
-			if (Platform.TestMode)
+			if (global::Platform.TestMode)
 			{
 				send_progress = Events.Empty<string>;
 				return;

@@ -15,6 +15,7 @@ namespace ALVITIA.Forms
     {
         Back = 0,
         Front = 1,
+        Rear = Back,
     }
 
     public enum CameraTorchState
@@ -120,6 +121,12 @@ namespace ALVITIA.Forms
         BottomLeft = Bottom | Left,
         BottomRight = Bottom | Right,
         Full = Top | Bottom | Left | Right,
+
+        // Names other parts use: centred in the page, at its bottom, or at its bottom across the
+        // full width.
+        Centered = Center,
+        PageBottom = Bottom,
+        BottomStretch = Bottom | Left | Right,
     }
 
     public enum DrawMouseButton

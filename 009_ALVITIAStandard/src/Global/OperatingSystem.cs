@@ -16,6 +16,7 @@ public enum OperatingSystem
     UWP = Uwp,
     Ios = iOS,
     WindowsPhone = WinPhone,
+    Mac = MacOS,
 
     /// <summary>
     /// Any Apple system: <see cref="Platform.Is(OperatingSystem)"/> holds on iOS and macOS.
