@@ -45,6 +45,16 @@ namespace ALVITIA.Forms
 		public bool IsOtherEntry => Key == SPECIAL_ID_OTHER;
 		public bool IsNewEntry => Key == SPECIAL_ID_NEW;
 
+		/// <summary>
+		/// A parameter by name; null when the option has none of that name.
+		/// </summary>
+		public object this[string name] => Params.TryGetValue(name, out var value) ? value : null;
+
+		/// <summary>
+		/// A parameter stored under its type's name, as Item.SetParam&lt;T&gt;(value) stores it.
+		/// </summary>
+		public T GetParam<T>() => GetParam<T>(typeof(T).FullName);
+
 		public T GetParam<T>(string name) => Params.TryGetValue(name, out var value) && value is T t ? t : default;
 
 		/// <summary>
@@ -55,12 +65,14 @@ namespace ALVITIA.Forms
 		{
 			if (!string.IsNullOrEmpty(hex))
 			{
-				Params["color"] = Color.FromHex(hex);
+				Params["color"] = Xamarin.Forms.Color.FromHex(hex);
 			}
 			return this;
 		}
 
-		public Color? GetColor() => Params.TryGetValue("color", out var value) ? (Color?)value : null;
+		public Color? GetColor() => Params.TryGetValue("color", out var value) ? (Xamarin.Forms.Color?)value : null;
+
+		public Color? Color => GetColor();
 
 		public bool Equals(Option other) => other is not null && Key == other.Key;
 		public override bool Equals(object obj) => Equals(obj as Option);
