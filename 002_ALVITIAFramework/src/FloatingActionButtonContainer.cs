@@ -87,7 +87,7 @@ namespace ALVITIA.Framework
             int size, insets, margin_x, margin_y;
             // Sizes are the same on every platform; only the extra edge margin differs: 10 on iOS,
             // 20 on Android, 0 elsewhere.
-            switch (Platform.OperatingSystem)
+            switch (global::Platform.OperatingSystem)
             {
                 // iOS
                 case OperatingSystem.iOS:
@@ -98,8 +98,7 @@ namespace ALVITIA.Framework
                     break;
 
                 // Android
-                case OperatingSystem.Android_Phone:
-                case OperatingSystem.Android_Tablet:
+                case OperatingSystem.Android:
                     size = Size == FloatingActionButtonSize.NORMAL ? 56 : 40;
                     insets = Size == FloatingActionButtonSize.NORMAL ? 70 : 50;
                     margin_x = 20;

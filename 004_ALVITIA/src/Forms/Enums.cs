@@ -167,12 +167,15 @@ namespace ALVITIA.Forms
     {
         BottomRight = 0,
         TopRight = 1,
+        BOTTOM_RIGHT = BottomRight,
+        TOP_RIGHT = TopRight,
     }
 
     public enum FloatingActionButtonSize
     {
         Normal = 0,
         Mini = 1,
+        NORMAL = Normal,
     }
 
     public enum FormsAppWebRestriction
