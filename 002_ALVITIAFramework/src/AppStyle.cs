@@ -11,6 +11,7 @@ namespace ALVITIA.Framework
     /// </summary>
     public static class AppStyle
     {
+        public static int CellHalfSpacing => AppStyleBase.CellHalfSpacing;
         public static string BASE_COLOR { get => "#214291"; }
         public static string BASE_COLOR_DARKER { get => "#1c397c"; }
 

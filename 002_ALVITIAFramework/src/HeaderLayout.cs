@@ -198,7 +198,7 @@ namespace ALVITIA.Framework
             // is not reached by touch.
             _content.GestureRecognizers.Add(new TapGestureRecognizer { Command = TapCommand });
 
-            _expandIconMore = new IconButton(window_context, simple: true)
+            _expandIconMore = new IconButton(window_context, true)
             {
                 InputTransparent = true,
                 SizeRequest = 20,
@@ -208,7 +208,7 @@ namespace ALVITIA.Framework
             };
             this.Children.Add(_expandIconMore);
 
-            _expandIconLess = new IconButton(window_context, simple: true)
+            _expandIconLess = new IconButton(window_context, true)
             {
                 InputTransparent = true,
                 SizeRequest = 20,
