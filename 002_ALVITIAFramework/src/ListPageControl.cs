@@ -512,7 +512,7 @@ namespace ALVITIA.Framework
             isUpdating = false;
 
             // scroll to item if neccessary
-            if (Platform.IsNot(UserInterface.UWP))
+            if (global::Platform.IsNot(UserInterface.UWP))
             {
                 try
                 {
@@ -805,7 +805,7 @@ namespace ALVITIA.Framework
                         ColorNormal = AppStyle.DefaultFloatingActionButtonColor,
                         ColorPressed = Color.FromHex("#0086cc"),
                         ColorRipple = Color.FromHex("#0086cc"),
-                        ClickedCommand = new Command((sender) => _handleCreateValue()),
+                        ClickedCommand = (AsyncCommand)new Command((sender) => _handleCreateValue()),
                         Size = Device.Idiom == TargetIdiom.Tablet ? FloatingActionButtonSize.Normal : FloatingActionButtonSize.Mini
                     };
 

@@ -52,7 +52,7 @@ namespace ALVITIA.Framework
                 StyleId = "search-bar-entry",
                 BackgroundColorNormal = Color.White,
             };
-            IconSearch = new IconButton(window_context, createButton: true)
+            IconSearch = new IconButton(window_context, true)
             {
                 SizeRequest = 30,
                 FontSize = 24,
@@ -62,7 +62,7 @@ namespace ALVITIA.Framework
                 Opacity = 0.7,
                 StyleId = "search-bar-submit-button",
             };
-            IconClear = new IconButton(window_context, createButton: true)
+            IconClear = new IconButton(window_context, true)
             {
                 SizeRequest = 30,
                 FontSize = 24,

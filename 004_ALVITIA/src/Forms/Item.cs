@@ -11,7 +11,6 @@ namespace ALVITIA.Forms
 	/// </summary>
 	public abstract class Item
 	{
-		private Dictionary<string, object> _params;
 		private readonly object _payload;
 
 		protected Item()
@@ -36,6 +35,11 @@ namespace ALVITIA.Forms
 		public ItemSearchability IsSearchable { get; set; } = ItemSearchability.Default;
 
 		/// <summary>
+		/// The free parameters of the entry, by name (SetParam&lt;T&gt; stores under the type's name).
+		/// </summary>
+		public Dictionary<string, object> Params { get; } = new Dictionary<string, object>();
+
+		/// <summary>
 		/// The tree depth of the entry: 0 for a top-level entry.
 		/// </summary>
 		public virtual int GetIndent() => 0;
@@ -44,8 +48,7 @@ namespace ALVITIA.Forms
 
 		public void SetParam<T>(string name, T value)
 		{
-			_params ??= new Dictionary<string, object>();
-			_params[name] = value;
+			Params[name] = value;
 		}
 
 		/// <summary>
@@ -53,7 +56,7 @@ namespace ALVITIA.Forms
 		/// </summary>
 		public T GetParam<T>() => GetParam<T>(typeof(T).FullName);
 
-		public T GetParam<T>(string name) => _params != null && _params.TryGetValue(name, out var value) && value is T t ? t : default;
+		public T GetParam<T>(string name) => Params.TryGetValue(name, out var value) && value is T t ? t : default;
 
 		/// <summary>
 		/// How well the entry matches a search: 0 when a term is found in none of its texts

@@ -7,9 +7,9 @@ namespace ALVITIA.Forms
 	/// <summary>
 	/// One choice of a select box or picker: a key, the title shown for it and free parameters
 	/// (colour, image, automation id, the row it came from, ...). Options are equal when their keys
-	/// are equal.
+	/// are equal. As a list entry (select dialog) its payload is its title.
 	/// </summary>
-	public sealed class Option : IEquatable<Option>
+	public sealed class Option : Item, IEquatable<Option>
 	{
 		/// <summary>
 		/// Key of the "other" entry a SelectBox offers when free text is allowed.
@@ -25,9 +25,7 @@ namespace ALVITIA.Forms
 
 		public OptionKey Key { get; }
 		public string Title { get; }
-		public Dictionary<string, object> Params { get; } = new Dictionary<string, object>();
-
-		private Option(OptionKey key, string title)
+		private Option(OptionKey key, string title) : base(title)
 		{
 			Key = key;
 			Title = title;
@@ -49,13 +47,6 @@ namespace ALVITIA.Forms
 		/// A parameter by name; null when the option has none of that name.
 		/// </summary>
 		public object this[string name] => Params.TryGetValue(name, out var value) ? value : null;
-
-		/// <summary>
-		/// A parameter stored under its type's name, as Item.SetParam&lt;T&gt;(value) stores it.
-		/// </summary>
-		public T GetParam<T>() => GetParam<T>(typeof(T).FullName);
-
-		public T GetParam<T>(string name) => Params.TryGetValue(name, out var value) && value is T t ? t : default;
 
 		/// <summary>
 		/// Gives the option a colour (hex text as stored in the tables); an empty text leaves it

@@ -38,14 +38,14 @@ namespace ALVITIA.Framework
 
 			Effects.Add(Effect.Resolve("ALVITIA.TouchEffect"));
 
-			_expandIconMore = new IconButton(window_context, encapsulate: true) {
+			_expandIconMore = new IconButton(window_context, true) {
 				SizeRequest = 20,
 				BackgroundColorNormal = Color.Transparent,
 				FontIcon = AssetsSyvonex.FONT_ICON_EXPAND_MORE_BLACK,
 				InputTransparent = true,
 			};
 
-			_expandIconLess = new IconButton(window_context, encapsulate: true) {
+			_expandIconLess = new IconButton(window_context, true) {
 				SizeRequest = 20,
 				BackgroundColorNormal = Color.Transparent,
 				FontIcon = AssetsSyvonex.FONT_ICON_EXPAND_LESS_BLACK,

@@ -122,7 +122,7 @@ namespace ALVITIA.Framework
             Grid.SetColumn(_barcode_entry, 1);
             Grid.SetRow(_barcode_entry, 0);
 
-            _barcode_button = new IconButton(_window_context, round: true)
+            _barcode_button = new IconButton(_window_context, true)
             {
                 SizeRequest = (Device.Idiom == TargetIdiom.Tablet) ? 36 : 28,
                 WidthRequest = (Device.Idiom == TargetIdiom.Tablet) ? 56 : 48,
@@ -370,7 +370,7 @@ namespace ALVITIA.Framework
                 Grid.SetRow(label_2, order);
                 Grid.SetColumn(label_2, 2);
 
-                var btn_add = new IconButton(_window_context, round: true)
+                var btn_add = new IconButton(_window_context, true)
                 {
                     SizeRequest = button_size,
                     FontIcon = AssetsSyvonex.FONT_ICON_ADD_BLACK,
@@ -384,7 +384,7 @@ namespace ALVITIA.Framework
                 Grid.SetRow(btn_add, order);
                 Grid.SetColumn(btn_add, 3);
 
-                var btn_remove = new IconButton(_window_context, round: true)
+                var btn_remove = new IconButton(_window_context, true)
                 {
                     SizeRequest = button_size,
                     FontIcon = AssetsSyvonex.FONT_ICON_REMOVE_BLACK,
@@ -400,7 +400,7 @@ namespace ALVITIA.Framework
                 Grid.SetRow(btn_remove, order);
                 Grid.SetColumn(btn_remove, 1);
 
-                var btn_delete = new IconButton(_window_context, round: true)
+                var btn_delete = new IconButton(_window_context, true)
                 {
                     SizeRequest = button_size,
                     FontIcon = AssetsSyvonex.FONT_ICON_DELETE_RED,

@@ -320,7 +320,7 @@ namespace ALVITIA.Retail
 				};
 				_layout.Children.Add(_text_amount);
 
-				_button_plus = new IconButton(_window_context: _window_context, is_menu: true)
+				_button_plus = new IconButton(_window_context, true)
 				{
 					SizeRequest = 28,
 					FontIcon = AssetsSyvonex.FONT_ICON_ADD_BLACK,
@@ -334,7 +334,7 @@ namespace ALVITIA.Retail
 				};
 				_layout.Children.Add(_button_plus);
 
-				_button_minus = new IconButton(_window_context: _window_context, is_menu: true)
+				_button_minus = new IconButton(_window_context, true)
 				{
 					SizeRequest = 28,
 					FontIcon = AssetsSyvonex.FONT_ICON_REMOVE_BLACK,
@@ -352,7 +352,7 @@ namespace ALVITIA.Retail
 				};
 				_layout.Children.Add(_button_minus);
 
-				_button_delete = new IconButton(_window_context: _window_context, is_menu: true)
+				_button_delete = new IconButton(_window_context, true)
 				{
 					SizeRequest = 28,
 					FontIcon = AssetsSyvonex.FONT_ICON_DELETE_RED,

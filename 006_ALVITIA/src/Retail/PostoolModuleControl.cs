@@ -208,7 +208,7 @@ namespace ALVITIA.Retail
                 });
                 // This initial icon is only a default. The status branches below overwrite it in
                 // most cases.
-                var grid_button_edit = new IconButton(_window_context, bordered: true) {
+                var grid_button_edit = new IconButton(_window_context, true) {
                     FontIcon = i < type_postool_module_amount && unsaved_postool_actual != null && type_postool_expected == unsaved_type_postool_actual ? AssetsSyvonex.FONT_ICON_DEVICES_OTHER_BLACK :
                                i < type_postool_module_amount && postool_actual != null && type_postool_expected == type_postool_actual ? AssetsSyvonex.FONT_ICON_DEVICES_OTHER_BLACK :
                                AssetsSyvonex.FONT_ICON_DEVICES_OTHER_ORANGE,

@@ -13,6 +13,10 @@ namespace ALVITIA.Standard
             Key = key;
         }
 
+        public Grouping(TKey key, params TItem[] items) : this(key, (IEnumerable<TItem>)items)
+        {
+        }
+
         public TKey Key { get; }
     }
 }
