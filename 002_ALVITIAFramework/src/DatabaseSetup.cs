@@ -9,7 +9,7 @@ namespace ALVITIA.Standard
     /// </summary>
     public static class DatabaseSetup
     {
-        public static Task SetupDatabaseAccessAsync(Wrapper wrapper)
+        public static Task SetupDatabaseAccessAsync(this Wrapper wrapper)
         {
             return Task.Run(() => Database.Of(wrapper).GetPersistentConnection().CanOpen());
         }

@@ -59,7 +59,7 @@ namespace ALVITIA.Forms
 		/// Decides whether an item flagged with in_app and in_web is shown. When both app and web
 		/// apply, the item needs both flags. When neither applies, every item is shown.
 		/// </summary>
-		public static bool Filter(Wrapper wrapper, bool in_app, bool in_web)
+		public static bool Filter(this Wrapper wrapper, bool in_app, bool in_web)
 		{
 			var effective_restrictions = _effective_restrictions.GetValue(wrapper);
 			var use_in_app = effective_restrictions.use_in_app;

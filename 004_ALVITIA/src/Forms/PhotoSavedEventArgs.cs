@@ -10,14 +10,14 @@ namespace ALVITIA.Forms
 		/// <summary>
 		/// Comment stays null when this constructor is used.
 		/// </summary>
-		public PhotoSavedEventArgs(string full_path)
+		public PhotoSavedEventArgs(string fullpath)
 		{
-			this.FullPath = full_path;
+			this.FullPath = fullpath;
 		}
 
-		public PhotoSavedEventArgs(string full_path, string comment)
+		public PhotoSavedEventArgs(string fullpath, string comment)
 		{
-			this.FullPath = full_path;
+			this.FullPath = fullpath;
 			this.Comment = comment;
 		}
 	}

@@ -26,6 +26,7 @@ using ALVITIA.Resources;
 using ALVITIA.AppFramework;
 using System.ComponentModel;
 using System.Net.Http;
+using Result = ALVITIA.Framework.Results.Result;
 
 
 namespace ALVITIA.Framework

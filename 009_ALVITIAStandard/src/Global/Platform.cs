@@ -41,6 +41,8 @@ public static class Platform
 
     public static global::OperatingSystem OperatingSystem => OperatingSystemDetails?.Type ?? global::OperatingSystem.Unknown;
 
+    public static RuntimeFramework RuntimeFramework => RuntimeFrameworkDetails?.Type ?? RuntimeFramework.Unknown;
+
     public static UserInterface UserInterface => UserInterfaceDetails?.Type ?? UserInterface.Unknown;
 
     public static void SetApplication(IApplicationInfo application) => ApplicationDetails = application;

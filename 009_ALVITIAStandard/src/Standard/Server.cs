@@ -111,7 +111,17 @@ namespace ALVITIA.Standard
         public bool IsAuthenticated(global::Wrapper wrapper)
         {
             var user = wrapper.AuthenticationDetails.CurrentUser;
-            return user != null && !user.is_empty && user.TryGetServerSpecificUser(ServerId, out _);
+            if (user == null || user.is_empty)
+                return false;
+            return wrapper.Get<ServerService>().GetAuthenticated(ServerId, user.user_guid) ?? user.TryGetServerSpecificUser(ServerId, out _);
+        }
+
+        /// <summary>
+        /// Records whether the user logged in on this server online (<see cref="IsAuthenticated"/>).
+        /// </summary>
+        public void SetAuthenticated(global::Wrapper wrapper, string user_guid, bool is_authenticated)
+        {
+            wrapper.Get<ServerService>().SetAuthenticated(ServerId, user_guid, is_authenticated);
         }
 
         /// <summary>

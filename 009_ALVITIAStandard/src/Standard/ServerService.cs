@@ -73,6 +73,58 @@ namespace ALVITIA.Standard
             return false;
         }
 
+        /// <summary>
+        /// Logs the device user in on each dynamic server (those the account server listed, not
+        /// the app's own) where the user is not authenticated yet, with the "auth" action.
+        /// </summary>
+        public void TryAuthenticationOnDynamicServers()
+        {
+            var user = _wrapper.AuthenticationDetails.DeviceUser;
+            var password = _wrapper.AuthenticationDetails.DevicePassword;
+            if (!_hasDynamicServers() || user == null || user.is_empty || string.IsNullOrEmpty(password))
+                return;
+            var static_ids = (global::Platform.ApplicationDetails?.GetStaticServers() ?? ImmutableArray<Server>.Empty).Select(s => s.ServerId).ToHashSet();
+            foreach (var server in GetAll().Where(s => !static_ids.Contains(s.ServerId) && !s.IsAuthenticated(_wrapper)))
+            {
+                try
+                {
+                    var url = server.GetServerApiUrl("app/api/auth") + "/app/api/auth";
+                    var form = new FormUrlEncodedContent(new Dictionary<string, string>
+                    {
+                        ["verify_username"] = user.user_guid,
+                        ["verify_password"] = password,
+                    });
+                    var response = _http.PostAsync(url, form).GetAwaiter().GetResult();
+                    var json = JObject.Parse(response.Content.ReadAsStringAsync().GetAwaiter().GetResult());
+                    server.SetAuthenticated(_wrapper, (string)json["user_guid"] ?? user.user_guid,
+                        (bool?)json["user_exists"] == true && (bool?)json["is_password_correct"] == true);
+                }
+                catch (Exception ex)
+                {
+                    Log.Warning($"Authentication on {server.DisplayName} failed: {ex.Message}");
+                }
+            }
+        }
+
+        private readonly System.Collections.Concurrent.ConcurrentDictionary<(ServerIdentifier, string), bool> _authenticated =
+            new System.Collections.Concurrent.ConcurrentDictionary<(ServerIdentifier, string), bool>();
+
+        /// <summary>
+        /// Keeps the result of an online login of the user on the server.
+        /// </summary>
+        public void SetAuthenticated(ServerIdentifier server_id, string user_guid, bool is_authenticated)
+        {
+            _authenticated[(server_id, user_guid ?? string.Empty)] = is_authenticated;
+        }
+
+        /// <summary>
+        /// The result of the user's last online login on the server; null when there was none.
+        /// </summary>
+        public bool? GetAuthenticated(ServerIdentifier server_id, string user_guid)
+        {
+            return _authenticated.TryGetValue((server_id, user_guid ?? string.Empty), out var is_authenticated) ? is_authenticated : (bool?)null;
+        }
+
         private static bool _hasDynamicServers() => global::Platform.ApplicationDetails?.HasDynamicServers ?? false;
 
         private IEnumerable<Server> _dynamicServers()

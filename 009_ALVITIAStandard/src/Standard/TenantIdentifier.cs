@@ -6,6 +6,11 @@ namespace ALVITIA.Standard
     public enum TenantIdentifier : long
     {
         None = 0,
+        /// <summary>
+        /// The tenants the daldetec edition's servers serve.
+        /// </summary>
+        Wb = 1,
+        Pritator = 2,
         Server99 = 99,
     }
 }
