@@ -616,6 +616,8 @@ namespace ALVITIA.Expressions
 
                 case VariableScope.GLOBAL:
                 case VariableScope.FALLBACK:
+                case VariableScope.Value:
+                case VariableScope.Variable:
                 {
                     _global_variables.SetVariable( name, value );
                     break;

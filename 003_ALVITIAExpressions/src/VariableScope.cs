@@ -24,5 +24,15 @@ namespace ALVITIA.Expressions
         /// The innermost function frame, like FUNCTION (a page's own expression variables).
         /// </summary>
         LocalFunction,
+
+        /// <summary>
+        /// A value the caller hands a rule script (kept with the context's globals).
+        /// </summary>
+        Value,
+
+        /// <summary>
+        /// A variable the rule script may change and the caller reads back (kept with the globals).
+        /// </summary>
+        Variable,
     }
 }
