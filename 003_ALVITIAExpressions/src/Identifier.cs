@@ -8,6 +8,13 @@ namespace ALVITIA.Expressions
     public readonly struct Identifier : IEquatable<Identifier>, IComparable<Identifier>, IComparable
     {
         public static readonly Identifier Empty = new Identifier(string.Empty);
+
+        /// <summary>
+        /// Names the ticket rules bind their rows to.
+        /// </summary>
+        public static readonly Identifier issue = new Identifier(nameof(issue));
+        public static readonly Identifier issue_group = new Identifier(nameof(issue_group));
+        public static readonly Identifier type_issue = new Identifier(nameof(type_issue));
         public readonly string _value;
 
         /// <summary>

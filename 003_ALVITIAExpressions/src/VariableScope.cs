@@ -24,5 +24,12 @@ namespace ALVITIA.Expressions
         /// The innermost function frame, like FUNCTION (a page's own expression variables).
         /// </summary>
         LocalFunction,
+
+        /// <summary>
+        /// Older names: Local is the innermost function frame; GeneratedColumnValues (rows bound
+        /// for a rule) lets the name's usual scope decide, like DEFAULT.
+        /// </summary>
+        Local = LocalFunction,
+        GeneratedColumnValues = DEFAULT,
     }
 }

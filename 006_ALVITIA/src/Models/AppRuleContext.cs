@@ -17,7 +17,7 @@ namespace ALVITIA.Models
 		/// The order of module names sets the order in which script code and names are looked up by
 		/// the asset service.
 		/// </summary>
-		public AppRuleContext(Wrapper wrapper, IWindowContext window_context, ServerIdentifier server_id, ExpressionSource caller)
+		public AppRuleContext(Wrapper wrapper, IWindowContext window_context, ServerIdentifier server_id = default, ExpressionSource caller = default)
 		:base(wrapper, server_id, new List<string>{"app", "valteria", "tallerel", "rm", "default"}, caller)
 		{
 			// Set before PRELOAD runs, so that script can read window_context.

@@ -1,4 +1,5 @@
 using System.Linq;
+using ALVITIA.DatabaseSchema;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
 using ALVITIA.Standard.JsonConverters;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using ALVITIA.DatabaseSchema;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
 using ALVITIA.Standard.JsonConverters;

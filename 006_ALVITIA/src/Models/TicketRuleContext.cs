@@ -35,7 +35,7 @@ namespace ALVITIA.Models
 		/// Module names are searched in the listed order for scripts. The PRELOAD script runs last,
 		/// after the window context and any fallback issue are set, so it can read them.
 		/// </summary>
-		public TicketRuleContext(Wrapper wrapper, IWindowContext window_context, ServerIdentifier server_id, ExpressionSource caller, TicketIssueModel ticket_issue) : base(wrapper, server_id, new[] { "ticket", "valteria", "tallerel", "rm", "default" }, caller)
+		public TicketRuleContext(Wrapper wrapper, IWindowContext window_context, ServerIdentifier server_id = default, ExpressionSource caller = default, TicketIssueModel ticket_issue = null) : base(wrapper, server_id, new[] { "ticket", "valteria", "tallerel", "rm", "default" }, caller)
 		{
 			_global_variables.SetVariable("window_context", window_context);
 
@@ -45,7 +45,7 @@ namespace ALVITIA.Models
 				_global_variables.SetVariable("fallbackissue", ticket_issue);
 			}
 
-			_loadScript("PRELOAD");
+			_loadScript((ScriptName)"PRELOAD");
 		}
 
 		protected override void _loadScript(ScriptName script_name)

@@ -132,6 +132,13 @@ namespace ALVITIA.DatabaseSchema
         public void SetPropertyValue<T>(PropertyNameHash name_hash, T value) => SetPropertyValue((long)name_hash, value);
 
         /// <summary>
+        /// Hashes written as unsigned literals (10413478094782471501) are the same keys.
+        /// </summary>
+        public T GetPropertyValue<T>(ulong name_hash) => GetPropertyValue<T>(unchecked((long)name_hash));
+
+        public void SetPropertyValue<T>(ulong name_hash, T value) => SetPropertyValue(unchecked((long)name_hash), value);
+
+        /// <summary>
         /// The value under a property name; without one, under the calling property's own name.
         /// </summary>
         public T GetPropertyValue<T>([CallerMemberName] string name = null) => GetPropertyValue<T>(PropertyNameHashing.Compute(name));

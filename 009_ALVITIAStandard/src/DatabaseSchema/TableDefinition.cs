@@ -8,7 +8,7 @@ namespace ALVITIA.DatabaseSchema
     {
         private readonly Func<Table> _table_func;
 
-        public TableDefinition(string table_name, string wrapper_name, string service_name, Type model_type, Func<Table> table_func, ModelFactory model_factory, Func<Wrapper, object> service_func)
+        public TableDefinition(string table_name, string wrapper_name, string service_name, Type model_type, Func<Table> table_func, ModelFactory model_factory, Func<Wrapper, IService> service_func)
         {
             TableName = table_name;
             WrapperName = wrapper_name;
@@ -31,6 +31,6 @@ namespace ALVITIA.DatabaseSchema
 
         public ModelFactory ModelFactory { get; }
 
-        public Func<Wrapper, object> ServiceFunc { get; }
+        public Func<Wrapper, IService> ServiceFunc { get; }
     }
 }

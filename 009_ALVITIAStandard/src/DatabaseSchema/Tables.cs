@@ -87,7 +87,7 @@ namespace ALVITIA.DatabaseSchema
 
         public static ModelFactory GetFactory(Type type) => GetDefinition(type)?.ModelFactory;
 
-        public static Func<Wrapper, object> GetService(Type type) => GetDefinition(type)?.ServiceFunc;
+        public static Func<Wrapper, IService> GetService(Type type) => GetDefinition(type)?.ServiceFunc;
 
         /// <summary>
         /// The server module and service name that answer for the table of a model type.

@@ -8,7 +8,7 @@ using ALVITIA.Forms;
 using ALVITIA.Standard;
 using ALVITIA.Framework;
 
-namespace ALVITIA.Retail.Request
+namespace ALVITIA.Models
 {
     public sealed class RequestRuleContext : ExpressionContextBase
     {
@@ -27,6 +27,14 @@ namespace ALVITIA.Retail.Request
                 this._global_variables.SetVariable((Identifier)"fallbackissue", request_issue);
             }
             this._loadScript((ScriptName)"PRELOAD");
+        }
+
+        /// <summary>
+        /// A context with no issue, as the rules of issue types and the expression tests use it.
+        /// </summary>
+        public RequestRuleContext(Wrapper wrapper, IWindowContext window_context = null, ServerIdentifier server_id = default, ExpressionSource source = default)
+            : this(wrapper, window_context, server_id, source, null)
+        {
         }
 
         protected override void _loadScript(ScriptName script_name)
