@@ -34,5 +34,12 @@ namespace ALVITIA.Expressions
         /// A variable the rule script may change and the caller reads back (kept with the globals).
         /// </summary>
         Variable,
+
+        /// <summary>
+        /// Older names: Local is the innermost function frame; GeneratedColumnValues (rows bound
+        /// for a rule) lets the name's usual scope decide, like DEFAULT.
+        /// </summary>
+        Local = LocalFunction,
+        GeneratedColumnValues = DEFAULT,
     }
 }
