@@ -67,7 +67,7 @@ namespace ALVITIA.Expressions
         /// Truthiness rules: nonzero integers, non-null timestamps, non-empty dictionaries and any
         /// model are true; everything else falls back to its string form.
         /// </summary>
-        public static bool ToBool(object o)
+        public static bool ToBool(this object o)
         {
             // Any enum value is true, including a zero-valued member, because only non-null is
             // checked.

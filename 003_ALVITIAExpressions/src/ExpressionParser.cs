@@ -11,7 +11,7 @@ namespace ALVITIA.Expressions
         /// <summary>
         /// Returns the trimmed code; whitespace-only or null input counts as empty and gives null.
         /// </summary>
-        public static bool IsNotEmpty(string code, out string out_code)
+        public static bool IsNotEmpty(this string code, out string out_code)
         {
             var tmp = code?.Trim();
             if (!string.IsNullOrEmpty(tmp))

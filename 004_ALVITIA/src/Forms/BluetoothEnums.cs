@@ -40,6 +40,9 @@ namespace ALVITIA.Forms
         HID = 1,
         SPP = 2,
         BLE = 4,
+        HardwareKeyboard = HID,
+        Rfcomm = SPP,
+        Ble = BLE,
     }
 
     /// <summary>
@@ -81,6 +84,7 @@ namespace ALVITIA.Forms
         Unknown = 0,
         None = Unknown,
         FoundByDiscovery = 1,
+        Found = FoundByDiscovery,
         LostAfterDiscovery = 2,
         NeverFoundByDiscovery = 4,
     }
@@ -112,6 +116,14 @@ namespace ALVITIA.Forms
         Unhandled = 0,
         Handled = 1,
         PassThrough = 2,
+        /// <summary>
+        /// Names the device pages use: they react to the event and let the other handlers see it
+        /// too.
+        /// </summary>
+        Pass = PassThrough,
+        Ok_Continue = PassThrough,
+        IndicateIfNeeded = PassThrough,
+        InAllPagesHandled = PassThrough,
     }
 
     /// <summary>
@@ -150,6 +162,7 @@ namespace ALVITIA.Forms
         Disconnecting = 8,
         Disconnected = 16,
         ConnectionFailed = 32,
+        ConnectingFailed = ConnectionFailed,
     }
 
     public enum BluetoothLogicalResultState
@@ -192,6 +205,7 @@ namespace ALVITIA.Forms
         Disconnected = 16,
         DISCONNECTED = Disconnected,
         ConnectionFailed = 32,
+        ConnectingFailed = ConnectionFailed,
     }
 
     public enum BluetoothSystemConnectionState

@@ -46,6 +46,6 @@ namespace ALVITIA.Forms
         /// <summary>
         /// Fallback when no rule exists: visible, editable and optional.
         /// </summary>
-        public static ControlPermissions Default(ControlSecurityInfo info, bool is_for_current_build) => new ControlPermissions(info, is_for_current_build, () => Task.FromResult(true), () => Task.FromResult(true), () => Task.FromResult(false));
+        public static ControlPermissions Default(ControlSecurityInfo info, bool is_for_current_build = true) => new ControlPermissions(info, is_for_current_build, () => Task.FromResult(true), () => Task.FromResult(true), () => Task.FromResult(false));
     }
 }

@@ -34,7 +34,7 @@ namespace ALVITIA.Forms
         public readonly bool HasRequired;
         public readonly bool ShouldReport;
 
-        public ControlSecurityInfo(PageType page_type, ControlType control_type, ControlName control_name, bool has_write, bool has_required, bool should_report)
+        public ControlSecurityInfo(PageType page_type, ControlType control_type, ControlName control_name, bool has_write, bool has_required, bool should_report = true)
         {
             PageType = page_type;
             ControlType = control_type;

@@ -192,6 +192,10 @@ namespace ALVITIA.Forms
     {
         Light = 0,
         Dark = 1,
+        /// <summary>
+        /// The app's primary color (drawn like Dark where the frame knows no other color).
+        /// </summary>
+        Primary = 2,
     }
 
     public enum GeometricPosition
@@ -235,6 +239,8 @@ namespace ALVITIA.Forms
         Undefined = 0,
         Yes = 1,
         No = 2,
+        Favorite = Yes,
+        NotFavorite = No,
     }
 
     public enum MenuItemOpenMode

@@ -30,6 +30,6 @@ namespace ALVITIA.Forms
         /// <summary>
         /// Fallback when no rule exists: the page is readable.
         /// </summary>
-        public static PagePermissions Default(PageSecurityInfo info, bool is_for_current_build) => new PagePermissions(info, is_for_current_build, () => Task.FromResult(true));
+        public static PagePermissions Default(PageSecurityInfo info, bool is_for_current_build = true) => new PagePermissions(info, is_for_current_build, () => Task.FromResult(true));
     }
 }

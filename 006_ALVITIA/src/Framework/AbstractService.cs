@@ -28,7 +28,7 @@ namespace ALVITIA.Framework
 		{
 			// A persistent connection from the wrapper's database is returned, so callers must not
 			// assume they own it.
-			Database db = Database.Of(this._wrapper);
+			var db = Database.Of(this._wrapper);
 			return db.GetPersistentConnection();
 		}
 
@@ -150,7 +150,7 @@ namespace ALVITIA.Framework
 		public override T GetRow(ServerIdentifier server_id, string sql)
 		{
 			// server_id is compared as an int, and the raw SQL fragment is ANDed in after it.
-			return this.GetRow<T>(q => q.Where(row => row.server_id == (int)server_id && QueryPlanner.Sql(sql)));
+			return this.GetRow<T>(q => q.Where(row => row.server_id == server_id && QueryPlanner.Sql(sql)));
 		}
 
 		#endregion
@@ -164,7 +164,7 @@ namespace ALVITIA.Framework
 
 		public override IReadOnlyList<T> GetBy(ServerIdentifier server_id, string sql)
 		{
-			return this.GetBy<T>(q => q.Where(row => row.server_id == (int)server_id && QueryPlanner.Sql(sql)));
+			return this.GetBy<T>(q => q.Where(row => row.server_id == server_id && QueryPlanner.Sql(sql)));
 		}
 
 		public override IReadOnlyList<T> GetByUnfiltered(string sql)
@@ -174,7 +174,7 @@ namespace ALVITIA.Framework
 
 		public override IReadOnlyList<T> GetByUnfiltered(ServerIdentifier server_id, string sql)
 		{
-			return this.GetByUnfiltered<T>(q => q.Where(row => row.server_id == (int)server_id && QueryPlanner.Sql(sql)));
+			return this.GetByUnfiltered<T>(q => q.Where(row => row.server_id == server_id && QueryPlanner.Sql(sql)));
 		}
 
 		#endregion
@@ -298,7 +298,7 @@ namespace ALVITIA.Framework
 			return
 				server_id == ServerIdentifier.LocalData
 				? this.GetBy<T>(q => q.Where(@where))
-				: this.GetBy<T>(q => q.Where(row => row.server_id == (int)server_id && @where.Evaluate(row)));
+				: this.GetBy<T>(q => q.Where(row => row.server_id == server_id && @where.Evaluate(row)));
 		}
 
 		/// <summary>
@@ -395,7 +395,7 @@ namespace ALVITIA.Framework
 						this._getSelect()
 
 							// Filter by server:
-							.Where(row => row.server_id == (int)server_id)
+							.Where(row => row.server_id == server_id)
 					, server_id, shop_id)
 				.ExecuteQuery()
 					
@@ -417,7 +417,7 @@ namespace ALVITIA.Framework
 						this._getSelect()
 
 							// Filter by server:
-							.Where(row => row.server_id == (int)server_id)
+							.Where(row => row.server_id == server_id)
 					, server_id, ids)
 				.ExecuteQuery()
 					

@@ -34,7 +34,7 @@ namespace ALVITIA.Framework
 			base (window_context, "#bluetooth")
 		{
 
-			if ( Platform.Is (UserInterface.Tablet) )
+			if ( global::Platform.Is (UserInterface.Tablet) )
 			{
 				CloseByTappingOutside = true;
 				DialogPlacement = DialogPlacement.TopRight;
@@ -50,7 +50,7 @@ namespace ALVITIA.Framework
 			}
 
 			_device_list = new BluetoothDeviceListControl (_window_context);
-			if ( Platform.Is (UserInterface.Tablet) )
+			if ( global::Platform.Is (UserInterface.Tablet) )
 			{
 				_device_list.Margin = new Thickness (0.0, 0.0, 20.0, 0.0);
 			}
@@ -172,7 +172,7 @@ namespace ALVITIA.Framework
 
 			// Tablets take 70% of the available width, phones leave 20 for the side margins; the
 			// result is capped at 500.
-			var width = Platform.Is (UserInterface.Tablet) ? widthConstraint * 0.7 : (widthConstraint - 20.0);
+			var width = global::Platform.Is (UserInterface.Tablet) ? widthConstraint * 0.7 : (widthConstraint - 20.0);
 			// A zero or negative constraint (unconstrained measure) falls back to 1000, which the
 			// cap then reduces to 500.
 			if (width <= 0.0)

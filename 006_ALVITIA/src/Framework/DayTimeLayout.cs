@@ -33,7 +33,7 @@ namespace ALVITIA.Framework
                     {
                         // On Android the boxes ignore input so touches reach this layout's gesture
                         // handlers, which toggle boxes by position.
-                        var box = new DayTimeBox(weekday, halfhour) { InputTransparent = Platform.Is(global::OperatingSystem.Android) };
+                        var box = new DayTimeBox(weekday, halfhour) { InputTransparent = global::Platform.Is(global::OperatingSystem.Android) };
                         boxes[(weekday, halfhour)] = box;
                         Children.Add(box);
                     }

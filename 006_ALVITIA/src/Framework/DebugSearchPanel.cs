@@ -86,7 +86,7 @@ namespace ALVITIA.Framework
 
 			// Android shows the output as HTML in a WebView; other platforms use a wrapping text
 			// control inside a ScrollView.
-			if (Platform.Is(OperatingSystem.Android))
+			if (global::Platform.Is(OperatingSystem.Android))
 			{
 				_output = new WebView()
 				{

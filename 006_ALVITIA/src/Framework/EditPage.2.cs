@@ -136,7 +136,7 @@ namespace ALVITIA.Framework
 
                 // Only users with one of these roles see the dialog, and only when not in test
                 // mode. It is fire-and-forget, so saving does not wait for it.
-                if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("root", "app-admin", "app-debug") && !Platform.TestMode) {
+                if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("root", "app-admin", "app-debug") && !global::Platform.TestMode) {
                     Tasks.Forget(Task.Run(() => {
                         Dialogs.OpenMessageBox(_window_context, "Save", row_json ?? string.Empty);
                     }));
@@ -179,7 +179,7 @@ namespace ALVITIA.Framework
                         // Any value that ExpressionHelper.ToBool does not turn into true blocks
                         // saving.
                         if(!ExpressionHelper.ToBool(hook_result)) {
-                            if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("root", "app-admin", "app-debug") && !Platform.TestMode) {
+                            if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("root", "app-admin", "app-debug") && !global::Platform.TestMode) {
                                 Log.Warning("Saving was aborted because of hook_result being false: " + ExpressionHelper.FormatForDebugOutput(hook_result));
                                 Dialogs.OpenMessageBox(_window_context, "This message is only visible for root users. Saving was aborted because of hook_result being false: " + ExpressionHelper.FormatForDebugOutput(hook_result));
                             }

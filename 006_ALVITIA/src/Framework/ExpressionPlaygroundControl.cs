@@ -3,6 +3,7 @@ using ALVITIA.AppFramework.Database.Access;
 using ALVITIA.AppFramework.Expressions;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Forms;
+using ALVITIA.Forms.Properties;
 using ALVITIA.Standard;
 using Newtonsoft.Json;
 using System;
@@ -198,21 +199,21 @@ namespace ALVITIA.Framework
 			_button_hide = new IconButton(window_context, true)
 			{
 				BackgroundColorNormal = Color.FromHex("#b7b7b7"),
-				SizeRequest = 20F,
+				SizeRequest = 20,
 				FontIcon = AssetsForms.FONT_ICON_CLEAR_BLACK,
 				ClickedCommand = new AsyncCommand(async () => await parent.SetExpanded(false))
 			};
 			_button_up = new IconButton(window_context, true)
 			{
 				ColorType = ColorType.Disabled,
-				SizeRequest = 20F,
+				SizeRequest = 20,
 				FontIcon = AssetsForms.FONT_ICON_CHEVRON_UP_WHITE,
 				ClickedCommand = new AsyncCommand(async () => await this._goUpOrDownAsync(-1))
 			};
 			_button_down = new IconButton(window_context, true)
 			{
 				ColorType = ColorType.Disabled,
-				SizeRequest = 20F,
+				SizeRequest = 20,
 				FontIcon = AssetsForms.FONT_ICON_CHEVRON_DOWN_WHITE,
 				ClickedCommand = new AsyncCommand(async () => await this._goUpOrDownAsync(1))
 			};

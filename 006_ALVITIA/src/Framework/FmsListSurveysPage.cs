@@ -73,7 +73,7 @@ namespace ALVITIA.Framework
 
         protected override async Task<IReadOnlyList<Item>> _updateListInternalAsync()
         {
-            var show_diagnostics = _wrapper.Settings().Get(FrameworkSettings.DebugVisibilityDiagnostics) || Platform.Is(global::OperatingSystem.DEBUG);
+            var show_diagnostics = _wrapper.Settings().Get(FrameworkSettings.DebugVisibilityDiagnostics) || global::Platform.Is(global::OperatingSystem.DEBUG);
             var shop_id = shop?.id ?? default;
             var items = new List<Grouping<string, Model>>();
             var list_all_items = await _wrapper.Get<FmsSurveyService>().GetByShopAsync(shop, fms_list_type_survey, show_diagnostics);

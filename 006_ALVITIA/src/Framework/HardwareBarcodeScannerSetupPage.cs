@@ -130,7 +130,7 @@ namespace ALVITIA.Framework
                                 },
                             };
 
-                            if (Platform.Is(OperatingSystem.iOS)) {
+                            if (global::Platform.Is(OperatingSystem.iOS)) {
                                 // fixes a weird rendering issue on ios: smaller pictures are not scaled at all
                                 image.HeightRequest = 120.0;
                             }

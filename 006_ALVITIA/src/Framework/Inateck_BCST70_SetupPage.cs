@@ -53,7 +53,7 @@ namespace ALVITIA.Framework
             // If the file is missing, a short placeholder message naming the missing file is shown
             // instead, so the page never stays blank.
             var html_raw = !System.IO.File.Exists(html_path) ? "Please synchronize now. <br><br><br>File is missing: " + System.IO.Path.GetFileName(html_path) : System.IO.File.ReadAllText(html_path) ?? string.Empty;
-            var hostname_buildserver = Platform.ApplicationDetails.AppNameShort.Contains("tallerel") ? "app.buildserver-a.example" : "app.buildserver-b.example";
+            var hostname_buildserver = global::Platform.ApplicationDetails.AppNameShort.Contains("tallerel") ? "app.buildserver-a.example" : "app.buildserver-b.example";
 
             // The setup HTML contains the placeholder text HOSTNAME_BUILDSERVER, which is replaced
             // according to the app name.

@@ -69,7 +69,7 @@ namespace ALVITIA.Framework
             // except on MAC.
             await Task.Run(async () =>
             {
-                if (Platform.IsNot(UserInterface.MAC)) //otherwise console log is spammed
+                if (global::Platform.IsNot(UserInterface.MAC)) //otherwise console log is spammed
                 {
                     await Task.Delay(1000);
                 }

@@ -14,6 +14,7 @@ using ALVITIA.Json;
 using ALVITIA.Skia;
 using ALVITIA.Standard;
 using Xamarin.Essentials;
+using MainThread = ALVITIA.Standard.MainThread;
 using Xamarin.Forms;
 using ALVITIA.Models;
 

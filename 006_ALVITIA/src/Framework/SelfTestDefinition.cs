@@ -87,7 +87,7 @@ namespace ALVITIA.Framework
             {
                 // Navigation must happen on the main thread; the awaited task completes once
                 // navigation finishes, not when the test does.
-                await global::MainThread.Of(_wrapper).InvokeOnMainThreadAsync(async () =>
+                await ALVITIA.Standard.MainThread.Of(_wrapper).InvokeOnMainThreadAsync(async () =>
                 {
                     await _window_context.GetNavigation().NavigateToAsync(_createPage());
                 });

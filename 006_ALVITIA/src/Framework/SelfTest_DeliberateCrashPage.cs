@@ -17,8 +17,8 @@ namespace ALVITIA.Framework
 		private void _causeCrash()
 		{
 			// Restart is requested before exit so the app comes back after ending.
-			Platform.Restart();
-			Platform.Exit();
+			global::Platform.Restart();
+			global::Platform.Exit();
 		}
 	}
 }

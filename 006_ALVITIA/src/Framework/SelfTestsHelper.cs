@@ -22,13 +22,13 @@ namespace ALVITIA.Framework
             // database the run is refused with a message box and nothing starts.
             if (!DatabaseSetup.HasValidDatabase(w))
             {
-                global::Dialogs.OpenMessageBox(window_context, "No valid database. Cannot do anything.");
+                Dialogs.OpenMessageBox(window_context, "No valid database. Cannot do anything.");
                 return;
             }
 
             // The run is fire-and-forget on a pool thread, so Start returns at once and exceptions
             // from the runner are not seen by the caller.
-            global::Tasks.Forget(Task.Run(async () =>
+            Tasks.Forget(Task.Run(async () =>
             {
                 var r = new SelfTestsRunner(w, window_context);
                 await r.RunAsync(given_state);

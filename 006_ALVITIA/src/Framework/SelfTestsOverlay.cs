@@ -101,7 +101,7 @@ namespace ALVITIA.Framework
             if (Parent != null)
             {
                 var g = ++_generation_latest;
-                global::Tasks.Forget(Task.Run(async () =>
+                Tasks.Forget(Task.Run(async () =>
                 {
                     await _runLoopAsync(() => g == _generation_latest);
                 }));
@@ -120,7 +120,7 @@ namespace ALVITIA.Framework
         {
             while (is_still_running())
             {
-                await global::MainThread.Of(_wrapper).InvokeOnMainThreadAsync(() =>
+                await ALVITIA.Standard.MainThread.Of(_wrapper).InvokeOnMainThreadAsync(() =>
                 {
                     var state = _wrapper.Get<QueueStateService>().ReportState(_window_context, null);
 

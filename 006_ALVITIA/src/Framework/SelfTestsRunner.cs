@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
+using MainThread = ALVITIA.Standard.MainThread;
 using Xamarin.Forms;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Forms;

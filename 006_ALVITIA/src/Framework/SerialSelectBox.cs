@@ -155,7 +155,7 @@ public class SerialSelectBox : Layout<View>
     {
         // Only iOS gets a reaction here, a message that NFC is not supported; on other platforms
         // the button does nothing.
-        if (Platform.Is(OperatingSystem.iOS))
+        if (global::Platform.Is(OperatingSystem.iOS))
         {
             Dialogs.OpenMessageBox(_window_context, "NFC", "Das Scannen von NFC-Tags wird auf Apple-Geräten " +
                                    "zur Zeit aufgrund technischer Restriktionen nicht unterstützt. Bitte nutzen " +

@@ -390,7 +390,7 @@ namespace ALVITIA.Framework
         private void _handleIconNfc()
         {
             // NFC is not offered on iOS; the user gets a message and no page opens.
-            if (Platform.Is(OperatingSystem.iOS))
+            if (global::Platform.Is(OperatingSystem.iOS))
             {
                 Dialogs.OpenMessageBox(_window_context, "NFC", "Das Scannen von NFC-Tags wird auf Apple-Geräten zur Zeit aufgrund technischer Restriktionen nicht unterstützt. Bitte nutzen Sie für diese Funktion ein Android-Gerät.");
                 return;

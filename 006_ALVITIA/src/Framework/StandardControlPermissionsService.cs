@@ -141,15 +141,15 @@ namespace ALVITIA.Framework
 				if (user?.HasRole("APPLE") == true) return;
 
 
-				var app_name = ApplicationDetails.AppNameShort;
+				var app_name = global::Platform.ApplicationDetails.AppNameShort;
 				// A build number that cannot be parsed becomes 0, and then every stored rule
 				// counts as valid for this build.
 				var app_build = NumericExtensions.ToInteger(
-										MSBuild.AppVersionBuild, 0);
+										global::Platform.MSBuild.AppVersionBuild, 0);
 
 
 				foreach (var app_permission_page in
-					Wrapper
+					_wrapper
 							.Get<AppPermissionPageService>()
 							.GetAll(32767)
 								.Where(p => p.app_permission_page_app_name == app_name))
@@ -158,7 +158,7 @@ namespace ALVITIA.Framework
 					// example, a stored build of 120 is current for a running build of 118 but not
 					// for 121.
 					var has_valid_build = (app_permission_page.app_permission_page_app_version_build >= app_build);
-					var info = PageSecurityInfo.From(null, app_permission_page.app_permission_page_page_name);
+					var info = PageSecurityInfo.From(null, (PageType)app_permission_page.app_permission_page_page_name);
 					var key = info.GetKey();
 
 					// Has (non-empty) read_code?
@@ -213,7 +213,7 @@ namespace ALVITIA.Framework
 				// Only rows whose has_default_values is 0 are loaded; a control without such a row
 				// gets the default permissions.
 				foreach (var app_permission_control in
-					Wrapper
+					_wrapper
 							.Get<AppPermissionControlService>()
 							.GetBy(p => p.app_permission_control_has_default_values == 0)
 								.Where(p => p.app_permission_control_app_name == app_name))

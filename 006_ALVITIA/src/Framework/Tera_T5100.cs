@@ -452,7 +452,7 @@ namespace ALVITIA.Framework
             }
             // The placeholder HOSTNAME_BUILDSERVER in the setup HTML is replaced by a host chosen
             // from the app's short name.
-            string appstore_server = Platform.ApplicationDetails.AppNameShort.Contains("tallerel")
+            string appstore_server = global::Platform.ApplicationDetails.AppNameShort.Contains("tallerel")
                 ? "app1.appstore.example"
                 : "app2.appstore.example";
             html = html.Replace("HOSTNAME_BUILDSERVER", appstore_server);

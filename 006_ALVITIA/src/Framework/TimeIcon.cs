@@ -57,7 +57,7 @@ namespace ALVITIA.Framework
 			{
 				// Outside the Android kiosk interface the update waits a second before checking
 				// login.
-				if (Platform.IsNot(UserInterface.Android_Kiosk))
+				if (global::Platform.IsNot(UserInterface.Android_Kiosk))
 					await Task.Delay(1000);
 
 				// The icon may be detached during the delay or the background check, so Parent is

@@ -13,5 +13,10 @@ namespace ALVITIA.Standard
         IReadOnlyList<T> Lookup<T>(ServerIdentifier server_id, string column_name, string column_value) where T : class, IModel;
 
         void ClearCache();
+
+        /// <summary>
+        /// Forgets the cached rows of one column value, so the next lookup reads them again.
+        /// </summary>
+        void ClearCache<T>(ServerIdentifier server_id, string column_name, string column_value) where T : class, IModel;
     }
 }

@@ -27,7 +27,7 @@ namespace ALVITIA.Forms.Properties {
         /// each hold an entry; either control can then list its counterparts. A null control yields
         /// a null info and is skipped.
         /// </summary>
-        public static void AddMasterSlaveBinding (VisualElement slave_control, VisualElement master_control,
+        public static void AddMasterSlaveBinding (this VisualElement slave_control, VisualElement master_control,
             MasterSlaveRelationshipType relationship_type = MasterSlaveRelationshipType.Regular) {
             GetMasterSlaveInfo (slave_control)
                 ?.AddBinding (slave_control, master_control, relationship_type);

@@ -303,7 +303,7 @@ namespace ALVITIA.Forms.Properties
             bindable.SetValue(IsVisibleScopedProperty, value);
         }
 
-        public static void SetIsVisibleScoped(BindableObject bindable, string scope, NullableBool value)
+        public static void SetIsVisibleScoped(this BindableObject bindable, string scope, NullableBool value)
         {
             // The dictionary is immutable, so SetItem builds a new instance and the SetValue call
             // sees a changed reference, which raises the scoped change callback. Mutating in place
@@ -359,14 +359,22 @@ namespace ALVITIA.Forms.Properties
             bindable.SetValue(IsEnabledScopedProperty, value);
         }
 
-        public static void SetIsEnabledScoped(BindableObject bindable, string scope, NullableBool value)
+        public static void SetIsEnabledScoped(this BindableObject bindable, string scope, NullableBool value)
         {
             SetIsEnabledScoped(bindable, GetIsEnabledScoped(bindable).SetItem(scope, value));
         }
 
-        public static void SetIsEnabledScoped(BindableObject bindable, string scope, bool? value)
+        public static void SetIsEnabledScoped(this BindableObject bindable, string scope, bool? value)
         {
             SetIsEnabledScoped(bindable, GetIsEnabledScoped(bindable).SetItem(scope, value.HasValue ? (value.Value ? NullableBool.True : NullableBool.False) : NullableBool.Unknown));
+        }
+
+        /// <summary>
+        /// The calling method's own vote on the enabled state (its name is the scope).
+        /// </summary>
+        public static void SetIsEnabledScoped(this BindableObject bindable, bool value, [System.Runtime.CompilerServices.CallerMemberName] string scope = "")
+        {
+            SetIsEnabledScoped(bindable, scope, (bool?)value);
         }
 
         public static ScopedExecution SetIsEnabledDisposable(this BindableObject bindable, string scope, bool value)
