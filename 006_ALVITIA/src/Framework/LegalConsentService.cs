@@ -1,7 +1,7 @@
 using System.Collections.Immutable;
 using ALVITIA.Forms;
 using ALVITIA.Models;
-using static ALVITIA.Models.FrameworkSettings;
+using static ALVITIA.Framework.FrameworkSettings;
 
 namespace ALVITIA.Framework
 {

@@ -2,7 +2,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using ALVITIA.Forms;
 using ALVITIA.Models;
-using static ALVITIA.Models.FrameworkSettings;
+using static ALVITIA.Framework.FrameworkSettings;
 
 namespace ALVITIA.Framework
 {

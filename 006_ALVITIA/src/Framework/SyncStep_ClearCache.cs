@@ -13,7 +13,7 @@ using ALVITIA.Crypto;
 using ALVITIA.Expressions;
 using ALVITIA.Standard;
 
-using static TranslationExtensions;
+using static ALVITIA.TranslationExtensions;
 
 namespace ALVITIA.Framework
 {

@@ -8,7 +8,7 @@ using ALVITIA;
 using ALVITIA.Forms;
 using ALVITIA.Standard;
 
-using static TranslationExtensions;
+using static ALVITIA.TranslationExtensions;
 
 namespace ALVITIA.Framework
 {

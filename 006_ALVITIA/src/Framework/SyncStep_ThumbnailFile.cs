@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using System.Threading.Tasks;
+using LogHandler = ALVITIA.Logging.Log.LogHandler;
 
 namespace ALVITIA.Framework
 {

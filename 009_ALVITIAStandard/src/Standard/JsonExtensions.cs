@@ -7,13 +7,14 @@ namespace ALVITIA.Standard
         /// <summary>
         /// The object as JSON; <paramref name="ignore_errors"/> leaves out what cannot be written
         /// (loops, failing getters) instead of throwing, for log output;
-        /// <paramref name="ignore_null_values"/> leaves out properties that are null.
+        /// <paramref name="ignore_null_values"/> leaves out properties that are null;
+        /// <paramref name="pretty_print_for_debug"/> indents the text for a reader of the log.
         /// </summary>
-        public static string ToJson(this object obj, bool indent = false, bool ignore_errors = false, bool ignore_null_values = false)
+        public static string ToJson(this object obj, bool indent = false, bool ignore_errors = false, bool ignore_null_values = false, bool pretty_print_for_debug = false)
         {
             var settings = new JsonSerializerSettings
             {
-                Formatting = indent ? Formatting.Indented : Formatting.None,
+                Formatting = indent || pretty_print_for_debug ? Formatting.Indented : Formatting.None,
                 NullValueHandling = ignore_null_values ? NullValueHandling.Ignore : NullValueHandling.Include,
             };
             if (ignore_errors)

@@ -49,5 +49,18 @@ namespace ALVITIA.Standard
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
         public override string ToString() => string.Join(", ", Values);
+
+        /// <summary>
+        /// Each server's first value, keyed by server.
+        /// </summary>
+        public static implicit operator EquatableDictionary<ServerIdentifier, T>(ServerSpecificValues<T> values)
+        {
+            if (values == null)
+                return null;
+            var dictionary = new EquatableDictionary<ServerIdentifier, T>();
+            foreach (var (server_id, value) in values._values)
+                dictionary.TryAdd(server_id, value);
+            return dictionary;
+        }
     }
 }
