@@ -119,7 +119,7 @@ namespace ALVITIA.Models
         /// The survey id is parsed from the action's parameter string rather than held in its own
         /// column.
         /// </summary>
-        FmsSurveyModel IRolloutActionViewModel.GetFmsSurvey() => _wrapper.Get<FmsSurveyService>().GetById(_action.server_id, _action.action_params.ToLong());
+        FmsSurveyModel IRolloutActionViewModel.GetFmsSurvey() => _wrapper.Get<FmsSurveyService>().GetById(_action.server_id, (RowIdentifier)_action.action_params.ToLong());
 
         FmsSurveyActionModel IRolloutActionViewModel.GetFmsSurveyAction() => _wrapper.Get<FmsSurveyActionService>().GetById(_action.server_id, _action.fms_survey_action_id);
 
@@ -170,7 +170,7 @@ namespace ALVITIA.Models
             // A postool type already set is kept; the action's type only fills a zero type.
             if (postool.type_postool_id == 0)
             {
-                postool.type_postool_id = _action.type_postool_id.ToLong();
+                postool.type_postool_id = (RowIdentifier)_action.type_postool_id.ToLong();
             }
         }
         void IRolloutActionViewModel.WriteToProduct(ProductModel product)
@@ -180,7 +180,7 @@ namespace ALVITIA.Models
             // type.
             if (product.type_product_id == 0)
             {
-                product.type_product_id = _action.type_product_id.ToLong();
+                product.type_product_id = (RowIdentifier)_action.type_product_id.ToLong();
             }
         }
         void IRolloutActionViewModel.WriteToMaterial(MaterialModel material)
@@ -190,7 +190,7 @@ namespace ALVITIA.Models
             // type.
             if (material.material_type_material_id == 0)
             {
-                material.material_type_material_id = _action.type_material_id.ToLong();
+                material.material_type_material_id = (RowIdentifier)_action.type_material_id.ToLong();
             }
         }
 

@@ -12,7 +12,7 @@ namespace ALVITIA.Models
     using ALVITIA.Standard.Attributes;
     using ALVITIA.Standard.JsonConverters;
     using Newtonsoft.Json;
-    using Platform;
+    using static Platform;
 
     [Table ("app_notification")]
     public sealed class AppNotificationModel : Model<AppNotificationTable>, INotificationTemplate

@@ -4,7 +4,6 @@ using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
 using ALVITIA.DatabaseSchema;
 using Newtonsoft.Json;
-using DF = ALVITIA.Standard.JsonConverters.DatetimeFormatter;
 
 namespace ALVITIA.Models
 {

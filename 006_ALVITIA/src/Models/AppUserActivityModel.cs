@@ -6,9 +6,7 @@ using ALVITIA.Framework;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
 using ALVITIA.Standard.JsonConverters;
-using Module.Di.Framework;
 using Newtonsoft.Json;
-using Module.Frm.Framework;
 
 namespace ALVITIA.Models
 {

@@ -5,8 +5,6 @@ using ALVITIA.Framework;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
 using ALVITIA.Standard.JsonConverters;
-using Module.Common.Attributes;
-using Module.Frm.Imaging;
 using Newtonsoft.Json;
 
 namespace ALVITIA.Models

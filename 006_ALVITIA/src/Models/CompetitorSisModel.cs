@@ -6,7 +6,6 @@ using ALVITIA.DatabaseSchema;
 namespace ALVITIA.Models
 {
 using global::System;
-using Divisions = global::ALVITIA.Divisions;
 using float32 = global::System.Single;
 using float64 = global::System.Double;
 using global::ALVITIA.Standard;

@@ -5,7 +5,7 @@ using ALVITIA.DatabaseSchema;
 namespace ALVITIA.Models
 {
 using global::System;
-using Divisions = global::ALVITIA.Divisions;
+using Divisions = global::ALVITIA.Models.Divisions;
 using float32 = global::System.Single;
 using float64 = global::System.Double;
 using global::ALVITIA.Standard;

@@ -78,7 +78,7 @@ namespace ALVITIA.Models
         {
             // The team grid and the starting point grid are both rebuilt after the title is set,
             // so those rows pick up the new tour title.
-            _row.SetTitle(new ALVITIA.Retail.Tourplanner.Algorithm.TourTitle(value));
+            _row.SetTitle(new TourTitle(value));
             _row.Rollout.SendSpecialEvent(RolloutSpecialEvent.COMMAND_DATA_TEAM_REBUILD);
             _row.Rollout.SendSpecialEvent(RolloutSpecialEvent.COMMAND_GRID_STARTINGPOINT_REBUILD);
             SetChanged();

@@ -226,7 +226,7 @@ namespace ALVITIA.Models
 		{
 			if (_cached_actions == null)
 			{
-				_cached_actions = Reference.Create(w => w.Get<ActionService>()
+				_cached_actions = Reference.Create<IReadOnlyList<ActionModel>>(w => w.Get<ActionService>()
 					.GetBy(action => action.action_operation_shop_id == id)
 					.OrderBy(a => a.id)
 					.ToImmutableArray());

@@ -837,10 +837,10 @@ namespace ALVITIA.Models
 				}
 
 				d.IsOk = allOk;
-				d.type_postool_layout_id = postoolLayout?.postool_layout_type_postool_layout_id;
-				d.postool_layout_id = postoolLayout?.id;
-				d.postool_guideline_id = postoolLayout?.postool_guideline_id;
-				d.postool_layout_sis_id = postoolLayout?.postool_layout_sis_id;
+				d.type_postool_layout_id = (long?)postoolLayout?.postool_layout_type_postool_layout_id;
+				d.postool_layout_id = (long?)postoolLayout?.id;
+				d.postool_guideline_id = (long?)postoolLayout?.postool_guideline_id;
+				d.postool_layout_sis_id = (long?)postoolLayout?.postool_layout_sis_id;
 				d.postool_layout_group = postoolLayout?.postool_layout_group;
 
 				// Only the first layout that comes out all OK, in the order GetFilteredLayouts

@@ -1180,7 +1180,7 @@ namespace ALVITIA.Models
 			f.file_param_2 = field.field_name;
 			// The file is tagged with the request group, the field name and this id, so it
 			// can be traced back to the field it was attached to.
-			f.file_param_3 = id;
+			f.file_param_3 = (long)id;
 		}
 
 		// Interface Member

@@ -1,6 +1,7 @@
 using System.Linq;
 using ALVITIA.Framework;
 using ALVITIA.Standard.Attributes;
+using JsonConverters = ALVITIA.Standard.JsonConverters;
 using Newtonsoft.Json;
 using ALVITIA.Standard;
 using ALVITIA.DatabaseSchema;

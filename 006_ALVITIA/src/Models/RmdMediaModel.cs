@@ -1,6 +1,7 @@
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
+using JsonConverters = ALVITIA.Standard.JsonConverters;
 using Newtonsoft.Json;
 using System.Linq;
 

@@ -17,7 +17,7 @@ namespace ALVITIA.Models
         internal RolloutStaffUser(StaffUserModel user, Rollout rollout) : base(rollout)
         {
             _row = user ?? throw new System.ArgumentNullException(nameof(user));
-            id = user.id;
+            id = (StaffUserIdentifier)user.id;
             server_id = user.server_id;
             guid = user.guid;
         }

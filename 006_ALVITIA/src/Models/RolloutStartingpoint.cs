@@ -176,9 +176,8 @@ namespace ALVITIA.Models
         // count shops assigned to this startingpoint
         public int GetResultShopCount()
         {
-            // The starting point id is passed where a tour id is expected, so the count depends on
-            // those ids lining up.
-            return Rollout.Shops.Count(s => s.HasShopAssignment(startingpoint_id));
+            // Shops are assigned to the tour of this starting point.
+            return Rollout.Shops.Count(s => s.HasShopAssignment(tour_id));
         }
 
         public AlgorithmResultOfStartingpoint AlgorithmResult { get; set; }

@@ -23,7 +23,7 @@ namespace ALVITIA.Models
         internal RolloutUser(UserModel user, Rollout rollout) : base(rollout)
         {
             _row = user ?? throw new ArgumentNullException(nameof(user));
-            id = user.id;
+            id = (UserIdentifier)user.id;
             server_id = user.server_id;
             guid = user.guid;
             user_name = user.user_name;

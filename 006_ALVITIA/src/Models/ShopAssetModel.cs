@@ -24,8 +24,8 @@ namespace ALVITIA.Models
 
 		public override void HandleQueued(ModelQueuedEventArgs e)
 		{
-			if (string.IsNullOrEmpty(e.Json)) Log.Fatal("Assertion failed: JSON cannot be null. {0}".Format(Environment.StackTrace));
-			if (string.IsNullOrEmpty(e.FullPathOfJson)) Log.Fatal("Assertion failed: Path to queue file cannot be null. {0}".Format(Environment.StackTrace));
+			if (string.IsNullOrEmpty(e.Json)) Log.Fatal(string.Format("Assertion failed: JSON cannot be null. {0}", Environment.StackTrace));
+			if (string.IsNullOrEmpty(e.FullPathOfJson)) Log.Fatal(string.Format("Assertion failed: Path to queue file cannot be null. {0}", Environment.StackTrace));
 			// Only JSON that still holds the thumbnail placeholder goes to the upload handler,
 			// along with local_file_path. The ?? keeps a null Json from throwing here.
 			if ((e.Json ?? string.Empty).Contains(QueueBaseFileHandler<ShopAssetModel>.THUMBNAIL_PLACEHOLDER))

@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Collections.ObjectModel;
 using System.Linq;
 using ALVITIA.Exceptions;
+using ALVITIA.Retail.Tourplanner.Algorithm;
 using ALVITIA.Standard;
 using Newtonsoft.Json;
 

@@ -126,11 +126,11 @@ namespace ALVITIA.Models
 		{
             if (kind == TourplannerTourUserKind.Candidate)
             {
-                tourplanner_tour_user_id_candidate = user_id;
+                tourplanner_tour_user_id_candidate = (RowIdentifier)user_id;
             }
             if (kind == TourplannerTourUserKind.Final)
             {
-                tourplanner_tour_user_id_final = user_id;
+                tourplanner_tour_user_id_final = (RowIdentifier)user_id;
             }
         }
 
@@ -142,11 +142,11 @@ namespace ALVITIA.Models
 		{
             if (kind == TourplannerTourUserKind.Candidate)
             {
-                return tourplanner_tour_user_id_candidate;
+                return (UserIdentifier)tourplanner_tour_user_id_candidate;
             }
             if (kind == TourplannerTourUserKind.Final)
             {
-                return tourplanner_tour_user_id_final;
+                return (UserIdentifier)tourplanner_tour_user_id_final;
             }
             return UserIdentifier.Null;
         }

@@ -69,10 +69,10 @@ namespace ALVITIA.DatabaseSchema
         public long primary_key { get => GetPropertyValue<long>(nameof(primary_key)); set => SetPropertyValue(nameof(primary_key), value); }
 
         /// <summary>
-        /// A row is unique per server and id.
+        /// A row is unique per server and id: id * 100 + server_id, as the server sends it.
         /// </summary>
         [JsonIgnore]
-        public string unique_key => $"{(long)server_id}:{(long)id}";
+        public RowUniqueIdentifier unique_key => (RowUniqueIdentifier)((long)id * 100 + (long)server_id);
 
         [JsonProperty("server_id")]
         public ServerIdentifier server_id { get => GetPropertyValue<ServerIdentifier>(nameof(server_id)); set => SetPropertyValue(nameof(server_id), value); }

@@ -16,7 +16,7 @@ namespace ALVITIA.DatabaseSchema
         /// </summary>
         public static readonly ImmutableArray<(string Name, Type Type)> StandardColumns = ImmutableArray.Create(
             ("primary_key", typeof(long)),
-            ("unique_key", typeof(string)),
+            ("unique_key", typeof(RowUniqueIdentifier)),
             ("server_id", typeof(ServerIdentifier)),
             ("id", typeof(RowIdentifier)),
             ("guid", typeof(string)),
@@ -27,13 +27,16 @@ namespace ALVITIA.DatabaseSchema
         private readonly Dictionary<long, Column> _columns = new Dictionary<long, Column>();
         private readonly List<Column> _ordered_columns = new List<Column>();
 
-        protected Table(string table_name, Type model_type)
+        /// <summary>
+        /// (Some table classes name the arguments: <c>base(name: ..., modelType: ...)</c>.)
+        /// </summary>
+        protected Table(string name, Type modelType)
         {
-            TableName = table_name ?? throw new ArgumentNullException(nameof(table_name));
-            ModelType = model_type ?? throw new ArgumentNullException(nameof(model_type));
-            foreach (var (name, type) in StandardColumns)
+            TableName = name ?? throw new ArgumentNullException(nameof(name));
+            ModelType = modelType ?? throw new ArgumentNullException(nameof(modelType));
+            foreach (var (column, type) in StandardColumns)
             {
-                AddMapping(name, type, is_indexed: name == "id" || name == "guid" || name == "unique_key");
+                AddMapping(column, type, is_indexed: column == "id" || column == "guid" || column == "unique_key");
             }
         }
 

@@ -7,6 +7,11 @@ namespace ALVITIA.Standard
         /// </summary>
         public static bool IsNotNull(this DateTime date_time) => date_time != default;
 
+        /// <summary>
+        /// A date in the date part of the user's pattern (<see cref="UnixTimestamp.FormatLocal_Current"/>).
+        /// </summary>
+        public static string FormatLocal(this DateTime date) => date.ToString(UnixTimestamp.FormatLocal_Current.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
+
         public static long ToUnixTimeMilliseconds(this DateTime date_time) => new DateTimeOffset(date_time.ToUniversalTime()).ToUnixTimeMilliseconds();
 
         public static long ToUnixTimeSeconds(this DateTime date_time) => new DateTimeOffset(date_time.ToUniversalTime()).ToUnixTimeSeconds();

@@ -16,6 +16,8 @@ namespace ALVITIA.Standard
         {
         }
 
+        public static implicit operator EquatableList<T>(T[] items) => new EquatableList<T>(items);
+
         public bool Equals(EquatableList<T> other) => other != null && this.SequenceEqual(other);
 
         public override bool Equals(object obj) => obj is EquatableList<T> other && Equals(other);

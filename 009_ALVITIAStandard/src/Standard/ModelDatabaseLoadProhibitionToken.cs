@@ -10,12 +10,12 @@ namespace ALVITIA.Standard
     /// </summary>
     public sealed class ModelDatabaseLoadProhibitionToken : IDisposable
     {
-        private static readonly Dictionary<string, int> _counts = new Dictionary<string, int>();
+        private static readonly Dictionary<RowUniqueIdentifier, int> _counts = new Dictionary<RowUniqueIdentifier, int>();
 
-        private readonly string _unique_key;
+        private readonly RowUniqueIdentifier _unique_key;
         private bool _disposed;
 
-        public ModelDatabaseLoadProhibitionToken(string unique_key)
+        public ModelDatabaseLoadProhibitionToken(RowUniqueIdentifier unique_key)
         {
             _unique_key = unique_key;
             lock (_counts)
@@ -24,7 +24,7 @@ namespace ALVITIA.Standard
             }
         }
 
-        public static bool IsProhibited(string unique_key)
+        public static bool IsProhibited(RowUniqueIdentifier unique_key)
         {
             lock (_counts)
             {
