@@ -82,9 +82,10 @@ namespace ALVITIA.Framework
             Action<ItemText> init_func = null,
             LineBreakMode? line_break_mode = null,
             bool only_if_not_empty = false,
-            int? fixed_height = null) => _addText(
+            int? fixed_height = null,
+            bool align_right = false) => _addText(
                 y, x, y_span, x_span,
-                assign_func, init_func, line_break_mode, only_if_not_empty, fixed_height);
+                assign_func, init_func, line_break_mode, only_if_not_empty, fixed_height, align_right);
 
         public ItemText AddText(
             int y, int x,
@@ -102,10 +103,12 @@ namespace ALVITIA.Framework
             Action<Item, ItemText, TValue> assign_func = null,
             Action<ItemText> init_func = null,
             LineBreakMode? line_break_mode = null,
-            bool only_if_not_empty = true,
-            int? fixed_height = null) => _addTextWithHeader(
+            bool hide_if_empty = true,
+            int? fixed_height = null,
+            bool header_bold = false,
+            bool align_right = false) => _addTextWithHeader(
                 y, x, header_text,
-                assign_func, init_func, line_break_mode, only_if_not_empty, fixed_height);
+                assign_func, init_func, line_break_mode, hide_if_empty, fixed_height, header_bold, align_right);
 
         public ItemText AddTextWithHeader(
             int y,
@@ -113,10 +116,12 @@ namespace ALVITIA.Framework
             Action<Item, ItemText, TValue> assign_func = null,
             Action<ItemText> init_func = null,
             LineBreakMode? line_break_mode = null,
-            bool only_if_not_empty = true,
-            int? fixed_height = null) => _addTextWithHeader(
+            bool hide_if_empty = true,
+            int? fixed_height = null,
+            bool header_bold = false,
+            bool align_right = false) => _addTextWithHeader(
                 y, 0, header_text,
-                assign_func, init_func, line_break_mode, only_if_not_empty, fixed_height);
+                assign_func, init_func, line_break_mode, hide_if_empty, fixed_height, header_bold, align_right);
 
         #endregion //Public Methods
 
@@ -169,7 +174,8 @@ namespace ALVITIA.Framework
             Action<ItemText> init_func,
             LineBreakMode? line_break_mode,
             bool? only_if_not_empty,
-            int? fixed_height)
+            int? fixed_height,
+            bool align_right = false)
         {
             // A missing height becomes 20; passing zero or a negative value is the only way to
             // leave HeightRequest unset.
@@ -180,6 +186,8 @@ namespace ALVITIA.Framework
             {
                 LineBreakMode = line_break_mode ?? LineBreakMode.WordWrap
             };
+            if (align_right)
+                o.HorizontalTextAlignment = TextAlignment.End;
 
             if (fixed_height is int height && height > 0)
                 o.HeightRequest = height;
@@ -208,12 +216,19 @@ namespace ALVITIA.Framework
             Action<ItemText> init_func = null,
             LineBreakMode? line_break_mode = null,
             bool only_if_not_empty = true,
-            int? fixed_height = null)
+            int? fixed_height = null,
+            bool header_bold = false,
+            bool align_right = false)
         {
             // The header sits in column x and the value in column x + 1, each one cell wide; the
             // header text is translated once at build time, and a null header becomes empty text.
-            ItemText header = _addText(y, x, 1, 1, Events.Empty, o => o.Text = (header_text ?? string.Empty).Translate().UppercaseFirst(), line_break_mode, null, fixed_height);
-            ItemText text = _addText(y, x + 1, 1, 1, assign_func, init_func, line_break_mode, null, fixed_height);
+            ItemText header = _addText(y, x, 1, 1, Events.Empty, o =>
+            {
+                o.Text = (header_text ?? string.Empty).Translate().UppercaseFirst();
+                if (header_bold)
+                    o.FontAttributes = FontAttributes.Bold;
+            }, line_break_mode, null, fixed_height);
+            ItemText text = _addText(y, x + 1, 1, 1, assign_func, init_func, line_break_mode, null, fixed_height, align_right);
 
             // Ties the header to the value text so the header can follow the value, for example
             // when the value is hidden as empty.

@@ -24,6 +24,8 @@ namespace ALVITIA.Framework
         /// </summary>
         public bool HasDetails { get; }
 
+        public Wrapper Wrapper => _wrapper;
+
         protected ItemLayout(IWindowContext window_context, bool hasDetails)
         {
             _window_context = window_context;

@@ -805,7 +805,7 @@ namespace ALVITIA.Framework
                         ColorNormal = AppStyle.DefaultFloatingActionButtonColor,
                         ColorPressed = Color.FromHex("#0086cc"),
                         ColorRipple = Color.FromHex("#0086cc"),
-                        ClickedCommand = (AsyncCommand)new Command((sender) => _handleCreateValue()),
+                        ClickedCommand = new AsyncCommand(() => { _handleCreateValue(); return Task.CompletedTask; }),
                         Size = Device.Idiom == TargetIdiom.Tablet ? FloatingActionButtonSize.Normal : FloatingActionButtonSize.Mini
                     };
 

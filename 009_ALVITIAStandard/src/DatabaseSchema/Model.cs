@@ -213,6 +213,19 @@ namespace ALVITIA.DatabaseSchema
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property_name));
         }
 
+        public void SendPropertyChanged(PropertyNameHash property_hash)
+        {
+            if (Table?.Columns.TryGetValue((long)property_hash, out var column) == true)
+            {
+                SendPropertyChanged(column.PropertyName);
+            }
+        }
+
+        private static long _last_object_id;
+
+        [JsonIgnore]
+        public RowObjectIdentifier object_id { get; } = (RowObjectIdentifier)System.Threading.Interlocked.Increment(ref _last_object_id);
+
         /// <summary>
         /// The server the row belongs to, or null when the wrapper knows no server of its
         /// server_id.

@@ -11,6 +11,16 @@ namespace ALVITIA.Standard
 
         Wrapper Wrapper { get; }
 
+        /// <summary>
+        /// This object's own number: several objects of one row (one unique key) have different ones.
+        /// </summary>
+        RowObjectIdentifier object_id { get; }
+
+        /// <summary>
+        /// Tells the row's listeners that the property with this name hash changed.
+        /// </summary>
+        void SendPropertyChanged(PropertyNameHash property_hash);
+
         void SendPropertyChanged(string property_name = null);
 
         Task SaveAsync();
