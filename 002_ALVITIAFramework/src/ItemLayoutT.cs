@@ -20,21 +20,26 @@ namespace ALVITIA.Framework
         private bool _is_built;
 
         /// <summary>
-        /// True for cells that open the row's details when tapped.
+        /// True for cells that show a row's content (rather than a header or spacer).
         /// </summary>
-        public bool HasDetails { get; }
+        public bool IsContent { get; }
 
         public Wrapper Wrapper => _wrapper;
 
-        protected ItemLayout(IWindowContext window_context, bool hasDetails)
+        protected ItemLayout(IWindowContext window_context, bool is_content)
         {
             _window_context = window_context;
             _wrapper = window_context.Wrapper;
             _builder = new ItemLayoutBuilder<TValue>(window_context);
-            HasDetails = hasDetails;
+            IsContent = is_content;
             ColumnSpacing = 5;
             RowSpacing = 2;
         }
+
+        /// <summary>
+        /// The tree depth of the entry the cell shows (0 at the top level or when unbound).
+        /// </summary>
+        public int GetIndent() => (BindingContext as Item)?.GetIndent() ?? 0;
 
         protected abstract void InitializeCell();
 

@@ -86,10 +86,10 @@ namespace ALVITIA.Framework {
 		}
 
 		void ITableValueService.SetPropertyValue<T> (RowObjectIdentifier object_id, TableIndex type_id, RowUniqueIdentifier unique_key, PropertyNameHash property_hash, T value) {
-			// A default ImmutableArray is filled in under the lock so that notification below runs
-			// outside it; a row handler that calls back into this service cannot deadlock on
-			// _lock.
-			var references = default (System.Collections.Immutable.ImmutableArray<WeakReference<IModel>>);
+			// The references are copied under the lock so that notification below runs outside it;
+			// a row handler that calls back into this service cannot deadlock on _lock. Without
+			// registered objects the copy stays empty.
+			var references = System.Collections.Immutable.ImmutableArray<WeakReference<IModel>>.Empty;
 			lock (_lock) {
 				var index = (long) unique_key * 1000 + (int) type_id;
 				if (_values2.TryGetValue (property_hash, out var values)) {

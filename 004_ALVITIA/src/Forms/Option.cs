@@ -25,7 +25,7 @@ namespace ALVITIA.Forms
 
 		public OptionKey Key { get; }
 		public string Title { get; }
-		private Option(OptionKey key, string title) : base(title)
+		private Option(OptionKey key, string title)
 		{
 			Key = key;
 			Title = title;
@@ -38,6 +38,11 @@ namespace ALVITIA.Forms
 		/// An option whose key is its title; a null or empty text gives the empty option.
 		/// </summary>
 		public static Option FromString(string text) => string.IsNullOrEmpty(text) ? EmptyOption : From(text, text);
+
+		/// <summary>
+		/// As a list entry the option shows and is searched by its title.
+		/// </summary>
+		public override object Payload => Title;
 
 		public bool IsEmpty => Key.IsEmpty;
 		public bool IsOtherEntry => Key == SPECIAL_ID_OTHER;

@@ -109,7 +109,7 @@ namespace ALVITIA.Retail
 		string _text_division_cluster_im { get { return "IM"; } }
 		string _text_division_cluster_ce { get { return "CE"; } }
 
-		protected override (string[] what, string title, string cancel) _whatCanBeCreated()
+		protected override (string[] names, string value, string header) _whatCanBeCreated()
 		{
 			// Test mode returns no choices at all, so nothing can be created there.
 			if (Platform.TestMode)

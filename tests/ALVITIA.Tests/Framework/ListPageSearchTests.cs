@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using ALVITIA.Forms;
+using ALVITIA.Framework;
+using ALVITIA.Standard;
+using Xunit;
+
+namespace ALVITIA.Tests.Framework
+{
+    public class ListPageSearchTests
+    {
+        private sealed class CityListPage : ListPage
+        {
+            public CityListPage(IWindowContext window_context) : base(window_context, "#cities") { }
+
+            protected override bool _isSearchEnabled => true;
+            protected override bool _shouldShowButtonNew() => false;
+
+            protected override Task<IReadOnlyList<Item>> _updateListInternalAsync() => Task.FromResult<IReadOnlyList<Item>>(new Item[]
+            {
+                new HeaderItem2<string>("north"), new TableItem<string>("hamburg"), new TableItem<string>("kiel"),
+                new HeaderItem2<string>("east"), new TableItem<string>("berlin"), new TableItem<string>("dresden"),
+            });
+        }
+
+        public ListPageSearchTests()
+        {
+            FormsTestPlatform.Init();
+        }
+
+        [Fact]
+        public async Task SearchKeepsMatchingRowsUnderTheirHeaderAndDropsGroupsWithoutMatches()
+        {
+            var wrapper = new Wrapper();
+            wrapper.Services.AddFromAssembly<ListPageControl>();
+            var window_context = new NullWindowContext(wrapper);
+            var control = new ListPageControl(window_context, new CityListPage(window_context));
+            await control.TriggerUpdateListAsync();
+
+            await control.SearchAsync("BER");
+
+            Assert.Equal(new object[] { "east", "berlin" }, control.Source.Select(i => i.Payload));
+        }
+    }
+}
