@@ -34,6 +34,7 @@ namespace ALVITIA.Tests.Framework
         {
             var wrapper = new Wrapper();
             wrapper.Services.AddFromAssembly<ListPageControl>();
+            wrapper.Services.AddFromAssembly<NoBluetoothService>();
             var window_context = new NullWindowContext(wrapper);
             var control = new ListPageControl(window_context, new CityListPage(window_context));
             await control.TriggerUpdateListAsync();
