@@ -58,7 +58,7 @@ namespace ALVITIA.Expressions
         /// Treats null, whitespace and the literal "0" as "no code", so a field holding 0 counts as
         /// empty.
         /// </summary>
-        public static bool IsThereCode(string s)
+        public static bool IsThereCode(this string s)
         {
             return !string.IsNullOrWhiteSpace(s) && s != "0";
         }

@@ -379,7 +379,7 @@ CompetitorSisModel
 		// to no stored division row.
 		return
 			division_o != null
-				? division_o
+				? division_o.Value
 				: new Division(
                     this._wrapper,
                     this.server_id,

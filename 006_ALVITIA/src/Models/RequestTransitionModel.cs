@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Newtonsoft.Json;
 using ALVITIA.DatabaseSchema;
+using ALVITIA.Expressions;
 using ALVITIA.Retail;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;

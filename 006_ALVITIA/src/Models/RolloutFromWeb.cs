@@ -58,43 +58,43 @@ namespace ALVITIA.Models
 			ImmutableArray<TourplannerTourModel> ttms = adapter_source.GetService<TourplannerTourAdapter>().GetBy
 			(
 				server_id: server_id,
-				filter: filter =>
+				filter_func: filter =>
 				{
 					filter["tourplanner_tour_operation_group_id = ?"] = operation_group.id.ToString();
 				},
-				optimize_filter: true
+				raw: true
 			).ToImmutableArray();
 
 			ImmutableArray<TourplannerStartingpointModel> tspms = adapter_source.GetService<TourplannerStartingpointAdapter>().GetBy
 			(
 				server_id: server_id,
-				filter: filter =>
+				filter_func: filter =>
 				{
 					filter["tourplanner_startingpoint_operation_group_id = ?"] = operation_group.id.ToString();
 					filter["tourplanner_startingpoint_tourplanner_plan_id = ?"] = plan.id.ToString();
 				},
-				optimize_filter: true
+				raw: true
 			).ToImmutableArray();
 
 			ImmutableArray<TourplannerTeamModel> ttms2 = adapter_source.GetService<TourplannerTeamAdapter>().GetBy
 			(
 				server_id: server_id,
-				filter: filter =>
+				filter_func: filter =>
 				{
 					filter["tourplanner_team_operation_group_id = ?"] = operation_group.id.ToString();
 					filter["tourplanner_team_tourplanner_plan_id = ?"] = plan.id.ToString();
 				},
-				optimize_filter: true
+				raw: true
 			).ToImmutableArray();
 
 			ImmutableArray<OperationModel> operations = adapter_source.GetService<OperationAdapter>().GetBy
 			(
 				server_id: server_id,
-				filter: filter =>
+				filter_func: filter =>
 				{
 					filter["operation_group_id  = ?"] = operation_group.id.ToString();
 				},
-				optimize_filter: true
+				raw: true
 			).ToImmutableArray();
 
 			// Stays empty when the group has no operations, so the IN filter is never given an
@@ -105,11 +105,11 @@ namespace ALVITIA.Models
 				operation_shops = adapter_source.GetService<OperationShopAdapter>().GetBy
 				(
 					server_id: server_id,
-					filter: filter =>
+					filter_func: filter =>
 					{
 						filter["operation_id IN (?)"] = operations.Select(o => (long)o.id).Join(",");
 					},
-					optimize_filter: true
+					raw: true
 				).ToImmutableArray();
 			}
 
@@ -118,21 +118,21 @@ namespace ALVITIA.Models
 			ImmutableArray<ShopModel> shops = adapter_source.GetService<ShopAdapter>().GetBy
 			(
 				server_id: server_id,
-				filter: filter =>
+				filter_func: filter =>
 				{
 					filter["shop_id IN (?)"] = operation_shops.Select(o => o.operation_shop_shop_id).Join(",");
 				},
-				optimize_filter: true
+				raw: true
 			).ToImmutableArray();
 
 			ImmutableArray<TourplannerDensityModel> tdmo = adapter_source.GetService<TourplannerDensityAdapter>().GetBy
 			(
 				server_id: server_id,
-				filter: filter =>
+				filter_func: filter =>
 				{
 					filter["tourplanner_density_operation_group_id = ?"] = operation_group.id.ToString();
 				},
-				optimize_filter: true
+				raw: true
 			).ToImmutableArray();
 			// The density records read from the server pass through CalculateDensity, and its
 			// result replaces them before the points are built.
@@ -140,7 +140,7 @@ namespace ALVITIA.Models
 			ImmutableArray<DensityPoint> density_points = tdmo.Select(td => new DensityPoint(
 				group_id: td.tourplanner_density_operation_group_id,
 				title: td.tourplanner_density_title,
-				value: td.tourplanner_density_value.Div(100).Clamp(0, 100),
+				value: (td.tourplanner_density_value / 100d).Clamp(0, 100),
 				radius: Distance.FromMeters(td.tourplanner_density_radius_meters),
 				geo: GeographicCoordinates.FromDoubles(td.tourplanner_density_geo_lat, td.tourplanner_density_geo_lng)
 			)).ToImmutableArray();
@@ -148,12 +148,12 @@ namespace ALVITIA.Models
 			var tourplanner_shops = adapter_source.GetService<TourplannerShopAdapter>().GetBy
 			(
 				server_id: server_id,
-				filter: filter =>
+				filter_func: filter =>
 				{
 					filter["tourplanner_shop_operation_group_id = ?"] = operation_group.id.ToString();
 					filter["tourplanner_shop_tourplanner_plan_id = ?"] = plan.id.ToString();
 				},
-				optimize_filter: true
+				raw: true
 			);
 
 			// If the server returns several records for one shop, the last one read is kept.
@@ -169,8 +169,8 @@ namespace ALVITIA.Models
 			ImmutableArray<UserModel> users = adapter_source.GetService<UserAdapter>().GetBy
 			(
 				server_id: server_id,
-				filter: null,
-				optimize_filter: true
+				filter_func: null,
+				raw: true
 			).ToImmutableArray();
 
 			// Staff users always come from the master server, whatever server the operation group
@@ -178,8 +178,8 @@ namespace ALVITIA.Models
 			ImmutableArray<StaffUserModel> staff_users = adapter_source.GetService<StaffUserAdapter>().GetBy
 			(
 				server_id: ALVITIA.Standard.ServerIdentifier.Master,
-				filter: null,
-				optimize_filter: true
+				filter_func: null,
+				raw: true
 			).ToImmutableArray();
 
 			return new RolloutInput

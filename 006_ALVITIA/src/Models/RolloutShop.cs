@@ -93,6 +93,27 @@ namespace ALVITIA.Models
             return (_row_tourplanner_shop.TourTitle == title);
         }
 
+        /// <summary>
+        /// Puts the shop on a tour (by the tour's title; id 0 takes it off every tour) and a
+        /// starting point, from the given source. Like SetIsHardcoded, the events are returned
+        /// for the caller to fire after a batch of changes.
+        /// </summary>
+        public void SetShopAssignment(TourplannerTourIdentifier tour_id, TourplannerStartingpointIdentifier startingpoint_id, AssignmentSource source, out RolloutSpecialEventDelegate delayed_events)
+        {
+            _row_tourplanner_shop.TourTitle = Rollout.Tours.GetTourById(tour_id)?.Title ?? default;
+            _row_tourplanner_shop.tourplanner_shop_tourplanner_startingpoint_id = startingpoint_id;
+            _row_tourplanner_shop.AssignmentSource = source;
+
+            SetChanged();
+            delayed_events = delegate {
+                Rollout.SendSpecialEvent(RolloutSpecialEvent.COMMAND_DATA_ASSIGNMENT_REBUILD);
+                Rollout.SendSpecialEvent(RolloutSpecialEvent.COMMAND_DATA_TEAM_REBUILD);
+                Rollout.SendSpecialEvent(RolloutSpecialEvent.COMMAND_INVALIDATE_MAP);
+                Rollout.SendSpecialEvent(RolloutSpecialEvent.COMMAND_GRID_SHOP_REBUILD);
+                Rollout.SendSpecialEvent(RolloutSpecialEvent.COMMAND_GRID_STARTINGPOINT_REBUILD);
+            };
+        }
+
         public RolloutStartingpoint GetStartingpoint() => GetShopAssignment().Startingpoint;
 
         public RolloutTour GetTour() => GetShopAssignment().Tour;

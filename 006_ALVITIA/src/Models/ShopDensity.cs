@@ -23,14 +23,14 @@ namespace ALVITIA.Models
         public readonly Distance Radius;
         public readonly GeographicCoordinates Coordinates;
 
-        public DensityPoint(OperationGroupIdentifier operation_group_id, string title, 
-                double value_normalized, Distance radius, GeographicCoordinates coordinates)
+        public DensityPoint(RowIdentifier group_id, string title, 
+                double value, Distance radius, GeographicCoordinates geo)
         {
-            OperationGroupId = operation_group_id;
+            OperationGroupId = (OperationGroupIdentifier)group_id;
             Title = title;
-            ValueNormalized = value_normalized;
+            ValueNormalized = value;
             Radius = radius;
-            Coordinates = coordinates;
+            Coordinates = geo;
         }
     }
 
@@ -39,14 +39,15 @@ namespace ALVITIA.Models
         /// <summary>
         /// Each point contributes linearly less towards its radius edge: value 0.8, radius 10,000
         /// m, location 2,500 m away gives 0.8 × 0.75 = 0.6. Only points strictly inside their
-        /// radius count, and the highest contribution wins.
+        /// radius count, and the highest contribution wins; with none near, the density is 0.
         /// </summary>
-        public static double FindDensity(IReadOnlyList<DensityPoint> list, GeographicCoordinates location)
+        public static double FindDensity(this IReadOnlyList<DensityPoint> list, GeographicCoordinates location)
         {
             return list
                 .Where(p => p.Coordinates.Distance(location) < p.Radius)
                 .Select(p => p.ValueNormalized * (1.0 - (double)p.Coordinates.Distance(location).Meters / (double)p.Radius.Meters))
-                .MaxBy(v => v)!;
+                .DefaultIfEmpty(0.0)
+                .Max();
         }
     }
 

@@ -1902,7 +1902,7 @@ namespace ALVITIA.Models
 		{
 			return _changed_fields;
 		}
-		public void MarkFieldChanged(ALVITIA.Standard.IField field)
+		public void MarkFieldChanged(IField field)
 		{
 			if (field == null)
 				return;
@@ -2005,7 +2005,7 @@ namespace ALVITIA.Models
 		{
 			_ensureCache();
 		}
-		ALVITIA.Standard.IField IFormEntity.SearchField(string field_name)
+		IField IFormEntity.SearchField(string field_name)
 		{
 			if (String.IsNullOrEmpty(field_name))
 				return null;

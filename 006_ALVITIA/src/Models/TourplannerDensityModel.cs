@@ -12,7 +12,7 @@ namespace ALVITIA.Models {
 	/// Unlike the other models this class is not sealed; the table name must match
 	/// TourplannerDensityTable.
 	/// </summary>
-	[ALVITIA.DatabaseSchema.Table("tourplanner_density")]
+	[Table("tourplanner_density")]
 	public class TourplannerDensityModel : ALVITIA.DatabaseSchema.Model<TourplannerDensityTable> {
 
 		public TourplannerDensityModel(DatabaseSchema.ModelParameters parameters) : base(parameters) { }

@@ -509,7 +509,7 @@ namespace ALVITIA.Retail
 		/// Items are processed in list order, not by form_item_order, and read_in_app is not
 		/// checked here.
 		/// </summary>
-		public static async Task<IReadOnlyList<(string label, string text)>> RenderInListCellAsync(IFormEntity row, IReadOnlyList<IFormData> form_datas, IFormRuleExecutor executor)
+		public static async Task<IReadOnlyList<(string label, string text)>> RenderInListCellAsync(this IFormEntity row, IReadOnlyList<IFormData> form_datas, IFormRuleExecutor executor)
 		{
             var ret = new List<(string, string)>();
             foreach (var d in form_datas)

@@ -89,6 +89,18 @@ namespace ALVITIA.DatabaseSchema
         [JsonProperty("mtime")]
         public UnixTimestamp mtime { get => GetPropertyValue<UnixTimestamp>(nameof(mtime)); set => SetPropertyValue(nameof(mtime), value); }
 
+        /// <summary>
+        /// 1 marks a row as deleted (the server then removes it); 0 is a live row.
+        /// </summary>
+        [JsonProperty("is_deleted")]
+        public int is_deleted { get => GetPropertyValue<int>(nameof(is_deleted)); set => SetPropertyValue(nameof(is_deleted), value); }
+
+        /// <summary>
+        /// Whether a property value was changed since the row was read or last saved.
+        /// </summary>
+        [JsonIgnore]
+        public bool IsDirty { get; private set; }
+
         [JsonProperty("stime")]
         public UnixTimestamp stime { get => GetPropertyValue<UnixTimestamp>(nameof(stime)); set => SetPropertyValue(nameof(stime), value); }
 
@@ -152,6 +164,10 @@ namespace ALVITIA.DatabaseSchema
             {
                 changed = !_values.TryGetValue(name_hash, out var old) || !Equals(old, value);
                 _values[name_hash] = value;
+            }
+            if (changed)
+            {
+                IsDirty = true;
             }
             if (changed && PropertyChanged != null && Table?.Columns.TryGetValue(name_hash, out var column) == true)
             {
@@ -280,6 +296,7 @@ namespace ALVITIA.DatabaseSchema
             OnSaving();
             await OnSavingAsync();
             await service.SaveAsync(this);
+            IsDirty = false;
             OnSaved();
             await OnSavedAsync();
         }
@@ -299,6 +316,15 @@ namespace ALVITIA.DatabaseSchema
         }
 
         public virtual Task OnSavedAsync() => Task.CompletedTask;
+
+        /// <summary>
+        /// Readies a list entry that shows this row: models put what their cell shows into the
+        /// item's parameters (<see cref="ALVITIA.Forms.Item.SetParam{T}(T)"/>), so the cell need
+        /// not compute it on the UI thread.
+        /// </summary>
+        public Task PreloadAsync(ALVITIA.Forms.Item item) => _preloadAsync(item);
+
+        protected virtual Task _preloadAsync(ALVITIA.Forms.Item item) => Task.CompletedTask;
 
         /// <summary>
         /// The row's names for people: long (lists, details), short (headers), and the text it is

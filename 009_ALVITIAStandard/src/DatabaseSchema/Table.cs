@@ -12,7 +12,7 @@ namespace ALVITIA.DatabaseSchema
         /// <summary>
         /// The columns every table holds besides its own: the local key, the key unique per row of
         /// a server, the row's server and id, its guid and its creation, modification and
-        /// server times.
+        /// server times, and its deletion mark.
         /// </summary>
         public static readonly ImmutableArray<(string Name, Type Type)> StandardColumns = ImmutableArray.Create(
             ("primary_key", typeof(long)),
@@ -22,7 +22,8 @@ namespace ALVITIA.DatabaseSchema
             ("guid", typeof(string)),
             ("ctime", typeof(UnixTimestamp)),
             ("mtime", typeof(UnixTimestamp)),
-            ("stime", typeof(UnixTimestamp)));
+            ("stime", typeof(UnixTimestamp)),
+            ("is_deleted", typeof(int)));
 
         private readonly Dictionary<long, Column> _columns = new Dictionary<long, Column>();
         private readonly List<Column> _ordered_columns = new List<Column>();

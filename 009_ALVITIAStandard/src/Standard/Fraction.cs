@@ -20,6 +20,8 @@ namespace ALVITIA.Standard
         /// </summary>
         public double Value { get; }
 
+        public static implicit operator double(Fraction<TNumerator, TDenominator> fraction) => fraction.Value;
+
         /// <summary>
         /// The ratio in percent, e.g. "112".
         /// </summary>

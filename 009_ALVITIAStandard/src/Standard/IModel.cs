@@ -9,6 +9,13 @@ namespace ALVITIA.Standard
 
         ServerIdentifier server_id { get; }
 
+        string guid { get; }
+
+        /// <summary>
+        /// 1 when the row is marked deleted.
+        /// </summary>
+        int is_deleted { get; }
+
         Wrapper Wrapper { get; }
 
         void SendPropertyChanged(string property_name = null);

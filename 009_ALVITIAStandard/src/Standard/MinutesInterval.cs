@@ -34,6 +34,7 @@ namespace ALVITIA.Standard
         public static MinutesInterval operator +(MinutesInterval a, MinutesInterval b) => new MinutesInterval(a.Minutes + b.Minutes);
         public static MinutesInterval operator -(MinutesInterval a, MinutesInterval b) => new MinutesInterval(a.Minutes - b.Minutes);
         public static MinutesInterval operator *(MinutesInterval a, long factor) => new MinutesInterval(a.Minutes * factor);
+        public static MinutesInterval operator *(MinutesInterval a, double factor) => new MinutesInterval((long)Math.Round(a.Minutes * factor));
 
         public static Fraction<MinutesInterval, MinutesInterval> operator /(MinutesInterval a, MinutesInterval b)
         {

@@ -14,27 +14,23 @@ namespace ALVITIA.Models
     {
         private readonly RequestIssueModel _request_issue;
         
-        public RequestRuleContext(Wrapper wrapper, IWindowContext window_context, ServerIdentifier server_id, ExpressionSource caller, RequestIssueModel request_issue)
-            : base(wrapper, server_id, new[] { "request", "valteria", "tallerel", "rm", "default" }, caller)
+        /// <summary>
+        /// Without an issue (the rules of issue types, the expression tests) fallbackissue is not
+        /// defined.
+        /// </summary>
+        public RequestRuleContext(Wrapper wrapper, IWindowContext window_context = null, ServerIdentifier server_id = default, ExpressionSource source = default, RequestIssueModel issue = null)
+            : base(wrapper, server_id, new[] { "request", "valteria", "tallerel", "rm", "default" }, source)
         {
             // Set before PRELOAD runs, so the script can read these variables.
             this._global_variables.SetVariable((Identifier)"window_context", window_context);
-            this._request_issue = request_issue;
-            if (request_issue != null)
+            this._request_issue = issue;
+            if (issue != null)
             {
                 // fallbackissue is only defined when an issue exists; scripts must allow for it
                 // being absent.
-                this._global_variables.SetVariable((Identifier)"fallbackissue", request_issue);
+                this._global_variables.SetVariable((Identifier)"fallbackissue", issue);
             }
             this._loadScript((ScriptName)"PRELOAD");
-        }
-
-        /// <summary>
-        /// A context with no issue, as the rules of issue types and the expression tests use it.
-        /// </summary>
-        public RequestRuleContext(Wrapper wrapper, IWindowContext window_context = null, ServerIdentifier server_id = default, ExpressionSource source = default)
-            : this(wrapper, window_context, server_id, source, null)
-        {
         }
 
         protected override void _loadScript(ScriptName script_name)
@@ -104,8 +100,8 @@ namespace ALVITIA.Models
                         wrapper: wrapper,
                         window_context: null,
                         server_id: (ServerIdentifier)0,
-                        caller: caller,
-                        request_issue: null),
+                        source: caller,
+                        issue: null),
                     code);
             });
         }
@@ -120,8 +116,8 @@ namespace ALVITIA.Models
                 wrapper: this._wrapper,
                 window_context: caller.WindowContext as IWindowContext,
                 server_id: this._server_id,
-                caller: caller,
-                request_issue: null);
+                source: caller,
+                issue: null);
         }
     }
 }
