@@ -26,6 +26,16 @@ namespace ALVITIA.Expressions
         LocalFunction,
 
         /// <summary>
+        /// A value the caller hands a rule script (kept with the context's globals).
+        /// </summary>
+        Value,
+
+        /// <summary>
+        /// A variable the rule script may change and the caller reads back (kept with the globals).
+        /// </summary>
+        Variable,
+
+        /// <summary>
         /// Older names: Local is the innermost function frame; GeneratedColumnValues (rows bound
         /// for a rule) lets the name's usual scope decide, like DEFAULT.
         /// </summary>
