@@ -400,7 +400,7 @@ namespace ALVITIA.Expressions
             return s ?? string.Empty;
         }
 
-        public static ExpressionDictionary ToDictionary(object obj)
+        public static ExpressionDictionary ToDictionary(this object obj)
         {
             return obj is ExpressionDictionary dic ? dic : ExpressionDictionary.FromObject(obj);
         }

@@ -235,6 +235,9 @@ namespace ALVITIA.Forms
         Undefined = 0,
         Yes = 1,
         No = 2,
+        // Names the menus use: a favorite by default, or not.
+        Mandatory = Yes,
+        Optional = No,
     }
 
     public enum MenuItemOpenMode

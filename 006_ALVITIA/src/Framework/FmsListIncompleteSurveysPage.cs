@@ -19,7 +19,7 @@ namespace ALVITIA.Framework
         /// <summary>
         /// Constructor
         /// </summary>
-        public FmsListIncompleteSurveysPage(IWindowContext window_context, ShopModel shop)
+        public FmsListIncompleteSurveysPage(IWindowContext window_context, ShopModel shop = null)
             : base(window_context, "#incomplete surveys", Tables.GetTableName(typeof(FmsSurveyModel)))
         {
             this.shop = shop;

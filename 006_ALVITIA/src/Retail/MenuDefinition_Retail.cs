@@ -6,6 +6,7 @@ using ALVITIA.Standard;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using Xamarin.Forms;
+using MenuItem = ALVITIA.Forms.MenuItem;
 
 using MenuItem = ALVITIA.Forms.MenuItem;
 
@@ -23,7 +24,7 @@ namespace ALVITIA.Retail
 
 			// One instance per window id, so repeated menu requests for the same window reuse the
 			// same item lists.
-			MenuDefinition_Retail ret = _cache.Get(_window_context.Wrapper, _window_context.GetId(), delegate
+			MenuDefinition_Retail ret = _cache.Get(_window_context.Wrapper, _window_context.GetId(), delegate ()
 			{
 				return new MenuDefinition_Retail(_window_context);
 			});
@@ -172,7 +173,7 @@ namespace ALVITIA.Retail
 					_window_context,
 					"shop_geo_search",
 					"#shops nearby",
-					new Command(delegate
+					new Command(delegate ()
 					{
 						ShopSearchResultPage.SearchNearbyShopsThreaded(_window_context);
 					}),
@@ -261,7 +262,7 @@ namespace ALVITIA.Retail
 				_window_context,
 				"logout",
 				"#logout",
-				new Command(delegate
+				new Command(delegate ()
 				{
 					LogoutHelper.Logout(_window_context);
 				}),
@@ -272,7 +273,7 @@ namespace ALVITIA.Retail
 				_window_context,
 				"reauthenticate",
 				"#re-authenticate",
-				new Command(delegate
+				new Command(delegate ()
 				{
 					// Re-authentication runs only after the user confirms; cancelling leaves the
 					// session as it is.
@@ -301,7 +302,7 @@ namespace ALVITIA.Retail
 				_window_context,
 				"exit_app",
 				"#exit app",
-				new Command(delegate
+				new Command(delegate ()
 				{
 					Platform.Exit();
 				}),
@@ -416,7 +417,7 @@ namespace ALVITIA.Retail
 				_window_context,
 				"shop_geo_search",
 				"#shops nearby",
-				new Command(delegate
+				new Command(delegate ()
 				{
 					ShopSearchResultPage.SearchNearbyShopsThreaded(_window_context);
 				}),

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using ALVITIA.Barcode;
 using ALVITIA.Expressions;
 using Xamarin.Forms;
+using MenuItem = ALVITIA.Forms.MenuItem;
 
 namespace ALVITIA.Retail
 {
@@ -217,7 +218,7 @@ namespace ALVITIA.Retail
 							});
 							// Only values that are ExpressionDictionary count as link definitions;
 							// any other entry in the hook result is ignored.
-							foreach (var dict in res.ToDictionary().Select(t => t.value).OfType<ExpressionDictionary>())
+							foreach (var dict in res.Result.ToDictionary().Select(t => t.value).OfType<ExpressionDictionary>())
 							{
 								// Looks up one key of a hook's link dictionary. A missing key
 								// opens a message box naming the key and dumping the dictionary,
