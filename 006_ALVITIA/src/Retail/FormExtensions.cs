@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System;
 using Xamarin.Forms;
-using Properties = ALVITIA.Forms.Properties;
 
 namespace ALVITIA.Retail
 {
@@ -134,7 +133,7 @@ namespace ALVITIA.Retail
 				{
 					// The title cell is tied to its control so that it follows the control's
 					// visibility.
-					cell_for_title.SetMaster(dataControl, Properties.MasterSlaveRelationshipType.AlwaysVisible | Properties.MasterSlaveRelationshipType.Read);
+					cell_for_title.SetMaster(dataControl, MasterSlaveRelationshipType.AlwaysVisible | MasterSlaveRelationshipType.Read);
 				}
 
 				result.Add(new FormControlInfo { Cell = dataCell, Field = form_data.GetRelatedField(), View = dataControl, ApplyRulesFunc = async () =>
@@ -149,7 +148,7 @@ namespace ALVITIA.Retail
 
 						// This stored value is replaced each time the callback runs, so it can
 						// switch back and forth between runs.
-						dataControl.SetIsVisibleScoped("form_data_GetReadRule", read_from_rule_of_data ? Properties.NullableBool.True : Properties.NullableBool.False);	
+						dataControl.SetIsVisibleScoped("form_data_GetReadRule", read_from_rule_of_data ? NullableBool.True : NullableBool.False);	
 						await _applyStatusAndTypeRulesAsync(window_context, dataControl, row, view_collection, (context) =>
 						{
 							_setFieldVariables(context);
@@ -189,13 +188,13 @@ namespace ALVITIA.Retail
 
 				if (cell_for_title != null)
 				{
-					cell_for_title.SetMaster(dataControl, Properties.MasterSlaveRelationshipType.AlwaysVisible | Properties.MasterSlaveRelationshipType.Read);
+					cell_for_title.SetMaster(dataControl, MasterSlaveRelationshipType.AlwaysVisible | MasterSlaveRelationshipType.Read);
 				}
 
 				// The app flags count only when exactly 1. Any other value disables the control
 				// and makes it not required.
-				dataControl.SetIsEnabledScoped("form_data_write_in_app", form_data.form_data_write_in_app == 1 ? Properties.NullableBool.True : Properties.NullableBool.False);
-				dataControl.SetIsValidatableScoped("form_data_required_in_app", form_data.form_data_required_in_app == 1 ? Properties.Validatability.Required : Properties.Validatability.NotRequired);
+				dataControl.SetIsEnabledScoped("form_data_write_in_app", form_data.form_data_write_in_app == 1 ? NullableBool.True : NullableBool.False);
+				dataControl.SetIsValidatableScoped("form_data_required_in_app", form_data.form_data_required_in_app == 1 ? Validatability.Required : Validatability.NotRequired);
 				// The required rule is evaluated each time validation runs rather than once, so it
 				// can react to values entered since. Its default is false, while the read and
 				// write rules default to true.
@@ -209,7 +208,7 @@ namespace ALVITIA.Retail
 						CodeEntityId = form_data.form_data_id
 					});
 
-					b.SetIsValidatableScoped("form_data_GetRequiredRule", is_required_from_rule_of_data ? Properties.Validatability.Required : Properties.Validatability.NotRequired);
+					b.SetIsValidatableScoped("form_data_GetRequiredRule", is_required_from_rule_of_data ? Validatability.Required : Validatability.NotRequired);
 				});
 
 				// Field is set here as well, which is what callers use to pair the control with
@@ -240,8 +239,8 @@ namespace ALVITIA.Retail
 						context.SetVariable("permission", "write");
 					});
 
-					dataControl.SetIsVisibleScoped("form_data_GetReadRule", read_from_rule ? Properties.NullableBool.True : Properties.NullableBool.False);
-					dataControl.SetIsEnabledScoped("form_data_GetWriteRule", write_from_rule ? Properties.NullableBool.True : Properties.NullableBool.False);
+					dataControl.SetIsVisibleScoped("form_data_GetReadRule", read_from_rule ? NullableBool.True : NullableBool.False);
+					dataControl.SetIsEnabledScoped("form_data_GetWriteRule", write_from_rule ? NullableBool.True : NullableBool.False);
 
 					// Status and type rules are applied after the data rules and under their own
 					// scope keys, so they add to the data rules and do not override them.
@@ -289,7 +288,7 @@ namespace ALVITIA.Retail
 
 			if (cell_for_title != null)
 			{
-				cell_for_title.SetMaster(dataControl2, Properties.MasterSlaveRelationshipType.AlwaysVisible | Properties.MasterSlaveRelationshipType.Read);
+				cell_for_title.SetMaster(dataControl2, MasterSlaveRelationshipType.AlwaysVisible | MasterSlaveRelationshipType.Read);
 			}
 
 			result.Add(new FormControlInfo { Cell = dataCell2, View = dataControl2 });
@@ -357,8 +356,8 @@ namespace ALVITIA.Retail
 								context.SetVariable("permission", "write");
 							});
 
-							view.SetIsVisibleScoped("form_block_GetReadRule", read_from_rule_of_block ? Properties.NullableBool.True : Properties.NullableBool.False);
-							view.SetIsEnabledScoped("form_block_GetWriteRule", write_from_rule_of_block ? Properties.NullableBool.True : Properties.NullableBool.False);
+							view.SetIsVisibleScoped("form_block_GetReadRule", read_from_rule_of_block ? NullableBool.True : NullableBool.False);
+							view.SetIsEnabledScoped("form_block_GetWriteRule", write_from_rule_of_block ? NullableBool.True : NullableBool.False);
 							
 						}
 					},
@@ -406,8 +405,8 @@ namespace ALVITIA.Retail
 			// The static app flags are stored under their own scope keys, separate from the rule
 			// results set later. A tab is shown or editable only if every scope allows it,
 			// assuming the scoped setters combine their keys.
-			collapse_group.SetIsVisibleScoped("form_tab_read_in_app", form_tab.form_tab_read_in_app == 1 ? Properties.NullableBool.True : Properties.NullableBool.False);
-			collapse_group.SetIsEnabledScoped("form_tab_write_in_app", form_tab.form_tab_write_in_app == 1 ? Properties.NullableBool.True : Properties.NullableBool.False);
+			collapse_group.SetIsVisibleScoped("form_tab_read_in_app", form_tab.form_tab_read_in_app == 1 ? NullableBool.True : NullableBool.False);
+			collapse_group.SetIsEnabledScoped("form_tab_write_in_app", form_tab.form_tab_write_in_app == 1 ? NullableBool.True : NullableBool.False);
 			// The group's entry holds the group as its Cell and has no View, so block-level
 			// handling skips it.
 			result.Add(new FormControlInfo { Cell = collapse_group, ApplyRulesFunc = async () =>
@@ -439,8 +438,8 @@ namespace ALVITIA.Retail
 						c.SetVariable("permission", "write");
 					});
 
-					collapse_group.SetIsVisibleScoped("form_tab_GetReadRule", read_from_rule_of_tab ? Properties.NullableBool.True : Properties.NullableBool.False);
-					collapse_group.SetIsEnabledScoped("form_tab_GetWriteRule", write_from_rule_of_tab ? Properties.NullableBool.True : Properties.NullableBool.False);
+					collapse_group.SetIsVisibleScoped("form_tab_GetReadRule", read_from_rule_of_tab ? NullableBool.True : NullableBool.False);
+					collapse_group.SetIsEnabledScoped("form_tab_GetWriteRule", write_from_rule_of_tab ? NullableBool.True : NullableBool.False);
 				}});	
 		}
 
@@ -475,8 +474,8 @@ namespace ALVITIA.Retail
 					c.SetVariable("permission", "write");
 				});
 
-				control.SetIsVisibleScoped("status_GetReadRule", read_from_rule_of_status ? Properties.NullableBool.True : Properties.NullableBool.False);
-				control.SetIsEnabledScoped("status_GetWriteRule", write_from_rule_of_status ? Properties.NullableBool.True : Properties.NullableBool.False);
+				control.SetIsVisibleScoped("status_GetReadRule", read_from_rule_of_status ? NullableBool.True : NullableBool.False);
+				control.SetIsEnabledScoped("status_GetWriteRule", write_from_rule_of_status ? NullableBool.True : NullableBool.False);
 
 				var type = status.GetEntityType();
 				if(type != null)
@@ -499,8 +498,8 @@ namespace ALVITIA.Retail
 						CodeEntityId = type.form_entity_type_id
 					});
 
-					control.SetIsVisibleScoped("type_GetReadRule", read_from_rule_of_type ? Properties.NullableBool.True : Properties.NullableBool.False);
-					control.SetIsEnabledScoped("type_GetWriteRule", write_from_rule_of_type ? Properties.NullableBool.True : Properties.NullableBool.False);
+					control.SetIsVisibleScoped("type_GetReadRule", read_from_rule_of_type ? NullableBool.True : NullableBool.False);
+					control.SetIsEnabledScoped("type_GetWriteRule", write_from_rule_of_type ? NullableBool.True : NullableBool.False);
 				}
 			}
 		}

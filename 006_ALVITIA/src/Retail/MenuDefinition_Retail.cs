@@ -6,7 +6,6 @@ using ALVITIA.Standard;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using Xamarin.Forms;
-using MenuItem = ALVITIA.Forms.MenuItem;
 
 using MenuItem = ALVITIA.Forms.MenuItem;
 
