@@ -1,5 +1,6 @@
 using System.Linq;
 using ALVITIA.DatabaseSchema;
+using ALVITIA.Retail.Ui.PostoolUiModel;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
 
