@@ -23,6 +23,18 @@ namespace ALVITIA.Forms
 		Task IAsyncCommandInternalGeneric.InternalExecuteAsync(object parameter) => _execute();
 
 		protected override Task _executeAsync(object parameter) => _execute();
+
+		/// <summary>
+		/// Wraps a synchronous Xamarin command; it runs to its end before the returned task completes.
+		/// </summary>
+		public static explicit operator AsyncCommand(Xamarin.Forms.Command command)
+		{
+			return new AsyncCommand(() =>
+			{
+				command.Execute(null);
+				return Task.CompletedTask;
+			});
+		}
 	}
 
 	/// <summary>
@@ -44,5 +56,17 @@ namespace ALVITIA.Forms
 		Task IAsyncCommandInternalGeneric.InternalExecuteAsync(object parameter) => _execute((T)parameter);
 
 		protected override Task _executeAsync(object parameter) => _execute((T)parameter);
+
+		/// <summary>
+		/// Wraps a synchronous Xamarin command; it runs to its end before the returned task completes.
+		/// </summary>
+		public static explicit operator AsyncCommand<T>(Xamarin.Forms.Command<T> command)
+		{
+			return new AsyncCommand<T>(parameter =>
+			{
+				command.Execute(parameter);
+				return Task.CompletedTask;
+			});
+		}
 	}
 }

@@ -16,5 +16,17 @@ namespace ALVITIA.Forms
 			Grid.SetColumnSpan(view, column_span);
 			grid_children.Add(view);
 		}
+
+		/// <summary>
+		/// Sets the grid cell (and spans) of the view and returns it, for adding inline.
+		/// </summary>
+		public static T UseAsGrid<T>(this T view, int row, int column, int columns = 1, int rows = 1) where T : View
+		{
+			Grid.SetRow(view, row);
+			Grid.SetColumn(view, column);
+			Grid.SetRowSpan(view, rows);
+			Grid.SetColumnSpan(view, columns);
+			return view;
+		}
 	}
 }

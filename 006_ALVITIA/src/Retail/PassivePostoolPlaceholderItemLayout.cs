@@ -6,6 +6,7 @@ using ALVITIA.DatabaseSchema;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Models;
+using ALVITIA.Retail.Postool;
 
 namespace ALVITIA.Retail
 {

@@ -8,6 +8,7 @@ using ALVITIA.DatabaseSchema;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Models;
+using ALVITIA.Retail.Postool;
 using ALVITIA.Standard;
 
 namespace ALVITIA.Retail

@@ -1,5 +1,6 @@
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Models;
+using ALVITIA.Retail.Ui.PostoolUiModel;
 using ALVITIA.Standard;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Models;
+using ALVITIA.Retail.Ui.PostoolUiModel;
 using ALVITIA.Standard;
 using Xamarin.Forms;
 

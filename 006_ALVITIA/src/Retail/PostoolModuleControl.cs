@@ -16,7 +16,7 @@ using ALVITIA.Models;
 using ALVITIA.ORM;
 using ALVITIA.Standard;
 using Xamarin.Forms;
-using Tasks = ALVITIA.AppFramework.Tasks;
+using Tasks = ALVITIA.Standard.Tasks;
 
 namespace ALVITIA.Retail
 {

@@ -5,6 +5,7 @@ using System.Linq;
 
 using ALVITIA;
 using ALVITIA.Models;
+using ALVITIA.Retail.Ui.PostoolUiModel;
 using ALVITIA.Network;
 using ALVITIA.Framework;
 using ALVITIA.DatabaseQueries;

@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using System.Collections.Generic;
 using ALVITIA.Forms;
 using ALVITIA.Models;
+using ALVITIA.Retail.Ui.PostoolUiModel;
 using ALVITIA.Standard;
 using ALVITIA.DatabaseSchema;
 using System.Collections.Immutable;

@@ -3,6 +3,7 @@ using Xamarin.Forms;
 using ALVITIA.Forms;
 using ALVITIA.Logging;
 using ALVITIA.Models;
+using ALVITIA.Retail.Ui.PostoolUiModel;
 using ALVITIA.Standard;
 using System.Collections.Immutable;
 

@@ -9,7 +9,6 @@ using ALVITIA.Network;
 using ALVITIA.Retail.Service;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
-using static ALVITIA.Retail.Service.API;
 
 namespace ALVITIA.Retail
 {

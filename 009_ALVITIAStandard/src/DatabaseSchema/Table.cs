@@ -78,6 +78,10 @@ namespace ALVITIA.DatabaseSchema
 
         public static string ToLabelLong(Model model, string null_text = "") => model.ToLabelLong(null_text);
 
+        public static ALVITIA.Forms.Option ToOptionLong(Model model) => model.ToOptionLong();
+
+        public static ALVITIA.Forms.Option ToOptionShort(Model model) => model.ToOptionShort();
+
         public static string ToLabelShort(Model model, string null_text = "") => model.ToLabelShort(null_text);
 
         public override string ToString() => TableName;

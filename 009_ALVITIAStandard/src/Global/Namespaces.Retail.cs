@@ -67,3 +67,7 @@ namespace ALVITIA.Models.Helpers { }
 namespace ALVITIA.Models.Providers { }
 namespace ALVITIA.Retail.Tourplanner.Algorithm.Helpers { }
 namespace ALVITIA.App.Framework { }
+namespace ALVITIA.Architecture { }
+namespace ALVITIA.Time { }
+namespace ALVITIA.Unsafe { }
+namespace ALVITIA.DatabaseQueries.Extensions { }

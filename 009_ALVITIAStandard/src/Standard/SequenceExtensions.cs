@@ -12,7 +12,14 @@ namespace ALVITIA.Standard
         /// <summary>
         /// The value of the key, or the default when the dictionary or the key is missing.
         /// </summary>
+        /// <remarks>Preferred for a dictionary that is also read-only (Dictionary, ConcurrentDictionary).</remarks>
+        [System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
         public static TValue Get<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue default_value = default)
+        {
+            return dictionary != null && key != null && dictionary.TryGetValue(key, out var value) ? value : default_value;
+        }
+
+        public static TValue Get<TKey, TValue>(this IReadOnlyDictionary<TKey, TValue> dictionary, TKey key, TValue default_value = default)
         {
             return dictionary != null && key != null && dictionary.TryGetValue(key, out var value) ? value : default_value;
         }

@@ -34,6 +34,16 @@ namespace ALVITIA.Standard
         /// </summary>
         public IEnumerable<ImmutableArray<T>> Values => _lists.Select(l => l.items);
 
+        /// <summary>
+        /// Each server with its list.
+        /// </summary>
+        public IReadOnlyList<(ServerIdentifier server_id, ImmutableArray<T> items)> Tuples => _lists;
+
+        /// <summary>
+        /// How many distinct items all servers' lists hold together: 0 when no server has any.
+        /// </summary>
+        public int Length => this.Count();
+
         public IEnumerator<T> GetEnumerator() => _lists.SelectMany(l => l.items).Distinct().GetEnumerator();
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
