@@ -161,6 +161,25 @@ namespace ALVITIA.Forms
     {
         Edit = 0,
         Create = 1,
+        // Names callers use. A queued (new, unsynced) row opens as Create, an existing one as Edit.
+        EDIT = Edit,
+        EditExisting = Edit,
+        EnterData = Edit,
+        Update = Edit,
+        UPDATE = Edit,
+        View = Edit,
+        VIEW = Edit,
+        view = Edit,
+        RemoteView = Edit,
+        CREATE = Create,
+        create = Create,
+        CreateNew = Create,
+        New = Create,
+        NewFromTable = Create,
+        Insert = Create,
+        Paste = Create,
+        Translate = Create,
+        Synchronization = Create,
     }
 
     public enum FloatingActionButtonGravity
@@ -253,6 +272,20 @@ namespace ALVITIA.Forms
         DoNotSaveInHistory = 2,
         StayOnSameType = 4,
         PageIsFromHistory = 8,
+        // Names callers use.
+        None = 0,
+        NONE = None,
+        Forwards = None,
+        ClearHistory = PurgeHistory,
+        CleanNavigation = PurgeHistory,
+        RemoveNavigationHistory = PurgeHistory,
+        RemoveInitialPage = PurgeHistory,
+        Replace = PurgeHistory,
+        ReplaceNavigationStack = PurgeHistory,
+        Permanent = PurgeHistory,
+        DeleteCurrentPageFromNavigationStack = DoNotSaveInHistory,
+        NoStackAdding = DoNotSaveInHistory,
+        SKIP_FORCE_MODAL_VIA_NAVIGATION_STACK = DoNotSaveInHistory,
     }
 
     public enum PermissionStatus

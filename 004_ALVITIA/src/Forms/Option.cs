@@ -33,8 +33,8 @@ namespace ALVITIA.Forms
 			Title = title;
 		}
 
-		public static Option From(OptionKey key, string title) => key.IsEmpty ? EmptyOption : new Option(key, title);
-		public static Option From(string key, string title) => From((OptionKey)key, title);
+		public static Option From(OptionKey key, string text) => key.IsEmpty ? EmptyOption : new Option(key, text);
+		public static Option From(string key, string text) => From((OptionKey)key, text);
 
 		/// <summary>
 		/// An option whose key is its title; a null or empty text gives the empty option.
@@ -48,7 +48,11 @@ namespace ALVITIA.Forms
 		/// <summary>
 		/// A parameter by name; null when the option has none of that name.
 		/// </summary>
-		public object this[string name] => Params.TryGetValue(name, out var value) ? value : null;
+		public object this[string name]
+		{
+			get => Params.TryGetValue(name, out var value) ? value : null;
+			set => Params[name] = value;
+		}
 
 		/// <summary>
 		/// A parameter stored under its type's name, as Item.SetParam&lt;T&gt;(value) stores it.

@@ -44,6 +44,7 @@ namespace ALVITIA.Xaml
 		private readonly INameScope _names = new NameScope();
 		private readonly string _file;
 		private readonly List<Action> _references = new List<Action>();
+		private readonly Dictionary<string, ALVITIA.Forms.Group> _groups = new Dictionary<string, ALVITIA.Forms.Group>();
 
 		private XamlViewBuilder(Element view, object window_context, string[] usings, string file)
 		{
@@ -139,6 +140,11 @@ namespace ALVITIA.Xaml
 					var owner = ResolveType(owner_namespace + local.Substring(0, dot), attribute);
 					SetMember(target, owner, local.Substring(dot + 1), attribute.Value, attribute);
 				}
+				else if (local == "Group" && target is Element member && FindProperty(target.GetType(), local) == null)
+				{
+					// Group="name": the element belongs to that group.
+					GetGroup(attribute.Value, attribute).Add(new[] { member });
+				}
 				else
 				{
 					SetMember(target, null, local, attribute.Value, attribute);
@@ -151,15 +157,46 @@ namespace ALVITIA.Xaml
 				if (dot > 0)
 				{
 					// Property element, e.g. <Grid.RowDefinitions>.
-					AddToProperty(target, local.Substring(dot + 1), child.Elements().Select(Create).ToList(), child);
+					AddToProperty(target, local.Substring(dot + 1), child.Elements().SelectMany(CreateAll).ToList(), child);
 				}
 				else
 				{
 					var content = target.GetType().GetCustomAttribute<ContentPropertyAttribute>(true)
 						?? throw Error(child, target.GetType().Name + " has no content property");
-					AddToProperty(target, content.Name, new List<object> { Create(child) }, child);
+					AddToProperty(target, content.Name, CreateAll(child).ToList(), child);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The element, or for a &lt;Group Name="name"&gt; its children (they go to the group's
+		/// parent and join the group).
+		/// </summary>
+		private IEnumerable<object> CreateAll(XElement element)
+		{
+			if (ResolveType(element.Name, element) != typeof(ALVITIA.Forms.Group))
+			{
+				return new[] { Create(element) };
+			}
+			var name = (string)element.Attribute("Name") ?? throw Error(element, "Group without Name");
+			var children = element.Elements().SelectMany(CreateAll).ToList();
+			GetGroup(name, element).Add(children.OfType<Element>());
+			return children;
+		}
+
+		/// <summary>
+		/// The group of that name, created on first use and stored in the view's field
+		/// group_&lt;name&gt;.
+		/// </summary>
+		private ALVITIA.Forms.Group GetGroup(string name, IXmlLineInfo where)
+		{
+			if (!_groups.TryGetValue(name, out var group))
+			{
+				group = ALVITIA.Forms.Group.From(_window_context as ALVITIA.Forms.IWindowContext, name);
+				_groups[name] = group;
+				Register("group_" + name, group, where);
+			}
+			return group;
 		}
 
 		private void Register(string name, object value, IXmlLineInfo where)

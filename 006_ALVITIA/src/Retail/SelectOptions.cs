@@ -26,6 +26,8 @@ namespace ALVITIA.Retail
             _wrapper = window_context.Wrapper;
         }
 
+        protected Wrapper Wrapper => _wrapper;
+
         public abstract SelectState[] States { get; }
 
         public ImmutableArray<Option> CustomFinalOptions { get; set; } = ImmutableArray<Option>.Empty;

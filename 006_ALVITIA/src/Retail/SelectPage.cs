@@ -25,7 +25,7 @@ namespace ALVITIA.Retail
         private readonly bool _add_to_history;
         private bool _is_showing_search_results;
 
-        protected SelectPage(IWindowContext window_context, TOptions options, bool add_to_history)
+        protected SelectPage(IWindowContext window_context, TOptions options, bool add_to_history = true, bool show_search_bar = true)
             : base(window_context, options.CurrentState?.Title ?? "#select")
         {
             _options = options;
@@ -35,6 +35,7 @@ namespace ALVITIA.Retail
                 TextChangedCommand = new Command(() => Tasks.Forget(search())),
                 SearchButtonPressedCommand = new Command(() => Tasks.Forget(search())),
             };
+            _searchbar.IsVisible = show_search_bar;
             _text_message = new TextControl(window_context) { LineBreakMode = LineBreakMode.WordWrap };
             _list = new StackLayout { Spacing = 5 };
             _listview = new ScrollView { Content = _list, VerticalOptions = LayoutOptions.FillAndExpand };

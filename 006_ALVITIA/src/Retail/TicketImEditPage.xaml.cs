@@ -56,9 +56,9 @@ namespace ALVITIA.Retail
 		{
 			this._loadControls();
 
-			this.photo_control.Load<ALVITIA.Models.FileModel, ALVITIA.Framework.FileService>(file => file.file_base == "VALTERIA" && file.file_group == "TICKET-CE" && file.file_param_1 == "PHOTO" && file.file_param_3 == _row.id);
-			this.photo_control_progress.Load<ALVITIA.Models.FileModel, FileService>(file => file.file_base == "VALTERIA" && file.file_group == "TICKET-CE" && file.file_param_1 == "PROGRESS" && file.file_param_3 == _row.id);
-			this.photo_control_evidence.Load<ALVITIA.Models.FileModel, FileService>(file => file.file_base == "VALTERIA" && file.file_group == "TICKET-CE" && file.file_param_1 == "EVIDENCE" && file.file_param_3 == _row.id);
+			this.photo_control.Load<ALVITIA.Models.FileModel, ALVITIA.Framework.FileService>(file => file.file_base == "VALTERIA" && file.file_group == "TICKET-CE" && file.file_param_1 == "PHOTO" && file.file_param_3 == (long)_row.id);
+			this.photo_control_progress.Load<ALVITIA.Models.FileModel, FileService>(file => file.file_base == "VALTERIA" && file.file_group == "TICKET-CE" && file.file_param_1 == "PROGRESS" && file.file_param_3 == (long)_row.id);
+			this.photo_control_evidence.Load<ALVITIA.Models.FileModel, FileService>(file => file.file_base == "VALTERIA" && file.file_group == "TICKET-CE" && file.file_param_1 == "EVIDENCE" && file.file_param_3 == (long)_row.id);
 		}
 
 		public override async Task InitializeCreateModeAsync()
@@ -71,7 +71,7 @@ namespace ALVITIA.Retail
 			// Skip division-selection if not set
 			if (_row.ticket_ce_division_id == 0)
 			{
-				_row.ticket_ce_division_id = 1;
+				_row.ticket_ce_division_id = (RowIdentifier)1;
 			}
 
 			// The cluster is always the one fetched for id 1 on this server, independent of the
@@ -432,7 +432,7 @@ namespace ALVITIA.Retail
 			this.entry_ticket_ce_status.Text = this._row.ticket_ce_status_readable;
 
 			this.dropdown_ticket_ce_priority.Source = OptionSource.Create(() => this.Wrapper.Get<ListService>().ListTicketImPriority, () => (OptionKey)this._row.ticket_ce_priority);
-			this.dropdown_ticket_ce_assigned_to.Source = OptionSource.Create(() => this.Wrapper.Get<ListService>().ListTicketImAssignedTo.Where(t => !t.Key.IsAny("INTERNAL")).ToDictionarySafe(t => t.Key, t => t.Value), () => (OptionKey)this._row.ticket_ce_assigned_to);
+			this.dropdown_ticket_ce_assigned_to.Source = OptionSource.Create(() => this.Wrapper.Get<ListService>().ListTicketImAssignedTo.Where(t => !t.Key.IsAny<OptionKey>("INTERNAL")).ToDictionarySafe(t => t.Key, t => t.Value), () => (OptionKey)this._row.ticket_ce_assigned_to);
 			// The selected contact is set before the source so the dropdown shows the stored value
 			// even if it is missing from the shop's contact list.
 			this.dropdown_shop_contact_id.SelectedOption = this.Wrapper.Get<ShopContactService>().GetById(this._row.server_id, this._row.shop_contact_id).ToOptionLong();
@@ -601,7 +601,7 @@ namespace ALVITIA.Retail
 			{
 				await _row.SaveAsync();
 				file.file_param_1 = file_param_1;
-				file.file_param_3 = _row.id;
+				file.file_param_3 = (long)_row.id;
 			});
         }
 
@@ -659,7 +659,7 @@ namespace ALVITIA.Retail
 		{
             // Always asks for cluster 1, so all status lists and dropdown filters on this page use
             // that cluster.
-            return this.Wrapper.Get<ListDivisionClusterService>().Get(1, this._row.server_id);
+            return this.Wrapper.Get<ListDivisionClusterService>().Get((RowIdentifier)1, this._row.server_id);
 		}
 
 		// An empty array without a row means no status matches any category.

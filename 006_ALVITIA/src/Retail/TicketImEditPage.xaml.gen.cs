@@ -12,7 +12,7 @@ namespace ALVITIA.Retail
 	/// The XAML step's part of TicketImEditPage: the x:Name fields and the XAML constructor; the elements
 	/// are built from TicketImEditPage.xaml (ALVITIA.Xaml.XamlViewBuilder).
 	/// </summary>
-	public partial class TicketImEditPage
+	public partial class TicketImEditPage : ALVITIA.Framework.EditPage<TicketCeModel>
 	{
 		private ScrollView scrollview;
 		private StackLayout stacklayout;
@@ -77,6 +77,13 @@ namespace ALVITIA.Retail
 		private ALVITIA.Forms.TextEditMultilineControl editor_ticket_ce_comment7;
 		private ALVITIA.Forms.TextButton button_close_ticket;
 		private ALVITIA.Forms.TextButton button_followup_ticket;
+		// Groups: <c:Group Name="..."> and Group="..." in the .xaml.
+		private ALVITIA.Forms.Group group_status_open;
+		private ALVITIA.Forms.Group group_details_postool;
+		private ALVITIA.Forms.Group group_if_pickup;
+		private ALVITIA.Forms.Group group_status_progress;
+		private ALVITIA.Forms.Group group_status_evidence;
+		private ALVITIA.Forms.Group group_status_followup;
 
 		private TicketImEditPage(XamlParamaters xaml_parameters, EditPageMode mode, string title)
 			: base(xaml_parameters.GetWindowContext(), mode, title)

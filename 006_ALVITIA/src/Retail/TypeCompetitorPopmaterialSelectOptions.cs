@@ -101,7 +101,7 @@ namespace ALVITIA.Retail
 		}
 
 		protected override ListTypeCompetitorPopmaterialModel GetSelection(Dictionary<string, string> values) =>
-			data.FirstOrDefault(row => row.id.NullIfZero() == values["type_competitor_popmaterial"]);
+			data.FirstOrDefault(row => row.id.NullIfZero()?.ToString() == values["type_competitor_popmaterial"]);
 
 		public override async Task HandleFinalModelSelectedAsync(ListTypeCompetitorPopmaterialModel type_competitor_popmaterial)
 		{

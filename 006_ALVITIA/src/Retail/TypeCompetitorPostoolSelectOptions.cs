@@ -103,7 +103,7 @@ namespace ALVITIA.Retail
 		}
 
 		protected override ListTypeCompetitorPostoolModel GetSelection(Dictionary<string, string> values) =>
-			data.FirstOrDefault(row => row.id.NullIfZero() == values["type_competitor_postool"]);
+			data.FirstOrDefault(row => row.id.NullIfZero()?.ToString() == values["type_competitor_postool"]);
 
 		public override async Task HandleFinalModelSelectedAsync(ListTypeCompetitorPostoolModel type_competitor_postool)
 		{

@@ -1,3 +1,7 @@
+using System.Collections.Immutable;
+using ALVITIA.DatabaseSchema;
+using Xamarin.Forms;
+
 namespace ALVITIA.Retail
 {
 	/// <summary>
@@ -106,7 +110,7 @@ namespace ALVITIA.Retail
 		/// An id of zero maps to null through NullIfZero, so it can only match a missing or null
 		/// selection value. The lookup throws if the "type_competitor" key is absent.
 		/// </summary>
-		protected override ListTypeCompetitorModel? GetSelection(Dictionary<string, string> values) => data.FirstOrDefault(row => row.id.NullIfZero() == values["type_competitor"]);
+		protected override ListTypeCompetitorModel? GetSelection(Dictionary<string, string> values) => data.FirstOrDefault(row => row.id.NullIfZero()?.ToString() == values["type_competitor"]);
 
 		public override async Task HandleFinalModelSelectedAsync(ListTypeCompetitorModel type_competitor)
 		{

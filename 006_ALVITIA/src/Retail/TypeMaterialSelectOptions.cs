@@ -124,7 +124,7 @@ namespace ALVITIA.Retail
 			{   
 				// Ids pass through NullIfZero before comparing, so rows with a zero id compare as
 				// null against the chosen value.
-				result = data.Where( row => row.type_material_division_id.NullIfZero() == values["division"] )
+				result = data.Where( row => row.type_material_division_id.NullIfZero()?.ToString() == values["division"] )
 				.GroupBy(row => row.GetCategory() , row => row).Select(ToOption).OrderBy(o => o.Title);
 			}
 
@@ -132,7 +132,7 @@ namespace ALVITIA.Retail
 			{   
 				// Earlier choices are read from values by state name; a missing key throws, so
 				// this step relies on division and category being chosen already.
-				result = data.Where( row => row.type_material_division_id.NullIfZero() == values["division"] && row.GetCategory().NullIfZero() == values["category"]   )
+				result = data.Where( row => row.type_material_division_id.NullIfZero()?.ToString() == values["division"] && row.GetCategory().NullIfZero() == values["category"]   )
 					.GroupBy(row => row.GetCategorySub(), row => row).Select(ToOption).OrderBy(o => o.Title);		
 			}
 
@@ -140,7 +140,7 @@ namespace ALVITIA.Retail
 			{   
 				Log.Debug ( "FilterOptions: {0}", values.ToJson(true));
 
-				result = data.Where(row => row.type_material_division_id.NullIfZero() == values["division"] && 
+				result = data.Where(row => row.type_material_division_id.NullIfZero()?.ToString() == values["division"] && 
 					row.GetCategory().NullIfZero() == values["category"] && 
 					row.GetCategorySub().NullIfZero() == values["category_sub"] )
 					.Select(r => ToOption(r)).OrderBy(o => o.Title);		
@@ -159,7 +159,7 @@ namespace ALVITIA.Retail
 		protected override ListTypeMaterialModel GetSelection(Dictionary<string, string> values)
 		{
 			// Returns null when no row matches, which later becomes a material with type id 0.
-			return data.FirstOrDefault( row => row.id.NullIfZero() == values["material"]);
+			return data.FirstOrDefault( row => row.id.NullIfZero()?.ToString() == values["material"]);
 		}
 
 		public override async Task HandleFinalModelSelectedAsync(ListTypeMaterialModel type_material)

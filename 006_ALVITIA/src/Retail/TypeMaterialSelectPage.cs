@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using ALVITIA.Zebra;
 using ALVITIA.Framework;
-using static ALVITIA.Forms.CallbackActivityHelper;
 using System.Collections.Immutable;
 using System.Collections.Concurrent;
 using ALVITIA.Forms;

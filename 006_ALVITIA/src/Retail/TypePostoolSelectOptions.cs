@@ -157,7 +157,7 @@ namespace ALVITIA.Retail
             {
                 // Rows with sub-division id 0 are left out, so types without a sub-division never
                 // produce an empty sub-division entry.
-                var groups = rows.Where(row => row.type_postool_division_id.NullIfZero() == values["division"])
+                var groups = rows.Where(row => row.type_postool_division_id.NullIfZero()?.ToString() == values["division"])
                                  .Where(row => row.type_postool_division_sub_id != 0)
                                  .GroupBy(row => row.GetDivisionSub().ToOption(), row => row)
                                  .ToList();
@@ -174,16 +174,16 @@ namespace ALVITIA.Retail
                 // The earlier choices are compared through NullIfZero against the stored strings,
                 // so an id of 0 only matches a missing choice, never the text "0". The generation
                 // and postool steps below follow the same rule.
-                options = rows.Where(row => row.type_postool_division_id.NullIfZero() == values["division"] &&
-                                            row.type_postool_division_sub_id.NullIfZero() == values["subdivision"])
+                options = rows.Where(row => row.type_postool_division_id.NullIfZero()?.ToString() == values["division"] &&
+                                            row.type_postool_division_sub_id.NullIfZero()?.ToString() == values["subdivision"])
                               .GroupBy(row => row.type_postool_group, row => row)
                               .Select(ToOption)
                               .OrderBy(o => o.Title);
             }
             else if (state.Name == "generation")
             {
-                options = rows.Where(row => row.type_postool_division_id.NullIfZero() == values["division"] &&
-                                            row.type_postool_division_sub_id.NullIfZero() == values["subdivision"] &&
+                options = rows.Where(row => row.type_postool_division_id.NullIfZero()?.ToString() == values["division"] &&
+                                            row.type_postool_division_sub_id.NullIfZero()?.ToString() == values["subdivision"] &&
                                             row.type_postool_group.NullIfZero() == values["group"])
                               .GroupBy(row => row.type_postool_generation, row => row)
                               .Select(ToOption)
@@ -191,9 +191,9 @@ namespace ALVITIA.Retail
             }
             else if (state.Name == "postool")
             {
-                Log.Debug($"FilterOptions: {values.ToJson(pretty: true)}");
-                options = rows.Where(row => row.type_postool_division_id.NullIfZero() == values["division"] &&
-                                            row.type_postool_division_sub_id.NullIfZero() == values["subdivision"] &&
+                Log.Debug($"FilterOptions: {values.ToJson(indent: true)}");
+                options = rows.Where(row => row.type_postool_division_id.NullIfZero()?.ToString() == values["division"] &&
+                                            row.type_postool_division_sub_id.NullIfZero()?.ToString() == values["subdivision"] &&
                                             row.type_postool_group.NullIfZero() == values["group"] &&
                                             row.type_postool_generation.NullIfZero() == values["generation"])
                               .Select(ToOption)
@@ -219,7 +219,7 @@ namespace ALVITIA.Retail
         {
             // The final id is looked up in the same filtered data, so a type from another server
             // or one not marked in_app gives null.
-            return _data.FirstOrDefault(row => row.id.NullIfZero() == values["postool"]);
+            return _data.FirstOrDefault(row => row.id.NullIfZero()?.ToString() == values["postool"]);
         }
 
 
@@ -271,7 +271,7 @@ namespace ALVITIA.Retail
 
             // Registered tools show their current shop, as name and city, in place of a stock
             // name.
-            var postools = _wrapper.Get<PostoolService>().SearchBySerial(_server_id, search_text);
+            var postools = _wrapper.Get<PostoolService>().SearchBySerial(_server_id, search_text, 50);
             result_rows.AddRange(postools.Select(p =>
             {
                 var shop = p.GetShop();

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 
 using ALVITIA;
-using ALVITIA.Architecture;
 using ALVITIA.AppFramework;
 using ALVITIA.Barcode;
 using ALVITIA.Framework;

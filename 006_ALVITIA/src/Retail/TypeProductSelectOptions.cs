@@ -159,7 +159,7 @@ namespace ALVITIA.Retail
                 // NullIfZero makes division 0 compare as null, so types without a division match
                 // only a null selection.
                 var source = data.Where(row =>
-                    row.type_product_division_id.NullIfZero() == values["division"]);
+                    row.type_product_division_id.NullIfZero()?.ToString() == values["division"]);
 
                 var dictionary = new Dictionary<string, Option>();
                 foreach (var item in source)
@@ -194,7 +194,7 @@ namespace ALVITIA.Retail
             {
                 enumerable = data
                     .Where(row =>
-                        row.type_product_division_id.NullIfZero() == values["division"] &&
+                        row.type_product_division_id.NullIfZero()?.ToString() == values["division"] &&
                         row.GetCategory() == values["category"])
                     .Select(ToOption)
                     .OrderBy(o => o.Title);
@@ -221,7 +221,7 @@ namespace ALVITIA.Retail
         {
             // Returns null when no row matches the chosen product key; the caller then builds a
             // product with type 0.
-            return _data.FirstOrDefault(row => row.id.NullIfZero() == values["product"]);
+            return _data.FirstOrDefault(row => row.id.NullIfZero()?.ToString() == values["product"]);
         }
 
         public override async Task HandleFinalModelSelectedAsync(ListTypeProductModel? type_product)

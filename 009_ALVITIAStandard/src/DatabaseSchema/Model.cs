@@ -92,6 +92,12 @@ namespace ALVITIA.DatabaseSchema
         [JsonProperty("stime")]
         public UnixTimestamp stime { get => GetPropertyValue<UnixTimestamp>(nameof(stime)); set => SetPropertyValue(nameof(stime), value); }
 
+        /// <summary>
+        /// 1 when the row is meant for the app (the services and select lists show only those).
+        /// </summary>
+        [JsonProperty("in_app")]
+        public uint in_app { get => GetPropertyValue<uint>(nameof(in_app)); set => SetPropertyValue(nameof(in_app), value); }
+
         public T GetPropertyValue<T>(long name_hash)
         {
             return GetPropertyValue<T>(name_hash, default(T));

@@ -22,7 +22,8 @@ namespace ALVITIA.DatabaseSchema
             ("guid", typeof(string)),
             ("ctime", typeof(UnixTimestamp)),
             ("mtime", typeof(UnixTimestamp)),
-            ("stime", typeof(UnixTimestamp)));
+            ("stime", typeof(UnixTimestamp)),
+            ("in_app", typeof(uint)));
 
         private readonly Dictionary<long, Column> _columns = new Dictionary<long, Column>();
         private readonly List<Column> _ordered_columns = new List<Column>();

@@ -23,5 +23,14 @@ namespace ALVITIA.Standard
         public string ButtonNegative { get; set; }
 
         public Action<string> HandleResult { get; set; }
+
+        /// <summary>
+        /// Sets HandleResult and gives the parameters back, for use after an object initializer.
+        /// </summary>
+        public ButtonDialogParameters WithHandleResult(Action<string> handle_result)
+        {
+            HandleResult = handle_result;
+            return this;
+        }
     }
 }

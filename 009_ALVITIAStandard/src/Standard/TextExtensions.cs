@@ -10,6 +10,11 @@ namespace ALVITIA.Standard
         public static string NullIfEmpty(this string text) => string.IsNullOrEmpty(text) ? null : text;
 
         /// <summary>
+        /// The text, or the replacement when the text is null or empty.
+        /// </summary>
+        public static string IfEmpty(this string text, string replacement) => string.IsNullOrEmpty(text) ? replacement : text;
+
+        /// <summary>
         /// Whether the text contains any of the parts (ordinal, case-sensitive).
         /// </summary>
         public static bool ContainsAny(this string text, params string[] parts) => text != null && parts.Any(p => text.Contains(p));

@@ -68,6 +68,20 @@ namespace ALVITIA.Standard
         }
 
         /// <summary>
+        /// Local time in the given pattern (null: the user's pattern), followed by the time zone
+        /// code if one is given; the null time gives <paramref name="null_text"/>.
+        /// </summary>
+        public string FormatLocal(string null_text, string timezone_code, string format = null)
+        {
+            if (IsNull())
+            {
+                return null_text;
+            }
+            var text = DateTime.ToLocalTime().ToString(format ?? FormatLocal_Current, CultureInfo.InvariantCulture);
+            return string.IsNullOrEmpty(timezone_code) ? text : text + " " + timezone_code;
+        }
+
+        /// <summary>
         /// "yyyy-MM-dd HH:mm:ss" in local time or UTC, followed by the time zone code if one is
         /// given.
         /// </summary>

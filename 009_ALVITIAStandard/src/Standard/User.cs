@@ -53,7 +53,11 @@ namespace ALVITIA.Standard
         public string user_name_default => user_names.DefaultValue;
         public string user_role_default { get; }
         public string user_company_default { get; }
-        public string user_email => _users.Select(u => u.user_email).FirstOrDefault(e => !string.IsNullOrEmpty(e)) ?? string.Empty;
+        public string user_email => _first(u => u.user_email);
+        public string user_first => _first(u => u.user_first);
+        public string user_last => _first(u => u.user_last);
+        public string user_phone => _first(u => u.user_phone);
+        public string user_cellphone => _first(u => u.user_cellphone);
         public EquatableList<string> Roles { get; }
         public EquatableList<string> Companies { get; }
 
@@ -66,6 +70,14 @@ namespace ALVITIA.Standard
         {
             user = _users.FirstOrDefault(u => u.server_id == server_id);
             return user != null;
+        }
+
+        /// <summary>
+        /// The first value a server knows; empty when none does.
+        /// </summary>
+        private string _first(Func<IServerSpecificUser, string> value)
+        {
+            return _users.Select(value).FirstOrDefault(v => !string.IsNullOrEmpty(v)) ?? string.Empty;
         }
 
         private ServerSpecificLists<RowIdentifier> _divisions(Func<IServerSpecificUser, EquatableList<RowIdentifier>> ids)
