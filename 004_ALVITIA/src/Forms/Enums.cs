@@ -247,6 +247,8 @@ namespace ALVITIA.Forms
         PlainText = 0,
         Html = 1,
         Markdown = 2,
+        Raw = PlainText,
+        Default = PlainText,
     }
 
     public enum MenuFavoriteMode

@@ -294,7 +294,19 @@ namespace ALVITIA.Xaml
 			var bindable_property = BindableProperty(owner, name);
 			if (bindable_property == null || !(target is BindableObject bindable))
 			{
-				throw Error(where, owner.Name + " has no settable property " + name);
+				// An attached value without a BindableProperty, e.g. BindingProperties.Master: the
+				// owner's static Set<name>(target, value, optional ...).
+				var setter = owner.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(m => m.Name == "Set" + name
+					&& m.GetParameters().Length >= 2
+					&& m.GetParameters()[0].ParameterType.IsInstanceOfType(target)
+					&& m.GetParameters().Skip(2).All(p => p.HasDefaultValue))
+					?? throw Error(where, owner.Name + " has no settable property " + name);
+				var parameters = setter.GetParameters();
+				var arguments = parameters.Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray();
+				arguments[0] = target;
+				arguments[1] = make_value(parameters[1].ParameterType, setter);
+				setter.Invoke(null, arguments);
+				return;
 			}
 			bindable.SetValue(bindable_property, make_value(bindable_property.ReturnType, owner.GetMethod("Get" + name)));
 		}

@@ -168,15 +168,15 @@ namespace ALVITIA.Retail
                         };
                         option_select_box.Add( issueInIssueGroupHeaderCell );
 
-                        var data_control = new SelectBox( _window_context )
+                        var linked_issues_control = new SelectBox( _window_context )
                         {
-                            Source = OptionSource.Create( () => linked_issues_options, () => 0 ),
+                            Source = OptionSource.Create( () => linked_issues_options, () => ( OptionKey ) 0 ),
 
                             OptionSelectedCommand = new AsyncCommand<OptionSelectedEventArgs>( this._updateSelectIssueInIssueGroup )
                         };
                         var linked_issues_collapse_cell = new ResponsiveDataCell( _window_context )
                         {
-                            Content = data_control
+                            Content = linked_issues_control
                         };
                         option_select_box.Add( linked_issues_collapse_cell );
                     }
@@ -294,7 +294,7 @@ namespace ALVITIA.Retail
                     Text = _issue.ticket_issue_time_created.FormatLocal() + " \n" + "#by: ".Translate()
                         + _wrapper.Get<UserService>().CachedData.GetById( _issue.server_id, _issue.ticket_issue_user_id_creator ).ToLabelLong( "null" ),
 
-                    TextHeightRequest = Forms.AppStyle.BaseElementHeight * 1.5
+                    TextHeightRequest = Forms.AppStyleBase.BaseElementHeight * 1.5
                 };
                 option_select_box.Add( createdTextCell );
 
@@ -309,7 +309,7 @@ namespace ALVITIA.Retail
                     Text = _issue.ticket_issue_time_modified.FormatLocal() + " \n" + "#by: ".Translate()
                         + _wrapper.Get<UserService>().CachedData.GetById( _issue.server_id, _issue.ticket_issue_user_id_modifier ).ToLabelLong( "null" ),
 
-                    TextHeightRequest = Forms.AppStyle.BaseElementHeight * 1.5
+                    TextHeightRequest = Forms.AppStyleBase.BaseElementHeight * 1.5
                 };
                 option_select_box.Add( modifiedTextCell );
 

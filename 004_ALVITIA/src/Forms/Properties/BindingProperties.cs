@@ -40,9 +40,9 @@ namespace ALVITIA.Forms.Properties {
         /// Defaults to the Regular relationship. Calling it again for the same pair adds flags to
         /// the existing binding instead of creating a second one.
         /// </summary>
-        public static void SetMaster (VisualElement slave_control, VisualElement master_control,
-            MasterSlaveRelationshipType relationship_type = MasterSlaveRelationshipType.Regular) =>
-            AddMasterSlaveBinding (slave_control, master_control, relationship_type);
+        public static void SetMaster (this VisualElement slave_control, VisualElement master_control,
+            MasterSlaveRelationshipType type = MasterSlaveRelationshipType.Regular) =>
+            AddMasterSlaveBinding (slave_control, master_control, type);
 
         /// <summary>
         /// These lookups do not guard against a null bindable, unlike the getter they call, so a

@@ -222,7 +222,7 @@ namespace ALVITIA.Forms.Properties
             return (VisibilityFunctionDelegate)bindable.GetValue(VisibilityFunctionProperty);
         }
 
-        public static void SetVisibilityFunction(BindableObject bindable, VisibilityFunctionDelegate value)
+        public static void SetVisibilityFunction(this BindableObject bindable, VisibilityFunctionDelegate value)
         {
             bindable.SetValue(VisibilityFunctionProperty, value);
         }

@@ -228,7 +228,7 @@ namespace ALVITIA.Forms.Properties
 		/// Triggers the validation.
 		/// </summary>
 		/// <param name="element"></param>
-		public static async Task TriggerValidationAsync(this VisualElement element, ValidationReason reason)
+		public static async Task TriggerValidationAsync(this VisualElement element, ValidationReason reason = ValidationReason.UNKNOWN)
 		{
 			// A custom trigger function fully replaces the default path, including the change
 			// check, page validation and hooks.
