@@ -384,24 +384,24 @@ namespace ALVITIA.Framework
                         if (debug) Log.Debug ($"Will start font rendering now.");
 
                         PrimitiveFontRendering.DrawText (
-                            services: this._wrapper,
-                            canvas_width: buf_smaller.Width,
-                            canvas_height: buf_smaller.Height,
+                            wrapper: this._wrapper,
+                            buffer_width: buf_smaller.Width,
+                            buffer_height: buf_smaller.Height,
                             offset: new DrawPointI (5, 5),
-                            max_size: default,
+                            max_size_nullable: default,
                             text: thumbnail_base64,
                             typeface: DrawTypeface.DEFAULT,
                             font_size: 9,
                             font_color: (DrawColor) Color.FromHex ("#DBFF7F"),
                             line_break_mode: LineBreakMode.WordWrap,
-                            alignment: TextAlignment.Start,
-                            character_drawing: (offset, character, typeface, font_size, font_color) =>
+                            alignment_horizontal: TextAlignment.Start,
+                            draw_character: (offset, character, typeface, font_size, font_color) =>
                             {
                                 PrimitiveFontRendering.DrawCharacter (
-                                    services: this._wrapper,
+                                    wrapper: this._wrapper,
                                     buffer: buf_smaller,
                                     offset: offset,
-                                    clipping_rect_i: null,
+                                    clip_area_nullable: null,
                                     character: character,
                                     typeface: typeface,
                                     font_size: font_size,

@@ -59,25 +59,25 @@ namespace ALVITIA.Framework
 			// must be clipped without an exception.
 			PrimitiveFontRendering.DrawText(
 					wrapper: this._wrapper,
-					width: buf_smaller.Width,
-					height: buf_smaller.Height,
+					buffer_width: buf_smaller.Width,
+					buffer_height: buf_smaller.Height,
 					offset: new DrawPointI(5, 5),
-					width_limit: null,
+					max_size_nullable: null,
 					text: "Lorem ipsum dolor sit amet, consetetur sadipscing elitr, sed diam nonumy eirmod tempor invidunt ut labore et dolore magna aliquyam erat, sed diam voluptua. At vero eos et accusam et justo duo dolores et ea rebum. Stet clita kasd gubergren, no sea takimata sanctus est Lorem ipsum dolor sit amet. Lorem ipsum dolor sit amet, consetetur sadipscing elitr, sed diam nonumy eirmod tempor invidunt ut labore et dolore magna aliquyam erat, sed diam voluptua. At vero eos et accusam et justo duo dolores et ea rebum. Stet clita kasd gubergren, no sea takimata sanctus est Lorem ipsum dolor sit amet.",
 					typeface: DrawTypeface.DEFAULT,
 					font_size: 9,
 					font_color: (DrawColor) Color.FromHex("#DBFF7F"),
 					line_break_mode: LineBreakMode.WordWrap,
-					text_alignment: TextAlignment.Start,
+					alignment_horizontal: TextAlignment.Start,
 					draw_character: (offset, character, typeface, font_size, font_color) =>
 					{
 						// Each character is drawn straight into the small buffer with no clipping
 						// area, so bounds handling rests on this call alone.
 						PrimitiveFontRendering.DrawCharacter(
 							wrapper: this._wrapper,
-							image_buffer: buf_smaller,
+							buffer: buf_smaller,
 							offset: offset,
-							clipping_area: null,
+							clip_area_nullable: null,
 							character: character,
 							typeface: typeface,
 							font_size: font_size,

@@ -483,7 +483,7 @@ namespace ALVITIA.Framework
                                 try
                                 {
                                     var command1 = _database.CreateZeroCopyCommand();
-                                    var stmt = (SQLite.Net.Interop.IDbStatement) null;
+                                    var stmt = (global::SQLite.Net.Interop.IDbStatement) null;
                                     var sql = default(ReadOnlySpan<byte>);
 
                                     foreach (var token in statement.Split(_unit_separator))

@@ -275,6 +275,21 @@ namespace ALVITIA.Framework
 			return BuildRequest(wrapper, server.ServerId, url);
 		}
 
+		/// <summary>
+		/// A request whose body and answer are sent as they are (the HTTP service accepts a
+		/// compressed answer itself, so the compression flags ask for nothing more); an extended
+		/// timeout allows ten minutes for the whole exchange.
+		/// </summary>
+		public static HttpRequest BuildRequest(Wrapper wrapper, Server server, string zendModule, string zendController, string zendAction, bool compress_request, bool compress_response, bool extend_timeout)
+		{
+			var request = BuildRequest(wrapper, server, zendModule, zendController, zendAction);
+			if (extend_timeout)
+			{
+				request.TotalTimeoutMilliseconds = 600000;
+			}
+			return request;
+		}
+
 		public static HttpRequest BuildRequest(Wrapper wrapper, ServerIdentifier server_id, string url)
 		{
 			Log.Debug("URL: " + url);

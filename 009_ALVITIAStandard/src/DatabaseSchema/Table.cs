@@ -80,6 +80,22 @@ namespace ALVITIA.DatabaseSchema
 
         public static string ToLabelShort(Model model, string null_text = "") => model.ToLabelShort(null_text);
 
+        /// <summary>
+        /// The table as the server's download-stream takes it: its name and its columns.
+        /// </summary>
+        public void WriteJson(Newtonsoft.Json.JsonWriter json)
+        {
+            json.WriteStartObject();
+            json.WritePropertyName("table_name");
+            json.WriteValue(TableName);
+            json.WritePropertyName("columns");
+            json.WriteStartArray();
+            foreach (var column in OrderedColumns)
+                json.WriteValue(column.Name);
+            json.WriteEndArray();
+            json.WriteEndObject();
+        }
+
         public override string ToString() => TableName;
     }
 }

@@ -80,6 +80,38 @@ public static class NumericExtensions
     }
 
     /// <summary>
+    /// The same for the comma separated ASCII digits of a received frame, without making a string.
+    /// </summary>
+    public static void FastConvertToLongsAndAddToList(this ReadOnlySpan<byte> text, ICollection<long> list)
+    {
+        long value = 0;
+        var negative = false;
+        var has_digits = false;
+        foreach (var b in text)
+        {
+            if (b >= (byte)'0' && b <= (byte)'9')
+            {
+                value = value * 10 + (b - (byte)'0');
+                has_digits = true;
+            }
+            else if (b == (byte)'-' && !has_digits)
+            {
+                negative = true;
+            }
+            else if (b == (byte)',')
+            {
+                if (has_digits)
+                    list.Add(negative ? -value : value);
+                value = 0;
+                negative = false;
+                has_digits = false;
+            }
+        }
+        if (has_digits)
+            list.Add(negative ? -value : value);
+    }
+
+    /// <summary>
     /// The number the text holds, else a hash of the text that stays the same between runs.
     /// </summary>
     public static int ParseStringOrGetHashcode(this string text)

@@ -29,6 +29,16 @@ namespace ALVITIA.Network.Http
 
         public IReadOnlyPipe ReadAsPipe() => new StreamPipe(_body);
 
+        /// <summary>
+        /// Waits until the answer has arrived in full (reads what is left of the body) and gives
+        /// the response back, to be disposed.
+        /// </summary>
+        public HttpResponse Wait()
+        {
+            _body.CopyTo(Stream.Null);
+            return this;
+        }
+
         public void Dispose()
         {
             _body.Dispose();

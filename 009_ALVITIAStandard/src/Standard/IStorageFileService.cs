@@ -20,6 +20,6 @@ namespace ALVITIA.Standard
         /// <summary>
         /// Marks a file to be left out of (or put back into) the device's cloud backup.
         /// </summary>
-        void SetSkipBackupAttribute(string path, bool skip);
+        void SetSkipBackupAttribute(string path, bool skip_backup);
     }
 }

@@ -83,7 +83,7 @@ namespace ALVITIA.Standard
         /// <summary>
         /// The value of the setting, created with the default when it does not exist.
         /// </summary>
-        public SettingsValue GetOrEnsureExists(SettingsKey key, Func<SettingsValue> default_value, SettingsStorageParameters parameters = null)
+        public SettingsValue GetOrEnsureExists(SettingsKey key, Func<SettingsValue> value_fn, SettingsStorageParameters parameters = null)
         {
             lock (_lock)
             {
@@ -91,7 +91,7 @@ namespace ALVITIA.Standard
                 var name = _name(key, parameters);
                 if (entries.TryGetValue(name, out var entry))
                     return entry.Value;
-                var value = default_value();
+                var value = value_fn();
                 entries[name] = new Entry { Value = value, Parameters = parameters ?? new SettingsStorageParameters() };
                 _save(entries);
                 return value;

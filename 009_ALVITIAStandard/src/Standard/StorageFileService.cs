@@ -78,7 +78,7 @@ namespace ALVITIA.Standard
         /// <summary>
         /// A local file system has no cloud backup to leave the file out of.
         /// </summary>
-        public virtual void SetSkipBackupAttribute(string path, bool skip)
+        public virtual void SetSkipBackupAttribute(string path, bool skip_backup)
         {
         }
 
