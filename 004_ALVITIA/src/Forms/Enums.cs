@@ -241,6 +241,9 @@ namespace ALVITIA.Forms
         No = 2,
         Favorite = Yes,
         NotFavorite = No,
+        // Names the menus use: a favorite by default, or not.
+        Mandatory = Yes,
+        Optional = No,
     }
 
     public enum MenuItemOpenMode
