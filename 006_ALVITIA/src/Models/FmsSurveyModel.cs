@@ -7,7 +7,6 @@ using ALVITIA.Zlib;
 using Newtonsoft.Json;
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Linq.Expressions;
 using System.Text;
 using System.Threading.Tasks;
