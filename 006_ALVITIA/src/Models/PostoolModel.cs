@@ -640,8 +640,8 @@ namespace ALVITIA.Models
 		[JsonProperty("ixdetra_order_id")]
 		public string ixdetra_order_id
 		{
-			get => base.GetPropertyValue<string>((PropertyNameHash)4803440110742335230L) ?? String.Empty; // ixdetra_order_id
-			set => base.SetPropertyValue<string>((PropertyNameHash)4803440110742335230L, value); // ixdetra_order_id
+			get => base.GetPropertyValue<string>(unchecked((PropertyNameHash)(-5814553761803159822L))) ?? String.Empty; // ixdetra_order_id
+			set => base.SetPropertyValue<string>(unchecked((PropertyNameHash)(-5814553761803159822L)), value); // ixdetra_order_id
 		}
 
 		[Column("type_postool_group")]

@@ -445,8 +445,8 @@ namespace ALVITIA.Models
         [JsonConverter(typeof(NullableDoubleConverter))]
         public double? rmd_graphic_width_sight
         {
-            get { return GetPropertyValue<double?>(PropertyNameHash._644443768677A518); }
-            set { SetPropertyValue<double?>(PropertyNameHash._644443768677A518, value); }
+            get { return GetPropertyValue<double?>(NameOf.rmd_graphic_width_sight); }
+            set { SetPropertyValue<double?>(NameOf.rmd_graphic_width_sight, value); }
         }
 
 #endregion

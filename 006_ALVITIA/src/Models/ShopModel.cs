@@ -451,8 +451,8 @@ namespace ALVITIA.Models
         [JsonConverter(typeof(UnsignedIntConverter))]
         public uint shop_is_syvonex
         {
-            get => GetPropertyValue<uint>(unchecked((PropertyNameHash)(-8527745739038885720L)));
-            set => SetPropertyValue<uint>(unchecked((PropertyNameHash)(-8527745739038885720L)), value);
+            get => GetPropertyValue<uint>(unchecked((PropertyNameHash)(-1509347655452987372L)));
+            set => SetPropertyValue<uint>(unchecked((PropertyNameHash)(-1509347655452987372L)), value);
         }
 
         [Column("shop_is_sis")]

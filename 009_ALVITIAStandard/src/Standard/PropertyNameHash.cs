@@ -21,7 +21,6 @@ namespace ALVITIA.Standard
         _55D1B4B8555C63C9 = unchecked((long)0x55D1B4B8555C63C9),
         _59B4D034E2F31C93 = unchecked((long)0x59B4D034E2F31C93),
         _5CF0781D77A33C57 = unchecked((long)0x5CF0781D77A33C57),
-        _644443768677A518 = unchecked((long)0x644443768677A518),
         _6EAD947A2D5CC892 = unchecked((long)0x6EAD947A2D5CC892),
         _74F3FF6BEF93CC9E = unchecked((long)0x74F3FF6BEF93CC9E),
         _7DDB554964F8A0DE = unchecked((long)0x7DDB554964F8A0DE),
