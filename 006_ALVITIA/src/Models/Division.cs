@@ -22,7 +22,7 @@ namespace ALVITIA.Models
             return Wrapper.Get<ListDivisionClusterService>().Get(parent_id, server_id);
         }
 
-        public Division(Wrapper wrapper, ServerIdentifier server_id, RowIdentifier division_id, string division_title, RowIdentifier parent_id)
+        public Division(Wrapper wrapper, ServerIdentifier server_id, RowIdentifier division_id, string division_title, RowIdentifier parent_id = RowIdentifier.Zero)
         {
             this.Wrapper = wrapper;
             this.server_id = server_id;

@@ -22,7 +22,7 @@ namespace ALVITIA.Models
             return Wrapper.Get<ListDivisionService>().Get(parent_id, server_id);
         }
 
-        public DivisionSub(Wrapper wrapper, ServerIdentifier server_id, RowIdentifier division_sub_id, string division_sub_title, RowIdentifier parent_id)
+        public DivisionSub(Wrapper wrapper, ServerIdentifier server_id, RowIdentifier division_sub_id, string division_sub_title, RowIdentifier parent_id = RowIdentifier.Zero)
         {
             this.Wrapper = wrapper;
             this.server_id = server_id;

@@ -29,6 +29,12 @@ namespace ALVITIA.Models
 
 		public FmsSurveyModel(ALVITIA.DatabaseSchema.ModelParameters parameters) : base(parameters) { }
 
+		/// <summary>
+		/// The shop a survey list shows this survey for; not a column.
+		/// </summary>
+		[JsonIgnore]
+		public RowIdentifier shop_id { get => GetPropertyValue<RowIdentifier>(); set => SetPropertyValue(value); }
+
 	#region Framework Use Only
 
 		private FmsSurveyModel() : base(new ALVITIA.DatabaseSchema.ModelParameters { Mode = ALVITIA.DatabaseSchema.ModelCreationMode.ForInternalPurposesOnly }) { }

@@ -11,6 +11,8 @@ namespace ALVITIA.Models
         RowIdentifier form_entity_status_id { get; }
 
         IFormEntityType GetEntityType();
+        ALVITIA.DatabaseSchema.Table Table { get; }
+
         IExpression GetReadRule();
         IExpression GetWriteRule();
     }

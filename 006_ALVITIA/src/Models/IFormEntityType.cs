@@ -10,6 +10,8 @@ namespace ALVITIA.Models
     {
         RowIdentifier form_entity_type_id { get; }
 
+        ALVITIA.DatabaseSchema.Table Table { get; }
+
         IExpression GetReadRule();
         IExpression GetWriteRule();
     }

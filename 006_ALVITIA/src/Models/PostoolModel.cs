@@ -31,6 +31,8 @@ namespace ALVITIA.Models
 		private Boolean _is_pickup_children_queued = false;
 
 		public PostoolModel(ModelParameters parameters) : base(parameters) { }
+
+		public const string FIELD_postool_postool_layout_id = "postool_postool_layout_id";
 		/// <summary>
 		/// Used for creating new models in Create mode.
 		/// </summary>

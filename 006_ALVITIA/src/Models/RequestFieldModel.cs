@@ -328,7 +328,7 @@ namespace ALVITIA.Models
 
 		Boolean IField.field_cachekey_include_lifecycleevent { get { return request_field_cachekey_include_lifecycleevent == 1; } }
 
-		Boolean IField.field_is_shared_on_create { get { return request_field_is_shared_on_create == 1; } }
+		public Boolean field_is_shared_on_create { get { return request_field_is_shared_on_create == 1; } }
 
 		Boolean IField.field_is_shared_on_edit { get { return request_field_is_shared_on_edit == 1; } }
 

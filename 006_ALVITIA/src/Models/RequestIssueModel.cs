@@ -1184,7 +1184,7 @@ namespace ALVITIA.Models
 		}
 
 		// Interface Member
-		IExpressionContext IFormEntity.NewRuleContext(ExpressionSource caller)
+		public IExpressionContext NewRuleContext(ExpressionSource caller)
 		{
 			return new RequestRuleContext(this._wrapper, caller.WindowContext as IWindowContext, server_id, caller, this);
 		}

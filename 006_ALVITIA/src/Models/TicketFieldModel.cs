@@ -355,7 +355,7 @@ namespace ALVITIA.Models
 
         bool IField.field_cachekey_include_lifecycleevent { get { return ticket_field_cachekey_include_lifecycleevent == 1; } }
 
-        bool IField.field_is_shared_on_create { get { return ticket_field_is_shared_on_create == 1; } }
+        public bool field_is_shared_on_create { get { return ticket_field_is_shared_on_create == 1; } }
 
         bool IField.field_is_shared_on_edit { get { return ticket_field_is_shared_on_edit == 1; } }
 
