@@ -31,8 +31,8 @@ namespace ALVITIA.Forms
 			Title = title;
 		}
 
-		public static Option From(OptionKey key, string title) => key.IsEmpty ? EmptyOption : new Option(key, title);
-		public static Option From(string key, string title) => From((OptionKey)key, title);
+		public static Option From(OptionKey key, string text) => key.IsEmpty ? EmptyOption : new Option(key, text);
+		public static Option From(string key, string text) => From((OptionKey)key, text);
 
 		/// <summary>
 		/// An option whose key is its title; a null or empty text gives the empty option.
@@ -46,7 +46,11 @@ namespace ALVITIA.Forms
 		/// <summary>
 		/// A parameter by name; null when the option has none of that name.
 		/// </summary>
-		public object this[string name] => Params.TryGetValue(name, out var value) ? value : null;
+		public object this[string name]
+		{
+			get => Params.TryGetValue(name, out var value) ? value : null;
+			set => Params[name] = value;
+		}
 
 		/// <summary>
 		/// Gives the option a colour (hex text as stored in the tables); an empty text leaves it
