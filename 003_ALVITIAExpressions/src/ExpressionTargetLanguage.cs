@@ -14,6 +14,7 @@ namespace ALVITIA.Expressions
         PARSABLE,
         PSEUDO_CSHARP,
         CSharp = PSEUDO_CSHARP,
+        Pseudo = PSEUDO_CSHARP,
         PSEUDO_PHP
     }
 }

@@ -32,6 +32,10 @@ namespace ALVITIA.Forms
         None = 0,
         CLASSIC = 1,
         BLE = 2,
+        /// <summary>
+        /// A scanner reached over the network, which needs no bonding.
+        /// </summary>
+        Network = 4,
     }
 
     public enum BluetoothDeviceMode
@@ -43,6 +47,8 @@ namespace ALVITIA.Forms
         HardwareKeyboard = HID,
         Rfcomm = SPP,
         Ble = BLE,
+        BluetoothHID = HID,
+        BluetoothSocket = SPP,
     }
 
     /// <summary>
@@ -95,6 +101,8 @@ namespace ALVITIA.Forms
         Starting = 1,
         Running = 2,
         Stopped = Idle,
+        Off = Idle,
+        Active = Running,
     }
 
     /// <summary>
@@ -139,6 +147,8 @@ namespace ALVITIA.Forms
         PoweredOn = 32,
         PoweringOff = 64,
         PoweringOn = 128,
+        BT_OFF = PoweredOff,
+        BT_ON = PoweredOn,
     }
 
     public enum BluetoothLogType

@@ -116,6 +116,7 @@ namespace ALVITIA.Forms
         Bottom = 2,
         Left = 4,
         Right = 8,
+        TopCenter = Top,
         TopLeft = Top | Left,
         TopRight = Top | Right,
         BottomLeft = Bottom | Left,
@@ -196,6 +197,10 @@ namespace ALVITIA.Forms
         /// The app's primary color (drawn like Dark where the frame knows no other color).
         /// </summary>
         Primary = 2,
+        /// <summary>
+        /// The frame's state decides (drawn like Dark where the frame knows no state).
+        /// </summary>
+        ByState = 3,
     }
 
     public enum GeometricPosition

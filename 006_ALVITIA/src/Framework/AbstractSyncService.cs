@@ -57,13 +57,13 @@ namespace ALVITIA.Framework
 				diag.Error($"Exception in sync service: {te}");
 				return new SyncServiceResult(SyncDetailedStatus.ConnectivityTimeout, NetworkStatus.Timeout, te.Message, te?.ToString());
 			}
-			catch (SQLite.Net.DatabaseBusyException dbbex)
+			catch (global::SQLite.Net.DatabaseBusyException dbbex)
 			{
 				diag.Error($"Exception in sync service: {dbbex}");
 				// Database failures report NetworkStatus.Ok because the connection itself worked.
 				return new SyncServiceResult(SyncDetailedStatus.DatabaseBusy, NetworkStatus.Ok, dbbex.Message, dbbex?.ToString());
 			}
-			catch (SQLite.Net.DatabaseBaseException dbex)
+			catch (global::SQLite.Net.DatabaseBaseException dbex)
 			{
 				diag.Error($"Exception in sync service: {dbex}");
 				return new SyncServiceResult(SyncDetailedStatus.DatabaseError, NetworkStatus.Ok, dbex.Message, dbex?.ToString());

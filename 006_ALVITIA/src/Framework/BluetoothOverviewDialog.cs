@@ -7,6 +7,7 @@ using ALVITIA;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Standard;
+using CheckedChangedEventArgs = ALVITIA.Forms.CheckedChangedEventArgs;
 
 namespace ALVITIA.Framework
 {

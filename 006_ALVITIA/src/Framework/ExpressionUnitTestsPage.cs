@@ -260,7 +260,7 @@ namespace ALVITIA.Framework
                 var context = _context_func();
                 // Only the "tests" script is loaded here, so tests defined in other scripts appear
                 // only if those scripts are already loaded.
-                context.LoadScriptIfNotLoaded("tests");
+                context.LoadScriptIfNotLoaded((ScriptName)"tests");
                 // A snapshot keeps the count fixed, so the progress fraction stays consistent
                 // during the run.
                 var tests = context.GetTests().ToImmutableArray();

@@ -12,6 +12,12 @@ namespace ALVITIA.Framework
         public int Value { get; set; }
 
         /// <summary>
+        /// The half hour this hour starts with, and the one it ends with.
+        /// </summary>
+        public Halfhour FirstHalf => new Halfhour { Value = Value * 2 };
+        public Halfhour SecondHalf => new Halfhour { Value = Value * 2 + 1 };
+
+        /// <summary>
         /// "08:00"; on a 12-hour clock (not German) "8 AM".
         /// </summary>
         public string FormatLocal(Wrapper wrapper, bool is_24_hours)

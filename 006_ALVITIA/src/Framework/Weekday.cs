@@ -11,6 +11,11 @@ namespace ALVITIA.Framework
 
         public int Value { get; set; }
 
+        /// <summary>
+        /// The day's short name in the user's language ("#weekday short 0" is Monday's).
+        /// </summary>
+        public string TitleShort => ("#weekday short " + Value).Translate();
+
         public bool Equals(Weekday other) => Value == other.Value;
         public override bool Equals(object obj) => obj is Weekday other && Equals(other);
         public override int GetHashCode() => Value;

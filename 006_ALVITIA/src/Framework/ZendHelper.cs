@@ -265,24 +265,18 @@ namespace ALVITIA.Framework
 			return serverUrl + "/" + zendModule + "/" + zendController + "/" + zendAction;
 		}
 
-		public static HttpRequest BuildRequest(Wrapper wrapper, Server server, string zendModule, string zendController, string zendAction, bool allowUnencryptedHttp = false, bool forceUnencryptedHttp = false, bool useApi = false)
+		/// <summary>
+		/// The HTTP service sends form bodies as they are and accepts a compressed answer itself,
+		/// so the compression flags ask for nothing more; an extended timeout allows ten minutes.
+		/// </summary>
+		public static HttpRequest BuildRequest(Wrapper wrapper, Server server, string zendModule, string zendController, string zendAction, bool allowUnencryptedHttp = false, bool forceUnencryptedHttp = false, bool useApi = false, bool compress_request = false, bool compress_response = true, bool extend_timeout = false)
 		{
 			if (server == null)
 				throw new ArgumentNullException("server");
 
 			string url = BuildRequestUrl(wrapper, server, zendModule, zendController, zendAction, allowUnencryptedHttp, forceUnencryptedHttp, useApi);
 
-			return BuildRequest(wrapper, server.ServerId, url);
-		}
-
-		/// <summary>
-		/// A request whose body and answer are sent as they are (the HTTP service accepts a
-		/// compressed answer itself, so the compression flags ask for nothing more); an extended
-		/// timeout allows ten minutes for the whole exchange.
-		/// </summary>
-		public static HttpRequest BuildRequest(Wrapper wrapper, Server server, string zendModule, string zendController, string zendAction, bool compress_request, bool compress_response, bool extend_timeout)
-		{
-			var request = BuildRequest(wrapper, server, zendModule, zendController, zendAction);
+			var request = BuildRequest(wrapper, server.ServerId, url);
 			if (extend_timeout)
 			{
 				request.TotalTimeoutMilliseconds = 600000;

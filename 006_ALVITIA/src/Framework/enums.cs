@@ -30,7 +30,7 @@ namespace ALVITIA.Framework {
 		/// <summary>
 		/// Disk space of current file/database volume
 		/// </summary>
-		public (long, long) DiskSpace;
+		public (long FreeBytes, long TotalBytes) DiskSpace;
 
 		/// <summary>
 		/// Last foreground usage timestamp

@@ -26,6 +26,12 @@ namespace ALVITIA.Standard
         }
 
         /// <summary>
+        /// The object as indented JSON for a reader (admin dialogs, logs); what cannot be written
+        /// is left out.
+        /// </summary>
+        public static string AsJson(this object obj) => obj.ToJson(indent: true, ignore_errors: true);
+
+        /// <summary>
         /// The object that the JSON text describes (default for empty text);
         /// <paramref name="ignore_max_depth"/> reads nesting of any depth (deep survey trees)
         /// instead of stopping at Json.NET's limit of 64 levels.

@@ -22,7 +22,7 @@ namespace ALVITIA.Standard
         public bool IsEmpty => string.IsNullOrEmpty(_value);
 
         public static implicit operator OptionKey(string value) => new OptionKey(value);
-        public static explicit operator OptionKey(long value) => new OptionKey(value.ToString(CultureInfo.InvariantCulture));
+        public static implicit operator OptionKey(long value) => new OptionKey(value.ToString(CultureInfo.InvariantCulture));
         public static explicit operator OptionKey(RowIdentifier value) => (OptionKey)(long)value;
 
         public static implicit operator string(OptionKey key) => key.Value;

@@ -40,7 +40,7 @@ namespace ALVITIA.Forms.Properties {
         /// Defaults to the Regular relationship. Calling it again for the same pair adds flags to
         /// the existing binding instead of creating a second one.
         /// </summary>
-        public static void SetMaster (VisualElement slave_control, VisualElement master_control,
+        public static void SetMaster (this VisualElement slave_control, VisualElement master_control,
             MasterSlaveRelationshipType relationship_type = MasterSlaveRelationshipType.Regular) =>
             AddMasterSlaveBinding (slave_control, master_control, relationship_type);
 
