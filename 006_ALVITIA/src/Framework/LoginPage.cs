@@ -22,7 +22,7 @@ namespace ALVITIA.Framework
 
             _entry_user = new Entry { Placeholder = "#user name".Translate(), Text = Wrapper.AuthenticationDetails.DeviceUser?.user_name_default ?? string.Empty };
             _entry_password = new Entry { Placeholder = "#password".Translate(), IsPassword = true };
-            _text_error = new TextControl(window_context) { TextColor = Color.Red, LineBreakMode = LineBreakMode.WordWrap };
+            _text_error = new TextControl(window_context) { TextColorNormal = Color.Red, LineBreakMode = LineBreakMode.WordWrap };
             var button = new TextButton(window_context)
             {
                 ColorType = ColorType.Accent,

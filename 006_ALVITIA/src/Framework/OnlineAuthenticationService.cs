@@ -534,7 +534,7 @@ namespace ALVITIA.Framework
                     new ServerSpecificUser
                     {
                         server_id = server_id,
-                        user_id = user_id,
+                        user_id = (RowIdentifier)user_id,
                         user_guid = user_guid ?? string.Empty,
                         user_roles = (user_role ?? string.Empty).Split(',').ToEquatableList(),
                         user_companies = new[] { user_company ?? string.Empty }.ToEquatableList(),
@@ -554,7 +554,7 @@ namespace ALVITIA.Framework
                         user_division_cluster_ids = user_division_cluster_ids.ToEquatableList(),
                         user_division_ids = user_division_ids.ToEquatableList(),
                         user_division_sub_ids = user_division_sub_ids.ToEquatableList(),
-                        user_inactivity_timeout_app = user_inactivity_timeout_app,
+                        user_inactivity_timeout_app = (uint)user_inactivity_timeout_app,
                     }
                 },
                 null, null);

@@ -9,6 +9,7 @@ using ALVITIA.Framework;
 using ALVITIA.Standard;
 using ALVITIA.Tests;
 using System.Diagnostics;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 /*
  * This service manages those states:

@@ -268,10 +268,10 @@ private static ResponsiveIdiom _getCachedIdiom(IWindowContext window_context)
 
     // window_context is dereferenced here before the null check further down, so that check is
     // never reached with null.
-    var responsive_form_mode = (ResponsiveFormMode)window_context.Wrapper.Settings().Get(FrameworkSettings.ResponsiveFormMode);
+    var responsive_form_mode = (ResponsiveFormMode)(long)window_context.Wrapper.Settings().Get(FrameworkSettings.ResponsiveFormMode);
 
     // iOS always gets M, whatever the setting or screen size.
-    if (Platform.Is(OperatingSystem.iOS))
+    if (global::Platform.Is(OperatingSystem.iOS))
         _cachedIdiom = ResponsiveIdiom.M;
     else if (responsive_form_mode == ResponsiveFormMode.S)
         _cachedIdiom = ResponsiveIdiom.S;

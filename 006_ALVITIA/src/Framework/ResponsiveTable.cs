@@ -231,7 +231,7 @@ namespace ALVITIA.Framework
             var cw = layout.Width;
             var ch = layout.Height;
             Rectangle bounds = new Rectangle(cx, cy, cw, ch);
-            Layout.LayoutChildIntoBoundingRegion(child, bounds);
+            Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(child, bounds);
           }
         }
         // The index advances for hidden children too, keeping it aligned with cache_layout.

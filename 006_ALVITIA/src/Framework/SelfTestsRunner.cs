@@ -66,7 +66,7 @@ namespace ALVITIA.Framework
             }
 
             var server_id = server?.ServerId ?? ServerIdentifier.UnknownHost;
-            var default_params = ZendHelper.GetDefaultParams(_wrapper, server_id);
+            var default_params = ZendHelper.GetDefaultParams(_wrapper, server_id, server?.GetServerBaseUrl() ?? string.Empty);
             var default_params_coll = System.Web.HttpUtility.ParseQueryString(default_params);
 
             // Prepare test run directory

@@ -46,7 +46,7 @@ namespace ALVITIA.Framework
 
         public string GetOwnMessage() => _message;
 
-        public SyncLoggerCollection CreateChildCollection(double factor, string message)
+        public SyncLoggerCollection CreateChildCollection(double factor, string message = "")
         {
             var child = new SyncLoggerCollection(_window_context, _target, this, factor, message);
             lock (_lock)

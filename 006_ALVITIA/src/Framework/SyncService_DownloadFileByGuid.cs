@@ -35,8 +35,8 @@ namespace ALVITIA.Framework {
 
             var filepathhelper = window_context.Wrapper.Get<FilePathHelper>();
 
-            _file_guids = file_guids.Select(g => new NeededFile<FileModel>(filepathhelper, g)).ToImmutableArray();
-            _shop_asset_guids = shop_asset_guids.Select(g => new NeededFile<ShopAssetModel>(filepathhelper, g)).ToImmutableArray();
+            _file_guids = file_guids.Select(g => new NeededFile<FileModel>(filepathhelper, g)).ToImmutableArray<NeededFile>();
+            _shop_asset_guids = shop_asset_guids.Select(g => new NeededFile<ShopAssetModel>(filepathhelper, g)).ToImmutableArray<NeededFile>();
 
             _thumb_size = thumb_size;
         }

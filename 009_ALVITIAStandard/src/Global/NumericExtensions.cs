@@ -133,4 +133,9 @@ public static class NumericExtensions
         random.NextBytes(bytes);
         return BitConverter.ToInt64(bytes, 0) & long.MaxValue;
     }
+
+    /// <summary>
+    /// A random number from min_value (included) to max_value (excluded).
+    /// </summary>
+    public static long NextLong(this Random random, long min_value, long max_value) => random.NextInt64(min_value, max_value);
 }

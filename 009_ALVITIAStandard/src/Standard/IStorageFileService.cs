@@ -13,6 +13,16 @@ namespace ALVITIA.Standard
         void WriteAllText(string path, string text);
         void WriteAllBytes(string path, byte[] bytes);
         Stream OpenStream(string path, FileMode mode, FileAccess access);
+
+        /// <summary>
+        /// A new (or emptied) file to write.
+        /// </summary>
+        Stream OpenStream(string path) => OpenStream(path, FileMode.Create, FileAccess.ReadWrite);
+
+        /// <summary>
+        /// The file's size in bytes; 0 when there is no such file.
+        /// </summary>
+        long Size(string path) => Exists(path) ? new FileInfo(path).Length : 0;
         bool TryMove(string source, string destination);
         bool TryCopy(string source, string destination);
         bool TryDelete(string path);

@@ -34,17 +34,26 @@ namespace ALVITIA.Standard
         /// <summary>
         /// The object that the JSON text describes (default for empty text);
         /// <paramref name="ignore_max_depth"/> reads nesting of any depth (deep survey trees)
-        /// instead of stopping at Json.NET's limit of 64 levels.
+        /// instead of stopping at Json.NET's limit of 64 levels; without
+        /// <paramref name="throw_on_error"/>, text that cannot be read gives default (logged).
         /// </summary>
-        public static T FromJson<T>(this string json, bool ignore_max_depth = false)
+        public static T FromJson<T>(this string json, bool ignore_max_depth = false, bool throw_on_error = true)
         {
             if (string.IsNullOrEmpty(json))
             {
                 return default;
             }
-            return ignore_max_depth
-                ? JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { MaxDepth = null })
-                : JsonConvert.DeserializeObject<T>(json);
+            try
+            {
+                return ignore_max_depth
+                    ? JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { MaxDepth = null })
+                    : JsonConvert.DeserializeObject<T>(json);
+            }
+            catch (JsonException ex) when (!throw_on_error)
+            {
+                Log.Warning($"JSON for {typeof(T).Name} unreadable: {ex.Message}");
+                return default;
+            }
         }
     }
 }

@@ -141,6 +141,11 @@ namespace ALVITIA.Standard
             return wrapper.Get<ServerService>().GetById(server_id);
         }
 
+        /// <summary>
+        /// A server stands for its number where a server id is wanted.
+        /// </summary>
+        public static implicit operator ServerIdentifier(Server server) => server?.ServerId ?? ServerIdentifier.None;
+
         public override string ToString() => $"[Server {(int)ServerId}: {DisplayName}]";
     }
 }

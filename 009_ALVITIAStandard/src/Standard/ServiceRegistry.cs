@@ -180,6 +180,7 @@ namespace ALVITIA.Standard
                 if (instance is BaseService base_service)
                     base_service._wrapper = _wrapper;
                 _instances[registration.Implementation] = instance;
+                (instance as BaseService)?.LoadOnce();
             }
             return instance;
         }

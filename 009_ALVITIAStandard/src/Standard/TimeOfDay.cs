@@ -68,6 +68,14 @@ namespace ALVITIA.Standard
         public static bool operator ==(TimeOfDay a, TimeOfDay b) => a.Equals(b);
         public static bool operator !=(TimeOfDay a, TimeOfDay b) => !a.Equals(b);
 
+        /// <summary>
+        /// Earlier times of day are smaller; no time (null) is before every time.
+        /// </summary>
+        public static bool operator <(TimeOfDay a, TimeOfDay b) => a._seconds_plus_one < b._seconds_plus_one;
+        public static bool operator >(TimeOfDay a, TimeOfDay b) => a._seconds_plus_one > b._seconds_plus_one;
+        public static bool operator <=(TimeOfDay a, TimeOfDay b) => a._seconds_plus_one <= b._seconds_plus_one;
+        public static bool operator >=(TimeOfDay a, TimeOfDay b) => a._seconds_plus_one >= b._seconds_plus_one;
+
         public override string ToString() => IsNull() ? string.Empty : TimeSpan.ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
     }
 }

@@ -45,6 +45,11 @@ namespace ALVITIA.Standard
         /// </summary>
         public DateTime LocalDate => DateTime.ToLocalTime().Date;
 
+        /// <summary>
+        /// The local time of day of the moment.
+        /// </summary>
+        public TimeOfDay TimeOfDay => TimeOfDay.FromTimeSpan(DateTime.ToLocalTime().TimeOfDay);
+
         public static UnixTimestamp FromUnixTimeSeconds(long unixTimeSeconds) => new UnixTimestamp(unixTimeSeconds);
 
         public static UnixTimestamp FromDateTime(DateTime date_time)
