@@ -61,7 +61,7 @@ namespace ALVITIA.Forms
 		/// <summary>
 		/// Only shrinks; a rectangle already narrow enough is returned unchanged.
 		/// </summary>
-		public static Rectangle SetMaxWidth(this Rectangle that, double value, GeometricPosition position)
+		public static Rectangle SetMaxWidth(this Rectangle that, double value, GeometricPosition position = GeometricPosition.Center)
 		{
 			var result = that;
 			if (result.Width > value)

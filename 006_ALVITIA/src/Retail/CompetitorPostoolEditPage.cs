@@ -1,0 +1,95 @@
+using System.Threading.Tasks;
+using ALVITIA.Forms;
+using ALVITIA.Framework;
+using ALVITIA.Models;
+using ALVITIA.Standard;
+
+namespace ALVITIA.Retail
+{
+	/// <summary>
+	/// One competitor POS tool of a shop with its photos; "new photo" (or TakePhotoOnLoad) takes a
+	/// photo that is stored as a shop asset of the tool. Saving stores the row and its photos.
+	/// </summary>
+	[DefaultPagePermissions("competitor-appuser")]
+	public sealed class CompetitorPostoolEditPage : ModelFieldsEditPage<CompetitorPostoolModel>
+	{
+		/// <summary>
+		/// Shop asset type of the tool's photos; the edit mode loads the photos by it.
+		/// </summary>
+		private const string AssetType = "COMPETITOR-POSTOOL";
+
+		private readonly PhotoControl _photo_control;
+
+		public bool TakePhotoOnLoad { get; set; }
+
+		public CompetitorPostoolEditPage(IWindowContext window_context, EditPageMode mode, CompetitorPostoolModel competitor_postool, bool can_pickup = true, bool can_deliver = true)
+			: base(window_context, mode, "#competitor_postool", competitor_postool)
+		{
+			_photo_control = new PhotoControl(window_context);
+			_photo_control.SetShop(competitor_postool?.GetShop());
+			_table.Children.Insert(0, new ResponsiveCell(window_context) { Always = 100, Content = _photo_control });
+			_table.Children.Insert(1, new ResponsiveCell(window_context)
+			{
+				Always = 100,
+				Content = new TextButton(window_context) { Text = "#new photo", ColorType = ColorType.Primary, ClickedCommand = new Xamarin.Forms.Command(_takePhoto) },
+			});
+		}
+
+		public override Task InitializeEditModeAsync()
+		{
+			_photo_control.Load<ShopAssetModel, ShopAssetService>(shop_asset => shop_asset.shop_asset_type == AssetType && shop_asset.competitor_postool_id == _row.id);
+			return Task.CompletedTask;
+		}
+
+		public override async Task SaveAsync()
+		{
+			await _row.SaveAsync();
+			await _photo_control.ApplyAsync<ShopAssetModel>(shop_asset =>
+			{
+				shop_asset.shop_id = _row.competitor_postool_shop_id;
+				shop_asset.competitor_id = _row.competitor_postool_competitor_id;
+				shop_asset.competitor_postool_id = _row.id;
+			});
+			await _photo_control.SaveAsync();
+			await _window_context.GetNavigation().NavigateBackAsync();
+		}
+
+		public override async Task<MenuDefinition> GetMenuAsync()
+		{
+			return await MenuDefinition_Shop.GetAsync(_window_context, _row?.GetShop());
+		}
+
+		protected override void WhenAppeared()
+		{
+			if (TakePhotoOnLoad)
+			{
+				_takePhoto();
+			}
+			base.WhenAppeared();
+		}
+
+		private void _takePhoto()
+		{
+			if (!CameraHelper.IsCameraAvailable(_wrapper))
+			{
+				return;
+			}
+			_window_context.TakePhoto(async photo =>
+			{
+				if (photo == null)
+				{
+					return;
+				}
+				await _photo_control.HandlePhotoAsync<ShopAssetModel>(_row.server_id, (PhotoFile)photo, shop_asset =>
+				{
+					shop_asset.shop_asset_name = "competitor-postool";
+					shop_asset.shop_asset_type = AssetType;
+				}, async shop_asset =>
+				{
+					_row.competitor_postool_shop_asset_guid = shop_asset.guid;
+					shop_asset.user_id = _wrapper.AuthenticationDetails.CurrentUser.user_ids[() => _row.server_id];
+				});
+			});
+		}
+	}
+}
