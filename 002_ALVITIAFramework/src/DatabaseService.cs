@@ -60,5 +60,29 @@ namespace ALVITIA.DatabaseSchema
         {
             _migrated_paths.Clear();
         }
+
+        /// <summary>
+        /// Makes sure the app's database is open and its schema updated (after a login or a
+        /// replaced file) without blocking the caller; a failing update is logged and shown.
+        /// </summary>
+        public void CheckMigration(ALVITIA.Forms.IWindowContext window_context)
+        {
+            if (_migrated_paths.ContainsKey(GetDatabasePath()))
+            {
+                return;
+            }
+            Tasks.Forget(Task.Run(async () =>
+            {
+                try
+                {
+                    await GetPersistentConnection().ExecuteScalarAsync<long>("SELECT 1");
+                }
+                catch (System.Exception ex)
+                {
+                    Log.Error(ex);
+                    Dialogs.OpenMessageBox(window_context, ex);
+                }
+            }));
+        }
     }
 }

@@ -196,6 +196,10 @@ namespace ALVITIA.Forms
         /// The app's primary color (drawn like Dark where the frame knows no other color).
         /// </summary>
         Primary = 2,
+        // Names the retail tiles use; drawn like Dark by FrameControl.
+        DoubleLine = 3,
+        Brand = 4,
+        OuterAndInner = 5,
     }
 
     public enum GeometricPosition

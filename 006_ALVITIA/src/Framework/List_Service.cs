@@ -18,7 +18,7 @@ namespace ALVITIA.Framework
         /// Only the factory is kept here; no rows are read and no refresh subscription is made
         /// until a member is first used.
         /// </summary>
-        public LazyCommonList(Wrapper wrapper, string list_name, CommonListOrder order, bool with_empty)
+        public LazyCommonList(Wrapper wrapper, string list_name, CommonListOrder order, bool with_empty = false)
         {
             _internal = new Lazy<CommonList>(
                 () =>

@@ -7,7 +7,7 @@ namespace ALVITIA.Models
     /// A job done at a shop (visit, operation, request) as the rollout pages show it: its shop,
     /// check-in and check-out times and actions.
     /// </summary>
-    public interface IRolloutViewModel
+    public interface IRolloutViewModel : ISerializableStatePart
     {
         RowIdentifier GetId();
         ServerIdentifier GetServerId();

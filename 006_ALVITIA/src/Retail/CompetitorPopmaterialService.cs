@@ -1,3 +1,6 @@
+using ALVITIA.DatabaseSchema;
+using ALVITIA.Standard.Attributes;
+
 namespace ALVITIA.Retail
 {
 	/// <summary>

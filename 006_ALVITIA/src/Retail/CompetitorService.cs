@@ -1,3 +1,5 @@
+using System.Collections.Immutable;
+
 namespace ALVITIA.Retail
 {
 	public sealed class CompetitorService : AbstractService<CompetitorModel>

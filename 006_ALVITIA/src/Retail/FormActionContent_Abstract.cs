@@ -84,7 +84,7 @@ namespace ALVITIA.Retail
 
             // The technical info block is shown only to users holding one of the roles root,
             // app-admin or app-debug.
-            Properties.DeclarationScope.IsVisible[label_info] = _wrapper.AuthenticationDetails.CurrentUser.HasRole(new[] { "root", "app-admin", "app-debug" });
+            ALVITIA.Forms.Properties.DeclarationScope.IsVisible[label_info] = _wrapper.AuthenticationDetails.CurrentUser.HasRole(new[] { "root", "app-admin", "app-debug" });
 
             Children.Insert(0, new ResponsiveCell(window_context) { Content = label_info, IsMeasureContentAllowed = true });
 

@@ -214,7 +214,7 @@ namespace ALVITIA.Retail
 
 			// text
 
-			Layout.LayoutChildIntoBoundingRegion(_text_address, new Rectangle(x + photo_width + 10, y, photo_width_deflated, photo_height).Deflate(new Thickness(10).HalfLeft()));
+			Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(_text_address, new Rectangle(x + photo_width + 10, y, photo_width_deflated, photo_height).Deflate(new Thickness(10).HalfLeft()));
 
 			// title
 

@@ -286,24 +286,24 @@ namespace ALVITIA.Retail {
 			}
 
 			if (icon_resource != null) {
-				Properties.DeclarationScope.IsVisible[_status_image] = true;
-				Properties.DeclarationScope.IsVisible[_status_icon] = false;
+				ALVITIA.Forms.Properties.DeclarationScope.IsVisible[_status_image] = true;
+				ALVITIA.Forms.Properties.DeclarationScope.IsVisible[_status_icon] = false;
 
 				if (_status_image.Resource != icon_resource) {
 					_status_image.Resource = icon_resource;
 				}
 
 			} else if (icon_fonticon != null) {
-				Properties.DeclarationScope.IsVisible[_status_image] = false;
-				Properties.DeclarationScope.IsVisible[_status_icon] = true;
+				ALVITIA.Forms.Properties.DeclarationScope.IsVisible[_status_image] = false;
+				ALVITIA.Forms.Properties.DeclarationScope.IsVisible[_status_icon] = true;
 
 				if (_status_icon.FontIcon != icon_fonticon) {
 					_status_icon.FontIcon = icon_fonticon;
 				}
 
 			} else {
-				Properties.DeclarationScope.IsVisible[_status_image] = false;
-				Properties.DeclarationScope.IsVisible[_status_icon] = false;
+				ALVITIA.Forms.Properties.DeclarationScope.IsVisible[_status_image] = false;
+				ALVITIA.Forms.Properties.DeclarationScope.IsVisible[_status_icon] = false;
 			}
 		}
 
@@ -345,8 +345,8 @@ namespace ALVITIA.Retail {
 			var i_region_offset_y = 0d;
 			var i_region_height = (double)t_region_offset_y;
 			// Icon and image share one region; _updateState keeps at most one of them visible.
-			Layout.LayoutChildIntoBoundingRegion(_status_icon, new Rectangle(x + i_region_offset_y, y, width, i_region_height).Deflate(new Thickness(10).HalfLeft()));
-			Layout.LayoutChildIntoBoundingRegion(_status_image, new Rectangle(x + i_region_offset_y, y, width, i_region_height).Deflate(new Thickness(10).HalfLeft()));
+			Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(_status_icon, new Rectangle(x + i_region_offset_y, y, width, i_region_height).Deflate(new Thickness(10).HalfLeft()));
+			Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(_status_image, new Rectangle(x + i_region_offset_y, y, width, i_region_height).Deflate(new Thickness(10).HalfLeft()));
 		}
 
 		bool IOnlineModeBlockingPage.IsBlockingOnlineMode() {

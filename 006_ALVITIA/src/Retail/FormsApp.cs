@@ -177,7 +177,7 @@ namespace ALVITIA.Retail
 					return false;
 				}
 
-				if(Platform.TestMode)
+				if(global::Platform.TestMode)
 				{
 					return true;
 				}

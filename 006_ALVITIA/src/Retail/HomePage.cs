@@ -186,7 +186,7 @@ namespace ALVITIA.Retail
 
 				// NFC tile is left out on iOS; _handleScanNFC also checks this, in case it is
 				// reached another way.
-				if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("nfc-appuser") && Platform.IsNot(OperatingSystem.iOS))
+				if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("nfc-appuser") && global::Platform.IsNot(OperatingSystem.iOS))
 				{
 					this.mep(out this._entry_nfc, "#scan nfc tag", AssetsSyvonex.FONT_ICON_NFC_BLACK, () =>
 					{
@@ -394,7 +394,7 @@ namespace ALVITIA.Retail
 
 		private void _handleScanNFC()
 		{
-			if(Platform.Is(OperatingSystem.iOS))
+			if(global::Platform.Is(OperatingSystem.iOS))
 			{
 				Dialogs.OpenMessageBox(_window_context, "NFC", "Das Scannen von NFC-Tags wird auf Apple-Geräten zur Zeit aufgrund technischer Restriktionen nicht unterstützt. Bitte nutzen Sie für diese Funktion ein Android-Gerät.");
 				return;

@@ -387,7 +387,7 @@ namespace ALVITIA.Retail
 				_text_amount.Text = _item.Amount.ToString();
 
 				// The plus, minus and delete buttons show only while the line is open.
-				Properties.DeclarationScope.IsVisible[_button_plus, _button_minus, _button_delete] = _is_open;
+				ALVITIA.Forms.Properties.DeclarationScope.IsVisible[_button_plus, _button_minus, _button_delete] = _is_open;
 			}
 
 			bool ITouchEffectEvents.SendPressed(Point p)

@@ -239,7 +239,7 @@ namespace ALVITIA.Forms.Properties {
             BindableProperty.Create ("BackgroundColorNormal", typeof (Color), typeof (ColorProperties), Color.Default,
                 propertyChanged: OnBackgroundColorNormalChanged);
 
-        public static Color GetBackgroundColorNormal (BindableObject bindable) =>
+        public static Color GetBackgroundColorNormal (this BindableObject bindable) =>
             (Color) bindable.GetValue (BackgroundColorNormalProperty);
 
         public static void SetBackgroundColorNormal (this BindableObject bindable, Color value) =>
