@@ -12,7 +12,7 @@ namespace ALVITIA.DatabaseSchema
         /// <summary>
         /// The columns every table holds besides its own: the local key, the key unique per row of
         /// a server, the row's server and id, its guid and its creation, modification and
-        /// server times.
+        /// server times, and its deletion mark.
         /// </summary>
         public static readonly ImmutableArray<(string Name, Type Type)> StandardColumns = ImmutableArray.Create(
             ("primary_key", typeof(long)),
@@ -22,7 +22,9 @@ namespace ALVITIA.DatabaseSchema
             ("guid", typeof(string)),
             ("ctime", typeof(UnixTimestamp)),
             ("mtime", typeof(UnixTimestamp)),
-            ("stime", typeof(UnixTimestamp)));
+            ("stime", typeof(UnixTimestamp)),
+            ("in_app", typeof(uint)),
+            ("is_deleted", typeof(int)));
 
         private readonly Dictionary<long, Column> _columns = new Dictionary<long, Column>();
         private readonly List<Column> _ordered_columns = new List<Column>();
@@ -81,7 +83,27 @@ namespace ALVITIA.DatabaseSchema
 
         public static string ToLabelLong(Model model, string null_text = "") => model.ToLabelLong(null_text);
 
+        public static ALVITIA.Forms.Option ToOptionLong(Model model) => model.ToOptionLong();
+
+        public static ALVITIA.Forms.Option ToOptionShort(Model model) => model.ToOptionShort();
+
         public static string ToLabelShort(Model model, string null_text = "") => model.ToLabelShort(null_text);
+
+        /// <summary>
+        /// The table as the server's download-stream takes it: its name and its columns.
+        /// </summary>
+        public void WriteJson(Newtonsoft.Json.JsonWriter json)
+        {
+            json.WriteStartObject();
+            json.WritePropertyName("table_name");
+            json.WriteValue(TableName);
+            json.WritePropertyName("columns");
+            json.WriteStartArray();
+            foreach (var column in OrderedColumns)
+                json.WriteValue(column.Name);
+            json.WriteEndArray();
+            json.WriteEndObject();
+        }
 
         public override string ToString() => TableName;
     }
