@@ -27,7 +27,7 @@ namespace ALVITIA.Forms
 		/// <summary>
 		/// Wraps a synchronous Xamarin command; it runs to its end before the returned task completes.
 		/// </summary>
-		public static explicit operator AsyncCommand(Xamarin.Forms.Command command)
+		public static implicit operator AsyncCommand(Xamarin.Forms.Command command)
 		{
 			return new AsyncCommand(() =>
 			{
@@ -60,7 +60,7 @@ namespace ALVITIA.Forms
 		/// <summary>
 		/// Wraps a synchronous Xamarin command; it runs to its end before the returned task completes.
 		/// </summary>
-		public static explicit operator AsyncCommand<T>(Xamarin.Forms.Command<T> command)
+		public static implicit operator AsyncCommand<T>(Xamarin.Forms.Command<T> command)
 		{
 			return new AsyncCommand<T>(parameter =>
 			{

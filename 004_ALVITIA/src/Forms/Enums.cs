@@ -127,6 +127,9 @@ namespace ALVITIA.Forms
         Centered = Center,
         PageBottom = Bottom,
         BottomStretch = Bottom | Left | Right,
+        // The width taken from the page less the dialog margin, at the top; the height centred.
+        Fixed_Width_Percentage_Top = Top | Left | Right,
+        Fixed_Height_Percentage_Center = Center,
     }
 
     public enum DrawMouseButton

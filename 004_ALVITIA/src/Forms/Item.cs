@@ -38,7 +38,9 @@ namespace ALVITIA.Forms
 		/// <summary>
 		/// The tree depth of the entry: 0 for a top-level entry.
 		/// </summary>
-		public virtual int GetIndent() => 0;
+		public int Indent { get; set; }
+
+		public virtual int GetIndent() => Indent;
 
 		public void SetParam<T>(T value) => SetParam(typeof(T).FullName, value);
 

@@ -160,7 +160,7 @@ namespace ALVITIA.Retail
 			return items;
 		}
 
-		protected abstract IReadOnlyList<(PostoolModel, IReadOnlyList<PostoolModel>)> _filterPostools (IEnumerable<PostoolModel> postools);
+		protected abstract IReadOnlyList<(PostoolModel product, IReadOnlyList<PostoolModel> package_products)> _filterPostools (IEnumerable<PostoolModel> postools);
 
 		protected override Boolean _isSearchEnabled => false;
 	}

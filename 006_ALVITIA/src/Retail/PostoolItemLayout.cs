@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Forms;
+using ALVITIA.Forms.Properties;
 using ALVITIA.Framework;
 using ALVITIA.Models;
 using Xamarin.Forms;

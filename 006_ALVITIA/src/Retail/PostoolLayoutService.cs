@@ -56,6 +56,14 @@ namespace ALVITIA.Retail
             return postool_layouts_regular;
         }
 
+        /// <summary>
+        /// The layouts a POS tool could have: those of its type, in any layout group.
+        /// </summary>
+        private IEnumerable<PostoolLayoutModel> _getExistingLayouts(PostoolModel postool, PostoolLayoutDiagnostics debug = null)
+        {
+            return _getExistingLayouts(postool?.GetListTypePostool(), null, debug);
+        }
+
         public IEnumerable<ListTypePostoolLayoutModel> GetExistingTypeLayouts(PostoolModel postool, PostoolLayoutDiagnostics debug = null)
         {
             if (postool == null)
@@ -172,7 +180,7 @@ namespace ALVITIA.Retail
             // - postool_layout (optional)
 
             // -> OK
-            debug?.Add(() => $"The postool directly references a postool_layout '{postool.postool_postool_layout_id}' (field '{PostoolModel.FIELD_postool_postool_layout_id}').");
+            debug?.Add(() => $"The postool directly references a postool_layout '{postool.postool_postool_layout_id}' (field '{nameof(PostoolModel.postool_postool_layout_id)}').");
             // A layout stored directly on the fixture is used first, without checking its
             // guideline or type layout.
             var postool_layout_directly_referenced = postool.GetPostoolLayout();

@@ -133,9 +133,9 @@ namespace ALVITIA.Retail
                     // This assumes type_postool_expected is not null. The caller only reaches here
                     // after IsSerialValid was called on it, which would already have failed if it
                     // were null.
-                    var unsaved_postool = new UnsavedModulePostool(_wrapper, server_postool_id: parent_postool.server_id, serial: serial, 
+                    var unsaved_postool = new UnsavedModulePostool(_wrapper, server_id: parent_postool.server_id, serial: serial, 
                         type_postool_id: type_postool_expected.id, type_postool_module: type_postool_module);
-                    _parent_control.AddAsUnsavedAddedModule(unsaved_modulepostool: unsaved_postool);
+                    _parent_control.AddAsUnsavedAddedModule(value: unsaved_postool);
                     unsaved_postool_actual = unsaved_postool;
                 }
 
@@ -146,17 +146,17 @@ namespace ALVITIA.Retail
                 {
                     Text = (amount == 1 ? string.Format("{0}", type_postool_module?.type_postool_module_order) : string.Format("{0}.{1}", type_postool_module?.type_postool_module_order, i + 1)) is var module_number && !string.IsNullOrEmpty(value: module_number) ? module_number + ": " : string.Empty,
                 }.With(view => {
-                    Grid.SetRow(view, grid_row: 0);
-                    Grid.SetColumn(view, grid_column: 0);
+                    Grid.SetRow(view, 0);
+                    Grid.SetColumn(view, 0);
                 });
                 var grid_headline_status = new TextControl(_window_context).With(view => {
-                    Grid.SetRow(view, grid_row: 0);
-                    Grid.SetColumn(view, grid_column: 1);
+                    Grid.SetRow(view, 0);
+                    Grid.SetColumn(view, 1);
                 });
                 var grid_headline_text = new TextControl(_window_context).With(view => {
                     view.LineBreakMode = LineBreakMode.WordWrap;
-                    Grid.SetRow(view, grid_row: 0);
-                    Grid.SetColumn(view, grid_column: 2);
+                    Grid.SetRow(view, 0);
+                    Grid.SetColumn(view, 2);
                 });
                 var grid_edit_serial = new SerialTextEditControl(_window_context) {
                     HasNfcButton = false,
@@ -176,7 +176,7 @@ namespace ALVITIA.Retail
                                     {
                                         // An invalid serial only shows a message. The existing
                                         // module stays in place and the typed text is not queued.
-                                        if(type_postool_expected.IsSerialValid(serial: new_value))
+                                        if(type_postool_expected.IsSerialValid(value: new_value))
                                         {
                                             _removePostool();
                                             _addAsUnsavedPostool(serial: new_value);
@@ -203,8 +203,8 @@ namespace ALVITIA.Retail
                         _parent_control.Update(synchronous: false);
                     }),
                 }.With(view => {
-                    Grid.SetRow(view, grid_row: 1);
-                    Grid.SetColumn(view, grid_column: 2);
+                    Grid.SetRow(view, 1);
+                    Grid.SetColumn(view, 2);
                 });
                 // This initial icon is only a default. The status branches below overwrite it in
                 // most cases.
@@ -230,8 +230,8 @@ namespace ALVITIA.Retail
                         _parent_control.Update(synchronous: false);
                     }),
                 }.With(view => {
-                    Grid.SetRow(view, grid_row: 0);
-                    Grid.SetColumn(view, grid_column: 3);
+                    Grid.SetRow(view, 0);
+                    Grid.SetColumn(view, 3);
                 });
                 // The branches are checked in order. Inconsistent saved or unsaved pairs are
                 // reported first, then unsaved modules, then saved ones, and finally empty

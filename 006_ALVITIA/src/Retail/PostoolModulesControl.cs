@@ -273,11 +273,11 @@ namespace ALVITIA.Retail
             // Each removed module is saved as "server_id,id", with ";" between entries. Only the
             // ids are kept, and the rows are loaded again from the store when the state is
             // restored.
-            _serializable_state.SetValue("_unsaved_removed_modules", _unsaved_removed_modules.Select(p => new SettingsValue[] { p.server_id, p.id }.Join(",")).Join(";"));
+            _serializable_state.SetValue("_unsaved_removed_modules", _unsaved_removed_modules.Select(p => new SettingsValue[] { (SettingsValue)p.server_id, (SettingsValue)p.id }.Join(",")).Join(";"));
             // Each added module is saved as "server,serial,type,module server,module id". A module
             // without a type writes 0 for both module fields, and RestoreSerializedStateAsync then
             // skips that entry.
-            _serializable_state.SetValue("_unsaved_added_modules", _unsaved_added_modules.Select(p => new SettingsValue[] { p.server_id, p.serial, p.type_postool_id, p.type_postool_module?.server_id ?? 0, p.type_postool_module?.id ?? 0 }.Join(",")).Join(";"));
+            _serializable_state.SetValue("_unsaved_added_modules", _unsaved_added_modules.Select(p => new SettingsValue[] { (SettingsValue)p.server_id, p.serial, (SettingsValue)p.type_postool_id, (SettingsValue)(p.type_postool_module?.server_id ?? 0), (SettingsValue)(p.type_postool_module?.id ?? 0) }.Join(",")).Join(";"));
             return _serializable_state;
         }
 
@@ -288,7 +288,7 @@ namespace ALVITIA.Retail
             _unsaved_removed_modules.Clear();
             _unsaved_added_modules.Clear();
 
-            foreach (var value in state.GetValue("_unsaved_removed_modules",(SettingsValue)default).Split(';', StringSplitOptions.RemoveEmptyEntries))
+            foreach (var value in ((string)state.GetValue("_unsaved_removed_modules",(SettingsValue)default)).Split(';', StringSplitOptions.RemoveEmptyEntries))
             {
                 // The split limit of 2 keeps any extra commas inside the row id segment, so the
                 // separator cannot add more fields.
@@ -306,7 +306,7 @@ namespace ALVITIA.Retail
                     }
                 }
             }
-            foreach (var value in state.GetValue("_unsaved_added_modules", (SettingsValue)default).Split(';', StringSplitOptions.RemoveEmptyEntries))
+            foreach (var value in ((string)state.GetValue("_unsaved_added_modules", (SettingsValue)default)).Split(';', StringSplitOptions.RemoveEmptyEntries))
             {
                 // A serial that contains a comma would move the later fields and make the entry
                 // fail the zero checks below.

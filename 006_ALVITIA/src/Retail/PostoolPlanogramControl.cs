@@ -74,7 +74,7 @@ namespace ALVITIA.Retail {
             }
         }
 
-        Double ISimplifiedMeasureControl.SimplifiedMeasureHeight {
+        public Double SimplifiedMeasureHeight {
             get {
                 // Two photos per row, so the row count is rounded up. For example, 3 photos with a
                 // page width of 400 give 2 rows of 120, a height of 240.
@@ -82,7 +82,7 @@ namespace ALVITIA.Retail {
             }
         }
 
-        Double ISimplifiedMeasureControl.SimplifiedMeasureWidth {
+        public Double SimplifiedMeasureWidth {
             get {
                 return GetRowWidth();
             }
@@ -137,7 +137,7 @@ namespace ALVITIA.Retail {
             {
                 var planogram = _postool?.GetListTypePostoolPortlayout();
                 if (planogram != null) {
-                    photos = photos.Add((typeof(FileModel), planogram.type_postool_portlayout_app_rendering_file_guid));
+                    photos = photos.Add(((TableType)typeof(FileModel), planogram.type_postool_portlayout_app_rendering_file_guid));
                 }
             }
             // The tool type's file is used only when neither the layout nor the layout type gave a
@@ -145,13 +145,13 @@ namespace ALVITIA.Retail {
             if (photos.Length == 0) {
                 var guid = _postool?.GetListTypePostool()?.type_postool_file_guid;
                 if (guid != null) {
-                    photos = photos.Add((typeof(FileModel), guid));
+                    photos = photos.Add(((TableType)typeof(FileModel), guid));
                 }
             }
             // The "none" entry keeps at least one cell, so the grid never ends up with zero rows
             // to divide the height by.
             if (photos.Length == 0) {
-                photos = photos.Add((typeof(FileModel), "none"));
+                photos = photos.Add(((TableType)typeof(FileModel), "none"));
             }
             // Both the view changes and the grid recalculation must run on the main thread; the
             // recalculation comes after the children change so it measures the new count.

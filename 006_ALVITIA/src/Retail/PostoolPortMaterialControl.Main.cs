@@ -8,6 +8,7 @@ using ALVITIA.Retail.Ui.PostoolUiModel;
 using ALVITIA.Standard;
 using ALVITIA.DatabaseSchema;
 using System.Collections.Immutable;
+using CheckedChangedEventArgs = ALVITIA.Forms.CheckedChangedEventArgs;
 
 namespace ALVITIA.Retail
 {

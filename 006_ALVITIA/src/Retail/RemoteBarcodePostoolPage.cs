@@ -58,7 +58,7 @@ namespace ALVITIA.Retail
                         VerticalOptions = Xamarin.Forms.LayoutOptions.Fill,
                         ClickedCommand = new Xamarin.Forms.Command(() =>
                         {
-                            Platform.Exit();
+                            global::Platform.Exit();
                         }),
                     },
                 }
@@ -135,7 +135,7 @@ namespace ALVITIA.Retail
                                             {
                                                 // Any answer to the dialog closes the page; the user
                                                 // has to come back to scan again.
-                                                Platform.Exit();
+                                                global::Platform.Exit();
                                             },
                                         };
 

@@ -167,7 +167,7 @@ namespace ALVITIA.Retail
 		{
 			// Finds the chosen row by its id in the "rmd_media" state value; gives null when
 			// nothing matches.
-			return _data.FirstOrDefault(row => row.id.NullIfZero() == values["rmd_media"]);
+			return _data.FirstOrDefault(row => row.id.NullIfZero()?.ToString("D") == values["rmd_media"]);
 		}
 
 		public async override Task HandleFinalModelSelectedAsync(RmdGraphicModel result)

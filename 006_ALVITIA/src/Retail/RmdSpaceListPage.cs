@@ -200,7 +200,7 @@ namespace ALVITIA.Retail
             else if (state.Name == "group")
             {
                 x = validStuff
-                    .Where(row => (row.type_rmd_space_division_id.NullIfZero()) == values["division"])
+                    .Where(row => (row.type_rmd_space_division_id.NullIfZero())?.ToString("D") == values["division"])
                     .GroupBy(row => row.type_rmd_space_group, row => row)
                     .Select(ToOption)
                     .OrderBy(o => o.Title);
@@ -208,7 +208,7 @@ namespace ALVITIA.Retail
             else if (state.Name == "group_sub")
             {
                 x = validStuff
-                    .Where(row => (row.type_rmd_space_division_id.NullIfZero()) == values["division"] && row.type_rmd_space_group.NullIfZero() == values["group"])
+                    .Where(row => (row.type_rmd_space_division_id.NullIfZero())?.ToString("D") == values["division"] && row.type_rmd_space_group.NullIfZero() == values["group"])
                     .GroupBy(row => row.type_rmd_space_group_sub, row => row)
                     .Select(ToOption)
                     .OrderBy(o => o.Title);
@@ -217,7 +217,7 @@ namespace ALVITIA.Retail
             {
                 Log.Debug("FilterOptions: {0}", values.ToJson());
                 x = validStuff
-                    .Where(row => (row.type_rmd_space_division_id.NullIfZero()) == values["division"] && row.type_rmd_space_group.NullIfZero() == values["group"] && row.type_rmd_space_group_sub.NullIfZero() == values["group_sub"])
+                    .Where(row => (row.type_rmd_space_division_id.NullIfZero())?.ToString("D") == values["division"] && row.type_rmd_space_group.NullIfZero() == values["group"] && row.type_rmd_space_group_sub.NullIfZero() == values["group_sub"])
                     .Select(r => ToOption(r))
                     .OrderBy(o => o.Title);
             }
@@ -233,7 +233,7 @@ namespace ALVITIA.Retail
             // Unlike the steps, this lookup uses all in-app rows without the type filter, matching
             // only on the id chosen in the last step.
             return data
-                .FirstOrDefault(row => (row.id.NullIfZero()) == values["rmd_space"]);
+                .FirstOrDefault(row => (row.id.NullIfZero())?.ToString("D") == values["rmd_space"]);
         }
 
         public override async Task HandleFinalModelSelectedAsync(ListTypeRmdSpaceModel result)

@@ -12,5 +12,10 @@ namespace ALVITIA.Standard
             action(that);
             return that;
         }
+
+        /// <summary>
+        /// An array holding just the value.
+        /// </summary>
+        public static T[] AsArray<T>(this T that) => new[] { that };
     }
 }
