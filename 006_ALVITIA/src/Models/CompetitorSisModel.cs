@@ -6,7 +6,6 @@ using ALVITIA.DatabaseSchema;
 namespace ALVITIA.Models
 {
 using global::System;
-using Divisions = global::ALVITIA.Divisions;
 using float32 = global::System.Single;
 using float64 = global::System.Double;
 using global::ALVITIA.Standard;
@@ -380,7 +379,7 @@ CompetitorSisModel
 		// to no stored division row.
 		return
 			division_o != null
-				? division_o
+				? division_o.Value
 				: new Division(
                     this._wrapper,
                     this.server_id,

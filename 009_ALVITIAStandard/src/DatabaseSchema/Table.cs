@@ -12,28 +12,33 @@ namespace ALVITIA.DatabaseSchema
         /// <summary>
         /// The columns every table holds besides its own: the local key, the key unique per row of
         /// a server, the row's server and id, its guid and its creation, modification and
-        /// server times.
+        /// server times, and its deletion mark.
         /// </summary>
         public static readonly ImmutableArray<(string Name, Type Type)> StandardColumns = ImmutableArray.Create(
             ("primary_key", typeof(long)),
-            ("unique_key", typeof(string)),
+            ("unique_key", typeof(RowUniqueIdentifier)),
             ("server_id", typeof(ServerIdentifier)),
             ("id", typeof(RowIdentifier)),
             ("guid", typeof(string)),
             ("ctime", typeof(UnixTimestamp)),
             ("mtime", typeof(UnixTimestamp)),
-            ("stime", typeof(UnixTimestamp)));
+            ("stime", typeof(UnixTimestamp)),
+            ("in_app", typeof(uint)),
+            ("is_deleted", typeof(int)));
 
         private readonly Dictionary<long, Column> _columns = new Dictionary<long, Column>();
         private readonly List<Column> _ordered_columns = new List<Column>();
 
-        protected Table(string table_name, Type model_type)
+        /// <summary>
+        /// (Some table classes name the arguments: <c>base(name: ..., modelType: ...)</c>.)
+        /// </summary>
+        protected Table(string name, Type modelType)
         {
-            TableName = table_name ?? throw new ArgumentNullException(nameof(table_name));
-            ModelType = model_type ?? throw new ArgumentNullException(nameof(model_type));
-            foreach (var (name, type) in StandardColumns)
+            TableName = name ?? throw new ArgumentNullException(nameof(name));
+            ModelType = modelType ?? throw new ArgumentNullException(nameof(modelType));
+            foreach (var (column, type) in StandardColumns)
             {
-                AddMapping(name, type, is_indexed: name == "id" || name == "guid" || name == "unique_key");
+                AddMapping(column, type, is_indexed: column == "id" || column == "guid" || column == "unique_key");
             }
         }
 
@@ -83,6 +88,22 @@ namespace ALVITIA.DatabaseSchema
         public static ALVITIA.Forms.Option ToOptionShort(Model model) => model.ToOptionShort();
 
         public static string ToLabelShort(Model model, string null_text = "") => model.ToLabelShort(null_text);
+
+        /// <summary>
+        /// The table as the server's download-stream takes it: its name and its columns.
+        /// </summary>
+        public void WriteJson(Newtonsoft.Json.JsonWriter json)
+        {
+            json.WriteStartObject();
+            json.WritePropertyName("table_name");
+            json.WriteValue(TableName);
+            json.WritePropertyName("columns");
+            json.WriteStartArray();
+            foreach (var column in OrderedColumns)
+                json.WriteValue(column.Name);
+            json.WriteEndArray();
+            json.WriteEndObject();
+        }
 
         public override string ToString() => TableName;
     }
