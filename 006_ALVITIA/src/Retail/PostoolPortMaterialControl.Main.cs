@@ -4,9 +4,11 @@ using Xamarin.Forms;
 using System.Collections.Generic;
 using ALVITIA.Forms;
 using ALVITIA.Models;
+using ALVITIA.Retail.Ui.PostoolUiModel;
 using ALVITIA.Standard;
 using ALVITIA.DatabaseSchema;
 using System.Collections.Immutable;
+using CheckedChangedEventArgs = ALVITIA.Forms.CheckedChangedEventArgs;
 
 namespace ALVITIA.Retail
 {

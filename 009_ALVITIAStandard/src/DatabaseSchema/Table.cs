@@ -23,6 +23,7 @@ namespace ALVITIA.DatabaseSchema
             ("ctime", typeof(UnixTimestamp)),
             ("mtime", typeof(UnixTimestamp)),
             ("stime", typeof(UnixTimestamp)),
+            ("in_app", typeof(uint)),
             ("is_deleted", typeof(int)));
 
         private readonly Dictionary<long, Column> _columns = new Dictionary<long, Column>();
@@ -81,6 +82,10 @@ namespace ALVITIA.DatabaseSchema
         }
 
         public static string ToLabelLong(Model model, string null_text = "") => model.ToLabelLong(null_text);
+
+        public static ALVITIA.Forms.Option ToOptionLong(Model model) => model.ToOptionLong();
+
+        public static ALVITIA.Forms.Option ToOptionShort(Model model) => model.ToOptionShort();
 
         public static string ToLabelShort(Model model, string null_text = "") => model.ToLabelShort(null_text);
 

@@ -41,8 +41,8 @@ namespace ALVITIA.Forms.Properties {
         /// the existing binding instead of creating a second one.
         /// </summary>
         public static void SetMaster (this VisualElement slave_control, VisualElement master_control,
-            MasterSlaveRelationshipType relationship_type = MasterSlaveRelationshipType.Regular) =>
-            AddMasterSlaveBinding (slave_control, master_control, relationship_type);
+            MasterSlaveRelationshipType type = MasterSlaveRelationshipType.Regular) =>
+            AddMasterSlaveBinding (slave_control, master_control, type);
 
         /// <summary>
         /// These lookups do not guard against a null bindable, unlike the getter they call, so a
@@ -239,7 +239,7 @@ namespace ALVITIA.Forms.Properties {
             BindableProperty.Create ("BackgroundColorNormal", typeof (Color), typeof (ColorProperties), Color.Default,
                 propertyChanged: OnBackgroundColorNormalChanged);
 
-        public static Color GetBackgroundColorNormal (BindableObject bindable) =>
+        public static Color GetBackgroundColorNormal (this BindableObject bindable) =>
             (Color) bindable.GetValue (BackgroundColorNormalProperty);
 
         public static void SetBackgroundColorNormal (this BindableObject bindable, Color value) =>
