@@ -3,6 +3,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using ALVITIA;
 using ALVITIA.Forms;
 using ALVITIA.AppFramework;
 using ALVITIA.Framework;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Threading.Tasks;
+using ALVITIA;
 using ALVITIA.Forms;
 using ALVITIA.Retail;
 using ALVITIA.Standard;

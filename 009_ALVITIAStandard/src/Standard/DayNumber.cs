@@ -19,6 +19,7 @@ namespace ALVITIA.Standard
 
         public static DayNumber operator +(DayNumber day, int days) => new DayNumber(day.Value + days);
         public static DayNumber operator -(DayNumber day, int days) => new DayNumber(day.Value - days);
+        public static DayNumber operator ++(DayNumber day) => new DayNumber(day.Value + 1);
         public static int operator -(DayNumber a, DayNumber b) => a.Value - b.Value;
         public static bool operator ==(DayNumber a, DayNumber b) => a.Value == b.Value;
         public static bool operator !=(DayNumber a, DayNumber b) => a.Value != b.Value;

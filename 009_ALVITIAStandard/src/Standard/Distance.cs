@@ -40,6 +40,14 @@ namespace ALVITIA.Standard
         public static Distance operator -(Distance a, Distance b) => new Distance(a.Meters - b.Meters);
 
         /// <summary>
+        /// The ratio of two distances; 0 when the divisor is zero.
+        /// </summary>
+        public static Fraction<Distance, Distance> operator /(Distance a, Distance b)
+        {
+            return new Fraction<Distance, Distance>(a, b, b.Meters == 0 ? 0 : (double)a.Meters / b.Meters);
+        }
+
+        /// <summary>
         /// The distance scaled by the factor, rounded to whole meters.
         /// </summary>
         public static Distance operator *(IFactor factor, Distance d) => new Distance((long)Math.Round(factor.FactorValue * d.Meters));

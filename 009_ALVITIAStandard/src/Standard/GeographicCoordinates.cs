@@ -89,6 +89,9 @@ namespace ALVITIA.Standard
 
         public override int GetHashCode() => HashCode.Combine(Lat, Lng);
 
+        public static bool operator ==(GeographicCoordinates a, GeographicCoordinates b) => a.Equals(b);
+        public static bool operator !=(GeographicCoordinates a, GeographicCoordinates b) => !a.Equals(b);
+
         public override string ToString() => ToDoublesString();
     }
 }

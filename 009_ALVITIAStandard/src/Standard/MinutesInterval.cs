@@ -22,6 +22,8 @@ namespace ALVITIA.Standard
 
         public static MinutesInterval FromMinutes(long minutes) => new MinutesInterval(minutes);
 
+        public bool IsNull() => Minutes == 0;
+
         /// <summary>
         /// The time to travel the distance at <see cref="AverageTravelSpeedKilometersPerHour"/>,
         /// rounded up to whole minutes.

@@ -15,6 +15,16 @@ namespace ALVITIA.Standard
         public static bool ContainsAny(this string text, params string[] parts) => text != null && parts.Any(p => text.Contains(p));
 
         /// <summary>
+        /// Whether the text starts with any of the prefixes (ordinal, case-sensitive).
+        /// </summary>
+        public static bool StartsWithAny(this string text, params string[] prefixes) => text != null && prefixes.Any(p => text.StartsWith(p, StringComparison.Ordinal));
+
+        /// <summary>
+        /// Whether the text ends with any of the suffixes (ordinal, case-sensitive).
+        /// </summary>
+        public static bool EndsWithAny(this string text, params string[] suffixes) => text != null && suffixes.Any(p => text.EndsWith(p, StringComparison.Ordinal));
+
+        /// <summary>
         /// The text with the prefix replaced when it starts with it.
         /// </summary>
         public static string ReplaceStart(this string text, string prefix, string replacement)
