@@ -41,5 +41,9 @@ namespace ALVITIA.Expressions
         /// </summary>
         Local = LocalFunction,
         GeneratedColumnValues = DEFAULT,
+        /// <summary>
+        /// A value a control hands its rule script (TicketIssueControl's issue), like Value.
+        /// </summary>
+        User = Value,
     }
 }

@@ -66,6 +66,13 @@ namespace ALVITIA.DatabaseQueries
         public DatabaseQuery<T> OrderByDescending<TKey>(Expression<Func<T, TKey>> key) => _orderBy(_compile(key.Body), false);
 
         /// <summary>
+        /// A further ordering key: orderings apply in the order they were added.
+        /// </summary>
+        public DatabaseQuery<T> ThenBy<TKey>(Expression<Func<T, TKey>> key) => OrderBy(key);
+
+        public DatabaseQuery<T> ThenByDescending<TKey>(Expression<Func<T, TKey>> key) => OrderByDescending(key);
+
+        /// <summary>
         /// Orders by a column or a custom column (<see cref="AddCustomColumn"/>) by name.
         /// </summary>
         public DatabaseQuery<T> OrderBy(string column_name) => _orderBy((new ExpressionOrdering { ColumnName = column_name }.SQLExpression, ImmutableArray<object>.Empty), true);

@@ -195,6 +195,7 @@ namespace ALVITIA.Forms
         Normal = 0,
         Mini = 1,
         NORMAL = Normal,
+        Large = Normal,
     }
 
     public enum FormsAppWebRestriction

@@ -71,6 +71,12 @@ namespace ALVITIA.Forms
 			set => ColorProperties.SetBackgroundColorNormal(this, value);
 		}
 
+		public Color BackgroundColorDisabled
+		{
+			get => ColorProperties.GetBackgroundColorDisabled(this);
+			set => ColorProperties.SetBackgroundColorDisabled(this, value);
+		}
+
 		public Color TextColorNormal
 		{
 			get => ColorProperties.GetTextColorNormal(this);

@@ -11,7 +11,7 @@ using ALVITIA.Barcode;
 
 namespace ALVITIA.Retail
 {
-	public abstract class TicketBaseEntryCell<Item> : CellTypedItemLayout<TicketIssueModel>
+	public abstract class TicketBaseEntryCell<Item> : CellTypedItemLayout<TicketIssueModel> where Item : ALVITIA.Forms.Item
 	{
 		protected TicketIssueModel _issue;
 		ImmutableArray<(TextControl top, TextControl bottom)> _additional_rows = ImmutableArray<(TextControl top, TextControl bottom)>.Empty;

@@ -15,7 +15,7 @@ namespace ALVITIA.Retail {
 
 			// An id above Model.OFFSET_QUEUE_ID_TRANSLATE is shown blank, so only ids up to that
 			// offset appear.
-			_builder.AddTextWithHeader(1, "#id: ", (it, o, row) => o.Text = (long)row.id <= Model.OFFSET_QUEUE_ID_TRANSLATE ? row.id.ToString() : string.Empty);
+			_builder.AddTextWithHeader(1, "#id: ", (it, o, row) => o.Text = row.id <= Model.OFFSET_QUEUE_ID_TRANSLATE ? row.id.ToString() : string.Empty);
 			_builder.AddTextWithHeader(2, "#postool: ", (it, o, row) => o.Text = row.GetPostool().ToLabelLong());
 			_builder.AddTextWithHeader(3, "#product: ", (it, o, row) => o.Text = row.GetProduct().ToLabelLong());
 			_builder.AddTextWithHeader(4, "#timestamp opened: ", (it, o, row) => o.Text = row.ticket_ce_time_created.FormatLocal());

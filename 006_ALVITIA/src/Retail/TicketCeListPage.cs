@@ -109,10 +109,10 @@ namespace ALVITIA.Retail
 		string _text_division_cluster_im { get { return "IM"; } }
 		string _text_division_cluster_ce { get { return "CE"; } }
 
-		protected override (string[] what, string title, string cancel) _whatCanBeCreated()
+		protected override (string[] names, string value, string header) _whatCanBeCreated()
 		{
 			// Test mode returns no choices at all, so nothing can be created there.
-			if (Platform.TestMode)
+			if (global::Platform.TestMode)
 			{
 				return (null, null, null);
 			}
@@ -149,7 +149,7 @@ namespace ALVITIA.Retail
 				{
 					ticket_ce_shop_id = _shop.id,
 					user_id = _wrapper.AuthenticationDetails.CurrentUser.user_ids[() => _shop.server_id],
-					ticket_ce_division_cluster_id = 1, // IM
+					ticket_ce_division_cluster_id = (RowIdentifier)1, // IM
 					ticket_ce_division_id = _postool?.postool_division_id ?? 0,
 					ticket_ce_status = "OPEN",
 					postool_id = _postool?.id ?? 0,
@@ -165,7 +165,7 @@ namespace ALVITIA.Retail
 				{
 					ticket_ce_shop_id = _shop.id,
 					user_id = _wrapper.AuthenticationDetails.CurrentUser.user_ids[() => _shop.server_id],
-					ticket_ce_division_cluster_id = 2, // CE
+					ticket_ce_division_cluster_id = (RowIdentifier)2, // CE
 					ticket_ce_division_id = _postool?.postool_division_id ?? 0,
 					ticket_ce_status = "OPEN",
 					postool_id = _postool?.id ?? 0,

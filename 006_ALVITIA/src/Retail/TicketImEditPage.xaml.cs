@@ -232,7 +232,7 @@ namespace ALVITIA.Retail
 				e =>
 				{
 					var page = new ShopContactEditPage(this._window_context, EditPageMode.Create, new ShopContactModel(TableInstance.Create(this._wrapper, this._row.server_id)) { shop_id = this._row.ticket_ce_shop_id });
-					page.SavedCommand = new Command<EditPageSavedEventArgs<object>>(
+					page.SavedCommand = (AsyncCommand<EditPageSavedEventArgs<object>>)new Command<EditPageSavedEventArgs<object>>(
 						 e2 =>
 						 {
 							 // Only a saved shop contact is taken over; the handler is cleared
@@ -298,7 +298,7 @@ namespace ALVITIA.Retail
 				});
 
 				// todo subcategorie
-				this.dropdown_ticket_ce_todo_description.OptionSelectedCommand = new Command<OptionSelectedEventArgs>(
+				this.dropdown_ticket_ce_todo_description.OptionSelectedCommand = (AsyncCommand<OptionSelectedEventArgs>)new Command<OptionSelectedEventArgs>(
 				e =>
 				{
 					_row.ticket_ce_todo_description = (string)e.NewOptionKey;
@@ -445,7 +445,7 @@ namespace ALVITIA.Retail
                 return ImmutableArray.ToImmutableArray(this._wrapper.Get<StandardUserService>().AllUsers
 					.Where(u => u.ServerSpecificUsers.Any(su => su.server_id == server_id) && u.HasRole("PELRITRO", "DIALOGFELD") && !u.HasRole("promoter"))
 					.OrderBy(u => u.user_last)
-					.Select(u => Option.From(u.user_ids[server_id], u.user_first + " " + u.user_last + " (" + u.user_company_default + ")")));
+					.Select(u => Option.From((OptionKey)u.user_ids[server_id], u.user_first + " " + u.user_last + " (" + u.user_company_default + ")")));
 				}
 				, () => (OptionKey)this._row.ticket_ce_email_cc_user_id);
 

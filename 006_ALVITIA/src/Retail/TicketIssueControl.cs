@@ -356,7 +356,7 @@ namespace ALVITIA.Retail
                     {
                         // The option key is the user's id on this issue's server, so it matches
                         // ticket_issue_user_id_assignee in _getUserAssigneeOptionKey.
-                        return Option.From( t.u.user_ids[_issue.server_id], t.u.Format( _wrapper, "", UserFormatType.LONG ) );
+                        return Option.From( ( OptionKey ) t.u.user_ids[_issue.server_id], t.u.Format( _wrapper, "", UserFormatType.LONG ) );
                     } ).ToList();
 
                     // Control properties may only be set on the main thread. This lambda runs
@@ -753,7 +753,7 @@ namespace ALVITIA.Retail
                 f.file_base = "TICKET";
                 f.file_group = "TICKET";
                 f.file_param_1 = "PHOTO";
-                f.file_param_3 = this._issue.id;
+                f.file_param_3 = (long)this._issue.id;
             }
 
             // The issue is saved first, because the file and TicketFileModel records refer to
@@ -863,7 +863,7 @@ namespace ALVITIA.Retail
                 return use_transition &&
                     t.ticket_transition_type == "BUTTON" &&
                     t.ticket_transition_use_in_app == 1 &&
-                    t.ticket_transition_source_ticket_status_id.IsAny( 0, _status.id ) &&
+                    t.ticket_transition_source_ticket_status_id.IsAny<RowIdentifier>( 0, _status.id ) &&
                     t.ticket_transition_target_ticket_status_id_ok != _status.id;
             } ).ToImmutableArray();
 
@@ -1094,7 +1094,7 @@ namespace ALVITIA.Retail
                                 await new_linked_issue.SaveAsync();
 
                                 // shared_on_issue_create fields
-                                var shared_fields = _wrapper.Get<TicketFieldService>().GetAll( 10000 ).Where( f => f.field_is_shared_on_create );
+                                var shared_fields = _wrapper.Get<TicketFieldService>().GetAll( 10000 ).Where( f => ( ( IField ) f ).field_is_shared_on_create );
                                 if ( shared_fields.Any() )
                                 {
                                     Log.Debug( "Copy shared fields on create..." );

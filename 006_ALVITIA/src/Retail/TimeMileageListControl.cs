@@ -68,7 +68,7 @@ namespace ALVITIA.Retail
                 {
                     // The records are fetched with a 180 day span and a 30 day span relative to
                     // today. The counts and the oldest record below come from this result.
-                    var records = time_vehicle_service.GetMileageRecords(vehicle, Date.Today, TimeSpan.FromDays(180), TimeSpan.FromDays(30), showErrors: true);
+                    var records = time_vehicle_service.GetMileageRecords(vehicle, Date.Today, TimeSpan.FromDays(180), TimeSpan.FromDays(30), other_users_too: true);
                     if (records.Count == 0)
                     {
                         Add(new ResponsiveCell(_window_context)

@@ -44,7 +44,7 @@ namespace ALVITIA.Retail {
             // A paused record keeps the running layout and subtitle so the paused duration stays
             // visible.
             this.layout.Mode = (this.IsRunning || this.IsAutoPaused) ? TimeRecordButtonLayoutMode.Running : TimeRecordButtonLayoutMode.NotRunning;
-            Properties.ValidationScope.IsVisible[this.subtitle] = this.IsRunning || this.IsAutoPaused;
+            Forms.Properties.ValidationScope.IsVisible[this.subtitle] = this.IsRunning || this.IsAutoPaused;
 
             this.layout.ForceLayout();
 

@@ -37,7 +37,7 @@ namespace ALVITIA.Retail {
         }
         protected override void UpdateState() {
             this.layout.Mode = this.IsRunning ? TimeRecordButtonLayoutMode.Running : TimeRecordButtonLayoutMode.NotRunning;
-            Properties.ValidationScope.IsVisible[this.subtitle] = this.IsRunning;
+            Forms.Properties.ValidationScope.IsVisible[this.subtitle] = this.IsRunning;
 
             this.layout.ForceLayout();
             

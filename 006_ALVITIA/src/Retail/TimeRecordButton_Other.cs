@@ -40,7 +40,7 @@ namespace ALVITIA.Retail {
         }
         protected override void UpdateState() {
             this.layout.Mode = (this.IsRunning || this.IsAutoPaused) ? TimeRecordButtonLayoutMode.Running : TimeRecordButtonLayoutMode.NotRunning;
-            Properties.ValidationScope.IsVisible[this.subtitle] = this.IsRunning || this.IsAutoPaused;
+            Forms.Properties.ValidationScope.IsVisible[this.subtitle] = this.IsRunning || this.IsAutoPaused;
 
             this.layout.ForceLayout();
 

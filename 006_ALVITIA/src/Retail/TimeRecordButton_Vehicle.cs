@@ -79,8 +79,8 @@ namespace ALVITIA.Retail {
                 this.title.Text = this.time_record?.GetVehicle()?.time_vehicle_license_plate ?? "#unknown";
 
                 // A zero reading is treated as absent and becomes an empty string.
-                string km_start = this.time_record_mileage_start?.time_record_param_id_1?.NullIfZero() ?? "";
-                string km_stop = this.time_record_mileage_stop?.time_record_param_id_1?.NullIfZero() ?? "";
+                string km_start = this.time_record_mileage_start?.time_record_param_id_1?.NullIfZero()?.ToString() ?? "";
+                string km_stop = this.time_record_mileage_stop?.time_record_param_id_1?.NullIfZero()?.ToString() ?? "";
 
                 // The subtitle shows both readings, only the start reading with a trailing dash,
                 // or just "km".

@@ -62,14 +62,14 @@ namespace ALVITIA.Retail
             if (_photo_control != null)
             {
                 // With no photo control, the row is still saved but the photo is discarded.
-                await _photo_control.HandlePhotoAsync(_row.server_id, photo_file, (file) => {
+                await _photo_control.HandlePhotoAsync<FileModel>(_row.server_id, photo_file, (file) => {
                     // Tags the file with the record's type, guid and id so it can be found from
                     // this time record.
                     file.file_base = "TIME";
                     file.file_group = "RECORD";
                     file.file_param_1 = _row.time_record_type;
                     file.file_param_2 = _row.guid;
-                    file.file_param_3 = _row.id;
+                    file.file_param_3 = (long)_row.id;
                 });
             }
         }

@@ -35,7 +35,7 @@ namespace ALVITIA.Retail
             {
                 return;
             }
-            var state = _wrapper.Settings().Get(FrameworkSettings.HardwareLocationState)?.ToString();
+            var state = _wrapper.Settings().Get(FrameworkSettings.HardwareLocationState).ToString();
             if ((state == "DISABLED") || (state == "UNAUTHORIZED"))
             {
                 Log.Warning("Location is required by the time settings, but its state is " + state);

@@ -109,7 +109,7 @@ namespace ALVITIA.Retail
                 ColorNormal = Color.FromHex("#808080"),
                 ColorPressed = Color.FromHex("#0086cc"),
                 ColorRipple = Color.FromHex("#0086cc"),
-                ClickedCommand = new Command((sender) => _handleSelectUser()),
+                ClickedCommand = (AsyncCommand)new Command((sender) => _handleSelectUser()),
                 Size = Device.Idiom == TargetIdiom.Tablet ? FloatingActionButtonSize.Large : FloatingActionButtonSize.Mini,
             };
 
@@ -123,7 +123,7 @@ namespace ALVITIA.Retail
                 ColorNormal = Color.FromHex("#808080"),
                 ColorPressed = Color.FromHex("#0086cc"),
                 ColorRipple = Color.FromHex("#0086cc"),
-                ClickedCommand = new Command((sender) => _handleSelectUser()),
+                ClickedCommand = (AsyncCommand)new Command((sender) => _handleSelectUser()),
                 Size = Device.Idiom == TargetIdiom.Tablet ? FloatingActionButtonSize.Large : FloatingActionButtonSize.Mini,
             };
                       

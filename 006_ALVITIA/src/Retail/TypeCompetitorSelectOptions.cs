@@ -68,7 +68,7 @@ namespace ALVITIA.Retail
 				// open in EditExisting mode.
 				if (row.id > Model.OFFSET_QUEUE_ID_TRANSLATE)
 				{
-					await _window_context.GetNavigation().NavigateToAsync(new CompetitorEditPage(_window_context, EditPageMode.CreateNew, row, is_stack_item: true) { SavedCommand = new Command<EditPageSavedEventArgs<object>>(e =>
+					await _window_context.GetNavigation().NavigateToAsync(new CompetitorEditPage(_window_context, EditPageMode.CreateNew, row, is_stack_item: true) { SavedCommand = (AsyncCommand<EditPageSavedEventArgs<object>>)new Command<EditPageSavedEventArgs<object>>(e =>
 					{
 						// The saved callback only fires when the saved row is a CompetitorModel.
 						if (e.SavedRow is CompetitorModel saved_row)
@@ -78,7 +78,7 @@ namespace ALVITIA.Retail
 				}
 				else
 				{
-					await _window_context.GetNavigation().NavigateToAsync(new CompetitorEditPage(_window_context, EditPageMode.EditExisting, row, is_stack_item: true) { SavedCommand = new Command<EditPageSavedEventArgs<object>>(e =>
+					await _window_context.GetNavigation().NavigateToAsync(new CompetitorEditPage(_window_context, EditPageMode.EditExisting, row, is_stack_item: true) { SavedCommand = (AsyncCommand<EditPageSavedEventArgs<object>>)new Command<EditPageSavedEventArgs<object>>(e =>
 					{
 						if (e.SavedRow is CompetitorModel saved_row)
 							_handle_new_model_saved?.Invoke(saved_row);

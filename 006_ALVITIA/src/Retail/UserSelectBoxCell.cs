@@ -79,7 +79,7 @@ namespace ALVITIA.Retail
         private async Task _handleButtonCallAsync()
         {
             // With no server set no user is looked up, and the tap does nothing with no message.
-            UserModel user = ServerId == ServerIdentifier.NULL ? null : Wrapper.Get<UserService>().GetById(ServerId, _selectbox.SelectedOption.Key);
+            UserModel user = ServerId == ServerIdentifier.NULL ? null : Wrapper.Get<UserService>().GetById(ServerId, (RowIdentifier)_selectbox.SelectedOption.Key);
 
             if (user == null)
             {
@@ -140,7 +140,7 @@ namespace ALVITIA.Retail
 
         private async Task _handleButtonEmailAsync()
         {
-            UserModel user = ServerId == ServerIdentifier.NULL ? null : Wrapper.Get<UserService>().GetById(ServerId, _selectbox.SelectedOption.Key);
+            UserModel user = ServerId == ServerIdentifier.NULL ? null : Wrapper.Get<UserService>().GetById(ServerId, (RowIdentifier)_selectbox.SelectedOption.Key);
 
             if (user == null)
             {

@@ -39,7 +39,7 @@ namespace ALVITIA.Retail
             this.Content = new ScrollView()
             {
                 Content = this._layout,
-                Orientation = Platform.Is(OperatingSystem.Android) ? ScrollOrientation.Both : ScrollOrientation.Vertical,
+                Orientation = global::Platform.Is(OperatingSystem.Android) ? ScrollOrientation.Both : ScrollOrientation.Vertical,
             };
 
             var current_user = this._wrapper.AuthenticationDetails.CurrentUser;

@@ -170,7 +170,7 @@ namespace ALVITIA.Retail
             {
                 // DeclarationScope controls the Test button's enabled state, while
                 // InteractionScope controls the mode buttons. The two are toggled separately.
-                Properties.DeclarationScope.IsEnabled[button_start] = false;
+                Forms.Properties.DeclarationScope.IsEnabled[button_start] = false;
 
                 async Task _taskForSpinnerAsync()
                 {
@@ -178,7 +178,7 @@ namespace ALVITIA.Retail
 
                     // The tap handler has already returned by now, so the re-enable has to be
                     // posted back to the main thread.
-                    Device.BeginInvokeOnMainThread(() => Properties.DeclarationScope.IsEnabled[button_start] = true);
+                    Device.BeginInvokeOnMainThread(() => Forms.Properties.DeclarationScope.IsEnabled[button_start] = true);
                 }
 
                 // The evaluation runs on a pool thread so the visibility rules do not block the
@@ -356,31 +356,31 @@ namespace ALVITIA.Retail
             // the same visibility type.
             _type_of_visibility = type_of_visibility;
 
-            Properties.InteractionScope.IsEnabled[_button_user] = true;
-            Properties.InteractionScope.IsEnabled[_button_shop] = true;
-            Properties.InteractionScope.IsEnabled[_button_operation_group] = true;
-            Properties.InteractionScope.IsEnabled[_button_fms_survey_user] = true;
+            Forms.Properties.InteractionScope.IsEnabled[_button_user] = true;
+            Forms.Properties.InteractionScope.IsEnabled[_button_shop] = true;
+            Forms.Properties.InteractionScope.IsEnabled[_button_operation_group] = true;
+            Forms.Properties.InteractionScope.IsEnabled[_button_fms_survey_user] = true;
 
             switch (type_of_visibility)
             {
                 case VisibilityDebugType.User:
                     {
-                        Properties.InteractionScope.IsEnabled[_button_user] = false;
+                        Forms.Properties.InteractionScope.IsEnabled[_button_user] = false;
                         break;
                     }
                 case VisibilityDebugType.Shop:
                     {
-                        Properties.InteractionScope.IsEnabled[_button_shop] = false;
+                        Forms.Properties.InteractionScope.IsEnabled[_button_shop] = false;
                         break;
                     }
                 case VisibilityDebugType.OperationGroup:
                     {
-                        Properties.InteractionScope.IsEnabled[_button_operation_group] = false;
+                        Forms.Properties.InteractionScope.IsEnabled[_button_operation_group] = false;
                         break;
                     }
                 case VisibilityDebugType.FmsSurvey:
                     {
-                        Properties.InteractionScope.IsEnabled[_button_fms_survey_user] = false;
+                        Forms.Properties.InteractionScope.IsEnabled[_button_fms_survey_user] = false;
                         break;
                     }
             }

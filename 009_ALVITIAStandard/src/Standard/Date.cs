@@ -44,5 +44,14 @@ namespace ALVITIA.Standard
 
         public static bool operator ==(Date a, Date b) => a.Equals(b);
         public static bool operator !=(Date a, Date b) => !a.Equals(b);
+        public static bool operator <(Date a, Date b) => a.CompareTo(b) < 0;
+        public static bool operator <=(Date a, Date b) => a.CompareTo(b) <= 0;
+        public static bool operator >(Date a, Date b) => a.CompareTo(b) > 0;
+        public static bool operator >=(Date a, Date b) => a.CompareTo(b) >= 0;
+
+        /// <summary>
+        /// The day of a date and time (its time of day is dropped).
+        /// </summary>
+        public static implicit operator Date(DateTime date_time) => new Date(date_time);
     }
 }
