@@ -58,13 +58,13 @@ namespace ALVITIA.Retail
 
 				// Countries are sorted by title, and states in the same way below. The selected
 				// key is read from the row each time.
-				entry_user_address_addr_country_id.Source = OptionSource.Create(() => Wrapper.Get<ListCountryService>().GetAll().Sort(c => c.country_title), () => (OptionKey)_row.user_address_addr_country_id, ListCountryModel.ToOptionLong);
+				entry_user_address_addr_country_id.Source = OptionSource.Create(() => Wrapper.Get<ListCountryService>().GetAll().Sort(c => c.country_title), () => (OptionKey)_row.user_address_addr_country_id, DatabaseSchema.Table.ToOptionLong);
 				entry_user_address_addr_country_id.OptionSelectedCommand = new Command<OptionSelectedEventArgs>(e =>
 				{
 					_row.user_address_addr_country_id = (RowIdentifier)e.NewOptionKey;
 				});
 
-				entry_user_address_addr_country_state_id.Source = OptionSource.Create(() => Wrapper.Get<ListCountryStateService>().GetAll().Sort(c => c.country_state_title), () => (OptionKey)_row.user_address_addr_country_state_id, ListCountryStateModel.ToOptionLong);
+				entry_user_address_addr_country_state_id.Source = OptionSource.Create(() => Wrapper.Get<ListCountryStateService>().GetAll().Sort(c => c.country_state_title), () => (OptionKey)_row.user_address_addr_country_state_id, DatabaseSchema.Table.ToOptionLong);
 				entry_user_address_addr_country_state_id.OptionSelectedCommand = new Command<OptionSelectedEventArgs>(e =>
 				{
 					_row.user_address_addr_country_state_id = (RowIdentifier)e.NewOptionKey;

@@ -219,11 +219,11 @@ namespace ALVITIA.Retail
         {
             // Users are grouped for the chosen company and role pair. Each group becomes one
             // option, labelled with its division and one example user name.
-            var grouped_users = _wrapper.GroupUsers(user_company, user_role);
+            var grouped_users = VisibilityDebugExtensions.GroupUsers(_wrapper, user_company, user_role);
 
             _selectbox_user.Source = OptionSource.Create(() => grouped_users
-                .Select(t => Option.From(t.user.user_guid, $"Division: {t.division}, z.B. {t.user.user_name_default}")
-                    .WithParam("user", t.user)));
+                .Select(t => Option.From(t.first_user.user_guid, $"Division: {t.users}, z.B. {t.first_user.user_name_default}")
+                    .WithParam("user", t.first_user)));
 
             // The user selection is reset whenever company or role changes, so a sample user from
             // the old filter cannot be evaluated.
