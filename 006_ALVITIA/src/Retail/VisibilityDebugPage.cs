@@ -170,7 +170,7 @@ namespace ALVITIA.Retail
             {
                 // DeclarationScope controls the Test button's enabled state, while
                 // InteractionScope controls the mode buttons. The two are toggled separately.
-                Properties.DeclarationScope.IsEnabled[button_start] = false;
+                Forms.Properties.DeclarationScope.IsEnabled[button_start] = false;
 
                 async Task _taskForSpinnerAsync()
                 {
@@ -178,7 +178,7 @@ namespace ALVITIA.Retail
 
                     // The tap handler has already returned by now, so the re-enable has to be
                     // posted back to the main thread.
-                    Device.BeginInvokeOnMainThread(() => Properties.DeclarationScope.IsEnabled[button_start] = true);
+                    Device.BeginInvokeOnMainThread(() => Forms.Properties.DeclarationScope.IsEnabled[button_start] = true);
                 }
 
                 // The evaluation runs on a pool thread so the visibility rules do not block the
@@ -219,11 +219,11 @@ namespace ALVITIA.Retail
         {
             // Users are grouped for the chosen company and role pair. Each group becomes one
             // option, labelled with its division and one example user name.
-            var grouped_users = _wrapper.GroupUsers(user_company, user_role);
+            var grouped_users = VisibilityDebugExtensions.GroupUsers(_wrapper, user_company, user_role);
 
             _selectbox_user.Source = OptionSource.Create(() => grouped_users
-                .Select(t => Option.From(t.user.user_guid, $"Division: {t.division}, z.B. {t.user.user_name_default}")
-                    .WithParam("user", t.user)));
+                .Select(t => Option.From(t.first_user.user_guid, $"Division: {t.users}, z.B. {t.first_user.user_name_default}")
+                    .WithParam("user", t.first_user)));
 
             // The user selection is reset whenever company or role changes, so a sample user from
             // the old filter cannot be evaluated.
@@ -356,31 +356,31 @@ namespace ALVITIA.Retail
             // the same visibility type.
             _type_of_visibility = type_of_visibility;
 
-            Properties.InteractionScope.IsEnabled[_button_user] = true;
-            Properties.InteractionScope.IsEnabled[_button_shop] = true;
-            Properties.InteractionScope.IsEnabled[_button_operation_group] = true;
-            Properties.InteractionScope.IsEnabled[_button_fms_survey_user] = true;
+            Forms.Properties.InteractionScope.IsEnabled[_button_user] = true;
+            Forms.Properties.InteractionScope.IsEnabled[_button_shop] = true;
+            Forms.Properties.InteractionScope.IsEnabled[_button_operation_group] = true;
+            Forms.Properties.InteractionScope.IsEnabled[_button_fms_survey_user] = true;
 
             switch (type_of_visibility)
             {
                 case VisibilityDebugType.User:
                     {
-                        Properties.InteractionScope.IsEnabled[_button_user] = false;
+                        Forms.Properties.InteractionScope.IsEnabled[_button_user] = false;
                         break;
                     }
                 case VisibilityDebugType.Shop:
                     {
-                        Properties.InteractionScope.IsEnabled[_button_shop] = false;
+                        Forms.Properties.InteractionScope.IsEnabled[_button_shop] = false;
                         break;
                     }
                 case VisibilityDebugType.OperationGroup:
                     {
-                        Properties.InteractionScope.IsEnabled[_button_operation_group] = false;
+                        Forms.Properties.InteractionScope.IsEnabled[_button_operation_group] = false;
                         break;
                     }
                 case VisibilityDebugType.FmsSurvey:
                     {
-                        Properties.InteractionScope.IsEnabled[_button_fms_survey_user] = false;
+                        Forms.Properties.InteractionScope.IsEnabled[_button_fms_survey_user] = false;
                         break;
                     }
             }
