@@ -376,6 +376,10 @@ namespace ALVITIA.DatabaseQueries
             {
                 res += "(" + compileArgument(o) + " = (" + compileArgumentAt(0) + "))";
             }
+            else if (call.Method.Name == "IsEqualTo" && num_args == 2)
+            {
+                res += "(" + compileArgumentAt(0) + " = " + compileArgumentAt(1) + ")";
+            }
             else if (call.Method.Name == "EqualsCollateNocase" && num_args == 2)
             {
                 res += "(" + compileArgumentAt(0) + " = " + compileArgumentAt(1) + " COLLATE NOCASE)";

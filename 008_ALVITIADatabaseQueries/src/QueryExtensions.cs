@@ -5,6 +5,11 @@ namespace ALVITIA.DatabaseQueries
     public static class QueryExtensions
     {
         /// <summary>
+        /// Equality of two row ids; in a query the compiler turns it into <c>a = b</c>.
+        /// </summary>
+        public static bool IsEqualTo(this ALVITIA.Standard.RowIdentifier value, ALVITIA.Standard.RowIdentifier other) => value == other;
+
+        /// <summary>
         /// Equality ignoring case. In a query the compiler turns it into <c>a = b COLLATE NOCASE</c>;
         /// SQLite's NOCASE folds only ASCII letters, and so does this.
         /// </summary>

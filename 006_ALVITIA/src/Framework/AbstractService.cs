@@ -326,6 +326,16 @@ namespace ALVITIA.Framework
 
 
 		/// <summary>
+		/// Get all rows of one server newest first (of every server for LocalData).
+		/// </summary>
+		public IReadOnlyList<T> GetAll(ServerIdentifier server_id)
+		{
+			return server_id == ServerIdentifier.LocalData
+				? GetAll()
+				: this._getSelect().Where(row => row.server_id == server_id).OrderByDescending(row => row.stime).ExecuteQuery();
+		}
+
+		/// <summary>
 		/// Get all rows in the table newest first without the filter to only rows visible to this user.
 		/// </summary>
 		public override IReadOnlyList<T> GetAllUnfiltered()

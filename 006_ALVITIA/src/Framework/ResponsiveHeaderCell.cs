@@ -85,7 +85,7 @@ public void TryEnableHelp(PageType page_name, ControlName style_id)
     }
 }
 
-public void EnableHelp(string helpTitle, string helpText, string helpIconColor)
+public void EnableHelp(string helpTitle, string helpText, string helpIconColor = null)
 {
     if (!string.IsNullOrEmpty(helpText))
     {

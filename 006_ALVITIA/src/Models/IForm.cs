@@ -219,6 +219,8 @@ namespace ALVITIA.Models {
 		IExpressionContext NewRuleContext(ExpressionSource caller);
 		ImmutableArray<IFormEntity> GetLinkedFormEntities();
 		IReadOnlyDictionary<string, object> GetShopAssetReferenceData();
+		T GetPropertyValue<T>(string name);
+		void SetPropertyValue<T>(string name, T value);
 	}
 
 	#endregion IFormEntity

@@ -21,7 +21,6 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using ALVITIA.Forms;
-using ALVITIA.Text;
 using System.Linq.Expressions;
 using System.Linq;
 using ALVITIA.Framework;

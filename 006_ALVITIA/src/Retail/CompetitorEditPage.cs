@@ -5,15 +5,17 @@ using ALVITIA.Models;
 namespace ALVITIA.Retail
 {
 	/// <summary>
-	/// Edits one competitor of a shop: title, size and comment. Opened from a survey form it is a
-	/// dialog.
+	/// Edits one competitor of a shop: title, size (m²) and comment.
 	/// </summary>
 	[DefaultPagePermissions("competitor-appuser")]
-	public sealed class CompetitorEditPage : ModelFieldsEditPage<CompetitorModel>
+	public sealed class CompetitorEditPage : RowEditPage<CompetitorModel>
 	{
 		public CompetitorEditPage(IWindowContext window_context, EditPageMode type, CompetitorModel competitor_model, bool exclude_default_home_brewery = false, bool is_from_survey_form = false, bool is_stack_item = false)
-			: base(window_context, type, "#competitor", competitor_model, nameof(CompetitorModel.competitor_title), nameof(CompetitorModel.competitor_size_sqm), nameof(CompetitorModel.competitor_comment))
+			: base(window_context, type, competitor_model, "#competitor")
 		{
+			AddField("#competitor_title", r => r.competitor_title, (r, v) => r.competitor_title = v);
+			AddField("#competitor_size_sqm", r => r.competitor_size_sqm.ToString(), (r, v) => r.competitor_size_sqm = uint.TryParse(v, out var size) ? size : 0);
+			AddField("#competitor_comment", r => r.competitor_comment, (r, v) => r.competitor_comment = v);
 		}
 
 		public override async Task<MenuDefinition> GetMenuAsync()

@@ -10,6 +10,7 @@ using System;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using DateChangedEventArgs = ALVITIA.Forms.DateChangedEventArgs;
 
 namespace ALVITIA.Retail
 {

@@ -3,6 +3,7 @@ using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Models;
 using ALVITIA.Standard;
+using Xamarin.Forms;
 
 namespace ALVITIA.Retail
 {
@@ -11,7 +12,7 @@ namespace ALVITIA.Retail
 	/// photo that is stored as a shop asset of the tool. Saving stores the row and its photos.
 	/// </summary>
 	[DefaultPagePermissions("competitor-appuser")]
-	public sealed class CompetitorPostoolEditPage : ModelFieldsEditPage<CompetitorPostoolModel>
+	public sealed class CompetitorPostoolEditPage : EditPage<CompetitorPostoolModel>
 	{
 		/// <summary>
 		/// Shop asset type of the tool's photos; the edit mode loads the photos by it.
@@ -19,21 +20,27 @@ namespace ALVITIA.Retail
 		private const string AssetType = "COMPETITOR-POSTOOL";
 
 		private readonly PhotoControl _photo_control;
+		private readonly TextButton _button_save;
 
 		public bool TakePhotoOnLoad { get; set; }
 
 		public CompetitorPostoolEditPage(IWindowContext window_context, EditPageMode mode, CompetitorPostoolModel competitor_postool, bool can_pickup = true, bool can_deliver = true)
-			: base(window_context, mode, "#competitor_postool", competitor_postool)
+			: base(window_context, mode, "#competitor_postool")
 		{
+			_row = competitor_postool;
 			_photo_control = new PhotoControl(window_context);
 			_photo_control.SetShop(competitor_postool?.GetShop());
-			_table.Children.Insert(0, new ResponsiveCell(window_context) { Always = 100, Content = _photo_control });
-			_table.Children.Insert(1, new ResponsiveCell(window_context)
-			{
-				Always = 100,
-				Content = new TextButton(window_context) { Text = "#new photo", ColorType = ColorType.Primary, ClickedCommand = new Xamarin.Forms.Command(_takePhoto) },
-			});
+			_button_save = new TextButton(window_context) { Text = "#save", ColorType = ColorType.Success, HorizontalOptions = LayoutOptions.FillAndExpand };
+			var layout = new StackLayout { Padding = new Thickness(10), Spacing = 10 };
+			layout.Children.Add(_photo_control);
+			layout.Children.Add(new TextButton(window_context) { Text = "#new photo", ColorType = ColorType.Primary, HorizontalOptions = LayoutOptions.FillAndExpand, ClickedCommand = new Command(_takePhoto) });
+			layout.Children.Add(_button_save);
+			Content = new ScrollView { Content = layout };
 		}
+
+		protected override TextButton base_button_save => _button_save;
+
+		public override Task InitializeCreateModeAsync() => Task.CompletedTask;
 
 		public override Task InitializeEditModeAsync()
 		{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using ALVITIA.DatabaseSchema;
 using ALVITIA.Framework;
 using ALVITIA.Forms;
 using ALVITIA.Forms.Properties;

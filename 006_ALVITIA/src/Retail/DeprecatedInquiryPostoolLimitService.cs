@@ -10,7 +10,6 @@ using System.Collections.Immutable;
 using System.Linq;
 using ALVITIA.Standard;
 using BaseModel = ALVITIA.DatabaseSchema.Model;
-using String = ALVITIA.Standard.String;
 
 namespace ALVITIA.Retail
 {

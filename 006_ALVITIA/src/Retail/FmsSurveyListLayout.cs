@@ -166,7 +166,7 @@ namespace ALVITIA.Retail
         {
             // The lookup is scoped to the user id that belongs to the survey's server and to the
             // row's shop_id, so the same survey can show different times per shop and per server.
-            var last_timestamp = Wrapper.Get<Framework.FmsSurveyActionService>().GetLastCompletedTimestamp(row,
+            var last_timestamp = _wrapper.Get<Framework.FmsSurveyActionService>().GetLastCompletedTimestamp(row,
                                                                                                            _wrapper.AuthenticationDetails.CurrentUser.user_ids[() => row.server_id],
                                                                                                            row.GetPropertyValue<RowIdentifier>("shop_id"));
             if (last_timestamp.IsNotNull())

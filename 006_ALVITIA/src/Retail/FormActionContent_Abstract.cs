@@ -67,7 +67,7 @@ namespace ALVITIA.Retail
             var info_string_text = new[]
             {
                 $"Server ID: {rollout.GetServerId()}",
-                $"Tenant ID: {Server.From(_window_context, rollout.GetServerId()).TenantId}",
+                $"Tenant ID: {Server.From(_window_context.Wrapper, rollout.GetServerId()).TenantId}",
                 $"Shop ID: {rollout.GetShopId()}",
                 $"Rollout ViewModel: {rollout.GetType()}",
                 $"Rollout ID: {rollout.GetId()}",

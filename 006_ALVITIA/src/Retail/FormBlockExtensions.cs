@@ -3,7 +3,6 @@ using ALVITIA.DatabaseSchema;
 using ALVITIA.Expressions;
 using ALVITIA.Standard;
 using ALVITIA.Forms;
-using static ALVITIA.RuntimeAssert;
 namespace ALVITIA.Retail
 {
     public static class FormBlockExtensions

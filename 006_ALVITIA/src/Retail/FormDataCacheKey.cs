@@ -13,7 +13,7 @@ namespace ALVITIA.Retail {
 		/// part keeps its position: with only the field enabled, the key is "name-----". Payload
 		/// items are appended after that, each with its own dash. payload must not be null.
 		/// </summary>
-		public static string Build(IField field, IFormData form_data, IFormEntity entity, Identifier lifecycle_event, string[] payload) {
+		public static string Build(IField field, IFormData form_data, IFormEntity entity, Identifier lifecycle_event, params string[] payload) {
 			if (field == null) {
 				throw new ArgumentNullException(nameof(field));
 			}

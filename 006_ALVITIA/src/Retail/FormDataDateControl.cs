@@ -27,7 +27,7 @@ namespace ALVITIA.Retail
 
 			// The stored string is parsed, so a value in another format depends on how
 			// ParseInternational handles it.
-			this.Date = global::Date.ParseInternational(row.GetString(field));
+			this.Date = Date.ParseInternational(row.GetString(field));
 			DateSelected += async (s, e) =>
 			{
 				// The value is written before the rules are applied, so the rules see the new
@@ -42,7 +42,7 @@ namespace ALVITIA.Retail
 			// The left text of the list cell is the form title, not the field's name.
 			string headerText = form_data.form_data_title;
 
-			var date = global::Date.ParseInternational(row.GetString(field));
+			var date = Date.ParseInternational(row.GetString(field));
 			string detailText = date.FormatLocal();
 			return (headerText, detailText);
 		}

@@ -47,7 +47,7 @@ namespace ALVITIA.Retail
             else
             {
                 // The shop is looked up by the row's server id together with the stored id.
-                var shop = this.Wrapper.Get<ShopService>().GetById(row.server_id, shop_id.ToLong());
+                var shop = this.Wrapper.Get<ShopService>().GetById(row.server_id, (RowIdentifier)shop_id.ToLong());
 
                 this.SelectedOption = ALVITIA.DatabaseSchema.Table.ToOptionLong(shop);
             }

@@ -185,7 +185,7 @@ namespace ALVITIA.Retail
 
                         if (!(expr_transform_label is null))
                         {
-                            OptionKey key = row.id;
+                            OptionKey key = (OptionKey)row.id;
                             rule_context_transform_label.SetVariable("key", (string)key);
                             rule_context_transform_label.SetVariable("label", option.Title);
                             rule_context_transform_label.SetVariable("row", row);
@@ -197,7 +197,7 @@ namespace ALVITIA.Retail
                             // The key is the id of the possibly transformed row, while the title
                             // comes from the label rule, or from ToLabelLong when that rule yields
                             // null.
-                            option = Option.From(row.id, title);
+                            option = Option.From((OptionKey)row.id, title);
                         }
                         else
                         {
@@ -339,7 +339,7 @@ namespace ALVITIA.Retail
 
             // Init barcode scanner button.
 
-            DeclarationScope.IsVisible[_icon_barcode] = _field.field_has_barcode_scanner;
+            ALVITIA.Forms.Properties.DeclarationScope.IsVisible[_icon_barcode] = _field.field_has_barcode_scanner;
 
             if (_field.field_has_barcode_scanner)
             {

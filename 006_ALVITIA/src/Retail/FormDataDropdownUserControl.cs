@@ -5,7 +5,6 @@ using ALVITIA.Models;
 using ALVITIA.Framework;
 using System.Collections.Generic;
 using ALVITIA.Expressions;
-using ALVITIA.Database;
 using DeviceInformation;
 using ALVITIA.DeviceInformation;
 using ALVITIA.Standard;
@@ -33,10 +32,10 @@ namespace ALVITIA.Retail {
             var original_value = row.GetString(field);
             // A zero, null or empty stored value counts as no selection and shows the empty option
             // without querying the user service.
-            if(!NumericExtensions.NullIfZero(original_value).IsNullOrEmpty()) {
+            if(!string.IsNullOrEmpty(NumericExtensions.NullIfZero(original_value))) {
                 // Looks the user up in the row's own server_id scope, so ids from different
                 // servers do not collide.
-                SelectedOption = Wrapper.Get<UserService>().GetById(row.server_id, original_value.ToLong()).ToOptionLong();
+                SelectedOption = Wrapper.Get<UserService>().GetById(row.server_id, (RowIdentifier)original_value.ToLong()).ToOptionLong();
             } else {
                 SelectedOption = Option.EmptyOption;
             }

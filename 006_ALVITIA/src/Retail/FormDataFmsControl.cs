@@ -49,7 +49,7 @@ namespace ALVITIA.Retail {
                         // An all-digit key is read as a survey id and anything else as a guid. An
                         // empty key also passes All, so it takes the id branch.
                         if(code.All(c => char.IsDigit(c))) {
-                            survey = _wrapper.Get<FmsSurveyService>().GetById(row.server_id, code.ToLong());
+                            survey = _wrapper.Get<FmsSurveyService>().GetById(row.server_id, (RowIdentifier)code.ToLong());
                         } else {
                             var surveys = _wrapper.Get<FmsSurveyService>().GetByGuid(row.server_id, code);
                             survey = surveys?.FirstOrDefault();
@@ -65,7 +65,7 @@ namespace ALVITIA.Retail {
                         // result is passed on as is, so the page gets whatever GetById returns for
                         // it.
                         var value = _row.GetString(_field).ToLong();
-                        var survey_action = _wrapper.Get<FmsSurveyActionService>().GetById(_row.server_id, value);
+                        var survey_action = _wrapper.Get<FmsSurveyActionService>().GetById(_row.server_id, (RowIdentifier)value);
                         var form_data_fms_page = new FormEntityPage_Fms(_window_context, shop, row, field, survey, survey_action, view_collection, row.GetShopAssetReferenceData());
                         await _window_context.GetNavigation().NavigateToAsync(form_data_fms_page);
                     } catch(Exception ex) {

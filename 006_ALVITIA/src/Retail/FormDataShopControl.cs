@@ -30,7 +30,7 @@ namespace ALVITIA.Retail
 			this.field = field;
 			StyleId = field.field_name;
 			// The field value is parsed as the shop id and looked up under the row's server id.
-			var shop = Wrapper.Get<ShopService>().GetById(row.server_id, row.GetString(field).ToLong());
+			var shop = window_context.Wrapper.Get<ShopService>().GetById(row.server_id, (RowIdentifier)row.GetString(field).ToLong());
 			if (shop != null)
 			{
 				Text = shop.shop_name + "\n" + shop.shop_addr_street + "\n" + shop.shop_addr_zip + " " + shop.shop_addr_city + "\n" + "#shop_ext_id1 label".Translate() + ": " + shop.shop_ext_id1;

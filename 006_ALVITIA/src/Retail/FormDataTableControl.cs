@@ -10,7 +10,6 @@ using Xamarin.Forms;
 using ALVITIA.Framework.Rules.Functions;
 using ALVITIA.AppFramework;
 using ALVITIA.Framework;
-using ALVITIA.Framework.Platform;
 using ALVITIA.SQLite;
 using ALVITIA.Framework.Rules;
 using ALVITIA.DatabaseSchema;

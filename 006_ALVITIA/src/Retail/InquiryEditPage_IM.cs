@@ -8,11 +8,15 @@ namespace ALVITIA.Retail
 	/// Edits one inquiry of a shop: its type, desired date, required material and comment.
 	/// </summary>
 	[DefaultPagePermissions("inquiry-appuser")]
-	public sealed class InquiryEditPage_IM : ModelFieldsEditPage<InquiryModel>
+	public sealed class InquiryEditPage_IM : RowEditPage<InquiryModel>
 	{
 		public InquiryEditPage_IM(IWindowContext window_context, EditPageMode mode, InquiryModel inquiry)
-			: base(window_context, mode, "#inquiry", inquiry, nameof(InquiryModel.inquiry_type), nameof(InquiryModel.inquiry_desired_date), nameof(InquiryModel.inquiry_material_required), nameof(InquiryModel.inquiry_comment))
+			: base(window_context, mode, inquiry, "#inquiry")
 		{
+			AddField("#inquiry_type", r => r.inquiry_type, (r, v) => r.inquiry_type = v);
+			AddField("#inquiry_desired_date", r => r.inquiry_desired_date, (r, v) => r.inquiry_desired_date = v);
+			AddField("#inquiry_material_required", r => r.inquiry_material_required, (r, v) => r.inquiry_material_required = v);
+			AddField("#inquiry_comment", r => r.inquiry_comment, (r, v) => r.inquiry_comment = v);
 		}
 
 		public override async Task<MenuDefinition> GetMenuAsync()

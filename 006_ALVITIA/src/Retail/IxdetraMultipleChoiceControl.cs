@@ -3,6 +3,7 @@ using ALVITIA.Forms.Properties;
 using ALVITIA.Standard;
 using System.Linq;
 using Xamarin.Forms;
+using CheckedChangedEventArgs = ALVITIA.Forms.CheckedChangedEventArgs;
 
 namespace ALVITIA.Retail
 {

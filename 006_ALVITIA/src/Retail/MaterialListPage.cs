@@ -11,6 +11,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Logging;
+using ALVITIA.Retail.Ui.PostoolUiModel;
 using Xamarin.Forms;
 
 namespace ALVITIA.Retail
@@ -235,7 +236,7 @@ namespace ALVITIA.Retail
             var list = new List<Item>();
             // -1 never equals a real division id, so the first header always opens a division
             // section.
-            RowIdentifier last_department_id = -1;
+            RowIdentifier last_department_id = (RowIdentifier)(-1L);
 
             foreach (var item in result)
             {

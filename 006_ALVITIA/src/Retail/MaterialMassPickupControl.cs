@@ -2,6 +2,7 @@ namespace ALVITIA.Retail
 {
 	using DatabaseSchema;
 	using Forms;
+	using Forms.Properties;
 	using Models;
 	using Framework;
 	using Standard;
@@ -460,9 +461,9 @@ namespace ALVITIA.Retail
 				_text_title.Layout(new Rectangle(x, y, width - 100, 40));
 				_text_amount.Layout(new Rectangle(x + width - 100, y, 100, 40));
 
-				Layout.LayoutChildIntoBoundingRegion(_button_delete, new Rectangle(x + width / 3 * 0, y + 40, width / 3, 40));
-				Layout.LayoutChildIntoBoundingRegion(_button_minus, new Rectangle(x + width / 3 * 1, y + 40, width / 3, 40));
-				Layout.LayoutChildIntoBoundingRegion(_button_plus, new Rectangle(x + width / 3 * 2, y + 40, width / 3, 40));
+				Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(_button_delete, new Rectangle(x + width / 3 * 0, y + 40, width / 3, 40));
+				Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(_button_minus, new Rectangle(x + width / 3 * 1, y + 40, width / 3, 40));
+				Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(_button_plus, new Rectangle(x + width / 3 * 2, y + 40, width / 3, 40));
 			}
 
 			protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)

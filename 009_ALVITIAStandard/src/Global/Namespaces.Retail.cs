@@ -71,3 +71,11 @@ namespace ALVITIA.Architecture { }
 namespace ALVITIA.Time { }
 namespace ALVITIA.Unsafe { }
 namespace ALVITIA.DatabaseQueries.Extensions { }
+namespace ALVITIA.AppFramework.Translation { }
+namespace ALVITIA.Http { }
+namespace ALVITIA.Standard.IO { }
+namespace ALVITIA.Framework.Services.Locking { }
+namespace ALVITIA.Forms.Extensions { }
+namespace ALVITIA.DatabaseSchema.Extensions { }
+namespace DeviceInformation { }
+namespace CustomExtensions { }

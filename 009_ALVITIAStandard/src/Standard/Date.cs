@@ -20,6 +20,32 @@ namespace ALVITIA.Standard
 
         public static Date Today => new Date(DateTime.Now);
 
+        /// <summary>
+        /// Reads the stored form "yyyy-MM-dd" (a time after the day is ignored); empty or
+        /// unreadable text gives no date.
+        /// </summary>
+        public static Date ParseInternational(string text)
+        {
+            var day = (text ?? string.Empty).Trim();
+            if (day.Length > 10)
+            {
+                day = day.Substring(0, 10);
+            }
+            return DateTime.TryParseExact(day, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var date)
+                ? new Date(date)
+                : Default;
+        }
+
+        /// <summary>
+        /// The stored form, e.g. "2026-12-13"; empty for no date.
+        /// </summary>
+        public string FormatInternational() => ToString();
+
+        /// <summary>
+        /// The form shown to the user, e.g. "13.12.2026"; empty for no date.
+        /// </summary>
+        public string FormatLocal() => IsNull() ? string.Empty : _date.ToString("dd.MM.yyyy", System.Globalization.CultureInfo.InvariantCulture);
+
         public bool IsNull() => _date == default;
         public bool IsNotNull() => _date != default;
 

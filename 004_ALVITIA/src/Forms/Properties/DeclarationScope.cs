@@ -16,5 +16,15 @@ namespace ALVITIA.Forms.Properties
         public static readonly IndexPropertyDictionarySetter<Validatability> IsValidatable = new IndexPropertyDictionarySetter<Validatability>(SCOPE, ViewProperties.IsValidatableScopedProperty);
 
         public static void SetIsValidatable(BindableObject bindable, Validatability value) => IsValidatable.SetValue(bindable, value);
+
+        /// <summary>
+        /// Shows or hides a view in this scope (the same as IsVisible[view] = value).
+        /// </summary>
+        public static void SetIsVisible(this BindableObject bindable, bool value) => IsVisible[bindable] = value;
+
+        /// <summary>
+        /// Enables or disables a view in this scope (the same as IsEnabled[view] = value).
+        /// </summary>
+        public static void SetIsEnabled(this BindableObject bindable, bool value) => IsEnabled[bindable] = value;
     }
 }

@@ -258,7 +258,7 @@ namespace ALVITIA.Forms.Properties
             return (ValidationFunctionDelegate)bindable.GetValue(ValidationFunctionProperty);
         }
 
-        public static void SetValidationFunction(BindableObject bindable, ValidationFunctionDelegate value)
+        public static void SetValidationFunction(this BindableObject bindable, ValidationFunctionDelegate value)
         {
             bindable.SetValue(ValidationFunctionProperty, value);
         }
@@ -276,7 +276,7 @@ namespace ALVITIA.Forms.Properties
             return (PreValidationFunctionDelegate)bindable.GetValue(PreValidationFunctionProperty);
         }
 
-        public static void SetPreValidationFunction(BindableObject bindable, PreValidationFunctionDelegate value)
+        public static void SetPreValidationFunction(this BindableObject bindable, PreValidationFunctionDelegate value)
         {
             bindable.SetValue(PreValidationFunctionProperty, value);
         }
