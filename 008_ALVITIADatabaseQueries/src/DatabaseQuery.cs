@@ -22,6 +22,7 @@ namespace ALVITIA.DatabaseQueries
         private ImmutableArray<(string Sql, ImmutableArray<object> Args)> _wheres = ImmutableArray<(string, ImmutableArray<object>)>.Empty;
         private ImmutableArray<(string Sql, ImmutableArray<object> Args)> _orderings = ImmutableArray<(string, ImmutableArray<object>)>.Empty;
         private int? _limit;
+        private bool _distinct;
         private int? _offset;
 
         public DatabaseQuery(Wrapper wrapper, IQueryConnection connection)
@@ -78,6 +79,11 @@ namespace ALVITIA.DatabaseQueries
             return _with(q => q._orderings = q._orderings.Add(ordering));
         }
 
+        /// <summary>
+        /// Leaves out duplicate result rows (SELECT DISTINCT).
+        /// </summary>
+        public DatabaseQuery<T> Distinct() => _with(q => q._distinct = true);
+
         public DatabaseQuery<T> Take(int count) => _with(q => q._limit = count);
 
         public DatabaseQuery<T> Limit(int count) => Take(count);
@@ -111,7 +117,7 @@ namespace ALVITIA.DatabaseQueries
                 select += ", " + sql;
                 args.AddRange(column_args);
             }
-            var text = $"SELECT {select} FROM \"{_table_name}\"";
+            var text = $"SELECT {(_distinct ? "DISTINCT " : string.Empty)}{select} FROM \"{_table_name}\"";
             if (!_wheres.IsEmpty)
             {
                 text += " WHERE " + string.Join(" AND ", _wheres.Select(w => w.Sql));

@@ -116,7 +116,7 @@ namespace ALVITIA.Retail
                         _window_context,
                         _shop.server_id,
                         shop: _shop,
-                        competitor: _competitor));
+                        competitor_preselected: _competitor));
                 return true;
             }
             else if (what == _text_competitor_popmaterial)
@@ -128,7 +128,7 @@ namespace ALVITIA.Retail
                         _window_context,
                         _shop.server_id,
                         shop: _shop,
-                        competitor: _competitor));
+                        competitor_preselected: _competitor));
                 return true;
             }
             else

@@ -64,7 +64,7 @@ namespace ALVITIA.Retail
 				var inquiry_postool_limit = InquiryPostoolLimit(shop);
 
 				// get all postools in the shop
-				var postools_in_shop = _wrapper.Get<PostoolService>().GetBy(shop.server_id, shop.id);
+				var postools_in_shop = _wrapper.Get<PostoolService>().GetByShopID(shop.server_id, shop.id);
 
 				// With no limit object, the list is returned unfiltered.
 				if (inquiry_postool_limit != null)

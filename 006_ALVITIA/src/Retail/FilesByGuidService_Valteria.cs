@@ -197,7 +197,7 @@ namespace ALVITIA.Retail
 				{
 					var guids = await get_guids_from_expression();
 
-					guids_from_rules.AddRange(guids.Guids);
+					guids_from_rules.UnionWith(guids.Guids);
 					Log.Debug($"download files/shop_assets: table = '{reference_table_type.Name}', expression description = '{reference_column_name}' => {guids.Guids.Join(",")}");
 					_addToGuidsGrouped(file_table_type, guids.Guids, guids.ThumbSize);
 					logger_current.Finish();

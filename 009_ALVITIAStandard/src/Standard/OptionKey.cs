@@ -23,7 +23,7 @@ namespace ALVITIA.Standard
 
         public static implicit operator OptionKey(string value) => new OptionKey(value);
         public static explicit operator OptionKey(long value) => new OptionKey(value.ToString(CultureInfo.InvariantCulture));
-        public static explicit operator OptionKey(RowIdentifier value) => (OptionKey)(long)value;
+        public static implicit operator OptionKey(RowIdentifier value) => (OptionKey)(long)value;
 
         public static implicit operator string(OptionKey key) => key.Value;
         public static explicit operator long(OptionKey key) => long.TryParse(key.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : 0;
