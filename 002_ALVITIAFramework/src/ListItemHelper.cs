@@ -55,11 +55,14 @@ namespace ALVITIA.Framework
             return items;
         }
 
-        public static List<Item> UnWrapList<TRow>(IEnumerable<TRow> list)
+        public static List<Item> UnWrapList<TRow>(this IEnumerable<TRow> list)
             where TRow : Model
         {
             List<Item> items = new List<Item>();
-            items.AddRange(list.Select(t => new TableItem<TRow>(t)));
+            if (list != null)
+            {
+                items.AddRange(list.Select(t => new TableItem<TRow>(t)));
+            }
             return items;
         }
 

@@ -26,6 +26,17 @@ namespace ALVITIA.Framework
         /// <summary>
         /// A real position: inside the coordinate ranges and not the 0,0 of "no fix".
         /// </summary>
+        /// <summary>
+        /// "latitude,longitude" with up to 5 decimals (about a metre), invariant culture: the text a
+        /// nearby search uses as its search term.
+        /// </summary>
+        public string ToShortString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.#####},{1:0.#####}", Latitude, Longitude);
+
+        /// <summary>
+        /// The fix as coordinates; no fix gives (0, 0), the coordinates of "no location".
+        /// </summary>
+        public static explicit operator GeographicCoordinates(PortableLocation location) => location == null ? default : new GeographicCoordinates(location.Latitude, location.Longitude);
+
         public bool IsPlausible => Math.Abs(Latitude) <= 90 && Math.Abs(Longitude) <= 180 && !(Latitude == 0 && Longitude == 0);
 
         /// <summary>

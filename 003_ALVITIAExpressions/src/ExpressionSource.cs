@@ -16,6 +16,11 @@ namespace ALVITIA.Expressions
   /// </summary>
   public struct ExpressionSource : IComparable, IComparable<ExpressionSource>, IEquatable<ExpressionSource>
   {
+    /// <summary>
+    /// A source nothing is known of (no code row, test, hook or form).
+    /// </summary>
+    public static readonly ExpressionSource Unknown = default;
+
     public IBaseWindowHandle WindowContext;
 
     public string Description;

@@ -41,5 +41,7 @@ namespace ALVITIA.Expressions
         /// </summary>
         Local = LocalFunction,
         GeneratedColumnValues = DEFAULT,
+        // Values handed to one evaluation of a rule script (RequestOrderlimitRuleRules).
+        ScopeOfCall = Value,
     }
 }

@@ -23,12 +23,31 @@ namespace ALVITIA.Forms
 		public const string EmptyTitle = "-";
 		public static readonly Option EmptyOption = new Option(OptionKey.Empty, EmptyTitle);
 
-		public OptionKey Key { get; }
-		public string Title { get; }
+		public OptionKey Key { get; init; }
+		public string Title { get; init; }
+
+		/// <summary>
+		/// For the object-initializer form (new Option { Key = ..., Title = ... }).
+		/// </summary>
+		public Option() : this(OptionKey.Empty, null)
+		{
+		}
+
 		private Option(OptionKey key, string title) : base(title)
 		{
 			Key = key;
 			Title = title;
+		}
+
+		public override object Payload => Title;
+
+		/// <summary>
+		/// Stores a parameter and returns the option, for building it in one expression.
+		/// </summary>
+		public Option WithParam(string name, object value)
+		{
+			this[name] = value;
+			return this;
 		}
 
 		public static Option From(OptionKey key, string text) => key.IsEmpty ? EmptyOption : new Option(key, text);

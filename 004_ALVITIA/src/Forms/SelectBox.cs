@@ -41,6 +41,11 @@ namespace ALVITIA.Forms
 			defaultValueCreator: b => Option.EmptyOption);
 		public static readonly BindableProperty CustomCommandProperty = BindableProperty.Create(nameof(CustomCommand), typeof(ICommand), typeof(SelectBox), null);
 
+		/// <summary>
+		/// True when the box has no option to choose but the empty one.
+		/// </summary>
+		public bool IsEmpty => Options.IsDefaultOrEmpty || Options.All(o => o.IsEmpty);
+
 		public ImmutableArray<Option> Options
 		{
 			get => (ImmutableArray<Option>)GetValue(OptionsProperty);

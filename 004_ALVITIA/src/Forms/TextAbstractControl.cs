@@ -18,6 +18,8 @@ namespace ALVITIA.Forms
 			_wrapper = window_context?.Wrapper;
 		}
 
+		public Wrapper Wrapper => _wrapper;
+
 		public abstract string GetText();
 
 		public IWindowContext GetWindowContext() => _window_context;

@@ -15,8 +15,6 @@ namespace ALVITIA.Forms
 		{
 		}
 
-		public Wrapper Wrapper => _wrapper;
-
 		public string Text
 		{
 			get => (string)GetValue(TextProperty);

@@ -286,6 +286,14 @@ namespace ALVITIA.Framework
 		}
 
 		/// <summary>
+		/// GetBy on a worker thread, so a page can wait for the query without blocking the UI.
+		/// </summary>
+		public Task<IReadOnlyList<T>> GetByAsync(Expression<Func<T, bool>> where)
+		{
+			return Task.Run(() => GetBy(where));
+		}
+
+		/// <summary>
 		/// Gets rows by a where expression on a different server.
 		/// </summary>
 		/// <returns>The by.</returns>

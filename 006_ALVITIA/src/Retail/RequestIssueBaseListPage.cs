@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Collections.Immutable;
 using System.Linq;
 using ALVITIA.Framework;
+using ALVITIA.DatabaseSchema;
 
 namespace ALVITIA.Retail
 {
@@ -141,6 +142,14 @@ namespace ALVITIA.Retail
                }
             }
          return success;
+      }
+
+      /// <summary>
+      /// The statuses of the type; the create action starts an issue in the first of them.
+      /// </summary>
+      private IReadOnlyList<RequestStatusModel> _getStatuses(RequestListTypeIssueModel type_issue)
+      {
+         return type_issue.GetStatuses();
       }
 
       protected virtual IReadOnlyList<RequestIssueModel> _filterListInternal(IReadOnlyList<RequestIssueModel> requests)

@@ -1123,7 +1123,7 @@ namespace ALVITIA.Retail
 			// soft-deleted when the screen goes away, after pending loads finish.
 			if (_issue._is_not_yet_explicitly_saved == 1)
 			{
-				_issue.is_deleted = 1u;
+				_issue.is_deleted = 1;
 				await _issue.SaveAsync();
 			}
 		}

@@ -32,7 +32,7 @@ namespace ALVITIA.Retail
             // Registered at index 0 so the issue control is loaded before the other initialize
             // steps; until it loads, IssueControl stays null and every hook below falls back to
             // its default.
-            Initialize.Add(index: 0, func: async () => {
+            Initialize.Add(0, async () => {
                 await _issue_container.LoadIssueAsync(issue);
             });
 
@@ -67,9 +67,9 @@ namespace ALVITIA.Retail
             return _issue_container.IssueControl?.GetValidationSubmitElements() ?? ImmutableArray<View>.Empty;
         }
 
-        protected override IEnumerable<(string name, View view)> _getElements()
+        protected override IEnumerable<(string name, View value)> _getElements()
         {
-            return _issue_container.IssueControl?.GetElements() ?? ImmutableArray<(string name, View view)>.Empty;
+            return _issue_container.IssueControl?.GetElements() ?? ImmutableArray<(string name, View value)>.Empty;
         }
 
         protected override async Task WhenAppearingAsync()

@@ -12,7 +12,7 @@ namespace ALVITIA.Retail
 	{
 		public RetailDashboardPage(IWindowContext window_context, string title, RowIdentifier shop_id, ServerIdentifier server_id) : base(window_context, title)
 		{
-			var server_target = Server.From(window_context, server_id);
+			var server_target = Server.From(window_context.Wrapper, server_id);
 			// Only the login name and password are used; the first two outputs are dropped.
 			ZendHelper.GetUserLoginData(window_context.Wrapper, server_id, out string dontCare, out string dontCare2, out string userLogin, out string userPassword);
 

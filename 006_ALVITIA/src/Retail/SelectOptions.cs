@@ -28,6 +28,13 @@ namespace ALVITIA.Retail
 
         protected Wrapper Wrapper => _wrapper;
 
+        /// <summary>
+        /// The page that shows the flow (set by SelectPage); a flow opened as a dialog closes it when done.
+        /// </summary>
+        protected BasePageControl _page { get; private set; }
+
+        internal void SetPage(BasePageControl page) => _page = page;
+
         public abstract SelectState[] States { get; }
 
         public ImmutableArray<Option> CustomFinalOptions { get; set; } = ImmutableArray<Option>.Empty;

@@ -29,6 +29,7 @@ namespace ALVITIA.Retail
             : base(window_context, options.CurrentState?.Title ?? "#select")
         {
             _options = options;
+            _options.SetPage(this);
             _add_to_history = add_to_history;
             _searchbar = new SearchBarControl(window_context)
             {

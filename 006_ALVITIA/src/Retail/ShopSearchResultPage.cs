@@ -221,7 +221,7 @@ namespace ALVITIA.Retail
 
 
 
-                    var center = (Pdq.Primitives.GeographicCoordinates)Geo.GetCurrentLocation(_wrapper);
+                    var center = (GeographicCoordinates)Geo.GetCurrentLocation(_wrapper);
 
                     IReadOnlyList<ALVITIA.Models.ShopModel> shops = new ALVITIA.Models.ShopModel[] { };
 
@@ -236,7 +236,7 @@ namespace ALVITIA.Retail
 
                         // Filtering happens after each fetch, so a pass whose shops are all hidden
                         // by the rules counts as empty and the search widens.
-                        shops = (await shops.Where(_matches)).ToArray();
+                        shops = (await shops.Where((Func<ShopModel, ValueTask<bool>>)_matches)).ToArray();
 
                         Log.RemoveLater($"xx2: {shops.Count}");
 
@@ -375,7 +375,7 @@ namespace ALVITIA.Retail
                 // Opens a new page, whose Appearing and Appeared handlers pick up the shared text
                 // and terms set just above.
                 window_context.GetNavigation().NavigateTo(new ShopSearchResultPage(window_context), NavigationFlags.Animated);
-            }, _doReset: true);
+            }, redirect_to_settings_if_disabled: true);
         }
 
 

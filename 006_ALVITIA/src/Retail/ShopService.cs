@@ -38,6 +38,36 @@ namespace ALVITIA.Retail
 			).ExecuteQuery();
 		}
 
+		/// <summary>
+		/// A term that is a position ("latitude,longitude", PortableLocation.ToShortString) finds
+		/// the shops around it. Otherwise: shops whose name, address or ids equal the term (ignoring
+		/// case) within maxRadius degrees of the center, nearest first; shops without coordinates
+		/// come last, and without a center every match counts, by name.
+		/// </summary>
+		public ImmutableArray<ShopModel> SearchShop(string search_term, int limit, GeographicCoordinates center, int maxRadius)
+		{
+			var parts = (search_term ?? string.Empty).Split(',');
+			if (parts.Length == 2
+				&& double.TryParse(parts[0].Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var lat)
+				&& double.TryParse(parts[1].Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var lng))
+			{
+				return SearchShop(new PortableLocation { Latitude = lat, Longitude = lng }, limit, maxRadius);
+			}
+			var matches = _matchExact(search_term, limit);
+			if (center.IsNull())
+			{
+				return matches.OrderBy(shop => shop.shop_name).ToImmutableArray();
+			}
+			var located = matches.Where(shop => shop.shop_geo_lat != 0d).ToList();
+			foreach (var shop in located)
+				shop.ComputeDistance(center);
+			return located
+				.Where(shop => Math.Abs(center.Lat - shop.shop_geo_lat) < maxRadius && Math.Abs(center.Lng - shop.shop_geo_lng) < maxRadius)
+				.OrderBy(shop => shop._shop_distance_for_sort)
+				.Concat(matches.Where(shop => shop.shop_geo_lat == 0d))
+				.ToImmutableArray();
+		}
+
 		public ImmutableArray<ShopModel> SearchShop(PortableLocation location, int limit, int maxRadius)
 		{
 			// The radius is in degrees and acts as a box filter on latitude and longitude, so it
@@ -64,7 +94,7 @@ namespace ALVITIA.Retail
 			// The list is sorted again by the value ComputeDistance sets, so the order returned
 			// can differ from the SQL order.
 			foreach(var shop in shopsAndDistances)
-				shop.ComputeDistance(location);
+				shop.ComputeDistance(GeographicCoordinates.FromDoubles(location.Latitude, location.Longitude));
 			
 			return shopsAndDistances.OrderBy(s => s._shop_distance_for_sort).ToImmutableArray();
 		}

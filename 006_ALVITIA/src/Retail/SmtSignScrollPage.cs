@@ -115,7 +115,7 @@ namespace ALVITIA.Retail {
                             file.file_param_1 = "DELIVERY-NOTE";
                             // The row is tied to the request through file_param_3. The base, group
                             // and param_1 values mark it as a delivery-note signature.
-                            file.file_param_3 = _smt_request.id;
+                            file.file_param_3 = (long)_smt_request.id;
                         };
                         // The page leaves only when the queue callback reports a row. If the row
                         // is null, nothing is navigated or shown and the user stays on the

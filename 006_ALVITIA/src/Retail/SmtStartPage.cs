@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using ALVITIA.Forms;
 using ALVITIA.Forms.Properties;
@@ -189,7 +190,7 @@ namespace ALVITIA.Retail {
 
 			// A random token pairs this Start with its Stop, so overlapping syncs each end only
 			// their own progress display.
-			WindowProgressToken token = _random.NextLong();
+			WindowProgressToken token = (WindowProgressToken)_random.NextLong();
 			try
 			{
 				_window_context.GetWindowProgressHandler().Start(token);

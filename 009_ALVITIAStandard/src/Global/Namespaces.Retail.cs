@@ -71,3 +71,5 @@ namespace ALVITIA.Architecture { }
 namespace ALVITIA.Time { }
 namespace ALVITIA.Unsafe { }
 namespace ALVITIA.DatabaseQueries.Extensions { }
+namespace ALVITIA.Forms.Extensions { }
+namespace ALVITIA.Retail.Request { }

@@ -25,6 +25,15 @@ namespace ALVITIA.Standard
         }
 
         /// <summary>
+        /// A part of a split text as a settings value (it reads as text, number or id); a missing
+        /// part gives the empty value (null text, 0).
+        /// </summary>
+        public static SettingsValue Get(this string[] parts, int index)
+        {
+            return parts != null && index >= 0 && index < parts.Length ? new SettingsValue(parts[index]) : default;
+        }
+
+        /// <summary>
         /// Whether no item matches.
         /// </summary>
         public static bool None<T>(this IEnumerable<T> items, Func<T, bool> predicate) => !items.Any(predicate);

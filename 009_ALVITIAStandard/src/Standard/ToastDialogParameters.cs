@@ -14,5 +14,10 @@ namespace ALVITIA.Standard
         public string Message { get; set; }
 
         public ToastType Type { get; set; }
+
+        /// <summary>
+        /// How long the notice stays where the platform closes notices by itself; null: its default.
+        /// </summary>
+        public TimeSpan? Duration { get; set; }
     }
 }
