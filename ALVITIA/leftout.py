@@ -1,11 +1,14 @@
 #!/usr/bin/env python3
-"""Regenerates ALVITIA/LeftOut.props: builds ALVITIA.csproj with nothing left out, leaves out every
-file with an error, and repeats until the build is clean. Errors in files that must build (new
-parts 009, GlobalUsings, stubs) stop it. Run from the checkout root: python3 ALVITIA/leftout.py [--keep]
+"""Regenerates a project's LeftOut.props (ALVITIA/LeftOut.props unless a project is named): builds the
+project with nothing left out, leaves out every file with an error, and repeats until the build is
+clean. Errors in files that must build (new parts 009, GlobalUsings, stubs) stop it; the Android
+head's own files (App.Android/) may be left out like the parts' files. Run from the checkout root: python3 ALVITIA/leftout.py [--keep] [App.Android/App.Android.csproj]
 --keep: start from the current LeftOut.props instead of from nothing."""
 import os, re, subprocess, sys, collections
 root = os.getcwd()
-props = os.path.join(root, "ALVITIA", "LeftOut.props")
+args = [a for a in sys.argv[1:] if not a.startswith("--")]
+project = os.path.abspath(args[0] if args else os.path.join("ALVITIA", "ALVITIA.csproj"))
+props = os.path.join(os.path.dirname(project), "LeftOut.props")
 ERR = re.compile(r"^(.*?)\((\d+),(\d+)\): error (CS\d+): (.*?) \[")
 
 def current():
@@ -21,20 +24,20 @@ def write(left):
     open(props, "w").write("\n".join(lines))
 
 left = current() if "--keep" in sys.argv else {}
-subprocess.run(["dotnet", "restore", "ALVITIA/ALVITIA.csproj", "-v", "q"], capture_output=True)
+subprocess.run(["dotnet", "restore", project, "-v", "q"], capture_output=True)
 for it in range(60):
     write(left)
-    res = subprocess.run(["dotnet", "build", "ALVITIA/ALVITIA.csproj", "--no-restore", "-v", "q", "-clp:NoSummary", "-nologo"],
+    res = subprocess.run(["dotnet", "build", project, "--no-restore", "-v", "q", "-clp:NoSummary", "-nologo"],
                          capture_output=True, text=True)
     out = res.stdout
     errs = collections.OrderedDict()
     hard = []
     for line in out.splitlines():
         m = ERR.match(line.strip())
-        if not m: continue
+        if not m or not line.strip().endswith(f"[{project}]"): continue
         path = os.path.relpath(os.path.abspath(m.group(1)), root)
         msg = f"{m.group(4)}: {m.group(5)}"
-        if not re.match(r"^00[1-8]_", path):
+        if not re.match(r"^(00[1-8]_|App\.Android/)", path):
             hard.append(f"{path}({m.group(2)}): {msg}")
             continue
         errs.setdefault(path, msg[:160])

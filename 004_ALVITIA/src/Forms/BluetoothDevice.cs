@@ -9,6 +9,7 @@ using System.ComponentModel;
 using Android.Bluetooth;
 using Android.OS;
 using Android.Runtime;
+using Environment = System.Environment;
 
 using Newtonsoft.Json;
 

@@ -147,6 +147,20 @@ public static class Platform
         /// The application context (native calls that need one, e.g. a Bluetooth GATT connection).
         /// </summary>
         public static global::Android.Content.Context AppContext { get; set; }
+
+        /// <summary>
+        /// The activity last created, started, resumed or paused (kept by the Android head's
+        /// application from the activity lifecycle).
+        /// </summary>
+        public static global::Android.App.Activity CurrentActivity { get; set; }
+
+        /// <summary>
+        /// Raised on each lifecycle step of an activity.
+        /// </summary>
+        public static event Action<global::Android.App.Activity, ActivityState> ActivityStateChanged;
+
+        public static void SendActivityStateChanged(global::Android.App.Activity activity, ActivityState state)
+            => ActivityStateChanged?.Invoke(activity, state);
     }
 
     /// <summary>

@@ -1,0 +1,562 @@
+// Stand-in for Mono.Android's Android.App: Application, Activity, Service, dialogs, alarms,
+// notifications and jobs. The lifecycle methods are plain virtual methods that a host (a test)
+// calls in Android's order; nothing is shown, scheduled or notified outside this process.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+
+namespace Android.App
+{
+    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+
+    public class Application : ContextWrapper
+    {
+        /// <summary>The running application's context; set when the host creates the application.</summary>
+        public static Context Context { get; private set; }
+
+        private readonly List<IActivityLifecycleCallbacks> _callbacks = new List<IActivityLifecycleCallbacks>();
+
+        public Application()
+        {
+            Context = this;
+        }
+
+        public Application(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        {
+            Handle = handle;
+            Context = this;
+        }
+
+        public virtual void OnCreate() { }
+        public virtual void OnTerminate() { }
+        public virtual void OnLowMemory() { }
+        public virtual void OnTrimMemory(TrimMemory level) { }
+
+        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (_callbacks) _callbacks.Add(callback); }
+        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { lock (_callbacks) _callbacks.Remove(callback); }
+
+        /// <summary>The host's side: tells the registered callbacks what an activity did.</summary>
+        internal void Dispatch(Action<IActivityLifecycleCallbacks> call)
+        {
+            IActivityLifecycleCallbacks[] callbacks;
+            lock (_callbacks)
+                callbacks = _callbacks.ToArray();
+            foreach (var callback in callbacks)
+                call(callback);
+        }
+
+        public interface IActivityLifecycleCallbacks
+        {
+            void OnActivityCreated(Activity activity, Bundle savedInstanceState);
+            void OnActivityDestroyed(Activity activity);
+            void OnActivityPaused(Activity activity);
+            void OnActivityResumed(Activity activity);
+            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
+            void OnActivityStarted(Activity activity);
+            void OnActivityStopped(Activity activity);
+        }
+    }
+
+    public enum TrimMemory { Complete = 80, Moderate = 60, Background = 40, UiHidden = 20, RunningCritical = 15, RunningLow = 10, RunningModerate = 5 }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ApplicationAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public string Theme { get; set; }
+        public bool Debuggable { get; set; }
+        public bool AllowBackup { get; set; }
+        public bool LargeHeap { get; set; }
+        public bool HardwareAccelerated { get; set; }
+        public bool UsesCleartextTraffic { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public string Theme { get; set; }
+        public bool MainLauncher { get; set; }
+        public bool Exported { get; set; }
+        public bool NoHistory { get; set; }
+        public bool ClearTaskOnLaunch { get; set; }
+        public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
+        public Android.Content.PM.LaunchMode LaunchMode { get; set; }
+        public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
+        public SoftInput WindowSoftInputMode { get; set; }
+        public string Name { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute
+    {
+        public string Name { get; set; }
+        public string Permission { get; set; }
+        public bool Exported { get; set; }
+        public bool Enabled { get; set; }
+        public string Process { get; set; }
+        public Android.Content.PM.ForegroundService ForegroundServiceType { get; set; }
+    }
+
+    public class Activity : ContextThemeWrapper
+    {
+        private Android.Content.PM.ScreenOrientation _requested_orientation = Android.Content.PM.ScreenOrientation.Unspecified;
+
+        public Activity()
+        {
+            Window = new Window(this);
+        }
+
+        public Intent Intent { get; set; } = new Intent(Intent.ActionMain);
+        public Window Window { get; }
+        public ComponentName CallingActivity { get; set; }
+        public bool IsFinishing { get; private set; }
+        public bool IsDestroyed { get; private set; }
+        public virtual Android.Content.PM.ScreenOrientation RequestedOrientation { get => _requested_orientation; set => _requested_orientation = value; }
+        public IWindowManager WindowManager { get; } = new WindowManagerImpl();
+        public virtual View CurrentFocus => null;
+        public Activity Parent => null;
+        public new Application Application => Android.App.Application.Context as Application;
+        public virtual FragmentManager FragmentManager { get; } = new FragmentManager();
+        public Result ResultCode { get; private set; }
+
+        internal void HostAttach(Context base_context)
+        {
+            if (BaseContext == null && base_context != null)
+                AttachBaseContext(base_context);
+        }
+
+        protected internal virtual void OnCreate(Bundle savedInstanceState) => Application?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
+        protected internal virtual void OnStart() => Application?.Dispatch(c => c.OnActivityStarted(this));
+        protected internal virtual void OnResume() => Application?.Dispatch(c => c.OnActivityResumed(this));
+        protected internal virtual void OnPause() => Application?.Dispatch(c => c.OnActivityPaused(this));
+        protected internal virtual void OnStop() => Application?.Dispatch(c => c.OnActivityStopped(this));
+        protected internal virtual void OnDestroy() { IsDestroyed = true; Application?.Dispatch(c => c.OnActivityDestroyed(this)); }
+        protected virtual void OnRestart() { }
+        protected virtual void OnSaveInstanceState(Bundle outState) => Application?.Dispatch(c => c.OnActivitySaveInstanceState(this, outState));
+        protected virtual void OnNewIntent(Intent intent) { }
+        protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
+        protected virtual void OnPostCreate(Bundle savedInstanceState) { }
+        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
+        public virtual void OnBackPressed() => Finish();
+        public virtual void OnWindowFocusChanged(bool hasFocus) { }
+        public virtual void OnLowMemory() { }
+        public virtual void OnTrimMemory(TrimMemory level) { }
+
+        public virtual bool DispatchKeyEvent(KeyEvent e) => e.Action == KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : OnKeyUp(e.KeyCode, e);
+        public virtual bool DispatchKeyShortcutEvent(KeyEvent e) => OnKeyShortcut(e.KeyCode, e);
+        public virtual bool DispatchTouchEvent(MotionEvent ev) => OnTouchEvent(ev);
+        public virtual bool DispatchGenericMotionEvent(MotionEvent ev) => OnGenericMotionEvent(ev);
+        public virtual bool OnKeyDown([Android.Runtime.GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
+        public virtual bool OnKeyUp([Android.Runtime.GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
+        public virtual bool OnKeyShortcut([Android.Runtime.GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
+        public virtual bool OnKeyLongPress([Android.Runtime.GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
+        public virtual bool OnKeyMultiple([Android.Runtime.GeneratedEnum] Keycode keyCode, int repeatCount, KeyEvent e) => false;
+        public virtual bool OnTouchEvent(MotionEvent e) => false;
+        public virtual bool OnGenericMotionEvent(MotionEvent e) => false;
+
+        public virtual void SetContentView(View view) { }
+        public virtual void SetContentView(int layout_res_id) { }
+        public T FindViewById<T>(int id) where T : View => null;
+        public void RunOnUiThread(Action action) => action();
+        public virtual void Finish() => IsFinishing = true;
+        public void FinishAffinity() => Finish();
+        public void SetResult(Result result_code) => ResultCode = result_code;
+        public void SetResult(Result result_code, Intent data) => ResultCode = result_code;
+        public virtual void StartActivityForResult(Intent intent, int request_code) { }
+        public virtual void StartActivityForResult(Type type, int request_code) { }
+        public virtual void RequestPermissions(string[] permissions, int request_code) { }
+        public virtual bool ShouldShowRequestPermissionRationale(string permission) => false;
+        public virtual bool MoveTaskToBack(bool non_root) => true;
+        public virtual void OverridePendingTransition(int enter_anim, int exit_anim) { }
+        public virtual bool RequestWindowFeature(WindowFeatures feature_id) => true;
+        public LayoutInflater LayoutInflater => new LayoutInflater(this);
+    }
+
+    public class ContextThemeWrapper : ContextWrapper
+    {
+        public virtual void SetTheme(int res_id) { }
+    }
+
+    public class FragmentManager : Java.Lang.Object
+    {
+    }
+
+    public class Fragment : Java.Lang.Object
+    {
+    }
+
+    public class DialogFragment : Fragment
+    {
+        public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => null;
+        public virtual void Show(FragmentManager manager, string tag) => OnCreateDialog(null)?.Show();
+    }
+
+    public class Service : ContextWrapper
+    {
+        public virtual void OnCreate() { }
+        public virtual void OnDestroy() { }
+        public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
+        public virtual IBinder OnBind(Intent intent) => null;
+        public void StartForeground(int id, Notification notification) { }
+        public void StopForeground(bool remove_notification) { }
+        public void StopSelf() { }
+    }
+
+    public abstract class IntentService : Service
+    {
+        protected abstract void OnHandleIntent(Intent intent);
+    }
+
+    public interface IBinder
+    {
+    }
+
+    public enum StartCommandResult { StickyCompatibility = 0, Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
+
+    [Flags]
+    public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+
+    [Flags]
+    public enum PendingIntentFlags { OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
+
+    public class PendingIntent : Java.Lang.Object
+    {
+        private PendingIntent(Intent intent, int request_code)
+        {
+            Intent = intent;
+            RequestCode = request_code;
+        }
+
+        public Intent Intent { get; }
+        public int RequestCode { get; }
+
+        public static PendingIntent GetActivity(Context context, int request_code, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, request_code);
+        public static PendingIntent GetBroadcast(Context context, int request_code, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, request_code);
+        public static PendingIntent GetService(Context context, int request_code, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, request_code);
+
+        public void Cancel() { }
+    }
+
+    public enum AlarmType { RtcWakeup = 0, Rtc = 1, ElapsedRealtimeWakeup = 2, ElapsedRealtime = 3 }
+
+    /// <summary>Keeps the alarms set, by request code; no alarm fires here.</summary>
+    public class AlarmManager : Java.Lang.Object
+    {
+        public const long IntervalFifteenMinutes = 900000;
+        public const long IntervalHalfHour = 1800000;
+        public const long IntervalHour = 3600000;
+        public const long IntervalDay = 86400000;
+
+        public Dictionary<int, (AlarmType type, long trigger_at, long interval)> Alarms { get; } = new Dictionary<int, (AlarmType, long, long)>();
+
+        public void Set(AlarmType type, long trigger_at_millis, PendingIntent operation) => Alarms[operation.RequestCode] = (type, trigger_at_millis, 0);
+        public void SetExact(AlarmType type, long trigger_at_millis, PendingIntent operation) => Set(type, trigger_at_millis, operation);
+        public void SetAndAllowWhileIdle(AlarmType type, long trigger_at_millis, PendingIntent operation) => Set(type, trigger_at_millis, operation);
+        public void SetExactAndAllowWhileIdle(AlarmType type, long trigger_at_millis, PendingIntent operation) => Set(type, trigger_at_millis, operation);
+        public void SetRepeating(AlarmType type, long trigger_at_millis, long interval_millis, PendingIntent operation) => Alarms[operation.RequestCode] = (type, trigger_at_millis, interval_millis);
+        public void SetInexactRepeating(AlarmType type, long trigger_at_millis, long interval_millis, PendingIntent operation) => SetRepeating(type, trigger_at_millis, interval_millis, operation);
+        public void Cancel(PendingIntent operation) => Alarms.Remove(operation.RequestCode);
+    }
+
+    public class ActivityManager : Java.Lang.Object
+    {
+        public class MemoryInfo : Java.Lang.Object
+        {
+            public long AvailMem { get; set; }
+            public long TotalMem { get; set; }
+            public long Threshold { get; set; }
+            public bool LowMemory { get; set; }
+        }
+
+        public void GetMemoryInfo(MemoryInfo info)
+        {
+            var gc = GC.GetGCMemoryInfo();
+            info.TotalMem = gc.TotalAvailableMemoryBytes;
+            info.AvailMem = gc.TotalAvailableMemoryBytes - gc.MemoryLoadBytes;
+            info.Threshold = gc.HighMemoryLoadThresholdBytes;
+            info.LowMemory = gc.MemoryLoadBytes >= gc.HighMemoryLoadThresholdBytes;
+        }
+
+        public int MemoryClass => 256;
+        public int LargeMemoryClass => 512;
+    }
+
+    public class Dialog : Java.Lang.Object, IDialogInterface
+    {
+        public Dialog(Context context) => Context = context;
+
+        public Context Context { get; }
+        public Window Window { get; } = new Window(null);
+        public bool IsShowing { get; private set; }
+
+        public event EventHandler ShowEvent;
+        public event EventHandler DismissEvent;
+        public event EventHandler CancelEvent;
+
+        public virtual void Show() { IsShowing = true; ShowEvent?.Invoke(this, EventArgs.Empty); }
+        public virtual void Dismiss() { IsShowing = false; DismissEvent?.Invoke(this, EventArgs.Empty); }
+        public virtual void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
+        public virtual void Hide() => IsShowing = false;
+        public void SetCancelable(bool flag) { }
+        public void SetCanceledOnTouchOutside(bool cancel) { }
+        public virtual void SetTitle(string title) { }
+        public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => ShowEvent += (s, e) => listener.OnShow(this);
+    }
+
+    public class AlertDialog : Dialog
+    {
+        public AlertDialog(Context context) : base(context)
+        {
+        }
+
+        public void SetMessage(string message) { }
+
+        public class Builder : Java.Lang.Object
+        {
+            private readonly Context _context;
+
+            public Builder(Context context) => _context = context;
+
+            public Builder SetTitle(string title) => this;
+            public Builder SetMessage(string message) => this;
+            public Builder SetCancelable(bool cancelable) => this;
+            public Builder SetView(View view) => this;
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
+            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
+            public AlertDialog Create() => new AlertDialog(_context);
+            public AlertDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
+        }
+    }
+
+    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+
+    public class ProgressDialog : AlertDialog
+    {
+        public ProgressDialog(Context context) : base(context)
+        {
+        }
+
+        public bool Indeterminate { get; set; }
+        public int Max { get; set; } = 100;
+        public int Progress { get; set; }
+        public void SetProgressStyle(ProgressDialogStyle style) { }
+        public void SetProgress(int value) => Progress = value;
+        public void SetMax(int value) => Max = value;
+        public void SetIndeterminate(bool value) => Indeterminate = value;
+    }
+
+    public class DatePickerDialog : AlertDialog
+    {
+        public DatePickerDialog(Context context, EventHandler<DateSetEventArgs> callback, int year, int month, int day_of_month) : base(context)
+        {
+            DatePicker = new Android.Widget.DatePicker(context);
+            DatePicker.UpdateDate(year, month, day_of_month);
+        }
+
+        public Android.Widget.DatePicker DatePicker { get; }
+
+        public class DateSetEventArgs : EventArgs
+        {
+            public DateSetEventArgs(DateTime date) => Date = date;
+
+            public DateTime Date { get; }
+        }
+    }
+
+    public class TimePickerDialog : AlertDialog
+    {
+        public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callback, int hour_of_day, int minute, bool is_24_hour_view) : base(context)
+        {
+        }
+
+        public TimePickerDialog(Context context, IOnTimeSetListener listener, int hour_of_day, int minute, bool is_24_hour_view) : base(context)
+        {
+        }
+
+        public void UpdateTime(int hour_of_day, int minute) { }
+
+        public class TimeSetEventArgs : EventArgs
+        {
+            public TimeSetEventArgs(int hour_of_day, int minute)
+            {
+                HourOfDay = hour_of_day;
+                Minute = minute;
+            }
+
+            public int HourOfDay { get; }
+            public int Minute { get; }
+        }
+
+        public interface IOnTimeSetListener
+        {
+            void OnTimeSet(Android.Widget.TimePicker view, int hour_of_day, int minute);
+        }
+    }
+
+    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
+
+    public enum NotificationPriority { Min = -2, Low = -1, Default = 0, High = 1, Max = 2 }
+
+    [Flags]
+    public enum NotificationFlags { OngoingEvent = 2, OnlyAlertOnce = 8, AutoCancel = 16, NoClear = 32, ForegroundService = 64 }
+
+    [Flags]
+    public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4, All = -1 }
+
+    public class Notification : Java.Lang.Object
+    {
+        public NotificationFlags Flags { get; set; }
+        public string Title { get; set; }
+        public string Text { get; set; }
+        public string ChannelId { get; set; }
+
+        public class Builder : Java.Lang.Object
+        {
+            private readonly Notification _notification = new Notification();
+
+            public Builder(Context context)
+            {
+            }
+
+            public Builder(Context context, string channel_id) => _notification.ChannelId = channel_id;
+
+            public Builder SetContentTitle(string title) { _notification.Title = title; return this; }
+            public Builder SetContentText(string text) { _notification.Text = text; return this; }
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetContentIntent(PendingIntent intent) => this;
+            public Builder SetAutoCancel(bool auto_cancel) { if (auto_cancel) _notification.Flags |= NotificationFlags.AutoCancel; return this; }
+            public Builder SetOngoing(bool ongoing) { if (ongoing) _notification.Flags |= NotificationFlags.OngoingEvent; return this; }
+            public Builder SetPriority(int priority) => this;
+            public Builder SetChannelId(string channel_id) { _notification.ChannelId = channel_id; return this; }
+            public Builder SetStyle(Style style) => this;
+            public Builder SetDefaults(NotificationDefaults defaults) => this;
+            public Builder SetProgress(int max, int progress, bool indeterminate) => this;
+            public Notification Build() => _notification;
+        }
+
+        public abstract class Style : Java.Lang.Object
+        {
+        }
+
+        public class BigTextStyle : Style
+        {
+            public BigTextStyle BigText(string text) => this;
+        }
+    }
+
+    public class NotificationChannel : Java.Lang.Object
+    {
+        public NotificationChannel(string id, string name, NotificationImportance importance)
+        {
+            Id = id;
+            Name = name;
+            Importance = importance;
+        }
+
+        public string Id { get; }
+        public string Name { get; }
+        public NotificationImportance Importance { get; }
+        public string Description { get; set; }
+    }
+
+    /// <summary>Keeps the notifications posted, by id; nothing is shown.</summary>
+    public class NotificationManager : Java.Lang.Object
+    {
+        public Dictionary<int, Notification> Posted { get; } = new Dictionary<int, Notification>();
+        public Dictionary<string, NotificationChannel> Channels { get; } = new Dictionary<string, NotificationChannel>();
+
+        public void Notify(int id, Notification notification) => Posted[id] = notification;
+        public void Cancel(int id) => Posted.Remove(id);
+        public void CancelAll() => Posted.Clear();
+        public void CreateNotificationChannel(NotificationChannel channel) => Channels[channel.Id] = channel;
+    }
+}
+
+namespace Android.App.Job
+{
+    public class JobInfo : Java.Lang.Object
+    {
+        private JobInfo(int id, ComponentName service)
+        {
+            Id = id;
+            Service = service;
+        }
+
+        public int Id { get; }
+        public ComponentName Service { get; }
+        public long MinLatencyMillis { get; private set; }
+        public long MaxExecutionDelayMillis { get; private set; }
+        public bool IsPersisted { get; private set; }
+
+        public class Builder : Java.Lang.Object
+        {
+            private readonly JobInfo _info;
+
+            public Builder(int job_id, ComponentName service) => _info = new JobInfo(job_id, service);
+
+            public Builder SetMinimumLatency(long millis) { _info.MinLatencyMillis = millis; return this; }
+            public Builder SetOverrideDeadline(long millis) { _info.MaxExecutionDelayMillis = millis; return this; }
+            public Builder SetPersisted(bool persisted) { _info.IsPersisted = persisted; return this; }
+            public JobInfo Build() => _info;
+        }
+    }
+
+    /// <summary>Keeps the jobs scheduled, by id (a new job replaces a pending one of the same id).</summary>
+    public class JobScheduler : Java.Lang.Object
+    {
+        public const int ResultSuccess = 1;
+
+        public Dictionary<int, JobInfo> Pending { get; } = new Dictionary<int, JobInfo>();
+
+        public int Schedule(JobInfo job)
+        {
+            Pending[job.Id] = job;
+            return ResultSuccess;
+        }
+
+        public void Cancel(int job_id) => Pending.Remove(job_id);
+    }
+
+    public class JobParameters : Java.Lang.Object
+    {
+        public int JobId { get; set; }
+    }
+
+    public abstract class JobService : Service
+    {
+        public abstract bool OnStartJob(JobParameters args);
+        public abstract bool OnStopJob(JobParameters args);
+        public void JobFinished(JobParameters args, bool wants_reschedule) { }
+    }
+}
+
+namespace Android.App
+{
+    /// <summary>
+    /// The host's own calls into an application and its activities (as Android's Instrumentation
+    /// makes them): lifecycle methods are protected, and only the host calls them.
+    /// </summary>
+    public class Instrumentation : Java.Lang.Object
+    {
+        public void CallApplicationOnCreate(Application app) => app.OnCreate();
+
+        public void CallActivityOnCreate(Activity activity, Bundle icicle)
+        {
+            activity.HostAttach(Application.Context);
+            activity.OnCreate(icicle);
+        }
+
+        public void CallActivityOnStart(Activity activity) => activity.OnStart();
+        public void CallActivityOnResume(Activity activity) => activity.OnResume();
+        public void CallActivityOnPause(Activity activity) => activity.OnPause();
+        public void CallActivityOnStop(Activity activity) => activity.OnStop();
+        public void CallActivityOnDestroy(Activity activity) => activity.OnDestroy();
+    }
+}

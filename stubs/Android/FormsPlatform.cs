@@ -1,0 +1,424 @@
+// Stand-in for Xamarin.Forms.Platform.Android: Forms.Init, the activity that hosts a Forms
+// application, renderer and effect base classes, image source handlers and colour/size extensions.
+// A renderer keeps its element and native control and answers sizes from them; Forms.Init gives
+// Xamarin.Forms this host's platform services (AndroidPlatformServices).
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.Content;
+using Android.Graphics;
+using Android.OS;
+using Android.Views;
+using AView = Android.Views.View;
+
+namespace Xamarin.Forms
+{
+    public static class Forms
+    {
+        public static bool IsInitialized { get; private set; }
+        public static Context Context { get; private set; }
+        public static string[] Flags { get; private set; } = Array.Empty<string>();
+        private static Context ApplicationContext { get; set; }
+
+        public static void SetFlags(params string[] flags)
+        {
+            if (IsInitialized)
+                throw new InvalidOperationException("SetFlags must be called before Init");
+            Flags = flags;
+        }
+
+        public static void Init(Context activity, Bundle bundle) => Init(activity, bundle, null);
+
+        public static void Init(Context activity, Bundle bundle, Assembly resource_assembly)
+        {
+            Context = activity;
+            ApplicationContext = activity.ApplicationContext;
+            if (IsInitialized)
+                return;
+            Device.PlatformServices = new Platform.Android.AndroidPlatformServices(activity);
+            Device.Info = new Platform.Android.AndroidDeviceInfo(activity);
+            IsInitialized = true;
+        }
+    }
+}
+
+namespace Xamarin.Essentials
+{
+    /// <summary>Stand-in for Xamarin.Essentials' Android platform hooks.</summary>
+    public static class Platform
+    {
+        public static Android.App.Activity CurrentActivity { get; private set; }
+
+        public static void Init(Android.App.Activity activity, Bundle bundle) => CurrentActivity = activity;
+        public static void Init(Android.App.Application application) { }
+
+        public static void OnRequestPermissionsResult(int request_code, string[] permissions, Android.Content.PM.Permission[] grant_results) { }
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
+    {
+        public ElementChangedEventArgs(TElement old_element, TElement new_element)
+        {
+            OldElement = old_element;
+            NewElement = new_element;
+        }
+
+        public TElement OldElement { get; }
+        public TElement NewElement { get; }
+    }
+
+    public class VisualElementChangedEventArgs : ElementChangedEventArgs<VisualElement>
+    {
+        public VisualElementChangedEventArgs(VisualElement old_element, VisualElement new_element) : base(old_element, new_element)
+        {
+        }
+    }
+
+    public interface IVisualElementRenderer : IDisposable
+    {
+        VisualElement Element { get; }
+        AView View { get; }
+        ViewGroup ViewGroup { get; }
+        event EventHandler<VisualElementChangedEventArgs> ElementChanged;
+        SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint);
+        void SetElement(VisualElement element);
+        void UpdateLayout();
+    }
+
+    /// <summary>Renders a Forms element as an Android view group.</summary>
+    public abstract class VisualElementRenderer<TElement> : ViewGroup, IVisualElementRenderer where TElement : VisualElement
+    {
+        protected VisualElementRenderer(Context context) : base(context)
+        {
+        }
+
+        public TElement Element { get; private set; }
+        VisualElement IVisualElementRenderer.Element => Element;
+        AView IVisualElementRenderer.View => this;
+        ViewGroup IVisualElementRenderer.ViewGroup => this;
+        public bool AutoPackage { get; protected set; } = true;
+
+        public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
+        public event EventHandler<PropertyChangedEventArgs> ElementPropertyChanged;
+
+        public void SetElement(VisualElement element) => SetElement((TElement)element);
+
+        public void SetElement(TElement element)
+        {
+            var old = Element;
+            if (old != null)
+                old.PropertyChanged -= _onElementPropertyChanged;
+            Element = element;
+            if (element != null)
+            {
+                element.PropertyChanged += _onElementPropertyChanged;
+                Platform.SetRenderer(element, this);
+            }
+            OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
+            ElementChanged?.Invoke(this, new VisualElementChangedEventArgs(old, element));
+        }
+
+        private void _onElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            OnElementPropertyChanged(sender, e);
+            ElementPropertyChanged?.Invoke(this, e);
+        }
+
+        protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
+
+        protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == VisualElement.BackgroundColorProperty.PropertyName)
+                UpdateBackgroundColor();
+        }
+
+        protected virtual void UpdateBackgroundColor()
+        {
+            if (Element != null)
+                SetBackgroundColor(Element.BackgroundColor.ToAndroid());
+        }
+
+        public virtual SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint)
+        {
+            Measure(widthConstraint, heightConstraint);
+            return new SizeRequest(new Size(MeasuredWidth, MeasuredHeight), new Size(MinimumWidth, MinimumHeight));
+        }
+
+        public void UpdateLayout() => Layout(0, 0, (int)Context.ToPixels(Element?.Width ?? 0), (int)Context.ToPixels(Element?.Height ?? 0));
+
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
+        {
+            for (int i = 0; i < ChildCount; i++)
+                GetChildAt(i).Layout(0, 0, r - l, b - t);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+            {
+                Element.PropertyChanged -= _onElementPropertyChanged;
+                Platform.SetRenderer(Element, null);
+            }
+            base.Dispose(disposing);
+        }
+    }
+
+    /// <summary>Renders a Forms view through one native control, the renderer's only child.</summary>
+    public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
+    {
+        protected ViewRenderer(Context context) : base(context)
+        {
+        }
+
+        [Obsolete("Use ViewRenderer(Context)")]
+        protected ViewRenderer() : base(Xamarin.Forms.Forms.Context)
+        {
+        }
+
+        public TNativeView Control { get; private set; }
+
+        protected virtual TNativeView CreateNativeControl() => default;
+
+        protected void SetNativeControl(TNativeView control)
+        {
+            if (Control != null)
+                RemoveView(Control);
+            Control = control;
+            if (control != null)
+                AddView(control);
+        }
+
+        protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+        {
+            if (Control == null)
+            {
+                base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
+                return;
+            }
+            Control.Measure(widthMeasureSpec, heightMeasureSpec);
+            SetMeasuredDimension(Control.MeasuredWidth, Control.MeasuredHeight);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Control != null)
+            {
+                RemoveView(Control);
+                Control.Dispose();
+                Control = null;
+            }
+            base.Dispose(disposing);
+        }
+    }
+
+    public abstract class ViewRenderer : ViewRenderer<View, AView>
+    {
+        protected ViewRenderer(Context context) : base(context)
+        {
+        }
+    }
+
+    public class ListViewRenderer : ViewRenderer<ListView, global::Android.Widget.ListView>
+    {
+        public ListViewRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<ListView> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement != null && Control == null)
+                SetNativeControl(new global::Android.Widget.ListView(Context));
+        }
+    }
+
+    public class ScrollViewRenderer : global::Android.Widget.ScrollView, IVisualElementRenderer
+    {
+        public ScrollViewRenderer(Context context) : base(context)
+        {
+        }
+
+        public VisualElement Element { get; private set; }
+        AView IVisualElementRenderer.View => this;
+        ViewGroup IVisualElementRenderer.ViewGroup => this;
+
+        public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
+
+        public virtual void SetElement(VisualElement element)
+        {
+            var old = Element;
+            if (old != null)
+                old.PropertyChanged -= HandlePropertyChanged;
+            Element = element;
+            if (element != null)
+            {
+                element.PropertyChanged += HandlePropertyChanged;
+                Platform.SetRenderer(element, this);
+            }
+            OnElementChanged(new VisualElementChangedEventArgs(old, element));
+        }
+
+        protected virtual void OnElementChanged(VisualElementChangedEventArgs e) => ElementChanged?.Invoke(this, e);
+
+        protected virtual void HandlePropertyChanged(object sender, PropertyChangedEventArgs e) { }
+
+        public virtual SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint)
+        {
+            Measure(widthConstraint, heightConstraint);
+            return new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
+        }
+
+        public void UpdateLayout() { }
+    }
+
+    public class FrameRenderer : ViewRenderer<Frame, global::Android.Widget.FrameLayout>
+    {
+        public FrameRenderer(Context context) : base(context)
+        {
+        }
+    }
+
+    public abstract class PlatformEffect : PlatformEffect<ViewGroup, AView>
+    {
+    }
+
+    public class FormsEditText : global::Android.Widget.EditText
+    {
+        public FormsEditText(Context context) : base(context)
+        {
+        }
+
+        public event EventHandler OnKeyboardBackPressed;
+
+        public override bool OnKeyPreIme(Keycode keyCode, KeyEvent e)
+        {
+            if (keyCode == Keycode.Back && e.Action == KeyEventActions.Down)
+                OnKeyboardBackPressed?.Invoke(this, EventArgs.Empty);
+            return base.OnKeyPreIme(keyCode, e);
+        }
+    }
+
+    public class FormsTextView : global::Android.Widget.TextView
+    {
+        public FormsTextView(Context context) : base(context)
+        {
+        }
+    }
+
+    public class PowerSaveModeBroadcastReceiver : BroadcastReceiver
+    {
+        public override void OnReceive(Context context, Intent intent) { }
+    }
+
+    /// <summary>Which renderer draws which element.</summary>
+    public static class Platform
+    {
+        private static readonly ConditionalWeakTable_ _renderers = new ConditionalWeakTable_();
+
+        public static IVisualElementRenderer GetRenderer(VisualElement element) => element == null ? null : _renderers.Get(element);
+
+        public static void SetRenderer(VisualElement element, IVisualElementRenderer renderer) => _renderers.Set(element, renderer);
+
+        private sealed class ConditionalWeakTable_
+        {
+            private readonly System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, IVisualElementRenderer> _table = new System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+
+            public IVisualElementRenderer Get(VisualElement element) => _table.TryGetValue(element, out var r) ? r : null;
+
+            public void Set(VisualElement element, IVisualElementRenderer renderer)
+            {
+                _table.Remove(element);
+                if (renderer != null)
+                    _table.Add(element, renderer);
+            }
+        }
+    }
+
+    public static class ColorExtensions
+    {
+        public static global::Android.Graphics.Color ToAndroid(this Color self) => self.IsDefault
+            ? global::Android.Graphics.Color.Black
+            : new global::Android.Graphics.Color((int)(self.R * 255), (int)(self.G * 255), (int)(self.B * 255), (int)(self.A * 255));
+
+        public static global::Android.Graphics.Color ToAndroid(this Color self, Color default_color) => self.IsDefault ? default_color.ToAndroid() : self.ToAndroid();
+
+        public static Color ToColor(this global::Android.Graphics.Color color) => Color.FromRgba(color.R, color.G, color.B, color.A);
+    }
+
+    public static class ContextExtensions
+    {
+        private static float _density(Context context) => (context?.Resources ?? global::Android.Content.Res.Resources.System).DisplayMetrics.Density;
+
+        public static float ToPixels(this Context context, double dp) => (float)Math.Round(dp * _density(context));
+
+        public static double FromPixels(this Context context, double pixels) => pixels / _density(context);
+    }
+
+    public static class ViewExtensions
+    {
+        public static void RemoveFromParent(this AView view) => (view.Parent as ViewGroup)?.RemoveView(view);
+    }
+
+    public interface IImageSourceHandler : IRegisterable
+    {
+        Task<Bitmap> LoadImageAsync(ImageSource imagesource, Context context, CancellationToken cancelationToken = default);
+    }
+
+    /// <summary>Reads a file image source from disk.</summary>
+    public sealed class FileImageSourceHandler : IImageSourceHandler
+    {
+        public Task<Bitmap> LoadImageAsync(ImageSource imagesource, Context context, CancellationToken cancelationToken = default)
+            => Task.FromResult(imagesource is FileImageSource f ? BitmapFactory.DecodeFile(f.File) : null);
+    }
+
+    /// <summary>Reads a stream image source.</summary>
+    public sealed class StreamImagesourceHandler : IImageSourceHandler
+    {
+        public async Task<Bitmap> LoadImageAsync(ImageSource imagesource, Context context, CancellationToken cancelationToken = default)
+        {
+            if (!(imagesource is StreamImageSource s) || s.Stream == null)
+                return null;
+            using var stream = await s.Stream(cancelationToken).ConfigureAwait(false);
+            return stream == null ? null : BitmapFactory.DecodeStream(stream);
+        }
+    }
+
+    /// <summary>Loads a URI image source: there is no network image loader here, so none is loaded.</summary>
+    public sealed class ImageLoaderSourceHandler : IImageSourceHandler
+    {
+        public Task<Bitmap> LoadImageAsync(ImageSource imagesource, Context context, CancellationToken cancelationToken = default)
+            => Task.FromResult<Bitmap>(null);
+    }
+
+    public static class ResourceManager
+    {
+        public static Type DrawableClass { get; set; }
+
+        /// <summary>A drawable resource by file name: the file itself, when it is on disk.</summary>
+        public static Bitmap GetBitmap(global::Android.Content.Res.Resources resource, string name) => BitmapFactory.DecodeFile(name);
+
+        public static int GetDrawableByName(string name) => 0;
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android.AppCompat
+{
+    public class FrameRenderer : ViewRenderer<Frame, global::Android.Widget.FrameLayout>
+    {
+        public FrameRenderer(Context context) : base(context)
+        {
+        }
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android.FastRenderers
+{
+    public interface IFastRenderer
+    {
+    }
+}
