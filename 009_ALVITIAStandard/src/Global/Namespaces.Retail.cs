@@ -79,3 +79,4 @@ namespace ALVITIA.Forms.Extensions { }
 namespace ALVITIA.DatabaseSchema.Extensions { }
 namespace DeviceInformation { }
 namespace CustomExtensions { }
+namespace ALVITIA.Retail.Request { }
