@@ -23,26 +23,43 @@ namespace ALVITIA.Forms
 		public const string EmptyTitle = "-";
 		public static readonly Option EmptyOption = new Option(OptionKey.Empty, EmptyTitle);
 
-		public OptionKey Key { get; }
-		public string Title { get; }
+		public OptionKey Key { get; init; }
+		public string Title { get; init; }
+
+		/// <summary>
+		/// For the object-initializer form (new Option { Key = ..., Title = ... }).
+		/// </summary>
+		public Option() : this(OptionKey.Empty, null)
+		{
+		}
+
 		private Option(OptionKey key, string title)
 		{
 			Key = key;
 			Title = title;
 		}
 
-		public static Option From(OptionKey key, string title) => key.IsEmpty ? EmptyOption : new Option(key, title);
-		public static Option From(string key, string title) => From((OptionKey)key, title);
+		/// <summary>
+		/// As a list entry the option shows and is searched by its title.
+		/// </summary>
+		public override object Payload => Title;
+
+		/// <summary>
+		/// Stores a parameter and returns the option, for building it in one expression.
+		/// </summary>
+		public Option WithParam(string name, object value)
+		{
+			this[name] = value;
+			return this;
+		}
+
+		public static Option From(OptionKey key, string text) => key.IsEmpty ? EmptyOption : new Option(key, text);
+		public static Option From(string key, string text) => From((OptionKey)key, text);
 
 		/// <summary>
 		/// An option whose key is its title; a null or empty text gives the empty option.
 		/// </summary>
 		public static Option FromString(string text) => string.IsNullOrEmpty(text) ? EmptyOption : From(text, text);
-
-		/// <summary>
-		/// As a list entry the option shows and is searched by its title.
-		/// </summary>
-		public override object Payload => Title;
 
 		public bool IsEmpty => Key.IsEmpty;
 		public bool IsOtherEntry => Key == SPECIAL_ID_OTHER;
@@ -51,7 +68,11 @@ namespace ALVITIA.Forms
 		/// <summary>
 		/// A parameter by name; null when the option has none of that name.
 		/// </summary>
-		public object this[string name] => Params.TryGetValue(name, out var value) ? value : null;
+		public object this[string name]
+		{
+			get => Params.TryGetValue(name, out var value) ? value : null;
+			set => Params[name] = value;
+		}
 
 		/// <summary>
 		/// Gives the option a colour (hex text as stored in the tables); an empty text leaves it

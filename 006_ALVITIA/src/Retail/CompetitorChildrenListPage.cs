@@ -21,7 +21,6 @@ using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using ALVITIA.Forms;
-using ALVITIA.Text;
 using System.Linq.Expressions;
 using System.Linq;
 using ALVITIA.Framework;
@@ -117,7 +116,7 @@ namespace ALVITIA.Retail
                         _window_context,
                         _shop.server_id,
                         shop: _shop,
-                        competitor: _competitor));
+                        competitor_preselected: _competitor));
                 return true;
             }
             else if (what == _text_competitor_popmaterial)
@@ -129,7 +128,7 @@ namespace ALVITIA.Retail
                         _window_context,
                         _shop.server_id,
                         shop: _shop,
-                        competitor: _competitor));
+                        competitor_preselected: _competitor));
                 return true;
             }
             else

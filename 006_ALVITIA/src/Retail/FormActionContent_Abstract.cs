@@ -67,7 +67,7 @@ namespace ALVITIA.Retail
             var info_string_text = new[]
             {
                 $"Server ID: {rollout.GetServerId()}",
-                $"Tenant ID: {Server.From(_window_context, rollout.GetServerId()).TenantId}",
+                $"Tenant ID: {Server.From(_window_context.Wrapper, rollout.GetServerId()).TenantId}",
                 $"Shop ID: {rollout.GetShopId()}",
                 $"Rollout ViewModel: {rollout.GetType()}",
                 $"Rollout ID: {rollout.GetId()}",
@@ -84,7 +84,7 @@ namespace ALVITIA.Retail
 
             // The technical info block is shown only to users holding one of the roles root,
             // app-admin or app-debug.
-            Properties.DeclarationScope.IsVisible[label_info] = _wrapper.AuthenticationDetails.CurrentUser.HasRole(new[] { "root", "app-admin", "app-debug" });
+            ALVITIA.Forms.Properties.DeclarationScope.IsVisible[label_info] = _wrapper.AuthenticationDetails.CurrentUser.HasRole(new[] { "root", "app-admin", "app-debug" });
 
             Children.Insert(0, new ResponsiveCell(window_context) { Content = label_info, IsMeasureContentAllowed = true });
 

@@ -67,3 +67,16 @@ namespace ALVITIA.Models.Helpers { }
 namespace ALVITIA.Models.Providers { }
 namespace ALVITIA.Retail.Tourplanner.Algorithm.Helpers { }
 namespace ALVITIA.App.Framework { }
+namespace ALVITIA.Architecture { }
+namespace ALVITIA.Time { }
+namespace ALVITIA.Unsafe { }
+namespace ALVITIA.DatabaseQueries.Extensions { }
+namespace ALVITIA.AppFramework.Translation { }
+namespace ALVITIA.Http { }
+namespace ALVITIA.Standard.IO { }
+namespace ALVITIA.Framework.Services.Locking { }
+namespace ALVITIA.Forms.Extensions { }
+namespace ALVITIA.DatabaseSchema.Extensions { }
+namespace DeviceInformation { }
+namespace CustomExtensions { }
+namespace ALVITIA.Retail.Request { }

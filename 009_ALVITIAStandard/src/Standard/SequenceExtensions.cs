@@ -12,9 +12,25 @@ namespace ALVITIA.Standard
         /// <summary>
         /// The value of the key, or the default when the dictionary or the key is missing.
         /// </summary>
+        /// <remarks>Preferred for a dictionary that is also read-only (Dictionary, ConcurrentDictionary).</remarks>
+        [System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
         public static TValue Get<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue default_value = default)
         {
             return dictionary != null && key != null && dictionary.TryGetValue(key, out var value) ? value : default_value;
+        }
+
+        public static TValue Get<TKey, TValue>(this IReadOnlyDictionary<TKey, TValue> dictionary, TKey key, TValue default_value = default)
+        {
+            return dictionary != null && key != null && dictionary.TryGetValue(key, out var value) ? value : default_value;
+        }
+
+        /// <summary>
+        /// A part of a split text as a settings value (it reads as text, number or id); a missing
+        /// part gives the empty value (null text, 0).
+        /// </summary>
+        public static SettingsValue Get(this string[] parts, int index)
+        {
+            return parts != null && index >= 0 && index < parts.Length ? new SettingsValue(parts[index]) : default;
         }
 
         /// <summary>

@@ -45,6 +45,11 @@ namespace ALVITIA.Standard
         /// </summary>
         public DateTime LocalDate => DateTime.ToLocalTime().Date;
 
+        /// <summary>
+        /// The local time of day of the moment.
+        /// </summary>
+        public TimeOfDay TimeOfDay => TimeOfDay.FromTimeSpan(DateTime.ToLocalTime().TimeOfDay);
+
         public static UnixTimestamp FromUnixTimeSeconds(long unixTimeSeconds) => new UnixTimestamp(unixTimeSeconds);
 
         public static UnixTimestamp FromDateTime(DateTime date_time)
@@ -65,6 +70,20 @@ namespace ALVITIA.Standard
         public string FormatLocal(string null_text = "")
         {
             return IsNull() ? null_text : DateTime.ToLocalTime().ToString(FormatLocal_Current, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Local time in the given pattern (null: the user's pattern), followed by the time zone
+        /// code if one is given; the null time gives <paramref name="null_text"/>.
+        /// </summary>
+        public string FormatLocal(string null_text, string timezone_code, string format = null)
+        {
+            if (IsNull())
+            {
+                return null_text;
+            }
+            var text = DateTime.ToLocalTime().ToString(format ?? FormatLocal_Current, CultureInfo.InvariantCulture);
+            return string.IsNullOrEmpty(timezone_code) ? text : text + " " + timezone_code;
         }
 
         /// <summary>
