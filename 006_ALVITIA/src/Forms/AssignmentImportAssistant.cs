@@ -209,7 +209,7 @@ namespace ALVITIA.Forms
                 Grid.SetColumn(_button_remove_existing_assignments, 1);
                 _layout.Children.Add(_button_remove_existing_assignments);
 
-                Properties.BindingProperties.SetMaster(_label_remove_existing_assignments, _button_remove_existing_assignments, MasterSlaveRelationshipType.EnabledAndVisibleAndDate);
+                Properties.BindingProperties.SetMaster(_label_remove_existing_assignments, _button_remove_existing_assignments, Properties.MasterSlaveRelationshipType.EnabledAndVisibleAndDate);
 
                 SetContentView(_layout);
             }
