@@ -29,6 +29,7 @@ namespace ALVITIA.Forms
             _stack = new StackLayout { Spacing = 0 };
             _scroll_view = new ScrollView { Content = _stack };
             _scroll_view.Scrolled += (s, e) => _sendItemsAppearing();
+            _scroll_view.SizeChanged += (s, e) => _sendItemsAppearing();
             Content = _scroll_view;
         }
 
@@ -160,9 +161,9 @@ namespace ALVITIA.Forms
             {
                 return;
             }
-            var visible_bottom = _scroll_view.ScrollY + Math.Max(_scroll_view.Height, 0);
+            var visible_bottom = _scroll_view.ScrollY + _scroll_view.Height;
             var last_visible = 0;
-            for (var i = 0; i < _stack.Children.Count; i++)
+            for (var i = 1; i < _stack.Children.Count && _scroll_view.Height > 0; i++)
             {
                 if (_stack.Children[i].Y <= visible_bottom)
                 {
