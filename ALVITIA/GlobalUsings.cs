@@ -11,7 +11,7 @@ global using ALVITIA.Forms;
 global using ALVITIA.Models;
 global using ALVITIA.Framework;
 global using ALVITIA.DatabaseQueries;
-// The models name their column names PropertyNames.x, PropertyName.x or Properties.x: all are NameOf.
+// The models name their column names PropertyNames.x or PropertyName.x (three files Properties.x,
+// aliased there, as Properties is ALVITIA.Forms.Properties elsewhere): all are NameOf.
 global using PropertyNames = ALVITIA.Standard.NameOf;
 global using PropertyName = ALVITIA.Standard.NameOf;
-global using Properties = ALVITIA.Standard.NameOf;

@@ -4,6 +4,7 @@ using ALVITIA.DatabaseSchema;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Attributes;
 using Newtonsoft.Json;
+using Properties = ALVITIA.Standard.NameOf;
 
 namespace ALVITIA.Models
 {

@@ -12,7 +12,7 @@ namespace ALVITIA.Models
         public HtmlPage(IWindowContext window_context, string title, string file_path) : base(window_context, title)
         {
             this.IsDeserializable = false;
-            Content = new WebView { Source = new HtmlWebViewSource { Html = File.ReadAllText(file_path), BaseUrl = Path.GetDirectoryName(file_path) } };
+            Content = new WebView { Source = new HtmlWebViewSource { Html = File.ReadAllText(file_path), BaseUrl = new System.Uri(Path.GetDirectoryName(Path.GetFullPath(file_path)) + Path.DirectorySeparatorChar).AbsoluteUri } };
         }
     }
 }

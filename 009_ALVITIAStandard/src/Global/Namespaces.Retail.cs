@@ -16,6 +16,7 @@ namespace ALVITIA.Forms.ItemEngine.Context { }
 namespace ALVITIA.Globalization { }
 namespace ALVITIA.Localizations { }
 namespace ALVITIA.Models.Converter { }
+namespace ALVITIA.Retail.Request { }
 namespace ALVITIA.Retail.Tourplanner.Algorithm.States { }
 namespace ALVITIA.Retail.Tourplanner.Globalization { }
 namespace ALVITIA.Retail.Tourplanner.Navigation { }
