@@ -4,6 +4,7 @@ using System.Linq;
 using ALVITIA.Standard.Attributes;
 using ALVITIA.Standard;
 using ALVITIA.Framework;
+using ALVITIA.Retail;
 using ALVITIA.Localization;
 using ALVITIA.DatabaseSchema;
 using Newtonsoft.Json;
