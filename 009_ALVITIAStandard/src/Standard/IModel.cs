@@ -16,6 +16,11 @@ namespace ALVITIA.Standard
         /// </summary>
         int is_deleted { get; }
 
+        /// <summary>
+        /// Whether a value was changed since the row was read or last saved.
+        /// </summary>
+        bool IsDirty { get; }
+
         Wrapper Wrapper { get; }
 
         /// <summary>
