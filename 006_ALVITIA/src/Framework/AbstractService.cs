@@ -286,6 +286,14 @@ namespace ALVITIA.Framework
 		}
 
 		/// <summary>
+		/// GetBy on a worker thread, so a page can wait for the query without blocking the UI.
+		/// </summary>
+		public Task<IReadOnlyList<T>> GetByAsync(Expression<Func<T, bool>> where)
+		{
+			return Task.Run(() => GetBy(where));
+		}
+
+		/// <summary>
 		/// Gets rows by a where expression on a different server.
 		/// </summary>
 		/// <returns>The by.</returns>
@@ -324,6 +332,16 @@ namespace ALVITIA.Framework
 		}
 
 
+
+		/// <summary>
+		/// Get all rows of one server newest first (of every server for LocalData).
+		/// </summary>
+		public IReadOnlyList<T> GetAll(ServerIdentifier server_id)
+		{
+			return server_id == ServerIdentifier.LocalData
+				? GetAll()
+				: this._getSelect().Where(row => row.server_id == server_id).OrderByDescending(row => row.stime).ExecuteQuery();
+		}
 
 		/// <summary>
 		/// Get all rows in the table newest first without the filter to only rows visible to this user.
