@@ -45,5 +45,11 @@ namespace ALVITIA.Expressions
         /// A value a control hands its rule script (TicketIssueControl's issue), like Value.
         /// </summary>
         User = Value,
+        /// <summary>
+        /// A form control handed to its rule script: reachable from every scope of the script
+        /// (like GLOBAL), or only by the rule being applied (like Value).
+        /// </summary>
+        AccessibleAnywhere = GLOBAL,
+        ApplyRules = Value,
     }
 }

@@ -261,6 +261,8 @@ namespace ALVITIA.Forms
         Markdown = 2,
         Raw = PlainText,
         Default = PlainText,
+        // A comment's text shown as HTML (the comment controls' name).
+        _HtmlSafe = Html,
     }
 
     public enum MenuFavoriteMode
