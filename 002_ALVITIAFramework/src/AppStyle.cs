@@ -12,6 +12,7 @@ namespace ALVITIA.Framework
     public static class AppStyle
     {
         public static int CellHalfSpacing => AppStyleBase.CellHalfSpacing;
+        public static int BaseElementHeight => AppStyleBase.BaseElementHeight;
         public static string BASE_COLOR { get => "#214291"; }
         public static string BASE_COLOR_DARKER { get => "#1c397c"; }
 

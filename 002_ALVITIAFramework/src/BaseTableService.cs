@@ -42,6 +42,11 @@ namespace ALVITIA.DatabaseSchema
         protected virtual DatabaseQuery<T> _getSelectUnfiltered() => Database.Of(_wrapper).GetPersistentConnection().GetTableQuery<T>();
 
         public abstract T GetById(ServerIdentifier server_id, RowIdentifier id);
+
+        /// <summary>
+        /// The same with the id as a number (ids parsed from text).
+        /// </summary>
+        public T GetById(ServerIdentifier server_id, long id) => GetById(server_id, (RowIdentifier)id);
         public abstract IReadOnlyList<T> GetByGuid(ServerIdentifier server_id, string guid);
         public abstract T GetRow(string sql);
         public abstract T GetRow(ServerIdentifier server_id, string sql);

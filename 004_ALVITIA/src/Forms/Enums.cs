@@ -332,6 +332,7 @@ namespace ALVITIA.Forms
     {
         Default = 0,
         OnlyUppercase = 1,
+        Upper = OnlyUppercase,
     }
 
     public enum VideoStatus

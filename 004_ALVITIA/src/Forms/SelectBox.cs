@@ -132,9 +132,20 @@ namespace ALVITIA.Forms
 			return _source.TryResolveKey(key, out option);
 		}
 
-		public string TextForDisplay => SelectedOption.IsEmpty ? (Placeholder() ?? string.Empty) : SelectedOption.Title;
+		public string TextForDisplay => SelectedOption.IsEmpty ? (Placeholder ?? string.Empty) : FormatText(SelectedOption.Title);
 
-		private string Placeholder() => TextProperties.GetPlaceholder(this);
+		public string Placeholder
+		{
+			get => TextProperties.GetPlaceholder(this);
+			set => TextProperties.SetPlaceholder(this, value);
+		}
+
+		/// <summary>
+		/// How the selected option's title is shown (upper case for serial numbers).
+		/// </summary>
+		public TextFormat TextFormat { get; set; }
+
+		private string FormatText(string text) => TextFormat == TextFormat.OnlyUppercase ? text?.ToUpperInvariant() : text;
 
 		private Option _coerce(Option value)
 		{

@@ -89,16 +89,21 @@ namespace ALVITIA.Framework
         }
 
         /// <summary>
-        /// Null views are ignored.
+        /// Null views are ignored; fill_horizontally stretches the view across the control.
         /// </summary>
-        protected void _addView(View view, bool is_validated = false)
+        protected void _addView(View view, bool validated = false, bool fill_horizontally = false)
         {
             if (view == null)
             {
                 return;
             }
 
-            if (is_validated)
+            if (fill_horizontally)
+            {
+                view.HorizontalOptions = LayoutOptions.FillAndExpand;
+            }
+
+            if (validated)
             {
                 // Validated views are marked required when IsRequired is non-zero, otherwise just
                 // enabled, and wrapped in a layout that shows the validation state.

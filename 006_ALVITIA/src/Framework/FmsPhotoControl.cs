@@ -107,10 +107,10 @@ namespace ALVITIA.Framework {
         async Task _savePhotoAsync(PhotoFile photo_file) {
             // Every new asset is named "fms"; revalidation runs after the entry exists, so
             // PerformValidation already counts it.
-            await _photo_control.HandlePhotoAsync(_fms_survey_action.server_id, photo_file, shop_asset => {
+            await _photo_control.HandlePhotoAsync<ShopAssetModel>(_fms_survey_action.server_id, photo_file, shop_asset => {
                 shop_asset.shop_asset_name = "fms";
             },
-            onAfterPhotoControlEntryIsCreated: null,
+            on_save_values_callback: null,
             async () => {
                 ValueChanged(ValidationReason.Changed);
             },
@@ -164,7 +164,7 @@ namespace ALVITIA.Framework {
         public override async Task SaveAsync(ActionDataJson actionData) {
             // Asset fields must be filled before the control saves, otherwise rows would be
             // written without survey, shop or field links.
-            await _photo_control.ApplyAsync(o => _beforeSaveForShopAssetAsync(o, actionData));
+            await _photo_control.ApplyAsync<ShopAssetModel>(o => _beforeSaveForShopAssetAsync(o, actionData));
             await _photo_control.SaveAsync();
 
             // Comma-joined paths of non-deleted photos; with no photos this stores an empty

@@ -63,10 +63,10 @@ namespace ALVITIA.Framework {
         async Task _savePhotoAsync(PhotoFile photo_file) {
             // Revalidation runs after the entry is created, so a new signature makes the field
             // valid at once.
-            await _photo_control.HandlePhotoAsync(_fms_survey_action.server_id, photo_file, shop_asset => {
+            await _photo_control.HandlePhotoAsync<ShopAssetModel>(_fms_survey_action.server_id, photo_file, shop_asset => {
                 shop_asset.shop_asset_name = "fms";
             },
-            onAfterPhotoControlEntryIsCreated: null,
+            on_save_values_callback: null,
             async () => {
                 ValueChanged(ValidationReason.Changed);
             },
@@ -108,7 +108,7 @@ namespace ALVITIA.Framework {
         }
 
         public override async Task SaveAsync(ActionDataJson actionData) {
-            await _photo_control.ApplyAsync(o => _beforeSaveForShopAssetAsync(o, actionData));
+            await _photo_control.ApplyAsync<ShopAssetModel>(o => _beforeSaveForShopAssetAsync(o, actionData));
             await _photo_control.SaveAsync();
 
             // Empty string when every signature is deleted; the key is still written, so LoadAsync

@@ -129,7 +129,7 @@ namespace ALVITIA.Framework {
                 ValueChanged(ValidationReason.Changed);
 
                 // The lookup uses the action's server id, while LoadAsync passes 0.
-                var first_by_key = _service.GetById(fms_survey_action.server_id, e.NewOptionKey);
+                var first_by_key = _service.GetById(fms_survey_action.server_id, (RowIdentifier)e.NewOptionKey);
                 if (first_by_key != null) {
                     // A callback only runs when the key resolves to an existing record, so the
                     // empty choice never triggers it.

@@ -150,7 +150,7 @@ namespace ALVITIA.Framework
         {
             // ReSharper disable once ReplaceWithSingleAssignment.False
             var result = _matches(fms_survey.id, o.fms_survey_id)
-                && _matches(fms_survey.server_id.id, o.server_id.id);
+                && _matches((long)fms_survey.server_id, (long)o.server_id);
 
             return result;
         }

@@ -164,7 +164,7 @@ namespace ALVITIA.Framework
             // this path always plays a sound.
             if (type_material == null && barcodeEntryValue.EndsWith("test"))
             {
-                RowIdentifier barcode_as_id = barcodeEntryValue.ToNumericOnly().ToLong();
+                RowIdentifier barcode_as_id = (RowIdentifier)barcodeEntryValue.ToNumericOnly().ToLong();
                 type_material = _wrapper.Get<ListTypeMaterialService>().GetById(_server_id, barcode_as_id);
                 failsilently = true;
             }

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 
 using ALVITIA.Forms;
 using ALVITIA.Forms.Properties;
-using Properties = ALVITIA.Forms.Properties;
 using ALVITIA.Models;
 using ALVITIA.Standard;
 using System.IO;
@@ -18,7 +17,7 @@ using ALVITIA.Logging;
 
 namespace ALVITIA.Framework
 {
-	public sealed class PhotoControl: Xamarin.Forms.Layout<BasePhotoControlRow>, ISimplifiedMeasureControl, IPhotoControlRowParent, ISerializableControl, Properties.IValidatableView
+	public sealed class PhotoControl: Xamarin.Forms.Layout<BasePhotoControlRow>, ISimplifiedMeasureControl, IPhotoControlRowParent, ISerializableControl, Forms.Properties.IValidatableView
 	{
 		public int RowSpacing = 10;
 		public int RowBottomPadding = 10;
@@ -516,7 +515,7 @@ namespace ALVITIA.Framework
 			}
 		}
 
-		bool Properties.IValidatableView.ComputeIsValid()
+		bool Forms.Properties.IValidatableView.ComputeIsValid()
 		{
 			// Asset must contain at least one photo.
 

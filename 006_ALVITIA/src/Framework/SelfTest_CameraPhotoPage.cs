@@ -92,21 +92,20 @@ namespace ALVITIA.Framework
 						await this._photo_control.HandlePhotoAsync<ShopAssetModel>(
 							server_id: server.ServerId,
 							photo_args: photo_args_server,
-							before_save: shop_asset =>
+							initial_values_callback: shop_asset =>
 							{
 								// Marks the asset as a test row and attributes it to the current
 								// user.
 								shop_asset.shop_asset_name = "TEST";
 								shop_asset.user_id = this._wrapper.AuthenticationDetails.CurrentUser.user_id_default;
 							},
-							action_after_save: null,
-							action_after_insert: async () =>
+							on_save_values_callback: null,
+							done_callback: async () =>
 							{
 								this._on_log("Photo saved: " + server.DisplayName + " " + this._photo_control.GetPhotos().Select(entry => entry.Row.guid).Join(", "));
 
 								tcs.SetResult(true);
-							},
-							ignore_empty_rows: false
+							}
 						);
 					}
 

@@ -39,7 +39,7 @@ namespace ALVITIA.Framework
         {
             // A non-empty saved state means an earlier run was interrupted; it is resumed instead
             // of asking again.
-            var setting_string = window_context.Wrapper.Settings().Get(TestsSettings.SelfTestsState);
+            string setting_string = window_context.Wrapper.Settings().Get(TestsSettings.SelfTestsState);
             if (!string.IsNullOrEmpty(setting_string))
             {
                 var state = setting_string.FromJson<SelfTestsState>(

@@ -174,12 +174,12 @@ public class SerialSelectBox : Layout<View>
         get
         {
             // An unset validation state counts as valid.
-            return Properties.ValidationScope.IsValid[this.SelectBox] ?? true;
+            return Forms.Properties.ValidationScope.IsValid[this.SelectBox] ?? true;
         }
 
         set
         {
-            Properties.ValidationScope.IsValid[this.SelectBox] = value;
+            Forms.Properties.ValidationScope.IsValid[this.SelectBox] = value;
         }
     }
 

@@ -221,9 +221,9 @@ namespace ALVITIA.Framework
 					var has_valid_build = (app_permission_control.app_permission_control_app_version_build >= app_build);
 
 					var info = new ControlSecurityInfo(
-										app_permission_control.app_permission_control_page_name,
-										app_permission_control.app_permission_control_control_type,
-										app_permission_control.app_permission_control_control_name,
+										(PageType)app_permission_control.app_permission_control_page_name,
+										(ControlType)app_permission_control.app_permission_control_control_type,
+										(ControlName)app_permission_control.app_permission_control_control_name,
 										app_permission_control.app_permission_control_has_write == 1,
 										app_permission_control.app_permission_control_has_required == 1);
 

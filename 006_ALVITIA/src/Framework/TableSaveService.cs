@@ -130,7 +130,7 @@ namespace ALVITIA.Framework
         {
             var wrapper = row.Wrapper;
             // queue_id and _queue_id always carry the same random value.
-            var queueId = _random.NextLong(Model.OFFSET_QUEUE_ID_TRANSLATE, Model.MAX_QUEUE_ID_TRANSLATE);
+            var queueId = _random.NextLong((long)Model.OFFSET_QUEUE_ID_TRANSLATE, (long)Model.MAX_QUEUE_ID_TRANSLATE);
             var ctimeMicrosecondsFine = HighResolutionTimer.TimestampMicroseconds;
             var json = new
             {

@@ -86,8 +86,15 @@ namespace ALVITIA.Models {
 		string _local_file_path_by_guid { get; set; }
 		string comment { get; set; }
 		RowIdentifier user_id { get; set; }
+		UnixTimestamp ctime { get; set; }
+		uint in_app { get; set; }
 
 		#endregion Model fields
+
+		/// <summary>
+		/// Whether the row was changed since it was read or last saved.
+		/// </summary>
+		bool IsDirty { get; }
 
 		UserModel GetUser();
 

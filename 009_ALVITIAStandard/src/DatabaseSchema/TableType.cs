@@ -21,7 +21,7 @@ namespace ALVITIA.DatabaseSchema
 
         public static implicit operator TableType(string table_name) => new TableType(table_name);
 
-        public static explicit operator TableType(Type model_type) => new TableType(Tables.GetTableName(model_type));
+        public static implicit operator TableType(Type model_type) => new TableType(Tables.GetTableName(model_type));
 
         public static explicit operator string(TableType table) => table.TableName;
 

@@ -462,7 +462,7 @@ namespace ALVITIA.Forms.Properties
             bindable.SetValue(IsValidatableScopedProperty, value);
         }
 
-        public static void SetIsValidatableScoped(BindableObject bindable, string scope, Validatability value)
+        public static void SetIsValidatableScoped(this BindableObject bindable, string scope, Validatability value)
         {
             SetIsValidatableScoped(bindable, GetIsValidatableScoped(bindable).SetItem(scope, value));
         }
