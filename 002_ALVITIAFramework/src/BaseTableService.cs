@@ -47,6 +47,15 @@ namespace ALVITIA.DatabaseSchema
         /// The same with the id as a number (ids parsed from text).
         /// </summary>
         public T GetById(ServerIdentifier server_id, long id) => GetById(server_id, (RowIdentifier)id);
+
+        /// <summary>
+        /// Narrows the option rows to the given ids.
+        /// </summary>
+        protected virtual DatabaseQuery<T> FilterNonGenericOptions(DatabaseQuery<T> ds, ServerIdentifier server_id, System.Collections.Immutable.ImmutableArray<RowIdentifier> ids)
+        {
+            var id_list = ids.IsDefault ? new List<RowIdentifier>() : ids.ToList();
+            return ds.Where(row => id_list.Contains(row.id));
+        }
         public abstract IReadOnlyList<T> GetByGuid(ServerIdentifier server_id, string guid);
         public abstract T GetRow(string sql);
         public abstract T GetRow(ServerIdentifier server_id, string sql);

@@ -13,7 +13,7 @@ namespace ALVITIA.Framework
     /// </summary>
     public static class ListItemHelper
     {
-        public static List<Item> UnWrapGroupedList<THeader, TRow>(IEnumerable<Grouping<THeader, TRow>> grouped)
+        public static List<Item> UnWrapGroupedList<THeader, TRow>(this IEnumerable<Grouping<THeader, TRow>> grouped)
             where TRow : Model
         {
             List<Item> items = new List<Item>();
@@ -55,7 +55,7 @@ namespace ALVITIA.Framework
             return items;
         }
 
-        public static List<Item> UnWrapList<TRow>(IEnumerable<TRow> list)
+        public static List<Item> UnWrapList<TRow>(this IEnumerable<TRow> list)
             where TRow : Model
         {
             List<Item> items = new List<Item>();

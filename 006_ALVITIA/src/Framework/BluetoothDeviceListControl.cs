@@ -116,7 +116,7 @@ namespace ALVITIA.Framework
 
 					// Sort devices.
 
-					var devices_sorted = devices
+					IEnumerable<BluetoothDevice> devices_sorted = devices
 						.OrderBy(o => o switch
 						{
 							var d when d.LogicalConnectionState == BluetoothLogicalConnectionState.Connected => 1,
@@ -181,7 +181,7 @@ namespace ALVITIA.Framework
 					var child_height = child.HeightRequest;
 					child.Layout
 					(
-						rectangle: new Rectangle
+						bounds: new Rectangle
 						(
 							x: x,
 							y: y + total_height,

@@ -117,7 +117,7 @@ namespace ALVITIA.Framework
 
 			// The layout needs to be forced because the position of the base icon depends on which
 			// state icons are visible.
-			FillControl.ForceLayout();
+			(FillControl as Layout)?.ForceLayout();
 
 			Log.Debug("debug: icon: _updateIcon 2");
 		}

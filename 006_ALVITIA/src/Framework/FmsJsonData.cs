@@ -235,7 +235,7 @@ namespace ALVITIA.Framework
                 // These edit variants open a create dialog for the selected entry. Competitor
                 // additionally offers a selection page scoped to this survey action's server id
                 // and shop.
-                control = new FmsSpinnerShop<ShopDepartmentModel>(window_context, this, window_context.Wrapper.Get<AbstractService<ShopDepartmentModel>>(), depth, handle_edit: async (shop_department) =>
+                control = new FmsSpinnerShop<ShopDepartmentModel>(window_context, this, window_context.Wrapper.Get<AbstractService<ShopDepartmentModel>>(), depth, on_selected: async (shop_department) =>
                 {
                     await window_context.GetNavigation().OpenDialogAsync(() =>
                     {
@@ -249,13 +249,13 @@ namespace ALVITIA.Framework
             } 
             else if (Type == FmsControlType.SpinnerCompetitorEdit)
             {
-                control = new FmsSpinnerShop<CompetitorModel>(window_context, this, window_context.Wrapper.Get<AbstractService<CompetitorModel>>(), depth, handle_edit: async (competitor) =>
+                control = new FmsSpinnerShop<CompetitorModel>(window_context, this, window_context.Wrapper.Get<AbstractService<CompetitorModel>>(), depth, on_selected: async (competitor) =>
                 {
                     await window_context.GetNavigation().OpenDialogAsync(() =>
                     {
                         return new Retail.CompetitorEditPage(window_context, type: EditPageMode.Create, competitor_model: competitor, exclude_default_home_brewery: true, is_from_survey_form: true);
                     });
-                }, handle_select: async (handle_new_model_saved) =>
+                }, on_new: async (handle_new_model_saved) =>
                 {
                     await window_context.GetNavigation().OpenDialogAsync(() =>
                     {

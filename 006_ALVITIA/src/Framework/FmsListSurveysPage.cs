@@ -93,7 +93,7 @@ namespace ALVITIA.Framework
                 {
                     // Each survey is stamped with the page's shop id, or the default id when no
                     // shop is given, before it becomes a list item.
-                    survey.SetPropertyValue(nameof(FmsSurveyModel.shop_id), shop_id);
+                    survey.SetPropertyValue("shop_id", shop_id);
                     return new TableItem<FmsSurveyModel>(survey);
                 }
                 if (table is FmsSurveyActionModel survey_action)

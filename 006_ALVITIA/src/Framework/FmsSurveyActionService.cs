@@ -17,9 +17,22 @@ namespace ALVITIA.Framework
 		
 		/// <summary>
 		/// Each filter applies only when its argument is given; with none, all actions are
-		/// returned, newest stime first.
+		/// returned, newest stime first. pending_only keeps the actions the server has not sent
+		/// back yet (no stime); within_work_day those saved today; order_by_index 1 sorts by the
+		/// save time instead of stime.
 		/// </summary>
-		public async Task<IReadOnlyList<FmsSurveyActionModel>> GetByAsync(FmsSurveyModel fms_survey = null, EquatableDictionary<ServerIdentifier, RowIdentifier> user_ids = default(EquatableDictionary<ServerIdentifier, RowIdentifier>), ShopModel shop = null, int? fms_survey_action_is_completed = null, FmsListTypeSurveyModel fms_list_type_survey = null, bool only_visible = false)
+		public async Task<IReadOnlyList<FmsSurveyActionModel>> GetByAsync(FmsSurveyModel fms_survey = null, EquatableDictionary<ServerIdentifier, RowIdentifier> user_ids = default(EquatableDictionary<ServerIdentifier, RowIdentifier>), ShopModel shop = null, int? fms_survey_action_is_completed = null, FmsListTypeSurveyModel fms_list_type_survey = null, bool only_visible = false, bool pending_only = false, int order_by_index = 0, bool within_work_day = false)
+		{
+			var result_ordered = await _getByAsync(fms_survey, user_ids, shop, fms_survey_action_is_completed, fms_list_type_survey, only_visible);
+			var today = DateTime.Now.Date;
+			return result_ordered
+				.Where(fsa => !pending_only || fsa.stime.IsNull())
+				.Where(fsa => !within_work_day || fsa.fms_survey_action_time_save.LocalDate == today)
+				.Sort(SortOrder.Descending, fsa => order_by_index == 1 ? fsa.fms_survey_action_time_save.UnixTimeSeconds : fsa.stime.UnixTimeSeconds)
+				.ToImmutableArray();
+		}
+
+		private async Task<IReadOnlyList<FmsSurveyActionModel>> _getByAsync(FmsSurveyModel fms_survey, EquatableDictionary<ServerIdentifier, RowIdentifier> user_ids, ShopModel shop, int? fms_survey_action_is_completed, FmsListTypeSurveyModel fms_list_type_survey, bool only_visible)
 		{
 			var q = _getSelect();
 			if (fms_survey != null) q = q.Where(fsa => fsa.fms_survey_id == fms_survey.id);

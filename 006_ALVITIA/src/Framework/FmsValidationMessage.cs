@@ -40,7 +40,7 @@ namespace ALVITIA.Framework
             };
             // Links the frame to the label, so the panel's state follows the label that holds the
             // message.
-            SetMaster(frame, _label);
+            frame.SetMaster(_label);
             _addView(frame, false);
         }
 

@@ -5,6 +5,7 @@ using ALVITIA.Forms;
 using ALVITIA.Forms.Properties;
 
 using ALVITIA.Models;
+using ALVITIA.Retail;
 using ALVITIA.Standard;
 
 using Xamarin.Essentials;

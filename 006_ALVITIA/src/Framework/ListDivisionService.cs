@@ -18,7 +18,7 @@ namespace ALVITIA.Framework
                 return model.ToDivision();
             }
 
-            return new Division(_wrapper, server_id, id, "#division_id ".Translate() + id.ToString());
+            return new Division(_wrapper, server_id, id, "#division_id ".Translate() + id.ToString(), RowIdentifier.Zero);
         }
     }
 }

@@ -1,7 +1,6 @@
 using ALVITIA.Forms;
 using ALVITIA.Models;
 using ALVITIA.Standard;
-using static ALVITIA.Models.FrameworkRowProtocolConstants;
 
 namespace ALVITIA.Framework
 {
@@ -19,7 +18,7 @@ namespace ALVITIA.Framework
                 return model.ToDivisionSub();
             }
 
-            return new DivisionSub(_wrapper, server_id, id, "#division_sub_id ".Translate() + id.ToString());
+            return new DivisionSub(_wrapper, server_id, id, "#division_sub_id ".Translate() + id.ToString(), RowIdentifier.Zero);
         }
     }
 }

@@ -121,6 +121,7 @@ namespace ALVITIA.Framework {
 	}
 	public enum FmsFormTerm: int {
 		[EnumMember(Value = "")] None,
+		NONE = None,
 		[EnumMember(Value = "SHOWBLOCK")] ShowBlock,
 		[EnumMember(Value = "HIDEBLOCK")] HideBlock,
 	}

@@ -10,7 +10,7 @@ namespace ALVITIA.Models
 {
 
 	[Table("comment")]
-	public sealed class CommentModel : Model<CommentTable>, IComment
+	public sealed partial class CommentModel : Model<CommentTable>, IComment
 	{
 		/// <summary>
 		/// Creates an unsaved comment that points at one column of one row in another table. Both

@@ -40,6 +40,11 @@ namespace ALVITIA.Standard
         EquatableList<string> Companies { get; }
 
         /// <summary>
+        /// The companies under the name the server's user rows give them.
+        /// </summary>
+        EquatableList<string> user_companies => Companies;
+
+        /// <summary>
         /// Whether the user has one of the roles (case does not matter).
         /// </summary>
         bool HasRole(params string[] roles);

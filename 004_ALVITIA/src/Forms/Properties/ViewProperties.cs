@@ -91,7 +91,7 @@ namespace ALVITIA.Forms.Properties
             return (TriggerValidationFunctionDelegate)bindable.GetValue(TriggerValidationFunctionProperty);
         }
 
-        public static void SetTriggerValidationFunction(BindableObject bindable, TriggerValidationFunctionDelegate value)
+        public static void SetTriggerValidationFunction(this BindableObject bindable, TriggerValidationFunctionDelegate value)
         {
             bindable.SetValue(TriggerValidationFunctionProperty, value);
         }
