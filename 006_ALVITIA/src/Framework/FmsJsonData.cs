@@ -239,7 +239,7 @@ namespace ALVITIA.Framework
                 {
                     await window_context.GetNavigation().OpenDialogAsync(() =>
                     {
-                        return new Retail.ShopDepartmentEditPage(window_context, type: EditPageMode.Create, model: shop_department);
+                        return new Retail.ShopDepartmentEditPage(window_context, mode: EditPageMode.Create, shop_department: shop_department);
                     });
                 });
             }
@@ -257,7 +257,7 @@ namespace ALVITIA.Framework
                     });
                 }, on_new: async (handle_new_model_saved) =>
                 {
-                    await window_context.GetNavigation().OpenDialogAsync(() =>
+                    await window_context.GetNavigation().NavigateToAsync(() =>
                     {
                         return new Retail.TypeCompetitorSelectPage(window_context, options: new Retail.TypeCompetitorSelectOptions(window_context, fms_survey_action.server_id, fms_survey_action.GetShop(), null, null, null, handle_new_model_saved));
                     });

@@ -37,7 +37,7 @@ namespace ALVITIA.Framework
                 OtherEntryText = otherValue ?? "#other".Translate(),
                 Source = OptionSource.Create(() => new[] { Option.EmptyOption }.Concat(values.Select(Option.FromString))),
             };
-            SetTriggerValidationFunction(dropdown, async (control, reason) =>
+            dropdown.SetTriggerValidationFunction(async (control, reason) =>
             {
                 await ValueChangedAsync(reason);
             });
