@@ -116,6 +116,7 @@ namespace ALVITIA.Forms
         Bottom = 2,
         Left = 4,
         Right = 8,
+        TopCenter = Top,
         TopLeft = Top | Left,
         TopRight = Top | Right,
         BottomLeft = Bottom | Left,
@@ -223,6 +224,10 @@ namespace ALVITIA.Forms
         DoubleLine = 3,
         Brand = 4,
         OuterAndInner = 5,
+        /// <summary>
+        /// The frame's state decides (drawn like Dark where the frame knows no state).
+        /// </summary>
+        ByState = 6,
     }
 
     public enum GeometricPosition
@@ -330,6 +335,7 @@ namespace ALVITIA.Forms
     {
         Default = 0,
         OnlyUppercase = 1,
+        Upper = OnlyUppercase,
     }
 
     public enum VideoStatus

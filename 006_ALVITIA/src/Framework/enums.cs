@@ -30,7 +30,7 @@ namespace ALVITIA.Framework {
 		/// <summary>
 		/// Disk space of current file/database volume
 		/// </summary>
-		public (long, long) DiskSpace;
+		public (long FreeBytes, long TotalBytes) DiskSpace;
 
 		/// <summary>
 		/// Last foreground usage timestamp
@@ -121,6 +121,7 @@ namespace ALVITIA.Framework {
 	}
 	public enum FmsFormTerm: int {
 		[EnumMember(Value = "")] None,
+		NONE = None,
 		[EnumMember(Value = "SHOWBLOCK")] ShowBlock,
 		[EnumMember(Value = "HIDEBLOCK")] HideBlock,
 	}
