@@ -45,5 +45,7 @@ namespace ALVITIA.Expressions
         /// A value a control hands its rule script (TicketIssueControl's issue), like Value.
         /// </summary>
         User = Value,
+        // Values handed to one evaluation of a rule script (RequestOrderlimitRuleRules).
+        ScopeOfCall = Value,
     }
 }

@@ -116,6 +116,7 @@ namespace ALVITIA.Forms
         Bottom = 2,
         Left = 4,
         Right = 8,
+        TopCenter = Top,
         TopLeft = Top | Left,
         TopRight = Top | Right,
         BottomLeft = Bottom | Left,
@@ -127,6 +128,9 @@ namespace ALVITIA.Forms
         Centered = Center,
         PageBottom = Bottom,
         BottomStretch = Bottom | Left | Right,
+        // The width taken from the page less the dialog margin, at the top; the height centred.
+        Fixed_Width_Percentage_Top = Top | Left | Right,
+        Fixed_Height_Percentage_Center = Center,
     }
 
     public enum DrawMouseButton
@@ -216,6 +220,14 @@ namespace ALVITIA.Forms
         /// The app's primary color (drawn like Dark where the frame knows no other color).
         /// </summary>
         Primary = 2,
+        // Names the retail tiles use; drawn like Dark by FrameControl.
+        DoubleLine = 3,
+        Brand = 4,
+        OuterAndInner = 5,
+        /// <summary>
+        /// The frame's state decides (drawn like Dark where the frame knows no state).
+        /// </summary>
+        ByState = 6,
     }
 
     public enum GeometricPosition
