@@ -4,6 +4,8 @@ using ALVITIA.DatabaseSchema;
 using ALVITIA.Logging;
 using ALVITIA.Retail;
 using ALVITIA.Retail.Tourplanner.Services;
+using ALVITIA.Retail.Postool;
+using ALVITIA.Retail.Ui.PostoolUiModel;
 using ALVITIA.Framework;
 using ALVITIA.Models;
 using ALVITIA.Forms;

@@ -4,7 +4,6 @@ namespace ALVITIA.Expressions
 	using System.Threading.Tasks;
 	using ALVITIA.Framework;
 	using static ALVITIA.Expressions.ExpressionInterpreter;
-	using Framework.Settings;
 	using Logging;
 
 	public sealed class EnableDisableFeatureExpressionService : BaseExpressionService
