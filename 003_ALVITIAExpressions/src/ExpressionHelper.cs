@@ -58,7 +58,7 @@ namespace ALVITIA.Expressions
         /// Treats null, whitespace and the literal "0" as "no code", so a field holding 0 counts as
         /// empty.
         /// </summary>
-        public static bool IsThereCode(string s)
+        public static bool IsThereCode(this string s)
         {
             return !string.IsNullOrWhiteSpace(s) && s != "0";
         }
@@ -67,7 +67,7 @@ namespace ALVITIA.Expressions
         /// Truthiness rules: nonzero integers, non-null timestamps, non-empty dictionaries and any
         /// model are true; everything else falls back to its string form.
         /// </summary>
-        public static bool ToBool(object o)
+        public static bool ToBool(this object o)
         {
             // Any enum value is true, including a zero-valued member, because only non-null is
             // checked.
@@ -400,7 +400,7 @@ namespace ALVITIA.Expressions
             return s ?? string.Empty;
         }
 
-        public static ExpressionDictionary ToDictionary(object obj)
+        public static ExpressionDictionary ToDictionary(this object obj)
         {
             return obj is ExpressionDictionary dic ? dic : ExpressionDictionary.FromObject(obj);
         }

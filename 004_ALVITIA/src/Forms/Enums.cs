@@ -116,6 +116,7 @@ namespace ALVITIA.Forms
         Bottom = 2,
         Left = 4,
         Right = 8,
+        TopCenter = Top,
         TopLeft = Top | Left,
         TopRight = Top | Right,
         BottomLeft = Bottom | Left,
@@ -127,6 +128,9 @@ namespace ALVITIA.Forms
         Centered = Center,
         PageBottom = Bottom,
         BottomStretch = Bottom | Left | Right,
+        // The width taken from the page less the dialog margin, at the top; the height centred.
+        Fixed_Width_Percentage_Top = Top | Left | Right,
+        Fixed_Height_Percentage_Center = Center,
     }
 
     public enum DrawMouseButton
@@ -161,6 +165,25 @@ namespace ALVITIA.Forms
     {
         Edit = 0,
         Create = 1,
+        // Names callers use. A queued (new, unsynced) row opens as Create, an existing one as Edit.
+        EDIT = Edit,
+        EditExisting = Edit,
+        EnterData = Edit,
+        Update = Edit,
+        UPDATE = Edit,
+        View = Edit,
+        VIEW = Edit,
+        view = Edit,
+        RemoteView = Edit,
+        CREATE = Create,
+        create = Create,
+        CreateNew = Create,
+        New = Create,
+        NewFromTable = Create,
+        Insert = Create,
+        Paste = Create,
+        Translate = Create,
+        Synchronization = Create,
     }
 
     public enum FloatingActionButtonGravity
@@ -192,6 +215,18 @@ namespace ALVITIA.Forms
     {
         Light = 0,
         Dark = 1,
+        /// <summary>
+        /// The app's primary color (drawn like Dark where the frame knows no other color).
+        /// </summary>
+        Primary = 2,
+        // Names the retail tiles use; drawn like Dark by FrameControl.
+        DoubleLine = 3,
+        Brand = 4,
+        OuterAndInner = 5,
+        /// <summary>
+        /// The frame's state decides (drawn like Dark where the frame knows no state).
+        /// </summary>
+        ByState = 6,
     }
 
     public enum GeometricPosition
@@ -228,6 +263,8 @@ namespace ALVITIA.Forms
         PlainText = 0,
         Html = 1,
         Markdown = 2,
+        Raw = PlainText,
+        Default = PlainText,
     }
 
     public enum MenuFavoriteMode
@@ -235,6 +272,11 @@ namespace ALVITIA.Forms
         Undefined = 0,
         Yes = 1,
         No = 2,
+        Favorite = Yes,
+        NotFavorite = No,
+        // Names the menus use: a favorite by default, or not.
+        Mandatory = Yes,
+        Optional = No,
     }
 
     public enum MenuItemOpenMode
@@ -253,6 +295,20 @@ namespace ALVITIA.Forms
         DoNotSaveInHistory = 2,
         StayOnSameType = 4,
         PageIsFromHistory = 8,
+        // Names callers use.
+        None = 0,
+        NONE = None,
+        Forwards = None,
+        ClearHistory = PurgeHistory,
+        CleanNavigation = PurgeHistory,
+        RemoveNavigationHistory = PurgeHistory,
+        RemoveInitialPage = PurgeHistory,
+        Replace = PurgeHistory,
+        ReplaceNavigationStack = PurgeHistory,
+        Permanent = PurgeHistory,
+        DeleteCurrentPageFromNavigationStack = DoNotSaveInHistory,
+        NoStackAdding = DoNotSaveInHistory,
+        SKIP_FORCE_MODAL_VIA_NAVIGATION_STACK = DoNotSaveInHistory,
     }
 
     public enum PermissionStatus
@@ -276,6 +332,7 @@ namespace ALVITIA.Forms
     {
         Default = 0,
         OnlyUppercase = 1,
+        Upper = OnlyUppercase,
     }
 
     public enum VideoStatus

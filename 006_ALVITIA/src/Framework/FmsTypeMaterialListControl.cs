@@ -122,7 +122,7 @@ namespace ALVITIA.Framework
             Grid.SetColumn(_barcode_entry, 1);
             Grid.SetRow(_barcode_entry, 0);
 
-            _barcode_button = new IconButton(_window_context, round: true)
+            _barcode_button = new IconButton(_window_context, true)
             {
                 SizeRequest = (Device.Idiom == TargetIdiom.Tablet) ? 36 : 28,
                 WidthRequest = (Device.Idiom == TargetIdiom.Tablet) ? 56 : 48,
@@ -164,7 +164,7 @@ namespace ALVITIA.Framework
             // this path always plays a sound.
             if (type_material == null && barcodeEntryValue.EndsWith("test"))
             {
-                RowIdentifier barcode_as_id = barcodeEntryValue.ToNumericOnly().ToLong();
+                RowIdentifier barcode_as_id = (RowIdentifier)barcodeEntryValue.ToNumericOnly().ToLong();
                 type_material = _wrapper.Get<ListTypeMaterialService>().GetById(_server_id, barcode_as_id);
                 failsilently = true;
             }
@@ -370,7 +370,7 @@ namespace ALVITIA.Framework
                 Grid.SetRow(label_2, order);
                 Grid.SetColumn(label_2, 2);
 
-                var btn_add = new IconButton(_window_context, round: true)
+                var btn_add = new IconButton(_window_context, true)
                 {
                     SizeRequest = button_size,
                     FontIcon = AssetsSyvonex.FONT_ICON_ADD_BLACK,
@@ -384,7 +384,7 @@ namespace ALVITIA.Framework
                 Grid.SetRow(btn_add, order);
                 Grid.SetColumn(btn_add, 3);
 
-                var btn_remove = new IconButton(_window_context, round: true)
+                var btn_remove = new IconButton(_window_context, true)
                 {
                     SizeRequest = button_size,
                     FontIcon = AssetsSyvonex.FONT_ICON_REMOVE_BLACK,
@@ -400,7 +400,7 @@ namespace ALVITIA.Framework
                 Grid.SetRow(btn_remove, order);
                 Grid.SetColumn(btn_remove, 1);
 
-                var btn_delete = new IconButton(_window_context, round: true)
+                var btn_delete = new IconButton(_window_context, true)
                 {
                     SizeRequest = button_size,
                     FontIcon = AssetsSyvonex.FONT_ICON_DELETE_RED,

@@ -59,25 +59,25 @@ namespace ALVITIA.Framework
 			// must be clipped without an exception.
 			PrimitiveFontRendering.DrawText(
 					wrapper: this._wrapper,
-					width: buf_smaller.Width,
-					height: buf_smaller.Height,
+					buffer_width: buf_smaller.Width,
+					buffer_height: buf_smaller.Height,
 					offset: new DrawPointI(5, 5),
-					width_limit: null,
+					max_size_nullable: null,
 					text: "Lorem ipsum dolor sit amet, consetetur sadipscing elitr, sed diam nonumy eirmod tempor invidunt ut labore et dolore magna aliquyam erat, sed diam voluptua. At vero eos et accusam et justo duo dolores et ea rebum. Stet clita kasd gubergren, no sea takimata sanctus est Lorem ipsum dolor sit amet. Lorem ipsum dolor sit amet, consetetur sadipscing elitr, sed diam nonumy eirmod tempor invidunt ut labore et dolore magna aliquyam erat, sed diam voluptua. At vero eos et accusam et justo duo dolores et ea rebum. Stet clita kasd gubergren, no sea takimata sanctus est Lorem ipsum dolor sit amet.",
 					typeface: DrawTypeface.DEFAULT,
 					font_size: 9,
 					font_color: (DrawColor) Color.FromHex("#DBFF7F"),
 					line_break_mode: LineBreakMode.WordWrap,
-					text_alignment: TextAlignment.Start,
+					alignment_horizontal: TextAlignment.Start,
 					draw_character: (offset, character, typeface, font_size, font_color) =>
 					{
 						// Each character is drawn straight into the small buffer with no clipping
 						// area, so bounds handling rests on this call alone.
 						PrimitiveFontRendering.DrawCharacter(
 							wrapper: this._wrapper,
-							image_buffer: buf_smaller,
+							buffer: buf_smaller,
 							offset: offset,
-							clipping_area: null,
+							clip_area_nullable: null,
 							character: character,
 							typeface: typeface,
 							font_size: font_size,
@@ -118,19 +118,18 @@ namespace ALVITIA.Framework
 					await this._photo_control.HandlePhotoAsync<ShopAssetModel>(
 						server_id: server.ServerId,
 						photo_args: photo_args,
-						before_save: shop_asset =>
+						initial_values_callback: shop_asset =>
 						{
 							shop_asset.shop_asset_name = "TEST";
 							shop_asset.user_id = this._wrapper.AuthenticationDetails.CurrentUser.user_id_default;
 						},
-						action_after_save: null,
-						action_after_insert: async () =>
+						on_save_values_callback: null,
+						done_callback: async () =>
 						{
 							this._on_log("Text Rendering saved: " + this._photo_control.GetPhotos().Select(p => p.Row.guid).Join(", "));
 						
 							tcs.SetResult(true);
-						},
-						ignore_empty_rows: false
+						}
 					);
 				}
 				// With no servers this completes at once and success is reported without any saved

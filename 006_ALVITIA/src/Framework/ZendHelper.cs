@@ -265,14 +265,23 @@ namespace ALVITIA.Framework
 			return serverUrl + "/" + zendModule + "/" + zendController + "/" + zendAction;
 		}
 
-		public static HttpRequest BuildRequest(Wrapper wrapper, Server server, string zendModule, string zendController, string zendAction, bool allowUnencryptedHttp = false, bool forceUnencryptedHttp = false, bool useApi = false)
+		/// <summary>
+		/// The HTTP service sends form bodies as they are and accepts a compressed answer itself,
+		/// so the compression flags ask for nothing more; an extended timeout allows ten minutes.
+		/// </summary>
+		public static HttpRequest BuildRequest(Wrapper wrapper, Server server, string zendModule, string zendController, string zendAction, bool allowUnencryptedHttp = false, bool forceUnencryptedHttp = false, bool useApi = false, bool compress_request = false, bool compress_response = true, bool extend_timeout = false)
 		{
 			if (server == null)
 				throw new ArgumentNullException("server");
 
 			string url = BuildRequestUrl(wrapper, server, zendModule, zendController, zendAction, allowUnencryptedHttp, forceUnencryptedHttp, useApi);
 
-			return BuildRequest(wrapper, server.ServerId, url);
+			var request = BuildRequest(wrapper, server.ServerId, url);
+			if (extend_timeout)
+			{
+				request.TotalTimeoutMilliseconds = 600000;
+			}
+			return request;
 		}
 
 		public static HttpRequest BuildRequest(Wrapper wrapper, ServerIdentifier server_id, string url)

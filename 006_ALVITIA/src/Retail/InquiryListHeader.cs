@@ -1,11 +1,11 @@
 namespace ALVITIA.Retail
 {
-    /// <summary>
-    /// The two groups of the inquiry list: open and finished inquiries.
-    /// </summary>
-    public enum InquiryListHeader
-    {
-        Offen,
-        Abgeschlossen,
-    }
+	/// <summary>
+	/// Group headers of the inquiry list: open inquiries first, then the finished ones.
+	/// </summary>
+	public enum InquiryListHeader
+	{
+		Offen = 0,
+		Abgeschlossen = 1,
+	}
 }

@@ -69,10 +69,10 @@ namespace ALVITIA.DatabaseSchema
         public long primary_key { get => GetPropertyValue<long>(nameof(primary_key)); set => SetPropertyValue(nameof(primary_key), value); }
 
         /// <summary>
-        /// A row is unique per server and id.
+        /// A row is unique per server and id: id * 100 + server_id, as the server sends it.
         /// </summary>
         [JsonIgnore]
-        public string unique_key => $"{(long)server_id}:{(long)id}";
+        public RowUniqueIdentifier unique_key => (RowUniqueIdentifier)((long)id * 100 + (long)server_id);
 
         [JsonProperty("server_id")]
         public ServerIdentifier server_id { get => GetPropertyValue<ServerIdentifier>(nameof(server_id)); set => SetPropertyValue(nameof(server_id), value); }
@@ -89,8 +89,26 @@ namespace ALVITIA.DatabaseSchema
         [JsonProperty("mtime")]
         public UnixTimestamp mtime { get => GetPropertyValue<UnixTimestamp>(nameof(mtime)); set => SetPropertyValue(nameof(mtime), value); }
 
+        /// <summary>
+        /// 1 marks a row as deleted (the server then removes it); 0 is a live row.
+        /// </summary>
+        [JsonProperty("is_deleted")]
+        public int is_deleted { get => GetPropertyValue<int>(nameof(is_deleted)); set => SetPropertyValue(nameof(is_deleted), value); }
+
+        /// <summary>
+        /// Whether a property value was changed since the row was read or last saved.
+        /// </summary>
+        [JsonIgnore]
+        public bool IsDirty { get; private set; }
+
         [JsonProperty("stime")]
         public UnixTimestamp stime { get => GetPropertyValue<UnixTimestamp>(nameof(stime)); set => SetPropertyValue(nameof(stime), value); }
+
+        /// <summary>
+        /// 1 when the row is meant for the app (the services and select lists show only those).
+        /// </summary>
+        [JsonProperty("in_app")]
+        public uint in_app { get => GetPropertyValue<uint>(nameof(in_app)); set => SetPropertyValue(nameof(in_app), value); }
 
         public T GetPropertyValue<T>(long name_hash)
         {
@@ -132,6 +150,13 @@ namespace ALVITIA.DatabaseSchema
         public void SetPropertyValue<T>(PropertyNameHash name_hash, T value) => SetPropertyValue((long)name_hash, value);
 
         /// <summary>
+        /// Hashes written as unsigned literals (10413478094782471501) are the same keys.
+        /// </summary>
+        public T GetPropertyValue<T>(ulong name_hash) => GetPropertyValue<T>(unchecked((long)name_hash));
+
+        public void SetPropertyValue<T>(ulong name_hash, T value) => SetPropertyValue(unchecked((long)name_hash), value);
+
+        /// <summary>
         /// The value under a property name; without one, under the calling property's own name.
         /// </summary>
         public T GetPropertyValue<T>([CallerMemberName] string name = null) => GetPropertyValue<T>(PropertyNameHashing.Compute(name));
@@ -145,6 +170,10 @@ namespace ALVITIA.DatabaseSchema
             {
                 changed = !_values.TryGetValue(name_hash, out var old) || !Equals(old, value);
                 _values[name_hash] = value;
+            }
+            if (changed)
+            {
+                IsDirty = true;
             }
             if (changed && PropertyChanged != null && Table?.Columns.TryGetValue(name_hash, out var column) == true)
             {
@@ -273,6 +302,7 @@ namespace ALVITIA.DatabaseSchema
             OnSaving();
             await OnSavingAsync();
             await service.SaveAsync(this);
+            IsDirty = false;
             OnSaved();
             await OnSavedAsync();
         }
@@ -292,6 +322,15 @@ namespace ALVITIA.DatabaseSchema
         }
 
         public virtual Task OnSavedAsync() => Task.CompletedTask;
+
+        /// <summary>
+        /// Readies a list entry that shows this row: models put what their cell shows into the
+        /// item's parameters (<see cref="ALVITIA.Forms.Item.SetParam{T}(T)"/>), so the cell need
+        /// not compute it on the UI thread.
+        /// </summary>
+        public Task PreloadAsync(ALVITIA.Forms.Item item) => _preloadAsync(item);
+
+        protected virtual Task _preloadAsync(ALVITIA.Forms.Item item) => Task.CompletedTask;
 
         /// <summary>
         /// The row's names for people: long (lists, details), short (headers), and the text it is

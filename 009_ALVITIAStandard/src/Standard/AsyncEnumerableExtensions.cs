@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace ALVITIA.Standard
+{
+    /// <summary>
+    /// Filtering with an asynchronous predicate, one element after the other (the predicates may
+    /// share state); ToArrayAsync comes from System.Linq.AsyncEnumerable, SelectAwait from
+    /// System.Linq.Async.
+    /// </summary>
+    public static class AsyncEnumerableExtensions
+    {
+        public static async IAsyncEnumerable<T> WhereAsync<T>(this IEnumerable<T> source, Func<T, Task<bool>> predicate)
+        {
+            foreach (var item in source)
+            {
+                if (await predicate(item))
+                {
+                    yield return item;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The elements for which the asynchronous predicate holds, in their order, once all are
+        /// checked (<c>await rows.Where(async r => ...)</c>).
+        /// </summary>
+        public static async Task<IReadOnlyList<T>> Where<T>(this IEnumerable<T> source, Func<T, Task<bool>> predicate)
+        {
+            var result = new List<T>();
+            foreach (var item in source)
+            {
+                if (await predicate(item))
+                {
+                    result.Add(item);
+                }
+            }
+            return result;
+        }
+    }
+}
