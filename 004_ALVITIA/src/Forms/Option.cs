@@ -58,11 +58,6 @@ namespace ALVITIA.Forms
 		/// </summary>
 		public static Option FromString(string text) => string.IsNullOrEmpty(text) ? EmptyOption : From(text, text);
 
-		/// <summary>
-		/// As a list entry the option shows and is searched by its title.
-		/// </summary>
-		public override object Payload => Title;
-
 		public bool IsEmpty => Key.IsEmpty;
 		public bool IsOtherEntry => Key == SPECIAL_ID_OTHER;
 		public bool IsNewEntry => Key == SPECIAL_ID_NEW;
