@@ -40,6 +40,11 @@ namespace ALVITIA.Forms
 		}
 
 		/// <summary>
+		/// As a list entry the option shows and is searched by its title.
+		/// </summary>
+		public override object Payload => Title;
+
+		/// <summary>
 		/// Stores a parameter and returns the option, for building it in one expression.
 		/// </summary>
 		public Option WithParam(string name, object value)
