@@ -51,5 +51,7 @@ namespace ALVITIA.Expressions
         /// </summary>
         AccessibleAnywhere = GLOBAL,
         ApplyRules = Value,
+        // Values handed to one evaluation of a rule script (RequestOrderlimitRuleRules).
+        ScopeOfCall = Value,
     }
 }

@@ -23,12 +23,34 @@ namespace ALVITIA.Forms
 		public const string EmptyTitle = "-";
 		public static readonly Option EmptyOption = new Option(OptionKey.Empty, EmptyTitle);
 
-		public OptionKey Key { get; }
-		public string Title { get; }
+		public OptionKey Key { get; init; }
+		public string Title { get; init; }
+
+		/// <summary>
+		/// For the object-initializer form (new Option { Key = ..., Title = ... }).
+		/// </summary>
+		public Option() : this(OptionKey.Empty, null)
+		{
+		}
+
 		private Option(OptionKey key, string title)
 		{
 			Key = key;
 			Title = title;
+		}
+
+		/// <summary>
+		/// As a list entry the option shows and is searched by its title.
+		/// </summary>
+		public override object Payload => Title;
+
+		/// <summary>
+		/// Stores a parameter and returns the option, for building it in one expression.
+		/// </summary>
+		public Option WithParam(string name, object value)
+		{
+			this[name] = value;
+			return this;
 		}
 
 		public static Option From(OptionKey key, string text) => key.IsEmpty ? EmptyOption : new Option(key, text);
@@ -38,11 +60,6 @@ namespace ALVITIA.Forms
 		/// An option whose key is its title; a null or empty text gives the empty option.
 		/// </summary>
 		public static Option FromString(string text) => string.IsNullOrEmpty(text) ? EmptyOption : From(text, text);
-
-		/// <summary>
-		/// As a list entry the option shows and is searched by its title.
-		/// </summary>
-		public override object Payload => Title;
 
 		public bool IsEmpty => Key.IsEmpty;
 		public bool IsOtherEntry => Key == SPECIAL_ID_OTHER;
