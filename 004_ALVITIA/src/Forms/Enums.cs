@@ -266,6 +266,8 @@ namespace ALVITIA.Forms
         Markdown = 2,
         Raw = PlainText,
         Default = PlainText,
+        // A comment's text shown as HTML (the comment controls' name).
+        _HtmlSafe = Html,
     }
 
     public enum MenuFavoriteMode
@@ -333,6 +335,7 @@ namespace ALVITIA.Forms
     {
         Default = 0,
         OnlyUppercase = 1,
+        Upper = OnlyUppercase,
     }
 
     public enum VideoStatus
