@@ -15,7 +15,7 @@ namespace ALVITIA.Retail
     public sealed class PostoolHeaderItemLayout :
         ItemLayout<PostoolModel>
     {
-        public PostoolHeaderItemLayout(IWindowContext window_context) : base(window_context, hasDetails: true)
+        public PostoolHeaderItemLayout(IWindowContext window_context) : base(window_context, true)
         {
         }
 

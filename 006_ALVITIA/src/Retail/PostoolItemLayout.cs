@@ -22,7 +22,7 @@ namespace ALVITIA.Retail
         private ItemButton? _icon_products;
         private ItemButton? _icon_materials;
 
-        public PostoolItemLayout(IWindowContext window_context) : base(window_context, hasDetails: true)
+        public PostoolItemLayout(IWindowContext window_context) : base(window_context, true)
         {
             // The frame is turned on in the constructor, before InitializeCell builds the rows.
             this.SetHasFrame(true);

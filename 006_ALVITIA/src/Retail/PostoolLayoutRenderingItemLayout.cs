@@ -19,7 +19,7 @@ namespace ALVITIA.Retail
 
         private PostoolLayoutRendering? _rendering;
 
-        public PostoolLayoutRenderingItemLayout(IWindowContext window_context) : base(window_context, hasDetails: true)
+        public PostoolLayoutRenderingItemLayout(IWindowContext window_context) : base(window_context, true)
         {
             _planogram_control = new PostoolPlanogramControl(_window_context);
 
