@@ -266,6 +266,7 @@ namespace ALVITIA.Forms
         Markdown = 2,
         Raw = PlainText,
         Default = PlainText,
+        _HtmlSafe = Html,
     }
 
     public enum MenuFavoriteMode
@@ -300,6 +301,7 @@ namespace ALVITIA.Forms
         None = 0,
         NONE = None,
         Forwards = None,
+        Animated = None,
         ClearHistory = PurgeHistory,
         CleanNavigation = PurgeHistory,
         RemoveNavigationHistory = PurgeHistory,
