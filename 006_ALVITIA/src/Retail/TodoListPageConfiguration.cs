@@ -40,10 +40,10 @@ namespace ALVITIA.Retail
 
 			var items = new List<Item>();
 			items.AddRange(_wrapper.Get<RequestIssueService>().GetAll()
-				.Where(issue => requests.Contains((long)issue.unique_key) && _isOfShop(issue.server_id, issue.shop_id))
+				.Where(issue => requests.Contains((long)issue.unique_key) && _isOfShop(issue.server_id, issue.request_issue_shop_id))
 				.Select(issue => new TableItem<RequestIssueModel>(issue)));
 			items.AddRange(_wrapper.Get<TicketIssueService>().GetAll()
-				.Where(issue => tickets.Contains((long)issue.unique_key) && _isOfShop(issue.server_id, issue.shop_id))
+				.Where(issue => tickets.Contains((long)issue.unique_key) && _isOfShop(issue.server_id, issue.ticket_issue_shop_id))
 				.Select(issue => new TableItem<TicketIssueModel>(issue)));
 			return Task.FromResult<IReadOnlyList<Item>>(items);
 		}
@@ -58,14 +58,14 @@ namespace ALVITIA.Retail
 			{
 				var issue = request_item.Payload;
 				page_type = typeof(RequestIssueEditPage);
-				page_func = () => new RequestIssueEditPage(_window_context, _shopOf(issue.server_id, issue.shop_id), issue);
+				page_func = () => new RequestIssueEditPage(_window_context, _shopOf(issue.server_id, issue.request_issue_shop_id), issue);
 				return true;
 			}
 			if (item is TableItem<TicketIssueModel> ticket_item)
 			{
 				var issue = ticket_item.Payload;
 				page_type = typeof(TicketIssueEditPage);
-				page_func = () => new TicketIssueEditPage(_window_context, _shopOf(issue.server_id, issue.shop_id), issue);
+				page_func = () => new TicketIssueEditPage(_window_context, _shopOf(issue.server_id, issue.ticket_issue_shop_id), issue);
 				return true;
 			}
 			return false;
