@@ -184,6 +184,7 @@ namespace ALVITIA.Forms
         Paste = Create,
         Translate = Create,
         Synchronization = Create,
+        INSERT_OR_DUPLICATE = Create,
     }
 
     public enum FloatingActionButtonGravity
