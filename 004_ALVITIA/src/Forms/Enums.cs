@@ -184,6 +184,7 @@ namespace ALVITIA.Forms
         Paste = Create,
         Translate = Create,
         Synchronization = Create,
+        INSERT_OR_DUPLICATE = Create,
     }
 
     public enum FloatingActionButtonGravity
@@ -302,6 +303,7 @@ namespace ALVITIA.Forms
         None = 0,
         NONE = None,
         Forwards = None,
+        Animated = None,
         ClearHistory = PurgeHistory,
         CleanNavigation = PurgeHistory,
         RemoveNavigationHistory = PurgeHistory,
