@@ -72,6 +72,12 @@ namespace ALVITIA.Forms
                     s = string.Format(_footer_definition.Format, value);
                     break;
                 }
+                case DataGridFooterType.AVERAGE:
+                {
+                    double value = a.Length == 0 ? 0 : a.Average(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).ToDouble());
+                    s = string.Format(_footer_definition.Format, value);
+                    break;
+                }
             }
             // The setter runs even for an unknown type, which then writes an empty string.
             _text_setter(s);

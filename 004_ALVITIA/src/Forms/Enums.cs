@@ -76,6 +76,14 @@ namespace ALVITIA.Forms
         NORMAL = 0,
         NONE = 1,
         CUSTOM_CHECKBOX_ALL = 2,
+        // Names the tour planner's grids use.
+        SearchViaDialog = NORMAL,
+        Clear = NONE,
+        SetAll = CUSTOM_CHECKBOX_ALL,
+        CheckboxSetAll = CUSTOM_CHECKBOX_ALL,
+        FlagItemCount = CUSTOM_CHECKBOX_ALL,
+        PropertynameAndValue = CUSTOM_CHECKBOX_ALL,
+        TEXT_AND_CHECKBOX_SET = CUSTOM_CHECKBOX_ALL,
     }
 
     public enum DataGridFooterType
@@ -87,6 +95,22 @@ namespace ALVITIA.Forms
         MAX = 4,
         MIN = 5,
         SUM = 6,
+        AVERAGE = 7,
+        // Names the tour planner's grids use.
+        Count = COUNT,
+        COUNTER = COUNT,
+        ItemCount = COUNT,
+        TotalCount = COUNT,
+        TotalRows = COUNT,
+        VisibleTotal = COUNT,
+        VisibleRowsCount = COUNT,
+        TextUnique = COUNT_DISTINCT,
+        VisibleItems = COUNT_TRUE_FALSE,
+        FlagItemCount = COUNT_TRUE_FALSE,
+        CheckboxCount = COUNT_TRUE_FALSE,
+        COUNTER_CHECKBOX = COUNT_TRUE_FALSE,
+        Sum = SUM,
+        Average = AVERAGE,
     }
 
     public enum DesktopContextMenuGravity

@@ -28,5 +28,14 @@ namespace ALVITIA.Forms
 			Grid.SetColumnSpan(view, columns);
 			return view;
 		}
+
+		/// <summary>
+		/// The grid's attached cell properties in extension form (view.SetRow(1)).
+		/// </summary>
+		public static void SetRow(this BindableObject view, int row) => Grid.SetRow(view, row);
+
+		public static void SetColumn(this BindableObject view, int column) => Grid.SetColumn(view, column);
+
+		public static void SetColumnSpan(this BindableObject view, int span) => Grid.SetColumnSpan(view, span);
 	}
 }
