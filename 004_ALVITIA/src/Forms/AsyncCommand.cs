@@ -7,7 +7,7 @@ namespace ALVITIA.Forms
 	/// A command that runs an async action. Controls await it through InternalExecuteAsync;
 	/// ICommand.Execute starts it without waiting.
 	/// </summary>
-	public sealed class AsyncCommand : BaseAsyncCommand, IAsyncCommandInternalNonGeneric, IAsyncCommandInternalGeneric
+	public class AsyncCommand : BaseAsyncCommand, IAsyncCommandInternalNonGeneric, IAsyncCommandInternalGeneric
 	{
 		private readonly Func<Task> _execute;
 

@@ -17,5 +17,15 @@ namespace ALVITIA.Standard.Services
         public abstract void OpenToastDialog(ToastDialogParameters p);
 
         public abstract void OpenSelectDialog(SelectDialogParameters p);
+
+        /// <summary>
+        /// A platform with a file chooser overrides this; elsewhere the user is told there is
+        /// none and the result is null (nothing picked).
+        /// </summary>
+        public virtual void OpenReadFileDialog(ReadFileDialogParameters p)
+        {
+            OpenMessageBox(new MessageBoxParameters(p.WindowHandle) { Title = p.Title, Message = "#no file chooser on this device" });
+            p.HandleResult?.Invoke(null);
+        }
     }
 }

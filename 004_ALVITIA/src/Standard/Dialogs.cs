@@ -60,6 +60,11 @@ namespace ALVITIA.Standard
             _serviceOrThrow(p).OpenToastDialog(p);
         }
 
+        public static void OpenReadFileDialog(ReadFileDialogParameters p)
+        {
+            _serviceOrThrow(p).OpenReadFileDialog(p);
+        }
+
         /// <summary>
         /// Dialogs with a result need a window: their caller waits for the answer.
         /// </summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.Expressions;
 using ALVITIA.Forms;
+using ALVITIA.Forms.Properties;
 using ALVITIA.Models;
 using ALVITIA.Retail;
 using ALVITIA.Retail.Tourplanner.Services;

@@ -1,23 +1,14 @@
 using ALVITIA.AppEnvironment;
-using static ALVITIA.AppEnvironment.EnvironmentSettings;
 using ALVITIA.Barcode;
 using ALVITIA.Forms;
-using ALVITIA.Geo;
-using ALVITIA.Geo.Route;
 using ALVITIA.Location;
 using ALVITIA.Models;
 using ALVITIA.Network;
 using ALVITIA.Standard;
-using ALVITIA.Standard.Geo;
 using ALVITIA.Storage;
 using ALVITIA.StringTable;
 using ALVITIA.Xls;
 using Markdig;
-using Module.Retail.Helper;
-using Module.Retail.Models;
-using Module.Retail.Pages.QStartpage;
-using Module.Retail.Tourplanner.Pages;
-using Module.Retail.Updater;
 using Xamarin.Forms;
 
 namespace ALVITIA.Retail.Tourplanner.Pages

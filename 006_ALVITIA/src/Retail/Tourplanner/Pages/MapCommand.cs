@@ -2,11 +2,8 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.Forms;
-using ALVITIA.Geo;
-using ALVITIA.Geo.Route;
 using ALVITIA.Models;
 using ALVITIA.Standard;
-using ALVITIA.Standard.Geo;
 using Xamarin.Forms;
 
 namespace ALVITIA.Retail.Tourplanner.Pages

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ALVITIA.Forms;
-using ALVITIA.Geo;
 using ALVITIA.Models;
 using ALVITIA.Skia;
 using ALVITIA.Standard;

@@ -6,11 +6,8 @@ using ALVITIA.Ioc;
 using ALVITIA.Json;
 using ALVITIA.Forms;
 using ALVITIA.Models;
-using ALVITIA.Task;
 using ALVITIA.Standard;
 using ALVITIA.Standard.Http;
-using ALVITIA.Geo;
-using ALVITIA.Geo.Http;
 
 namespace ALVITIA.Retail.Tourplanner.Pages
 {

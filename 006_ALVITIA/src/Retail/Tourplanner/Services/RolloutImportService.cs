@@ -20,7 +20,7 @@ namespace ALVITIA.Retail.Tourplanner.Services {
 			string directory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Tourenplaner", category);
 			Directory.CreateDirectory(directory);
 			string path = Path.Combine(directory, this.GetSafeFilename(filename));
-			this.Log.Debug("snapshot file: " + path);
+			Log.Debug("snapshot file: " + path);
 			return path;
 		}
 
@@ -48,14 +48,14 @@ namespace ALVITIA.Retail.Tourplanner.Services {
 		/// </summary>
 		public ParsedResultAssignment? ParseExcel(ALVITIA.Forms.IWindowContext window_context, string filepath) {
 			try {
-				this.Log.Information("Open excel file for parsing: " + filepath);
+				Log.Information("Open excel file for parsing: " + filepath);
 				using (FastExcel excel = new FastExcel(new FileInfo(filepath), readOnly: true)) {
-					this.Log.Information($"Count of worksheets: {excel.Worksheets.Length}");
+					Log.Information($"Count of worksheets: {excel.Worksheets.Length}");
 					foreach (Worksheet worksheet in excel.Worksheets) {
-						this.Log.Information("Import worksheet: " + worksheet.Name);
+						Log.Information("Import worksheet: " + worksheet.Name);
 						worksheet.Read(0);
 						var rows = worksheet.Rows.ToImmutableArray();
-						this.Log.Information($"Count of rows: {rows.Length}");
+						Log.Information($"Count of rows: {rows.Length}");
 						Row? header_cells = rows.FirstOrDefault();
 						if (header_cells == null) {
 							throw new ExcelException("No header row found!");
@@ -63,17 +63,17 @@ namespace ALVITIA.Retail.Tourplanner.Services {
 						// Cells are keyed by column number, with values trimmed and null turned
 						// into an empty string.
 						ImmutableDictionary<int, string> header_row = header_cells.Cells.ToImmutableDictionary(c => c.ColumnNumber, c => c.Value?.ToString()?.Trim() ?? string.Empty);
-						this.Log.Debug("header_row: " + header_row.Join(","));
+						Log.Debug("header_row: " + header_row.Join(","));
 						ImmutableArray<ImmutableDictionary<int, string>> data_rows = rows.Skip(1).Select(r => r.Cells.ToImmutableDictionary(c => c.ColumnNumber, c => c.Value?.ToString()?.Trim() ?? string.Empty).ToImmutableDictionary()).ToImmutableArray();
 						return this.ParseAssignmentData(header_row, data_rows);
 					}
 				}
 			} catch (ExcelException ex) {
-				this.Log.Information("Error while parsing excel file: " + ex.Message);
-				ALVITIA.Forms.Dialogs.OpenMessageBox(window_context, "Error while parsing excel file: \n\n" + ex.Message);
+				Log.Information("Error while parsing excel file: " + ex.Message);
+				Dialogs.OpenMessageBox(window_context, "Error while parsing excel file: \n\n" + ex.Message);
 			} catch (Exception ex) {
-				this.Log.Information($"Error while parsing excel file: {ex}");
-				ALVITIA.Forms.Dialogs.OpenMessageBox(window_context, $"Error while parsing excel file: \n\n{ex}");
+				Log.Information($"Error while parsing excel file: {ex}");
+				Dialogs.OpenMessageBox(window_context, $"Error while parsing excel file: \n\n{ex}");
 			}
 			return null;
 		}
@@ -117,7 +117,7 @@ namespace ALVITIA.Retail.Tourplanner.Services {
 							try {
 								tour.SetUserName(user_name, TourplannerTourUserKind.Candidate, true);
 							} catch (Exception ex) {
-								this.Log.Warning(ex);
+								Log.Warning(ex);
 								parsed.Errors.Add("Der Benutzername " + user_name + " konnte nicht gefunden werden.");
 							}
 						}
