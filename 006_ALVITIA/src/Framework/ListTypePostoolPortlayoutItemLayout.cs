@@ -48,7 +48,7 @@ namespace ALVITIA.Framework
 				};
 			}
 			catch (Exception e) {
-				if (Platform.IsNot(OperatingSystem.UWP)) {
+				if (global::Platform.IsNot(OperatingSystem.UWP)) {
 					Log.Error(e);
 				}
 			}

@@ -1,5 +1,6 @@
 using ALVITIA.Forms;
 using Xamarin.Forms;
+using ALVITIA.Retail;
 
 
 namespace ALVITIA.Framework
