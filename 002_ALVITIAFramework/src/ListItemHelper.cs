@@ -59,7 +59,10 @@ namespace ALVITIA.Framework
             where TRow : Model
         {
             List<Item> items = new List<Item>();
-            items.AddRange(list.Select(t => new TableItem<TRow>(t)));
+            if (list != null)
+            {
+                items.AddRange(list.Select(t => new TableItem<TRow>(t)));
+            }
             return items;
         }
 

@@ -22,6 +22,7 @@ namespace ALVITIA.DatabaseQueries
         private ImmutableArray<(string Sql, ImmutableArray<object> Args)> _wheres = ImmutableArray<(string, ImmutableArray<object>)>.Empty;
         private ImmutableArray<(string Sql, ImmutableArray<object> Args)> _orderings = ImmutableArray<(string, ImmutableArray<object>)>.Empty;
         private int? _limit;
+        private bool _distinct;
         private int? _offset;
 
         public DatabaseQuery(Wrapper wrapper, IQueryConnection connection)
@@ -66,6 +67,13 @@ namespace ALVITIA.DatabaseQueries
         public DatabaseQuery<T> OrderByDescending<TKey>(Expression<Func<T, TKey>> key) => _orderBy(_compile(key.Body), false);
 
         /// <summary>
+        /// A further ordering key: orderings apply in the order they were added.
+        /// </summary>
+        public DatabaseQuery<T> ThenBy<TKey>(Expression<Func<T, TKey>> key) => OrderBy(key);
+
+        public DatabaseQuery<T> ThenByDescending<TKey>(Expression<Func<T, TKey>> key) => OrderByDescending(key);
+
+        /// <summary>
         /// Orders by a column or a custom column (<see cref="AddCustomColumn"/>) by name.
         /// </summary>
         public DatabaseQuery<T> OrderBy(string column_name) => _orderBy((new ExpressionOrdering { ColumnName = column_name }.SQLExpression, ImmutableArray<object>.Empty), true);
@@ -77,6 +85,11 @@ namespace ALVITIA.DatabaseQueries
             var ordering = (key.Sql + (ascending ? " ASC" : " DESC"), key.Args);
             return _with(q => q._orderings = q._orderings.Add(ordering));
         }
+
+        /// <summary>
+        /// Leaves out duplicate result rows (SELECT DISTINCT).
+        /// </summary>
+        public DatabaseQuery<T> Distinct() => _with(q => q._distinct = true);
 
         public DatabaseQuery<T> Take(int count) => _with(q => q._limit = count);
 
@@ -111,7 +124,7 @@ namespace ALVITIA.DatabaseQueries
                 select += ", " + sql;
                 args.AddRange(column_args);
             }
-            var text = $"SELECT {select} FROM \"{_table_name}\"";
+            var text = $"SELECT {(_distinct ? "DISTINCT " : string.Empty)}{select} FROM \"{_table_name}\"";
             if (!_wheres.IsEmpty)
             {
                 text += " WHERE " + string.Join(" AND ", _wheres.Select(w => w.Sql));

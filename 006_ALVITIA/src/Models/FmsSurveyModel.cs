@@ -7,7 +7,6 @@ using ALVITIA.Zlib;
 using Newtonsoft.Json;
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Linq.Expressions;
 using System.Text;
 using System.Threading.Tasks;
@@ -29,6 +28,12 @@ namespace ALVITIA.Models
 		private readonly Reference<FmsJsonCache> _fms_survey_data = Reference.Create<FmsJsonCache>(w => new FmsJsonCache(), ReferenceFlags.None);
 
 		public FmsSurveyModel(ALVITIA.DatabaseSchema.ModelParameters parameters) : base(parameters) { }
+
+		/// <summary>
+		/// The shop a survey list shows this survey for; not a column.
+		/// </summary>
+		[JsonIgnore]
+		public RowIdentifier shop_id { get => GetPropertyValue<RowIdentifier>(); set => SetPropertyValue(value); }
 
 	#region Framework Use Only
 

@@ -16,6 +16,7 @@ namespace ALVITIA.Forms.ItemEngine.Context { }
 namespace ALVITIA.Globalization { }
 namespace ALVITIA.Localizations { }
 namespace ALVITIA.Models.Converter { }
+namespace ALVITIA.Retail.Request { }
 namespace ALVITIA.Retail.Tourplanner.Algorithm.States { }
 namespace ALVITIA.Retail.Tourplanner.Globalization { }
 namespace ALVITIA.Retail.Tourplanner.Navigation { }
@@ -71,3 +72,12 @@ namespace ALVITIA.Architecture { }
 namespace ALVITIA.Time { }
 namespace ALVITIA.Unsafe { }
 namespace ALVITIA.DatabaseQueries.Extensions { }
+namespace ALVITIA.AppFramework.Translation { }
+namespace ALVITIA.Http { }
+namespace ALVITIA.Standard.IO { }
+namespace ALVITIA.Framework.Services.Locking { }
+namespace ALVITIA.Forms.Extensions { }
+namespace ALVITIA.DatabaseSchema.Extensions { }
+namespace DeviceInformation { }
+namespace CustomExtensions { }
+namespace ALVITIA.Retail.Request { }
