@@ -21,22 +21,5 @@ namespace ALVITIA.Standard
                 }
             }
         }
-
-        /// <summary>
-        /// The elements for which the asynchronous predicate holds, in their order, once all are
-        /// checked (<c>await rows.Where(async r => ...)</c>).
-        /// </summary>
-        public static async Task<IReadOnlyList<T>> Where<T>(this IEnumerable<T> source, Func<T, Task<bool>> predicate)
-        {
-            var result = new List<T>();
-            foreach (var item in source)
-            {
-                if (await predicate(item))
-                {
-                    result.Add(item);
-                }
-            }
-            return result;
-        }
     }
 }
