@@ -46,6 +46,8 @@ namespace AndroidX.Core.View
         public static bool IsAttachedToWindow(Android.Views.View view) => view.IsAttachedToWindow;
         public static void SetImportantForAccessibility(Android.Views.View view, int mode) => view.ImportantForAccessibility = (ImportantForAccessibility)mode;
         public static void PostInvalidateOnAnimation(Android.Views.View view) => view.Invalidate();
+        public static bool IsInLayout(Android.Views.View view) => false;
+        public static Android.Views.Display GetDisplay(Android.Views.View view) => view.IsAttachedToWindow ? new Android.Views.Display() : null;
     }
 }
 

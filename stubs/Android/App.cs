@@ -175,6 +175,8 @@ namespace Android.App
         public virtual bool MoveTaskToBack(bool non_root) => true;
         public virtual void OverridePendingTransition(int enter_anim, int exit_anim) { }
         public virtual bool RequestWindowFeature(WindowFeatures feature_id) => true;
+        public bool IsTaskRoot => true;
+        public void GrantUriPermission(string to_package, Android.Net.Uri uri, ActivityFlags mode_flags) { }
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
     }
 
@@ -307,6 +309,8 @@ namespace Android.App
         public void SetCanceledOnTouchOutside(bool cancel) { }
         public virtual void SetTitle(string title) { }
         public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => ShowEvent += (s, e) => listener.OnShow(this);
+        public bool RequestWindowFeature(int feature_id) => true;
+        public bool RequestWindowFeature(WindowFeatures feature_id) => true;
     }
 
     public class AlertDialog : Dialog
@@ -316,6 +320,9 @@ namespace Android.App
         }
 
         public void SetMessage(string message) { }
+
+        /// <summary>The list of a dialog made with Builder.SetItems.</summary>
+        public Android.Widget.ListView ListView { get; internal set; }
 
         public class Builder : Java.Lang.Object
         {
@@ -330,7 +337,16 @@ namespace Android.App
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-            public AlertDialog Create() => new AlertDialog(_context);
+
+            private string[] _items;
+
+            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
+            {
+                _items = items;
+                return this;
+            }
+
+            public AlertDialog Create() => new AlertDialog(_context) { ListView = _items == null ? null : new Android.Widget.ListView(_context) };
             public AlertDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
         }
     }
@@ -438,6 +454,9 @@ namespace Android.App
             public Builder SetStyle(Style style) => this;
             public Builder SetDefaults(NotificationDefaults defaults) => this;
             public Builder SetProgress(int max, int progress, bool indeterminate) => this;
+            public Builder SetVibrate(long[] pattern) => this;
+            public Builder SetColor(int argb) => this;
+            public Notification Notification => _notification;
             public Notification Build() => _notification;
         }
 

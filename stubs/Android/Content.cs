@@ -33,6 +33,7 @@ namespace Android.Content
         public virtual Context ApplicationContext => this;
         public virtual string PackageName => "app.android";
         public virtual PM.PackageManager PackageManager { get; } = new PM.PackageManager();
+        public virtual PM.ApplicationInfo ApplicationInfo { get; } = new PM.ApplicationInfo();
         public virtual ContentResolver ContentResolver { get; } = new ContentResolver();
         public virtual Res.AssetManager Assets { get; } = new Res.AssetManager();
         public virtual Java.IO.File FilesDir => new Java.IO.File(System.IO.Path.Combine(System.IO.Path.GetTempPath(), PackageName, "files"));
@@ -90,6 +91,7 @@ namespace Android.Content
         ClearTop = 0x04000000,
         ClearTask = 0x00008000,
         ReorderToFront = 0x00020000,
+        ResetTaskIfNeeded = 0x00200000,
         GrantReadUriPermission = 1,
         GrantWriteUriPermission = 2,
     }
@@ -110,6 +112,8 @@ namespace Android.Content
 
         public string PackageName { get; }
         public string ClassName { get; }
+
+        public string FlattenToShortString() => PackageName + "/" + (ClassName != null && PackageName != null && ClassName.StartsWith(PackageName + ".") ? ClassName.Substring(PackageName.Length) : ClassName);
     }
 
     public class Intent : Java.Lang.Object
@@ -123,6 +127,19 @@ namespace Android.Content
         public const string CategoryDefault = "android.intent.category.DEFAULT";
         public const string ExtraShortcutIntent = "android.intent.extra.shortcut.INTENT";
         public const string ExtraShortcutName = "android.intent.extra.shortcut.NAME";
+        public const string ExtraShortcutIconResource = "android.intent.extra.shortcut.ICON_RESOURCE";
+
+        public class ShortcutIconResource : Java.Lang.Object, Android.OS.IParcelable
+        {
+            public string PackageName { get; set; }
+            public string ResourceName { get; set; }
+
+            public static ShortcutIconResource FromContext(Context context, int resource_id)
+                => new ShortcutIconResource { PackageName = context.PackageName, ResourceName = resource_id.ToString() };
+
+            public int DescribeContents() => 0;
+            public void WriteToParcel(Android.OS.Parcel dest, Android.OS.ParcelableWriteFlags flags) { dest.WriteString(PackageName); dest.WriteString(ResourceName); }
+        }
         public const string ExtraStream = "android.intent.extra.STREAM";
         public const string ExtraText = "android.intent.extra.TEXT";
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
@@ -136,6 +153,18 @@ namespace Android.Content
         }
 
         public Intent(string action) => Action = action;
+
+        public Intent(Intent other)
+        {
+            Action = other.Action;
+            Data = other.Data;
+            Type = other.Type;
+            Component = other.Component;
+            Flags = other.Flags;
+            Package = other.Package;
+            _extras.PutAll(other._extras);
+            _categories.AddRange(other._categories);
+        }
 
         public Intent(string action, Android.Net.Uri uri)
         {
@@ -249,7 +278,21 @@ namespace Android.Content
         public virtual Android.Net.Uri Insert(Android.Net.Uri uri, ContentValues values) => null;
         public virtual System.IO.Stream OpenInputStream(Android.Net.Uri uri) => System.IO.File.OpenRead(uri.Path);
         public virtual System.IO.Stream OpenOutputStream(Android.Net.Uri uri) => System.IO.File.OpenWrite(uri.Path);
+        public virtual Android.OS.Bundle Call(Android.Net.Uri uri, string method, string arg, Android.OS.Bundle extras) => null;
         public virtual Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selection_args, string sort_order) => null;
+    }
+
+    /// <summary>Runs content-provider calls off the caller's thread; their results come back to the On...Complete methods.</summary>
+    public abstract class AsyncQueryHandler : Android.OS.Handler
+    {
+        private readonly ContentResolver _resolver;
+
+        protected AsyncQueryHandler(ContentResolver resolver) => _resolver = resolver;
+
+        public void StartInsert(int token, Java.Lang.Object cookie, Android.Net.Uri uri, ContentValues initial_values)
+            => Post(() => OnInsertComplete(token, cookie, _resolver.Insert(uri, initial_values)));
+
+        protected virtual void OnInsertComplete(int token, Java.Lang.Object cookie, Android.Net.Uri uri) { }
     }
 
     public interface IDialogInterface
@@ -380,6 +423,9 @@ namespace Android.Content.Res
         public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
 
         public int GetIdentifier(string name, string def_type, string def_package) => 0;
+        /// <summary>There are no named resources here: an id is not found.</summary>
+        public string GetResourceName(int id) => throw new NotFoundException("Unable to find resource ID #0x" + id.ToString("x"));
+        public int GetColor(int id, Theme theme) => GetColor(id);
         public string GetString(int id) => id.ToString();
         public Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.Transparent);
         public Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
@@ -389,6 +435,11 @@ namespace Android.Content.Res
 
         public sealed class Theme : Java.Lang.Object
         {
+        }
+
+        public class NotFoundException : Java.Lang.RuntimeException
+        {
+            public NotFoundException(string message) : base(message) { }
         }
     }
 
@@ -404,7 +455,7 @@ namespace Android.Content.PM
     public enum Permission { Denied = -1, Granted = 0 }
 
     [Flags]
-    public enum PackageInfoFlags { Activities = 1, Receivers = 2, Services = 4, MetaData = 128, Signatures = 64 }
+    public enum PackageInfoFlags { MatchDefaultOnly = 65536, Activities = 1, Receivers = 2, Services = 4, MetaData = 128, Signatures = 64 }
 
     public enum ScreenOrientation
     {
@@ -429,6 +480,46 @@ namespace Android.Content.PM
     [Flags]
     public enum ComponentEnableOption { DontKillApp = 1 }
 
+    public class ResolveInfo : Java.Lang.Object
+    {
+        public ActivityInfo ActivityInfo { get; set; } = new ActivityInfo();
+    }
+
+    public class ActivityInfo : Java.Lang.Object
+    {
+        public ApplicationInfo ApplicationInfo { get; set; } = new ApplicationInfo();
+        public string PackageName { get; set; }
+        public string Name { get; set; }
+    }
+
+    public class ProviderInfo : Java.Lang.Object
+    {
+        public string Authority { get; set; }
+        public string PackageName { get; set; }
+    }
+
+    public class ApplicationInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; } = "app.android";
+        public string DataDir { get; set; }
+        public string SourceDir { get; set; }
+        public int TargetSdkVersion { get; set; } = 29;
+        public ApplicationInfoFlags Flags { get; set; }
+    }
+
+    [Flags]
+    public enum ApplicationInfoFlags { Debuggable = 2, System = 1 }
+
+    public class Signature : Java.Lang.Object
+    {
+        private readonly byte[] _bytes;
+
+        public Signature(byte[] bytes) => _bytes = bytes;
+
+        public byte[] ToByteArray() => (byte[])_bytes.Clone();
+        public string ToCharsString() => BitConverter.ToString(_bytes).Replace("-", "").ToLowerInvariant();
+    }
+
     public class PackageInfo : Java.Lang.Object
     {
         public string PackageName { get; set; } = "app.android";
@@ -437,6 +528,9 @@ namespace Android.Content.PM
         public long LongVersionCode { get; set; } = 1;
         public long FirstInstallTime { get; set; }
         public long LastUpdateTime { get; set; }
+        public ApplicationInfo ApplicationInfo { get; set; } = new ApplicationInfo();
+        /// <summary>The app's signing certificates: the stand-in's apps are unsigned.</summary>
+        public IList<Signature> Signatures { get; set; } = new List<Signature>();
     }
 
     public class PackageManager : Java.Lang.Object
@@ -450,6 +544,11 @@ namespace Android.Content.PM
         public virtual PackageInfo GetPackageInfo(string package_name, PackageInfoFlags flags) => new PackageInfo { PackageName = package_name };
         public virtual bool HasSystemFeature(string name) => false;
         public virtual Intent GetLaunchIntentForPackage(string package_name) => null;
+        /// <summary>The receivers installed for an intent: no other apps are installed here.</summary>
+        public virtual IList<ResolveInfo> QueryBroadcastReceivers(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
+        public virtual IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
+        public virtual ResolveInfo ResolveActivity(Intent intent, PackageInfoFlags flags) => null;
+        public virtual ProviderInfo ResolveContentProvider(string name, PackageInfoFlags flags) => null;
         public virtual string GetInstallerPackageName(string package_name) => null;
 
         public virtual void SetComponentEnabledSetting(ComponentName component, ComponentEnabledState state, ComponentEnableOption options)

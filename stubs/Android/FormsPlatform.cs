@@ -18,6 +18,12 @@ namespace Xamarin.Forms
     public static class Forms
     {
         public static bool IsInitialized { get; private set; }
+
+        /// <summary>Raised when a renderer has made the native view of an element.</summary>
+        public static event EventHandler<ViewInitializedEventArgs> ViewInitialized;
+
+        private static void SendViewInitialized(VisualElement self, AView native_view)
+            => ViewInitialized?.Invoke(self, new ViewInitializedEventArgs { View = self, NativeView = native_view });
         public static Context Context { get; private set; }
         public static string[] Flags { get; private set; } = Array.Empty<string>();
         private static Context ApplicationContext { get; set; }
@@ -41,6 +47,15 @@ namespace Xamarin.Forms
             Device.Info = new Platform.Android.AndroidDeviceInfo(activity);
             IsInitialized = true;
         }
+    }
+}
+
+namespace Xamarin.Forms
+{
+    public class ViewInitializedEventArgs : EventArgs
+    {
+        public VisualElement View { get; internal set; }
+        public AView NativeView { get; internal set; }
     }
 }
 
@@ -100,7 +115,7 @@ namespace Xamarin.Forms.Platform.Android
         public TElement Element { get; private set; }
         VisualElement IVisualElementRenderer.Element => Element;
         AView IVisualElementRenderer.View => this;
-        ViewGroup IVisualElementRenderer.ViewGroup => this;
+        public ViewGroup ViewGroup => this;
         public bool AutoPackage { get; protected set; } = true;
 
         public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
@@ -237,11 +252,31 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public class ScrollViewRenderer : global::Android.Widget.ScrollView, IVisualElementRenderer
+    /// <summary>Lets ScrollViewRenderer make OnAttachedToWindow public, as Xamarin.Forms' renderer does.</summary>
+    public abstract class ScrollViewRendererAttachment : global::Android.Widget.ScrollView
+    {
+        protected ScrollViewRendererAttachment(Context context) : base(context)
+        {
+        }
+
+        protected override void OnAttachedToWindow() => AttachedToWindow();
+
+        internal abstract void AttachedToWindow();
+
+        internal void BaseAttachedToWindow() => base.OnAttachedToWindow();
+    }
+
+    public class ScrollViewRenderer : ScrollViewRendererAttachment, IVisualElementRenderer
     {
         public ScrollViewRenderer(Context context) : base(context)
         {
         }
+
+        public new virtual void OnAttachedToWindow() => BaseAttachedToWindow();
+
+        internal override void AttachedToWindow() => OnAttachedToWindow();
+
+        protected IScrollViewController Controller => Element as IScrollViewController;
 
         public VisualElement Element { get; private set; }
         AView IVisualElementRenderer.View => this;
@@ -357,6 +392,35 @@ namespace Xamarin.Forms.Platform.Android
         public static float ToPixels(this Context context, double dp) => (float)Math.Round(dp * _density(context));
 
         public static double FromPixels(this Context context, double pixels) => pixels / _density(context);
+    }
+
+    public static class KeyboardExtensions
+    {
+        /// <summary>The Android input type of a Forms keyboard.</summary>
+        public static global::Android.Text.InputTypes ToInputType(this Keyboard self)
+        {
+            if (self == Keyboard.Numeric)
+                return global::Android.Text.InputTypes.ClassNumber | global::Android.Text.InputTypes.NumberFlagDecimal | global::Android.Text.InputTypes.NumberFlagSigned;
+            if (self == Keyboard.Telephone)
+                return global::Android.Text.InputTypes.ClassPhone;
+            if (self == Keyboard.Email)
+                return global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextVariationEmailAddress;
+            if (self == Keyboard.Url)
+                return global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextVariationUri;
+            if (self == Keyboard.Chat || self == Keyboard.Text)
+                return global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextFlagCapSentences;
+            return global::Android.Text.InputTypes.ClassText;
+        }
+    }
+
+    public static class FontExtensions
+    {
+        public static global::Android.Graphics.Typeface ToTypeface(this string font_family, FontAttributes attributes = FontAttributes.None)
+        {
+            var style = (attributes.HasFlag(FontAttributes.Bold) ? global::Android.Graphics.TypefaceStyle.Bold : 0)
+                | (attributes.HasFlag(FontAttributes.Italic) ? global::Android.Graphics.TypefaceStyle.Italic : 0);
+            return global::Android.Graphics.Typeface.Create(string.IsNullOrEmpty(font_family) ? "sans-serif" : font_family, style);
+        }
     }
 
     public static class ViewExtensions

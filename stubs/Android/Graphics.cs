@@ -40,6 +40,7 @@ namespace Android.Graphics
         public static Color LightGray => new Color(unchecked((int)0xFFCCCCCC));
         public static Color DarkGray => new Color(unchecked((int)0xFF444444));
         public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
+        public static Color OrangeRed => new Color(unchecked((int)0xFFFF4500));
 
         public static implicit operator int(Color c) => c._argb;
         public static explicit operator Color(int argb) => new Color(argb);
@@ -262,6 +263,38 @@ namespace Android.Graphics
             return PostTranslate(dst.Left, dst.Top);
         }
 
+        /// <summary>The affine map of up to three point pairs (a fourth pair is not used).</summary>
+        public bool SetPolyToPoly(float[] src, int src_index, float[] dst, int dst_index, int point_count)
+        {
+            Reset();
+            if (point_count == 0)
+                return true;
+            float sx = src[src_index], sy = src[src_index + 1], dx = dst[dst_index], dy = dst[dst_index + 1];
+            if (point_count == 1)
+                return PostTranslate(dx - sx, dy - sy);
+            float ux = src[src_index + 2] - sx, uy = src[src_index + 3] - sy, vx = dst[dst_index + 2] - dx, vy = dst[dst_index + 3] - dy;
+            float ax, ay, bx, by;
+            if (point_count == 2)
+            {
+                // Two pairs: rotation, scale and translation (the perpendiculars map too).
+                ax = -uy; ay = ux; bx = -vy; by = vx;
+            }
+            else
+            {
+                ax = src[src_index + 4] - sx; ay = src[src_index + 5] - sy; bx = dst[dst_index + 4] - dx; by = dst[dst_index + 5] - dy;
+            }
+            float det = ux * ay - uy * ax;
+            if (det == 0)
+                return false;
+            // M * [u a] = [v b]  =>  M = [v b] * inverse([u a])
+            float i00 = ay / det, i01 = -ax / det, i10 = -uy / det, i11 = ux / det;
+            _values[0] = vx * i00 + bx * i10; _values[1] = vx * i01 + bx * i11;
+            _values[3] = vy * i00 + by * i10; _values[4] = vy * i01 + by * i11;
+            _values[2] = dx - (_values[0] * sx + _values[1] * sy);
+            _values[5] = dy - (_values[3] * sx + _values[4] * sy);
+            return true;
+        }
+
         public void MapPoints(float[] pts)
         {
             for (int i = 0; i + 1 < pts.Length; i += 2)
@@ -319,13 +352,15 @@ namespace Android.Graphics
         {
             Width = width;
             Height = height;
-            GetConfig = config;
+            _config = config;
             _pixels = new int[Math.Max(0, width) * Math.Max(0, height)];
         }
 
         public int Width { get; }
         public int Height { get; }
-        public Config GetConfig { get; }
+        private readonly Config _config;
+
+        public Config GetConfig() => _config;
         public bool IsRecycled { get; private set; }
         public int ByteCount => _pixels.Length * 4;
         public int RowBytes => Width * 4;
@@ -335,7 +370,7 @@ namespace Android.Graphics
 
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
-            var bitmap = new Bitmap(width, height, source.GetConfig);
+            var bitmap = new Bitmap(width, height, source.GetConfig());
             for (int row = 0; row < height; row++)
                 for (int col = 0; col < width; col++)
                     bitmap._pixels[row * width + col] = source.GetPixel(x + col, y + row);
@@ -343,7 +378,7 @@ namespace Android.Graphics
         }
 
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height) => CreateBitmap(source, x, y, width, height, null, false);
-        public static Bitmap CreateScaledBitmap(Bitmap source, int width, int height, bool filter) => new Bitmap(width, height, source.GetConfig);
+        public static Bitmap CreateScaledBitmap(Bitmap source, int width, int height, bool filter) => new Bitmap(width, height, source.GetConfig());
 
         public int GetPixel(int x, int y) => _pixels[y * Width + x];
         public void SetPixel(int x, int y, Color color) => _pixels[y * Width + x] = color;
@@ -363,6 +398,8 @@ namespace Android.Graphics
         public Bitmap Copy(Config config, bool is_mutable) => CreateBitmap(this, 0, 0, Width, Height);
 
         /// <summary>Writes the raw pixels (there is no image encoder here), so a stream round-trip keeps them.</summary>
+        public System.Threading.Tasks.Task<bool> CompressAsync(CompressFormat format, int quality, Stream stream) => System.Threading.Tasks.Task.Run(() => Compress(format, quality, stream));
+
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {
             using var writer = new BinaryWriter(stream, System.Text.Encoding.UTF8, true);
@@ -510,7 +547,7 @@ namespace Android.Graphics.Drawables
 
     public class ScaleDrawable : Drawable
     {
-        public ScaleDrawable(Drawable drawable, int gravity, float scale_width, float scale_height) => Drawable = drawable;
+        public ScaleDrawable(Drawable drawable, Android.Views.GravityFlags gravity, float scale_width, float scale_height) => Drawable = drawable;
         public Drawable Drawable { get; }
         public int Level { get; set; }
     }

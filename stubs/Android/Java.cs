@@ -29,6 +29,11 @@ namespace Java.Lang
         }
 
         public virtual string ToString_() => ToString();
+
+        // Java boxes a number as an object: the binding unboxes it with a cast.
+        public static explicit operator double(Object value) => value switch { Float f => f.Value, Integer i => i.Value, Double d => d.Value, _ => throw new InvalidCastException() };
+        public static explicit operator float(Object value) => (float)(double)value;
+        public static explicit operator int(Object value) => value is Integer i ? i.Value : (int)(double)value;
     }
 
     public interface IJavaObject
@@ -50,6 +55,9 @@ namespace Java.Lang
         public string CanonicalName => Name;
 
         public static Class FromType(Type type) => new Class(type);
+
+        /// <summary>A Java method of the class: there is no Java VM, so none is found.</summary>
+        public Java.Lang.Reflect.Method GetDeclaredMethod(string name, params Class[] parameter_types) => throw new NoSuchMethodException(name);
         public static Class ForName(string name) => throw new ClassNotFoundException(name);
 
         public override string ToString() => "class " + Name;
@@ -90,6 +98,12 @@ namespace Java.Lang
         public float Value { get; }
         public float FloatValue() => Value;
         public static explicit operator float(Float value) => value.Value;
+    }
+
+    public class Double : Object
+    {
+        public Double(double value) => Value = value;
+        public double Value { get; }
     }
 
     public class Boolean : Object
@@ -142,6 +156,11 @@ namespace Java.Lang
     {
         public SecurityException() { }
         public SecurityException(string message) : base(message) { }
+    }
+
+    public class NoSuchMethodException : Exception
+    {
+        public NoSuchMethodException(string message) : base(message) { }
     }
 
     public class InterruptedException : Exception

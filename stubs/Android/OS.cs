@@ -45,6 +45,8 @@ namespace Android.OS
         private readonly Queue<object> _values = new Queue<object>();
 
         public void WriteInt(int value) => _values.Enqueue(value);
+        public void WriteByte(sbyte value) => _values.Enqueue(value);
+        public sbyte ReadByte() => (sbyte)_values.Dequeue();
         public void WriteString(string value) => _values.Enqueue(value);
         public int ReadInt() => (int)_values.Dequeue();
         public string ReadString() => (string)_values.Dequeue();
@@ -152,6 +154,7 @@ namespace Android.OS
         public Looper Looper => Looper.MainLooper;
 
         public bool QuitSafely() => true;
+        public bool Quit() => true;
     }
 
     public static class Process
@@ -182,6 +185,9 @@ namespace Android.OS
         public StatFs(string path) => _drive = new System.IO.DriveInfo(System.IO.Path.GetPathRoot(System.IO.Path.GetFullPath(path)));
 
         public long BlockSizeLong => 4096;
+        public int BlockSize => 4096;
+        public int BlockCount => (int)Math.Min(int.MaxValue, BlockCountLong);
+        public int AvailableBlocks => (int)Math.Min(int.MaxValue, AvailableBlocksLong);
         public long AvailableBlocksLong => _drive.AvailableFreeSpace / 4096;
         public long BlockCountLong => _drive.TotalSize / 4096;
         public long AvailableBytes => _drive.AvailableFreeSpace;

@@ -86,6 +86,8 @@ namespace Android.Views
         public int ActionIndex => ((int)Action & (int)MotionEventActions.PointerIndexMask) >> (int)MotionEventActions.PointerIndexShift;
         public int PointerCount => _x.Length;
         public float RawX => _x[0];
+        public float Pressure { get; set; } = 1;
+        public float GetPressure(int pointer_index) => Pressure;
         public float RawY => _y[0];
         public long EventTime { get; set; }
         public long DownTime { get; set; }
@@ -156,6 +158,22 @@ namespace Android.Views
 
     public class View : Java.Lang.Object
     {
+        public static class MeasureSpec
+        {
+            public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => Android.Views.MeasureSpec.MakeMeasureSpec(size, mode);
+            public static int GetSize(int measure_spec) => Android.Views.MeasureSpec.GetSize(measure_spec);
+            public static MeasureSpecMode GetMode(int measure_spec) => Android.Views.MeasureSpec.GetMode(measure_spec);
+        }
+
+        /// <summary>The state a view keeps over an activity's recreation.</summary>
+        public class BaseSavedState : AbsSavedState
+        {
+            public BaseSavedState(IParcelable super_state) : base(super_state) { }
+            public BaseSavedState(Parcel source) : base(source) { }
+        }
+
+        protected virtual IParcelable OnSaveInstanceState() => AbsSavedState.EmptyState;
+        protected virtual void OnRestoreInstanceState(IParcelable state) { }
         private readonly Dictionary<int, Java.Lang.Object> _tags = new Dictionary<int, Java.Lang.Object>();
 
         public View(Context context) => Context = context;
@@ -674,8 +692,26 @@ namespace Android.Views
         }
     }
 
+    public abstract class AbsSavedState : Java.Lang.Object, IParcelable
+    {
+        public static readonly AbsSavedState EmptyState = new Empty();
+
+        private AbsSavedState() { }
+        protected AbsSavedState(IParcelable super_state) => SuperState = super_state;
+        protected AbsSavedState(Parcel source) { }
+
+        public IParcelable SuperState { get; }
+        public virtual int DescribeContents() => 0;
+        public virtual void WriteToParcel(Parcel dest, ParcelableWriteFlags flags) { }
+
+        private sealed class Empty : AbsSavedState
+        {
+        }
+    }
+
     public class ViewConfiguration : Java.Lang.Object
     {
+        public static float ScrollFriction => 0.015f;
         public static ViewConfiguration Get(Context context) => new ViewConfiguration();
         public static int LongPressTimeout => 500;
         public static int TapTimeout => 100;
@@ -848,7 +884,7 @@ namespace Android.Views
 
 namespace Android.Views.InputMethods
 {
-    public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7 }
+    public enum ImeAction { ImeNull = 0, Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7 }
 
     [Flags]
     public enum ImeFlags { NoExtractUi = 268435456, NoFullscreen = 33554432 }

@@ -233,6 +233,7 @@ namespace Android.Widget
     {
         public ListView(Context context) : base(context) { }
         public int DividerHeight { get; set; }
+        public bool ScrollingCacheEnabled { get; set; }
         public Android.Graphics.Drawables.Drawable Divider { get; set; }
         public IListAdapter Adapter { get; set; }
         public int FirstVisiblePosition => 0;
@@ -366,6 +367,7 @@ namespace Android.Text
         void Clear();
         IEditable Replace(int st, int en, Java.Lang.ICharSequence source);
         IEditable Append(Java.Lang.ICharSequence text);
+        IEditable Append(string text);
     }
 
     public interface IInputFilter
@@ -382,6 +384,7 @@ namespace Android.Text
         public void Clear() { }
         public IEditable Replace(int st, int en, Java.Lang.ICharSequence source) => new Editable(ToString().Substring(0, st) + source + ToString().Substring(en));
         public IEditable Append(Java.Lang.ICharSequence text) => new Editable(ToString() + text);
+        public IEditable Append(string text) => new Editable(ToString() + text);
     }
 
     public class TextChangedEventArgs : EventArgs
@@ -413,7 +416,20 @@ namespace Android.Text
 
     public static class TextUtils
     {
-        public enum TruncateAt { Start = 0, Middle = 1, End = 2, Marquee = 3 }
+        /// <summary>Where a too long text is cut (a Java enum: a class with one instance a value).</summary>
+        public sealed class TruncateAt : Java.Lang.Object
+        {
+            private readonly string _name;
+
+            private TruncateAt(string name) => _name = name;
+
+            public static TruncateAt Start { get; } = new TruncateAt("START");
+            public static TruncateAt Middle { get; } = new TruncateAt("MIDDLE");
+            public static TruncateAt End { get; } = new TruncateAt("END");
+            public static TruncateAt Marquee { get; } = new TruncateAt("MARQUEE");
+
+            public override string ToString() => _name;
+        }
 
         public static bool IsEmpty(string text) => string.IsNullOrEmpty(text);
     }

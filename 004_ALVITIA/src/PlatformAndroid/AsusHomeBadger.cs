@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Database;
 using Android.Net;
 using Android.OS;
+using Uri = Android.Net.Uri;
              
 namespace ALVITIA.PlatformAndroid
 {

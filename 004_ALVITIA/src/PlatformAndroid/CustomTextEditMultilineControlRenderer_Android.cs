@@ -8,6 +8,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
 using ALVITIA.Logging;
+using Log = ALVITIA.Logging.Log;
 
 namespace ALVITIA.PlatformAndroid
 {

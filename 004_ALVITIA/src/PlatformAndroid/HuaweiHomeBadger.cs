@@ -2,6 +2,7 @@ using System.Collections.Immutable;
 using Android.Content;
 using Android.Net;
 using Android.OS;
+using Uri = Android.Net.Uri;
 
 namespace ALVITIA.PlatformAndroid
 {

@@ -1,6 +1,7 @@
 using System.Collections.Immutable;
 using Android.Content;
 using Android.Net;
+using Uri = Android.Net.Uri;
 
 
 namespace ALVITIA.PlatformAndroid

@@ -15,6 +15,7 @@ using ALVITIA.Forms.Properties;
 using ALVITIA.Standard;
 using ALVITIA.Logging;
 using Log = ALVITIA.Logging.Log;
+using VisualElement = Xamarin.Forms.VisualElement;
 
 namespace ALVITIA.PlatformAndroid
 {

@@ -13,6 +13,7 @@ using ALVITIA.Forms;
 using ALVITIA.Standard;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using View = Android.Views.View;
 
 namespace ALVITIA.PlatformAndroid
 {

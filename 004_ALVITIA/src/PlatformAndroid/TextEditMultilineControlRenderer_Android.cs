@@ -13,6 +13,7 @@ using ALVITIA.Forms.Properties;
 using ALVITIA.Standard;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using Log = ALVITIA.Logging.Log;
 
 namespace ALVITIA.PlatformAndroid
 {

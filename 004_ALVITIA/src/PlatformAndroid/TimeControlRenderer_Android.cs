@@ -12,6 +12,7 @@ using Java.Lang;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Object = Java.Lang.Object;
+using TimePicker = Android.Widget.TimePicker;
 
 namespace ALVITIA.PlatformAndroid
 {

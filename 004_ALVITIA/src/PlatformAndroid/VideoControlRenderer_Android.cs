@@ -6,6 +6,7 @@ using Android.Widget;
 using ALVITIA.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using RelativeLayout = Android.Widget.RelativeLayout;
 
 namespace ALVITIA.PlatformAndroid
 {

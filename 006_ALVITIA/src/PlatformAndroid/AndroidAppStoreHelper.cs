@@ -1,6 +1,7 @@
 using Android.Content.PM;
 using Android.Content;
 using Android.Net;
+using Uri = Android.Net.Uri;
 
 namespace ALVITIA.PlatformAndroid
 {

@@ -2,6 +2,7 @@ using Android.App;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using PFA = Platform.Android;
+using ProgressDialog = Android.App.ProgressDialog;
 
 namespace ALVITIA.PlatformAndroid
 {

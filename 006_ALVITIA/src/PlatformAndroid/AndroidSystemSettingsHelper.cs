@@ -23,6 +23,7 @@ using Xamarin.Forms;
 using static Android.App.ActivityOptions;
 using static ALVITIA.Standard.ImmutableArrayExtensions;
 using NFCAdapter = Android.Nfc.NfcAdapter;
+using Settings = Android.Provider.Settings;
 
 namespace ALVITIA.PlatformAndroid
 {

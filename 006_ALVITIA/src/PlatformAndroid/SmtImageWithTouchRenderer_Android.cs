@@ -11,6 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Android.Graphics.Color;
 using Path = Android.Graphics.Path;
+using Log = ALVITIA.Logging.Log;
 
 [assembly: ExportRenderer(typeof(SmtImageWithTouch), typeof(ALVITIA.PlatformAndroid.SmtImageWithTouchRenderer_Android))]
 

@@ -8,6 +8,7 @@ using ALVITIA.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
+using Log = ALVITIA.Logging.Log;
 
 namespace ALVITIA.PlatformAndroid
 {
