@@ -24,5 +24,28 @@ namespace ALVITIA.Expressions
         /// The innermost function frame, like FUNCTION (a page's own expression variables).
         /// </summary>
         LocalFunction,
+
+        /// <summary>
+        /// A value the caller hands a rule script (kept with the context's globals).
+        /// </summary>
+        Value,
+
+        /// <summary>
+        /// A variable the rule script may change and the caller reads back (kept with the globals).
+        /// </summary>
+        Variable,
+
+        /// <summary>
+        /// Older names: Local is the innermost function frame; GeneratedColumnValues (rows bound
+        /// for a rule) lets the name's usual scope decide, like DEFAULT.
+        /// </summary>
+        Local = LocalFunction,
+        GeneratedColumnValues = DEFAULT,
+        /// <summary>
+        /// A value a control hands its rule script (TicketIssueControl's issue), like Value.
+        /// </summary>
+        User = Value,
+        // Values handed to one evaluation of a rule script (RequestOrderlimitRuleRules).
+        ScopeOfCall = Value,
     }
 }

@@ -32,6 +32,10 @@ namespace ALVITIA.Forms
         None = 0,
         CLASSIC = 1,
         BLE = 2,
+        /// <summary>
+        /// A scanner reached over the network, which needs no bonding.
+        /// </summary>
+        Network = 4,
     }
 
     public enum BluetoothDeviceMode
@@ -40,6 +44,11 @@ namespace ALVITIA.Forms
         HID = 1,
         SPP = 2,
         BLE = 4,
+        HardwareKeyboard = HID,
+        Rfcomm = SPP,
+        Ble = BLE,
+        BluetoothHID = HID,
+        BluetoothSocket = SPP,
     }
 
     /// <summary>
@@ -81,6 +90,7 @@ namespace ALVITIA.Forms
         Unknown = 0,
         None = Unknown,
         FoundByDiscovery = 1,
+        Found = FoundByDiscovery,
         LostAfterDiscovery = 2,
         NeverFoundByDiscovery = 4,
     }
@@ -91,6 +101,8 @@ namespace ALVITIA.Forms
         Starting = 1,
         Running = 2,
         Stopped = Idle,
+        Off = Idle,
+        Active = Running,
     }
 
     /// <summary>
@@ -112,6 +124,14 @@ namespace ALVITIA.Forms
         Unhandled = 0,
         Handled = 1,
         PassThrough = 2,
+        /// <summary>
+        /// Names the device pages use: they react to the event and let the other handlers see it
+        /// too.
+        /// </summary>
+        Pass = PassThrough,
+        Ok_Continue = PassThrough,
+        IndicateIfNeeded = PassThrough,
+        InAllPagesHandled = PassThrough,
     }
 
     /// <summary>
@@ -127,6 +147,8 @@ namespace ALVITIA.Forms
         PoweredOn = 32,
         PoweringOff = 64,
         PoweringOn = 128,
+        BT_OFF = PoweredOff,
+        BT_ON = PoweredOn,
     }
 
     public enum BluetoothLogType
@@ -150,6 +172,7 @@ namespace ALVITIA.Forms
         Disconnecting = 8,
         Disconnected = 16,
         ConnectionFailed = 32,
+        ConnectingFailed = ConnectionFailed,
     }
 
     public enum BluetoothLogicalResultState
@@ -192,6 +215,7 @@ namespace ALVITIA.Forms
         Disconnected = 16,
         DISCONNECTED = Disconnected,
         ConnectionFailed = 32,
+        ConnectingFailed = ConnectionFailed,
     }
 
     public enum BluetoothSystemConnectionState

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
+using MainThread = ALVITIA.Standard.MainThread;
 using Xamarin.Forms;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Forms;
@@ -65,7 +66,7 @@ namespace ALVITIA.Framework
             }
 
             var server_id = server?.ServerId ?? ServerIdentifier.UnknownHost;
-            var default_params = ZendHelper.GetDefaultParams(_wrapper, server_id);
+            var default_params = ZendHelper.GetDefaultParams(_wrapper, server_id, server?.GetServerBaseUrl() ?? string.Empty);
             var default_params_coll = System.Web.HttpUtility.ParseQueryString(default_params);
 
             // Prepare test run directory

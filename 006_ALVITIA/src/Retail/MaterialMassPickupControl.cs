@@ -2,6 +2,7 @@ namespace ALVITIA.Retail
 {
 	using DatabaseSchema;
 	using Forms;
+	using Forms.Properties;
 	using Models;
 	using Framework;
 	using Standard;
@@ -320,7 +321,7 @@ namespace ALVITIA.Retail
 				};
 				_layout.Children.Add(_text_amount);
 
-				_button_plus = new IconButton(_window_context: _window_context, is_menu: true)
+				_button_plus = new IconButton(_window_context, true)
 				{
 					SizeRequest = 28,
 					FontIcon = AssetsSyvonex.FONT_ICON_ADD_BLACK,
@@ -334,7 +335,7 @@ namespace ALVITIA.Retail
 				};
 				_layout.Children.Add(_button_plus);
 
-				_button_minus = new IconButton(_window_context: _window_context, is_menu: true)
+				_button_minus = new IconButton(_window_context, true)
 				{
 					SizeRequest = 28,
 					FontIcon = AssetsSyvonex.FONT_ICON_REMOVE_BLACK,
@@ -352,7 +353,7 @@ namespace ALVITIA.Retail
 				};
 				_layout.Children.Add(_button_minus);
 
-				_button_delete = new IconButton(_window_context: _window_context, is_menu: true)
+				_button_delete = new IconButton(_window_context, true)
 				{
 					SizeRequest = 28,
 					FontIcon = AssetsSyvonex.FONT_ICON_DELETE_RED,
@@ -387,7 +388,7 @@ namespace ALVITIA.Retail
 				_text_amount.Text = _item.Amount.ToString();
 
 				// The plus, minus and delete buttons show only while the line is open.
-				Properties.DeclarationScope.IsVisible[_button_plus, _button_minus, _button_delete] = _is_open;
+				ALVITIA.Forms.Properties.DeclarationScope.IsVisible[_button_plus, _button_minus, _button_delete] = _is_open;
 			}
 
 			bool ITouchEffectEvents.SendPressed(Point p)
@@ -460,9 +461,9 @@ namespace ALVITIA.Retail
 				_text_title.Layout(new Rectangle(x, y, width - 100, 40));
 				_text_amount.Layout(new Rectangle(x + width - 100, y, 100, 40));
 
-				Layout.LayoutChildIntoBoundingRegion(_button_delete, new Rectangle(x + width / 3 * 0, y + 40, width / 3, 40));
-				Layout.LayoutChildIntoBoundingRegion(_button_minus, new Rectangle(x + width / 3 * 1, y + 40, width / 3, 40));
-				Layout.LayoutChildIntoBoundingRegion(_button_plus, new Rectangle(x + width / 3 * 2, y + 40, width / 3, 40));
+				Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(_button_delete, new Rectangle(x + width / 3 * 0, y + 40, width / 3, 40));
+				Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(_button_minus, new Rectangle(x + width / 3 * 1, y + 40, width / 3, 40));
+				Xamarin.Forms.Layout.LayoutChildIntoBoundingRegion(_button_plus, new Rectangle(x + width / 3 * 2, y + 40, width / 3, 40));
 			}
 
 			protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)

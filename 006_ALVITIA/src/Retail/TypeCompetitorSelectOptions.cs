@@ -1,3 +1,7 @@
+using System.Collections.Immutable;
+using ALVITIA.DatabaseSchema;
+using Xamarin.Forms;
+
 namespace ALVITIA.Retail
 {
 	/// <summary>
@@ -64,7 +68,7 @@ namespace ALVITIA.Retail
 				// open in EditExisting mode.
 				if (row.id > Model.OFFSET_QUEUE_ID_TRANSLATE)
 				{
-					await _window_context.GetNavigation().NavigateToAsync(new CompetitorEditPage(_window_context, EditPageMode.CreateNew, row, is_stack_item: true) { SavedCommand = new Command<EditPageSavedEventArgs<object>>(e =>
+					await _window_context.GetNavigation().NavigateToAsync(new CompetitorEditPage(_window_context, EditPageMode.CreateNew, row, is_stack_item: true) { SavedCommand = (AsyncCommand<EditPageSavedEventArgs<object>>)new Command<EditPageSavedEventArgs<object>>(e =>
 					{
 						// The saved callback only fires when the saved row is a CompetitorModel.
 						if (e.SavedRow is CompetitorModel saved_row)
@@ -74,7 +78,7 @@ namespace ALVITIA.Retail
 				}
 				else
 				{
-					await _window_context.GetNavigation().NavigateToAsync(new CompetitorEditPage(_window_context, EditPageMode.EditExisting, row, is_stack_item: true) { SavedCommand = new Command<EditPageSavedEventArgs<object>>(e =>
+					await _window_context.GetNavigation().NavigateToAsync(new CompetitorEditPage(_window_context, EditPageMode.EditExisting, row, is_stack_item: true) { SavedCommand = (AsyncCommand<EditPageSavedEventArgs<object>>)new Command<EditPageSavedEventArgs<object>>(e =>
 					{
 						if (e.SavedRow is CompetitorModel saved_row)
 							_handle_new_model_saved?.Invoke(saved_row);
@@ -106,7 +110,7 @@ namespace ALVITIA.Retail
 		/// An id of zero maps to null through NullIfZero, so it can only match a missing or null
 		/// selection value. The lookup throws if the "type_competitor" key is absent.
 		/// </summary>
-		protected override ListTypeCompetitorModel? GetSelection(Dictionary<string, string> values) => data.FirstOrDefault(row => row.id.NullIfZero() == values["type_competitor"]);
+		protected override ListTypeCompetitorModel? GetSelection(Dictionary<string, string> values) => data.FirstOrDefault(row => row.id.NullIfZero()?.ToString() == values["type_competitor"]);
 
 		public override async Task HandleFinalModelSelectedAsync(ListTypeCompetitorModel type_competitor)
 		{

@@ -9,7 +9,24 @@ namespace ALVITIA.Standard
 
         ServerIdentifier server_id { get; }
 
+        string guid { get; }
+
+        /// <summary>
+        /// 1 when the row is marked deleted.
+        /// </summary>
+        int is_deleted { get; }
+
         Wrapper Wrapper { get; }
+
+        /// <summary>
+        /// This object's own number: several objects of one row (one unique key) have different ones.
+        /// </summary>
+        RowObjectIdentifier object_id { get; }
+
+        /// <summary>
+        /// Tells the row's listeners that the property with this name hash changed.
+        /// </summary>
+        void SendPropertyChanged(PropertyNameHash property_hash);
 
         void SendPropertyChanged(string property_name = null);
 

@@ -22,6 +22,8 @@ namespace ALVITIA.Standard
 
         public static MinutesInterval FromMinutes(long minutes) => new MinutesInterval(minutes);
 
+        public bool IsNull() => Minutes == 0;
+
         /// <summary>
         /// The time to travel the distance at <see cref="AverageTravelSpeedKilometersPerHour"/>,
         /// rounded up to whole minutes.
@@ -34,6 +36,7 @@ namespace ALVITIA.Standard
         public static MinutesInterval operator +(MinutesInterval a, MinutesInterval b) => new MinutesInterval(a.Minutes + b.Minutes);
         public static MinutesInterval operator -(MinutesInterval a, MinutesInterval b) => new MinutesInterval(a.Minutes - b.Minutes);
         public static MinutesInterval operator *(MinutesInterval a, long factor) => new MinutesInterval(a.Minutes * factor);
+        public static MinutesInterval operator *(MinutesInterval a, double factor) => new MinutesInterval((long)Math.Round(a.Minutes * factor));
 
         public static Fraction<MinutesInterval, MinutesInterval> operator /(MinutesInterval a, MinutesInterval b)
         {
