@@ -52,6 +52,15 @@ namespace Xamarin.Forms
 
 namespace Xamarin.Forms
 {
+    /// <summary>Names the renderer of an element type (read by Xamarin.Forms' registrar).</summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportRendererAttribute : HandlerAttribute
+    {
+        public ExportRendererAttribute(Type handler, Type target) : base(handler, target)
+        {
+        }
+    }
+
     public class ViewInitializedEventArgs : EventArgs
     {
         public VisualElement View { get; internal set; }

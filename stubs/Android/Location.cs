@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Locations, Android.Provider (settings), Android.Telephony,
+// Stand-in for Mono.Android's Android.Locations (Location; LocationManager is in Locations.cs), Android.Provider (settings), Android.Telephony,
 // Android.Net.Wifi, Android.Nfc and Android.Annotation, and for Google Play services' location API
 // (Android.Gms.*). There is no GPS, radio, NFC or Play services here: providers are off, no fix
 // is delivered, a Play services client never connects and settings checks answer "unavailable".
@@ -23,17 +23,6 @@ namespace Android.Locations
         public float Bearing { get; set; }
         public long Time { get; set; }
         public bool HasAccuracy => Accuracy > 0;
-    }
-
-    public class LocationManager : Java.Lang.Object
-    {
-        public const string GpsProvider = "gps";
-        public const string NetworkProvider = "network";
-        public const string PassiveProvider = "passive";
-
-        public bool IsProviderEnabled(string provider) => false;
-        public Location GetLastKnownLocation(string provider) => null;
-        public IList<string> GetProviders(bool enabled_only) => enabled_only ? new List<string>() : new List<string> { GpsProvider, NetworkProvider, PassiveProvider };
     }
 }
 
@@ -75,6 +64,11 @@ namespace Android.Provider
         {
             public static int GetInt(ContentResolver resolver, string name, int default_value) => default_value;
         }
+    }
+
+    public static class DocumentsContract
+    {
+        public static bool IsDocumentUri(Context context, Android.Net.Uri uri) => false;
     }
 
     public static class MediaStore

@@ -31,7 +31,7 @@ namespace ALVITIA.PlatformAndroid
       }
     }
 
-    public override (long Available, long Total) GetDiskSpace()
+    public override (long FreeBytes, long TotalBytes) GetDiskSpace()
     {
       try
       {

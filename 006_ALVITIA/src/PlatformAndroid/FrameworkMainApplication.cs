@@ -5,7 +5,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using ALVITIA;
-using ALVITIA.Ioc;
 using Android.App;
 
 namespace ALVITIA.PlatformAndroid
