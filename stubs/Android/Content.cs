@@ -104,6 +104,10 @@ namespace Android.Content
             ClassName = cls?.Name;
         }
 
+        public ComponentName(Context context, string class_name) : this(context?.PackageName, class_name)
+        {
+        }
+
         public ComponentName(string package_name, string class_name)
         {
             PackageName = package_name;
@@ -116,8 +120,11 @@ namespace Android.Content
         public string FlattenToShortString() => PackageName + "/" + (ClassName != null && PackageName != null && ClassName.StartsWith(PackageName + ".") ? ClassName.Substring(PackageName.Length) : ClassName);
     }
 
-    public class Intent : Java.Lang.Object
+    public class Intent : Java.Lang.Object, Android.OS.IParcelable
     {
+        public int DescribeContents() => 0;
+        public void WriteToParcel(Android.OS.Parcel dest, Android.OS.ParcelableWriteFlags flags) => dest.WriteString(Action);
+
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionSend = "android.intent.action.SEND";

@@ -73,12 +73,12 @@ namespace Xamarin.Essentials
     /// <summary>Stand-in for Xamarin.Essentials' Android platform hooks.</summary>
     public static class Platform
     {
-        public static Android.App.Activity CurrentActivity { get; private set; }
+        public static global::Android.App.Activity CurrentActivity { get; private set; }
 
-        public static void Init(Android.App.Activity activity, Bundle bundle) => CurrentActivity = activity;
-        public static void Init(Android.App.Application application) { }
+        public static void Init(global::Android.App.Activity activity, Bundle bundle) => CurrentActivity = activity;
+        public static void Init(global::Android.App.Application application) { }
 
-        public static void OnRequestPermissionsResult(int request_code, string[] permissions, Android.Content.PM.Permission[] grant_results) { }
+        public static void OnRequestPermissionsResult(int request_code, string[] permissions, global::Android.Content.PM.Permission[] grant_results) { }
     }
 }
 

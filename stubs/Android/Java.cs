@@ -518,6 +518,34 @@ namespace Android.Runtime
     }
 }
 
+namespace Xamarin.Android.Net
+{
+    /// <summary>Mono.Android's HTTP handler on the Java network stack: the .NET handler here.</summary>
+    public class AndroidClientHandler : System.Net.Http.HttpClientHandler
+    {
+    }
+}
+
+namespace Android.Hardware.Usb
+{
+    public class UsbManager : Java.Lang.Object
+    {
+        public const string ActionUsbDeviceAttached = "android.hardware.usb.action.USB_DEVICE_ATTACHED";
+        public const string ActionUsbDeviceDetached = "android.hardware.usb.action.USB_DEVICE_DETACHED";
+        public const string ExtraDevice = "device";
+
+        /// <summary>No USB devices are attached here.</summary>
+        public IDictionary<string, UsbDevice> DeviceList { get; } = new Dictionary<string, UsbDevice>();
+    }
+
+    public class UsbDevice : Java.Lang.Object
+    {
+        public string DeviceName { get; set; }
+        public int VendorId { get; set; }
+        public int ProductId { get; set; }
+    }
+}
+
 namespace Mono
 {
     public static class Runtime

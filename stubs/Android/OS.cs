@@ -195,8 +195,27 @@ namespace Android.OS
         public long FreeBytes => _drive.TotalFreeSpace;
     }
 
+    [Flags]
+    public enum WakeLockFlags { Partial = 1, ScreenDim = 6, ScreenBright = 10, Full = 26, AcquireCausesWakeup = 268435456, OnAfterRelease = 536870912 }
+
     public class PowerManager : Java.Lang.Object
     {
+        public WakeLock NewWakeLock(WakeLockFlags level_and_flags, string tag) => new WakeLock(tag);
+
+        /// <summary>Keeps the device awake while held: here it only counts acquires and releases.</summary>
+        public class WakeLock : Java.Lang.Object
+        {
+            private int _count;
+
+            public WakeLock(string tag) => Tag = tag;
+
+            public string Tag { get; }
+            public bool IsHeld => _count > 0;
+            public void Acquire() => _count++;
+            public void Acquire(long timeout) => _count++;
+            public void Release() { if (_count > 0) _count--; }
+        }
+
         public bool IsPowerSaveMode => false;
         public bool IsInteractive => true;
         public bool IsIgnoringBatteryOptimizations(string package_name) => true;

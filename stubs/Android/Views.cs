@@ -129,6 +129,7 @@ namespace Android.Views
     [Flags]
     public enum SystemUiFlags { Visible = 0, LowProfile = 1, HideNavigation = 2, Fullscreen = 4, LayoutStable = 256, LayoutHideNavigation = 512, LayoutFullscreen = 1024, Immersive = 2048, ImmersiveSticky = 4096, LightStatusBar = 8192 }
 
+    [Flags]
     public enum StatusBarVisibility { Visible = 0, Hidden = 4 }
 
     [Flags]
@@ -248,7 +249,7 @@ namespace Android.Views
         public int MinimumWidth { get; private set; }
         public int ScrollX { get; set; }
         public int ScrollY { get; set; }
-        public int SystemUiVisibility { get; set; }
+        public StatusBarVisibility SystemUiVisibility { get; set; }
         public ViewOutlineProvider OutlineProvider { get; set; }
         public Android.Animation.StateListAnimator StateListAnimator { get; set; }
         public View RootView => Parent is View v ? v.RootView : this;

@@ -17,6 +17,8 @@ public enum OperatingSystem
     Ios = iOS,
     WindowsPhone = WinPhone,
     Mac = MacOS,
+    Xamarin_iOS = iOS,
+    Xamarin_Forms_UWP = Uwp,
 
     /// <summary>
     /// Any Apple system: <see cref="Platform.Is(OperatingSystem)"/> holds on iOS and macOS.
