@@ -225,7 +225,7 @@ namespace Android.App
     public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
+    public enum PendingIntentFlags { None = 0, OneShot = 0x40000000, NoCreate = 0x20000000, CancelCurrent = 0x10000000, UpdateCurrent = 0x08000000, Immutable = 0x04000000 }
 
     public class PendingIntent : Java.Lang.Object
     {

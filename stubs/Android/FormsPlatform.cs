@@ -26,6 +26,7 @@ namespace Xamarin.Forms
             => ViewInitialized?.Invoke(self, new ViewInitializedEventArgs { View = self, NativeView = native_view });
         public static Context Context { get; private set; }
         public static string[] Flags { get; private set; } = Array.Empty<string>();
+        public static AndroidTitleBarVisibility TitleBarVisibility { get; private set; }
         private static Context ApplicationContext { get; set; }
 
         public static void SetFlags(params string[] flags)
@@ -60,6 +61,8 @@ namespace Xamarin.Forms
         {
         }
     }
+
+    public enum AndroidTitleBarVisibility { Default, Never }
 
     public class ViewInitializedEventArgs : EventArgs
     {

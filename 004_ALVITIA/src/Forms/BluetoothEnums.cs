@@ -117,6 +117,8 @@ namespace ALVITIA.Forms
         Disconnecting = 8,
         Disconnected = 16,
         ConnectionFailed = 32,
+        DisconnectRequested = 64,
+        Unknown = None,
     }
 
     public enum BluetoothHandleResult
