@@ -81,6 +81,14 @@ namespace ALVITIA.Forms
 			}
 		}
 
+		public void RemoveAllTabs()
+		{
+			foreach (var item in _tabs.Select(t => t.item).ToArray())
+			{
+				RemoveTab(item);
+			}
+		}
+
 		/// <summary>
 		/// Removing the focused tab focuses the tab before it (or the first one left).
 		/// </summary>
@@ -110,6 +118,11 @@ namespace ALVITIA.Forms
 		}
 
 		public DesktopTabItem FindTab(Func<DesktopTabItem, bool> predicate) => _tabs.Select(t => t.item).FirstOrDefault(predicate);
+
+		/// <summary>
+		/// The tab whose content matches.
+		/// </summary>
+		public DesktopTabItem FindTabWithContent(Func<View, bool> predicate) => _tabs.Select(t => t.item).FirstOrDefault(item => item.Content is View view && predicate(view));
 
 		/// <summary>
 		/// The tab whose content is the view or holds it.

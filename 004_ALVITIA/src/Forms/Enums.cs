@@ -78,6 +78,7 @@ namespace ALVITIA.Forms
         CUSTOM_CHECKBOX_ALL = 2,
         // Names the tour planner's grids use.
         SearchViaDialog = NORMAL,
+        NOT_EMPTY_TEXT = NORMAL,
         Clear = NONE,
         SetAll = CUSTOM_CHECKBOX_ALL,
         CheckboxSetAll = CUSTOM_CHECKBOX_ALL,
@@ -98,6 +99,7 @@ namespace ALVITIA.Forms
         AVERAGE = 7,
         // Names the tour planner's grids use.
         Count = COUNT,
+        STRING = COUNT,
         COUNTER = COUNT,
         ItemCount = COUNT,
         TotalCount = COUNT,
@@ -155,6 +157,8 @@ namespace ALVITIA.Forms
         // The width taken from the page less the dialog margin, at the top; the height centred.
         Fixed_Width_Percentage_Top = Top | Left | Right,
         Fixed_Height_Percentage_Center = Center,
+        // Where the dialog service places dialogs by default: centred.
+        Auto = Center,
     }
 
     public enum DrawMouseButton

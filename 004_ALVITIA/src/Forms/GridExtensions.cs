@@ -37,5 +37,15 @@ namespace ALVITIA.Forms
 		public static void SetColumn(this BindableObject view, int column) => Grid.SetColumn(view, column);
 
 		public static void SetColumnSpan(this BindableObject view, int span) => Grid.SetColumnSpan(view, span);
+
+		/// <summary>
+		/// Adds the view to the grid in the cell (row, column), spanning the columns; returns the
+		/// view, for building it inline.
+		/// </summary>
+		public static T Attach<T>(this T view, Grid grid, int row, int column, int column_span = 1) where T : View
+		{
+			grid.Children.Add(view.UseAsGrid(row, column, column_span));
+			return view;
+		}
 	}
 }

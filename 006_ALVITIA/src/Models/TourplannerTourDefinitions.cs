@@ -104,6 +104,10 @@ namespace ALVITIA.Models
         [JsonProperty("tourplanner_tour_title_alias")]
         public String tourplanner_tour_title_alias { get => GetPropertyValue<String>(PropertyName.tourplanner_tour_title_alias) ?? string.Empty; set => SetPropertyValue(PropertyName.tourplanner_tour_title_alias, value); }
 
+        [Column("tourplanner_tour_user_name_internal_initial")]
+        [JsonProperty("tourplanner_tour_user_name_internal_initial")]
+        public String tourplanner_tour_user_name_internal_initial { get => GetPropertyValue<String>(PropertyName.tourplanner_tour_user_name_internal_initial) ?? string.Empty; set => SetPropertyValue(PropertyName.tourplanner_tour_user_name_internal_initial, value); }
+
         /// <summary>
         /// Both user columns carry Indexed and are mapped with the index flag, because tours are
         /// looked up by candidate or final user.
@@ -163,6 +167,7 @@ namespace ALVITIA.Models
             AddMapping("tourplanner_tour_team_name", typeof(String));
             AddMapping("tourplanner_tour_title", typeof(String));
             AddMapping("tourplanner_tour_title_alias", typeof(String));
+            AddMapping("tourplanner_tour_user_name_internal_initial", typeof(String));
             // The third argument marks these columns as indexed, matching the Indexed attributes
             // on the model properties.
             AddMapping("tourplanner_tour_user_id_candidate", typeof(RowIdentifier), true);

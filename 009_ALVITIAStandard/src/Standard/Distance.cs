@@ -52,6 +52,8 @@ namespace ALVITIA.Standard
         /// </summary>
         public static Distance operator *(IFactor factor, Distance d) => new Distance((long)Math.Round(factor.FactorValue * d.Meters));
 
+        public static Distance operator *(Distance d, double factor) => new Distance((long)Math.Round(d.Meters * factor));
+
         public override string ToString() => $"{Meters} m";
     }
 }

@@ -92,6 +92,13 @@ namespace ALVITIA.Standard
         public static bool operator ==(GeographicCoordinates a, GeographicCoordinates b) => a.Equals(b);
         public static bool operator !=(GeographicCoordinates a, GeographicCoordinates b) => !a.Equals(b);
 
+        /// <summary>
+        /// The offset between two points in degrees (latitude, longitude), and a point moved by such
+        /// an offset.
+        /// </summary>
+        public static GeographicCoordinates operator -(GeographicCoordinates a, GeographicCoordinates b) => new GeographicCoordinates(a.Lat - b.Lat, a.Lng - b.Lng);
+        public static GeographicCoordinates operator +(GeographicCoordinates a, GeographicCoordinates b) => new GeographicCoordinates(a.Lat + b.Lat, a.Lng + b.Lng);
+
         public override string ToString() => ToDoublesString();
     }
 }

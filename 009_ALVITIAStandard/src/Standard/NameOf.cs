@@ -177,6 +177,7 @@ namespace ALVITIA.Standard
         public const string tourplanner_tour_team_name = "tourplanner_tour_team_name";
         public const string tourplanner_tour_title = "tourplanner_tour_title";
         public const string tourplanner_tour_title_alias = "tourplanner_tour_title_alias";
+        public const string tourplanner_tour_user_name_internal_initial = "tourplanner_tour_user_name_internal_initial";
         public const string tourplanner_tour_user_id_candidate = "tourplanner_tour_user_id_candidate";
         public const string tourplanner_tour_user_id_final = "tourplanner_tour_user_id_final";
         public const string type_postool_module_amount = "type_postool_module_amount";

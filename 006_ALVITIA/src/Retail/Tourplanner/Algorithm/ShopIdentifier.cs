@@ -16,6 +16,11 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm
 
         public static implicit operator ShopIdentifier(RowIdentifier id) => new ShopIdentifier((long)id);
 
+        /// <summary>
+        /// For plain numbers (0 stands for no shop).
+        /// </summary>
+        public static implicit operator ShopIdentifier(int id) => new ShopIdentifier(id);
+
         public static explicit operator RowIdentifier(ShopIdentifier id) => (RowIdentifier)id._id;
 
         public static explicit operator long(ShopIdentifier id) => id._id;

@@ -6,6 +6,7 @@ using ALVITIA.Forms;
 using ALVITIA.Models;
 using ALVITIA.Retail.Tourplanner.Algorithm;
 using ALVITIA.Retail.Tourplanner.Algorithm.Rules;
+using EvaluationEventType = ALVITIA.Retail.Tourplanner.Algorithm.Rules.EvaluationType;
 using ALVITIA.Retail.Tourplanner.Services.Adapters;
 using ALVITIA.Skia;
 using Xamarin.Forms;
@@ -195,7 +196,7 @@ public sealed class RolloutExecIdleView : RolloutBaseView
 			algo.DoneCommand = new Command<EvaluationEventArgs>(_on_resultFound);
 			// Runs on a pool thread so the UI stays responsive; the task is not awaited, so
 			// exceptions are left to Tasks.Forget.
-			Tasks.Forget(Task.Run(() => algo.Start(max_iterations, count_threads)));
+			Tasks.Forget(Task.Run(() => algo.Start((IterationCount)max_iterations, (ThreadCount)count_threads)));
 		}
 	}
 

@@ -4,6 +4,7 @@ using ALVITIA.Forms;
 using ALVITIA.Models;
 using ALVITIA.Retail.Tourplanner.Algorithm;
 using Xamarin.Forms;
+using CheckedChangedEventArgs = ALVITIA.Forms.CheckedChangedEventArgs;
 
 /// <summary>
 /// Panel shown while the algorithm runs: iteration counter, stop button and the switch for showing

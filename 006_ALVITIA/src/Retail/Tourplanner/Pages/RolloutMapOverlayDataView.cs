@@ -8,6 +8,7 @@ using ALVITIA.Models;
 using ALVITIA.Retail.Tourplanner.Algorithm;
 using ALVITIA.Retail.Tourplanner.Maps;
 using ALVITIA.Retail.Tourplanner.Models;
+using AlgorithmShopMode = ALVITIA.Models.ShopAssignmentMode;
 
 namespace ALVITIA.Retail.Tourplanner.Pages
 {

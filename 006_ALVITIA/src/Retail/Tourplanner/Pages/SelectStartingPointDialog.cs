@@ -219,7 +219,7 @@ namespace ALVITIA.Retail.Tourplanner.Pages
       {
       // In test mode no dialog is opened and send_selected is never called; the assignment below
       // changes only the local parameter.
-      if (Platform.TestMode)
+      if (global::Platform.TestMode)
         {
         send_selected = Events.Empty;
         return;
@@ -359,7 +359,7 @@ namespace ALVITIA.Retail.Tourplanner.Pages
     public static void Open (IWindowContext window_context, TourplannerContext context, Action <RolloutTour> send_selected)
       {
       // In test mode the callback is never called and nothing opens.
-      if (Platform.TestMode)
+      if (global::Platform.TestMode)
         {
         send_selected = Events.Empty;
         return;

@@ -43,6 +43,15 @@ namespace ALVITIA.Retail.Tourplanner.Services
     }
 
     /// <summary>
+    /// The tours of the active operation groups, read once and then served from the cache.
+    /// </summary>
+    private IReadOnlyList<TourplannerTourModel> _buildActiveTourplannerTours()
+    {
+      var operation_group_ids = GetActiveOperationGroups();
+      return GetBy(tour_row => operation_group_ids.Contains(tour_row.tourplanner_tour_operation_group_id));
+    }
+
+    /// <summary>
     /// Keeps a plan only if its operation group exists, names this plan as its current one, and now
     /// lies inside the group's dates widened by 7 days on each side.
     /// </summary>

@@ -8,5 +8,9 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm.Rules
         BETTER,
         WORSE,
         FINAL,
+        // The names the planner's views use.
+        Better = BETTER,
+        Worse = WORSE,
+        Final = FINAL,
     }
 }
