@@ -81,6 +81,24 @@ namespace ALVITIA.Models
 			set => SetPropertyValue<uint>(PropertyNames._is_not_yet_explicitly_saved, value);
 		}
 
+		/// <summary>
+		/// Flags (1 = set): the issue came from a download, and it waits to be synced. The
+		/// request list then takes its status title through the wrapper.
+		/// </summary>
+		[Column("request_issue_was_downloaded"), JsonProperty("request_issue_was_downloaded"), JsonConverter(typeof(ALVITIA.Standard.JsonConverters.UnsignedIntConverter))]
+		public uint request_issue_was_downloaded
+		{
+			get => GetPropertyValue<uint>(PropertyNames.request_issue_was_downloaded);
+			set => SetPropertyValue<uint>(PropertyNames.request_issue_was_downloaded, value);
+		}
+
+		[Column("request_issue_needs_syncing"), JsonProperty("request_issue_needs_syncing"), JsonConverter(typeof(ALVITIA.Standard.JsonConverters.UnsignedIntConverter))]
+		public uint request_issue_needs_syncing
+		{
+			get => GetPropertyValue<uint>(PropertyNames.request_issue_needs_syncing);
+			set => SetPropertyValue<uint>(PropertyNames.request_issue_needs_syncing, value);
+		}
+
 		[Column("request_issue_action_status_delivery"), JsonProperty("request_issue_action_status_delivery")]
 		public string request_issue_action_status_delivery
 		{
@@ -890,6 +908,15 @@ namespace ALVITIA.Models
 			}
 
 			return "#unknown".Translate();
+		}
+
+		/// <summary>
+		/// The issue's text in lists: its header name and, when it has one, its title below.
+		/// </summary>
+		public async Task<string> GetTextAsync(IWindowContext? window_context)
+		{
+			string header = await this.GetHeaderNameAsync();
+			return string.IsNullOrEmpty(this.request_issue_title) ? header : header + "\n" + this.request_issue_title;
 		}
 
 		public async Task<string> GetHeaderNameAsync()

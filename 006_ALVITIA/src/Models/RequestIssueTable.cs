@@ -17,6 +17,8 @@ namespace ALVITIA.Models
             // The leading underscore sets this column apart from the "request_issue_" server
             // fields; it is stored as a uint flag like the other status columns.
             AddMapping("_is_not_yet_explicitly_saved", typeof(uint));
+            AddMapping("request_issue_was_downloaded", typeof(uint));
+            AddMapping("request_issue_needs_syncing", typeof(uint));
             // Each action (delivery, done, drive, photo, pickup, text) has a string status column
             // here and a matching timestamp column in the next block; adding an action means
             // adding both.

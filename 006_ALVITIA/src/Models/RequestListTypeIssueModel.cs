@@ -99,6 +99,18 @@ namespace ALVITIA.Models
             set { SetPropertyValue(value); }
         }
 
+        /// <summary>
+        /// Local flag (1 = set): the issue type applies to the shop the lists show.
+        /// </summary>
+        [Column]
+        [JsonProperty]
+        [JsonConverter(typeof(ALVITIA.Standard.JsonConverters.UnsignedIntConverter))]
+        public uint _is_relevant_for_shop
+        {
+            get { return GetPropertyValue<uint>(); }
+            set { SetPropertyValue(value); }
+        }
+
         [Column]
         [JsonProperty]
         [JsonConverter(typeof(ALVITIA.Standard.JsonConverters.UnsignedIntConverter))]

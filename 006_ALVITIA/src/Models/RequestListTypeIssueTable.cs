@@ -31,6 +31,7 @@ namespace ALVITIA.Models
             AddMapping("request_type_issue_has_group", typeof(uint));
             AddMapping("request_type_issue_has_photos", typeof(uint));
             AddMapping("request_type_issue_has_title", typeof(uint));
+            AddMapping("_is_relevant_for_shop", typeof(uint));
             // Unlike the has_ flags, the fields ending in _code are stored as strings, not
             // numbers.
             AddMapping("request_type_issue_is_todo_code", typeof(string));

@@ -42,6 +42,8 @@ namespace ALVITIA.Standard
 
         // The names the models call PropertyNames, PropertyName or Properties (aliases of this class).
         public const string _is_not_yet_explicitly_saved = "_is_not_yet_explicitly_saved";
+        public const string request_issue_needs_syncing = "request_issue_needs_syncing";
+        public const string request_issue_was_downloaded = "request_issue_was_downloaded";
         public const string fms_survey_id = "fms_survey_id";
         public const string fms_survey_shop_account_id = "fms_survey_shop_account_id";
         public const string fms_survey_shop_channel = "fms_survey_shop_channel";
