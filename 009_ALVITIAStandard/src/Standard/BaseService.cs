@@ -21,6 +21,19 @@ namespace ALVITIA.Standard
         {
         }
 
-        internal void LoadOnce() => Load();
+        /// <summary>
+        /// A failing Load is logged; the service is handed out all the same.
+        /// </summary>
+        internal void LoadOnce()
+        {
+            try
+            {
+                Load();
+            }
+            catch (Exception ex)
+            {
+                ALVITIA.Logging.Log.Error($"{GetType().Name}.Load failed: {ex}");
+            }
+        }
     }
 }
