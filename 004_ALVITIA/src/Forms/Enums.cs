@@ -208,6 +208,7 @@ namespace ALVITIA.Forms
         Paste = Create,
         Translate = Create,
         Synchronization = Create,
+        INSERT_OR_DUPLICATE = Create,
     }
 
     public enum FloatingActionButtonGravity
@@ -290,6 +291,8 @@ namespace ALVITIA.Forms
         Markdown = 2,
         Raw = PlainText,
         Default = PlainText,
+        // A comment's text shown as HTML (the comment controls' name).
+        _HtmlSafe = Html,
     }
 
     public enum MenuFavoriteMode
@@ -324,6 +327,7 @@ namespace ALVITIA.Forms
         None = 0,
         NONE = None,
         Forwards = None,
+        Animated = None,
         ClearHistory = PurgeHistory,
         CleanNavigation = PurgeHistory,
         RemoveNavigationHistory = PurgeHistory,
