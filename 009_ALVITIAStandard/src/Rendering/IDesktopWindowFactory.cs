@@ -5,5 +5,9 @@ namespace ALVITIA.Rendering
     /// </summary>
     public interface IDesktopWindowFactory
     {
+        /// <summary>
+        /// The window kept under the key: the one opened before, or a new (hidden) one.
+        /// </summary>
+        ALVITIA.Forms.IDesktopWindow AllocateDesktopWindow(string key);
     }
 }

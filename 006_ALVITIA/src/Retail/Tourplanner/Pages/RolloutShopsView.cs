@@ -402,7 +402,7 @@ namespace ALVITIA.Retail.Tourplanner.Pages
         {
             // The window is allocated under a fixed key, which the next lines treat as possibly
             // already holding the dialog.
-            var window = VisualElement.ToElementModel(this).AllocateDesktopWindow("import_dialog");
+            var window = this.ToElementModel().AllocateDesktopWindow("import_dialog");
             var current_page = (DesktopContentPage)await window.GetWindowContext().GetNavigation().NavigateToAsync(new DesktopContentPage(window.GetWindowContext()), NavigationFlags.Replace);
             // An existing import dialog is reused instead of being stacked a second time. A new
             // one is created only when the page has none.
