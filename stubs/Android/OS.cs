@@ -45,6 +45,8 @@ namespace Android.OS
         private readonly Queue<object> _values = new Queue<object>();
 
         public void WriteInt(int value) => _values.Enqueue(value);
+        public void WriteByte(sbyte value) => _values.Enqueue(value);
+        public sbyte ReadByte() => (sbyte)_values.Dequeue();
         public void WriteString(string value) => _values.Enqueue(value);
         public int ReadInt() => (int)_values.Dequeue();
         public string ReadString() => (string)_values.Dequeue();
@@ -152,6 +154,7 @@ namespace Android.OS
         public Looper Looper => Looper.MainLooper;
 
         public bool QuitSafely() => true;
+        public bool Quit() => true;
     }
 
     public static class Process
@@ -182,6 +185,9 @@ namespace Android.OS
         public StatFs(string path) => _drive = new System.IO.DriveInfo(System.IO.Path.GetPathRoot(System.IO.Path.GetFullPath(path)));
 
         public long BlockSizeLong => 4096;
+        public int BlockSize => 4096;
+        public int BlockCount => (int)Math.Min(int.MaxValue, BlockCountLong);
+        public int AvailableBlocks => (int)Math.Min(int.MaxValue, AvailableBlocksLong);
         public long AvailableBlocksLong => _drive.AvailableFreeSpace / 4096;
         public long BlockCountLong => _drive.TotalSize / 4096;
         public long AvailableBytes => _drive.AvailableFreeSpace;
@@ -189,8 +195,27 @@ namespace Android.OS
         public long FreeBytes => _drive.TotalFreeSpace;
     }
 
+    [Flags]
+    public enum WakeLockFlags { Partial = 1, ScreenDim = 6, ScreenBright = 10, Full = 26, AcquireCausesWakeup = 268435456, OnAfterRelease = 536870912 }
+
     public class PowerManager : Java.Lang.Object
     {
+        public WakeLock NewWakeLock(WakeLockFlags level_and_flags, string tag) => new WakeLock(tag);
+
+        /// <summary>Keeps the device awake while held: here it only counts acquires and releases.</summary>
+        public class WakeLock : Java.Lang.Object
+        {
+            private int _count;
+
+            public WakeLock(string tag) => Tag = tag;
+
+            public string Tag { get; }
+            public bool IsHeld => _count > 0;
+            public void Acquire() => _count++;
+            public void Acquire(long timeout) => _count++;
+            public void Release() { if (_count > 0) _count--; }
+        }
+
         public bool IsPowerSaveMode => false;
         public bool IsInteractive => true;
         public bool IsIgnoringBatteryOptimizations(string package_name) => true;

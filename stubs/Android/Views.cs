@@ -86,6 +86,8 @@ namespace Android.Views
         public int ActionIndex => ((int)Action & (int)MotionEventActions.PointerIndexMask) >> (int)MotionEventActions.PointerIndexShift;
         public int PointerCount => _x.Length;
         public float RawX => _x[0];
+        public float Pressure { get; set; } = 1;
+        public float GetPressure(int pointer_index) => Pressure;
         public float RawY => _y[0];
         public long EventTime { get; set; }
         public long DownTime { get; set; }
@@ -127,6 +129,7 @@ namespace Android.Views
     [Flags]
     public enum SystemUiFlags { Visible = 0, LowProfile = 1, HideNavigation = 2, Fullscreen = 4, LayoutStable = 256, LayoutHideNavigation = 512, LayoutFullscreen = 1024, Immersive = 2048, ImmersiveSticky = 4096, LightStatusBar = 8192 }
 
+    [Flags]
     public enum StatusBarVisibility { Visible = 0, Hidden = 4 }
 
     [Flags]
@@ -156,6 +159,22 @@ namespace Android.Views
 
     public class View : Java.Lang.Object
     {
+        public static class MeasureSpec
+        {
+            public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => Android.Views.MeasureSpec.MakeMeasureSpec(size, mode);
+            public static int GetSize(int measure_spec) => Android.Views.MeasureSpec.GetSize(measure_spec);
+            public static MeasureSpecMode GetMode(int measure_spec) => Android.Views.MeasureSpec.GetMode(measure_spec);
+        }
+
+        /// <summary>The state a view keeps over an activity's recreation.</summary>
+        public class BaseSavedState : AbsSavedState
+        {
+            public BaseSavedState(IParcelable super_state) : base(super_state) { }
+            public BaseSavedState(Parcel source) : base(source) { }
+        }
+
+        protected virtual IParcelable OnSaveInstanceState() => AbsSavedState.EmptyState;
+        protected virtual void OnRestoreInstanceState(IParcelable state) { }
         private readonly Dictionary<int, Java.Lang.Object> _tags = new Dictionary<int, Java.Lang.Object>();
 
         public View(Context context) => Context = context;
@@ -230,7 +249,7 @@ namespace Android.Views
         public int MinimumWidth { get; private set; }
         public int ScrollX { get; set; }
         public int ScrollY { get; set; }
-        public int SystemUiVisibility { get; set; }
+        public StatusBarVisibility SystemUiVisibility { get; set; }
         public ViewOutlineProvider OutlineProvider { get; set; }
         public Android.Animation.StateListAnimator StateListAnimator { get; set; }
         public View RootView => Parent is View v ? v.RootView : this;
@@ -674,8 +693,26 @@ namespace Android.Views
         }
     }
 
+    public abstract class AbsSavedState : Java.Lang.Object, IParcelable
+    {
+        public static readonly AbsSavedState EmptyState = new Empty();
+
+        private AbsSavedState() { }
+        protected AbsSavedState(IParcelable super_state) => SuperState = super_state;
+        protected AbsSavedState(Parcel source) { }
+
+        public IParcelable SuperState { get; }
+        public virtual int DescribeContents() => 0;
+        public virtual void WriteToParcel(Parcel dest, ParcelableWriteFlags flags) { }
+
+        private sealed class Empty : AbsSavedState
+        {
+        }
+    }
+
     public class ViewConfiguration : Java.Lang.Object
     {
+        public static float ScrollFriction => 0.015f;
         public static ViewConfiguration Get(Context context) => new ViewConfiguration();
         public static int LongPressTimeout => 500;
         public static int TapTimeout => 100;
@@ -848,7 +885,7 @@ namespace Android.Views
 
 namespace Android.Views.InputMethods
 {
-    public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7 }
+    public enum ImeAction { ImeNull = 0, Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7 }
 
     [Flags]
     public enum ImeFlags { NoExtractUi = 268435456, NoFullscreen = 33554432 }

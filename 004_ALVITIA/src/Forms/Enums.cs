@@ -212,6 +212,7 @@ namespace ALVITIA.Forms
         Paste = Create,
         Translate = Create,
         Synchronization = Create,
+        INSERT_OR_DUPLICATE = Create,
     }
 
     public enum FloatingActionButtonGravity
@@ -294,6 +295,8 @@ namespace ALVITIA.Forms
         Markdown = 2,
         Raw = PlainText,
         Default = PlainText,
+        // A comment's text shown as HTML (the comment controls' name).
+        _HtmlSafe = Html,
     }
 
     public enum MenuFavoriteMode
@@ -328,6 +331,7 @@ namespace ALVITIA.Forms
         None = 0,
         NONE = None,
         Forwards = None,
+        Animated = None,
         ClearHistory = PurgeHistory,
         CleanNavigation = PurgeHistory,
         RemoveNavigationHistory = PurgeHistory,

@@ -235,11 +235,11 @@ namespace ALVITIA.Framework
                 // These edit variants open a create dialog for the selected entry. Competitor
                 // additionally offers a selection page scoped to this survey action's server id
                 // and shop.
-                control = new FmsSpinnerShop<ShopDepartmentModel>(window_context, this, window_context.Wrapper.Get<AbstractService<ShopDepartmentModel>>(), depth, handle_edit: async (shop_department) =>
+                control = new FmsSpinnerShop<ShopDepartmentModel>(window_context, this, window_context.Wrapper.Get<AbstractService<ShopDepartmentModel>>(), depth, on_selected: async (shop_department) =>
                 {
                     await window_context.GetNavigation().OpenDialogAsync(() =>
                     {
-                        return new Retail.ShopDepartmentEditPage(window_context, type: EditPageMode.Create, model: shop_department);
+                        return new Retail.ShopDepartmentEditPage(window_context, mode: EditPageMode.Create, shop_department: shop_department);
                     });
                 });
             }
@@ -249,15 +249,15 @@ namespace ALVITIA.Framework
             } 
             else if (Type == FmsControlType.SpinnerCompetitorEdit)
             {
-                control = new FmsSpinnerShop<CompetitorModel>(window_context, this, window_context.Wrapper.Get<AbstractService<CompetitorModel>>(), depth, handle_edit: async (competitor) =>
+                control = new FmsSpinnerShop<CompetitorModel>(window_context, this, window_context.Wrapper.Get<AbstractService<CompetitorModel>>(), depth, on_selected: async (competitor) =>
                 {
                     await window_context.GetNavigation().OpenDialogAsync(() =>
                     {
                         return new Retail.CompetitorEditPage(window_context, type: EditPageMode.Create, competitor_model: competitor, exclude_default_home_brewery: true, is_from_survey_form: true);
                     });
-                }, handle_select: async (handle_new_model_saved) =>
+                }, on_new: async (handle_new_model_saved) =>
                 {
-                    await window_context.GetNavigation().OpenDialogAsync(() =>
+                    await window_context.GetNavigation().NavigateToAsync(() =>
                     {
                         return new Retail.TypeCompetitorSelectPage(window_context, options: new Retail.TypeCompetitorSelectOptions(window_context, fms_survey_action.server_id, fms_survey_action.GetShop(), null, null, null, handle_new_model_saved));
                     });
