@@ -132,7 +132,9 @@ namespace ALVITIA.Framework
                 // Track save
                 TrackingService.Track(TrackingState.ASYNC, "SAVE", RowTableName, (_row is IModel model ? model.id.ToString() : "unknown"));
 
-                await SavedCommand.ExecuteAsync(new EditPageSavedEventArgs<object>(_row));
+                if(SavedCommand != null) {
+                    await SavedCommand.ExecuteAsync(new EditPageSavedEventArgs<object>(_row));
+                }
 
                 // Only users with one of these roles see the dialog, and only when not in test
                 // mode. It is fire-and-forget, so saving does not wait for it.
