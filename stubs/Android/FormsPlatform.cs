@@ -425,6 +425,33 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
+    /// <summary>Digits, with the sign and the current culture's decimal separator as the input type allows.</summary>
+    public class LocalizedDigitsKeyListener : global::Android.Text.Method.NumberKeyListener
+    {
+        private readonly global::Android.Text.InputTypes _input_type;
+        private readonly char[] _accepted;
+
+        private LocalizedDigitsKeyListener(global::Android.Text.InputTypes input_type, char[] accepted)
+        {
+            _input_type = input_type;
+            _accepted = accepted;
+        }
+
+        public static global::Android.Text.Method.NumberKeyListener Create(global::Android.Text.InputTypes input_type)
+        {
+            var accepted = "0123456789";
+            if (input_type.HasFlag(global::Android.Text.InputTypes.NumberFlagSigned))
+                accepted += "-";
+            if (input_type.HasFlag(global::Android.Text.InputTypes.NumberFlagDecimal))
+                accepted += System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            return new LocalizedDigitsKeyListener(input_type, accepted.ToCharArray());
+        }
+
+        public override global::Android.Text.InputTypes InputType => _input_type;
+
+        protected override char[] GetAcceptedChars() => _accepted;
+    }
+
     public static class FontExtensions
     {
         public static global::Android.Graphics.Typeface ToTypeface(this string font_family, FontAttributes attributes = FontAttributes.None)

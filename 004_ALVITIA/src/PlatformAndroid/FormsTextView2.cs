@@ -4,6 +4,7 @@ using ALVITIA.Localization.Effects;
 using System;
 using Xamarin.Forms;
 using Log = ALVITIA.Logging.Log;
+using DynamicDialogs = ALVITIA.Standard;
 
 namespace ALVITIA.PlatformAndroid
 {
