@@ -68,6 +68,14 @@ public sealed class Wrapper
     }
 
     /// <summary>
+    /// The service registered for <typeparamref name="T"/>, or null when nothing serves it.
+    /// </summary>
+    public T TryGet<T>() where T : class
+    {
+        return (T)Services.Get(typeof(T), canFail: false);
+    }
+
+    /// <summary>
     /// One instance of every registered service class whose type passes the filter.
     /// </summary>
     public IEnumerable<object> GetMultiple(Func<Type, bool> filter)
