@@ -13,7 +13,7 @@ namespace ALVITIA.Framework
     /// </summary>
     public static class ListItemHelper
     {
-        public static List<Item> UnWrapGroupedList<THeader, TRow>(IEnumerable<Grouping<THeader, TRow>> grouped)
+        public static List<Item> UnWrapGroupedList<THeader, TRow>(this IEnumerable<Grouping<THeader, TRow>> grouped)
             where TRow : Model
         {
             List<Item> items = new List<Item>();

@@ -76,6 +76,14 @@ namespace ALVITIA.Forms
         NORMAL = 0,
         NONE = 1,
         CUSTOM_CHECKBOX_ALL = 2,
+        // Names the tour planner's grids use.
+        SearchViaDialog = NORMAL,
+        Clear = NONE,
+        SetAll = CUSTOM_CHECKBOX_ALL,
+        CheckboxSetAll = CUSTOM_CHECKBOX_ALL,
+        FlagItemCount = CUSTOM_CHECKBOX_ALL,
+        PropertynameAndValue = CUSTOM_CHECKBOX_ALL,
+        TEXT_AND_CHECKBOX_SET = CUSTOM_CHECKBOX_ALL,
     }
 
     public enum DataGridFooterType
@@ -87,6 +95,22 @@ namespace ALVITIA.Forms
         MAX = 4,
         MIN = 5,
         SUM = 6,
+        AVERAGE = 7,
+        // Names the tour planner's grids use.
+        Count = COUNT,
+        COUNTER = COUNT,
+        ItemCount = COUNT,
+        TotalCount = COUNT,
+        TotalRows = COUNT,
+        VisibleTotal = COUNT,
+        VisibleRowsCount = COUNT,
+        TextUnique = COUNT_DISTINCT,
+        VisibleItems = COUNT_TRUE_FALSE,
+        FlagItemCount = COUNT_TRUE_FALSE,
+        CheckboxCount = COUNT_TRUE_FALSE,
+        COUNTER_CHECKBOX = COUNT_TRUE_FALSE,
+        Sum = SUM,
+        Average = AVERAGE,
     }
 
     public enum DesktopContextMenuGravity
@@ -184,6 +208,7 @@ namespace ALVITIA.Forms
         Paste = Create,
         Translate = Create,
         Synchronization = Create,
+        INSERT_OR_DUPLICATE = Create,
     }
 
     public enum FloatingActionButtonGravity
@@ -266,6 +291,8 @@ namespace ALVITIA.Forms
         Markdown = 2,
         Raw = PlainText,
         Default = PlainText,
+        // A comment's text shown as HTML (the comment controls' name).
+        _HtmlSafe = Html,
     }
 
     public enum MenuFavoriteMode
@@ -300,6 +327,7 @@ namespace ALVITIA.Forms
         None = 0,
         NONE = None,
         Forwards = None,
+        Animated = None,
         ClearHistory = PurgeHistory,
         CleanNavigation = PurgeHistory,
         RemoveNavigationHistory = PurgeHistory,
@@ -333,6 +361,7 @@ namespace ALVITIA.Forms
     {
         Default = 0,
         OnlyUppercase = 1,
+        Upper = OnlyUppercase,
     }
 
     public enum VideoStatus

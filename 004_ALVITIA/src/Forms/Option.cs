@@ -33,12 +33,15 @@ namespace ALVITIA.Forms
 		{
 		}
 
-		private Option(OptionKey key, string title) : base(title)
+		private Option(OptionKey key, string title)
 		{
 			Key = key;
 			Title = title;
 		}
 
+		/// <summary>
+		/// As a list entry the option shows and is searched by its title.
+		/// </summary>
 		public override object Payload => Title;
 
 		/// <summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.Expressions;
 using ALVITIA.Forms;
+using ALVITIA.Forms.Properties;
 using ALVITIA.Models;
 using ALVITIA.Retail;
 using ALVITIA.Retail.Tourplanner.Services;
@@ -209,7 +210,7 @@ namespace ALVITIA.Forms
                 Grid.SetColumn(_button_remove_existing_assignments, 1);
                 _layout.Children.Add(_button_remove_existing_assignments);
 
-                Properties.BindingProperties.SetMaster(_label_remove_existing_assignments, _button_remove_existing_assignments, MasterSlaveRelationshipType.EnabledAndVisibleAndDate);
+                Properties.BindingProperties.SetMaster(_label_remove_existing_assignments, _button_remove_existing_assignments, Properties.MasterSlaveRelationshipType.EnabledAndVisibleAndDate);
 
                 SetContentView(_layout);
             }
