@@ -10,6 +10,9 @@ namespace AndroidX.AppCompat.App
     {
         public virtual AppCompatDelegate Delegate { get; } = new AppCompatDelegate();
         public virtual void SetSupportActionBar(Android.Views.View toolbar) { }
+        public AndroidX.Fragment.App.FragmentManager SupportFragmentManager => _fragments ??= new AndroidX.Fragment.App.FragmentManager(this);
+
+        private AndroidX.Fragment.App.FragmentManager _fragments;
     }
 
     public class AppCompatDelegate : Java.Lang.Object
@@ -33,6 +36,40 @@ namespace AndroidX.AppCompat.App
             {
             }
         }
+    }
+}
+
+namespace AndroidX.Fragment.App
+{
+    public class FragmentManager : Java.Lang.Object
+    {
+        public FragmentManager(Android.App.Activity activity) => Activity = activity;
+
+        public Android.App.Activity Activity { get; }
+    }
+
+    public class Fragment : Java.Lang.Object
+    {
+        public Android.App.Activity Activity { get; internal set; }
+        public string Tag { get; internal set; }
+    }
+
+    /// <summary>A fragment shown as a dialog: Show makes its dialog on the manager's activity and shows it.</summary>
+    public class DialogFragment : Fragment
+    {
+        public Android.App.Dialog Dialog { get; private set; }
+
+        public virtual Android.App.Dialog OnCreateDialog(Android.OS.Bundle savedInstanceState) => new Android.App.Dialog(Activity);
+
+        public virtual void Show(FragmentManager manager, string tag)
+        {
+            Activity = manager.Activity;
+            Tag = tag;
+            Dialog = OnCreateDialog(null);
+            Dialog?.Show();
+        }
+
+        public virtual void Dismiss() => Dialog?.Dismiss();
     }
 }
 

@@ -1,6 +1,7 @@
 using Android.Content;
 using Android.Widget;
 using System;
+using TimePickerDialog = Android.App.TimePickerDialog;
 
 namespace ALVITIA.Forms
 {
