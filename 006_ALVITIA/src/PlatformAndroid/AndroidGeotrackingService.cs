@@ -17,7 +17,7 @@ namespace ALVITIA.PlatformAndroid
 				if (status == PermissionStatus.Granted)
 				{
 					// The fused location handler is built and connected on the main thread.
-					global::MainThread.Of(wrapper).InvokeOnMainThreadAsync(async () =>
+					MainThread.Of(wrapper).InvokeOnMainThreadAsync(async () =>
 					{
 						try
 						{
