@@ -47,6 +47,7 @@ namespace Android.Content
         public virtual Java.IO.File GetExternalFilesDir(string type) => GetExternalFilesDirs(type)[0];
         public virtual string GetString(int res_id) => res_id.ToString();
         public virtual void StartActivity(Intent intent) { }
+        public virtual void StartActivity(Type type) { }
         public virtual ComponentName StartService(Intent intent) => intent.Component;
         public virtual ComponentName StartForegroundService(Intent intent) => intent.Component;
         public virtual bool StopService(Intent intent) => true;

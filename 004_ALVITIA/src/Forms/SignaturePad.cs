@@ -41,7 +41,7 @@ namespace ALVITIA.Forms
                 try
                 {
                     _callback = callback;
-                    Forms.Platform.Android.CurrentActivity.StartActivity(typeof(SignatureActivity));
+                    global::Platform.Android.CurrentActivity.StartActivity(typeof(SignatureActivity));
                 }
                 catch (Exception ex)
                 {
