@@ -43,12 +43,13 @@ namespace ALVITIA.Framework {
 				result.TimestampOldestQueuedShopAssets = timestamp_oldest_queued_shop_assets;
 				// Epoch means "no timestamp" in each kind, so those entries are dropped before
 				// taking the minimum; with rows 1700 and files 1500 and shop assets at Epoch, the
-				// result is 1500.
+				// result is 1500, and with nothing queued it is Epoch.
 				result.TimestampOldestData = new[] {
 						timestamp_oldest_queued_rows,
 						timestamp_oldest_queued_files,
 						timestamp_oldest_queued_shop_assets}
 					.Where(t => t != default)
+					.DefaultIfEmpty(UnixTimestamp.Epoch)
 					.MinBy(t => t);
 
 				// The badge shows only queued items, not pending thumbnails, and is updated only
