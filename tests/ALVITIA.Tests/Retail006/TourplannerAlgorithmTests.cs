@@ -106,6 +106,8 @@ namespace ALVITIA.Tests.Retail006
 
         private static EvaluationResult _run(Rollout rollout)
         {
+            // The planner's "Kilometer" preset: distance only, every shop in prio group 0.
+            new RuleGroup_Distance().Apply();
             EvaluationResult result = EvaluationResult.None;
             var algo = Algo.Create(rollout.Context, null, null);
             algo.DoneCommand = new Xamarin.Forms.Command<EvaluationEventArgs>(e => result = e.Evaluation_result);
@@ -113,7 +115,7 @@ namespace ALVITIA.Tests.Retail006
             return result;
         }
 
-        [Fact(Skip = "assigns no shop yet (0 of 3): not worked out by 22:50")]
+        [Fact]
         public async Task Algorithm_AssignsNearShopsWithinTheDayBudget_AndLeavesAFarShopOut()
         {
             // Three shops in and around Vienna; one in Innsbruck, 380 km away: driving there and
