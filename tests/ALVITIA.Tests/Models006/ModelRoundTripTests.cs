@@ -18,9 +18,9 @@ namespace ALVITIA.Tests.Models006
     public class ModelRoundTripTests
     {
         private static readonly UnixTimestamp _time = UnixTimestamp.FromUnixTimeSeconds(1700000000);
-        private static readonly RowIdentifier _shop_id = (RowIdentifier)4711L;
+        internal static readonly RowIdentifier _shop_id = (RowIdentifier)4711L;
 
-        private static T RoundTrip<T>(System.Func<ModelParameters, T> create, System.Action<T> fill)
+        internal static T RoundTrip<T>(System.Func<ModelParameters, T> create, System.Action<T> fill)
             where T : Model
         {
             var wrapper = new Wrapper();
@@ -46,15 +46,6 @@ namespace ALVITIA.Tests.Models006
             {
                 Assert.True(service.DeleteDatabase(path));
             }
-        }
-
-        [Fact]
-        public void Shop()
-        {
-            var read = RoundTrip(p => new ShopModel(p), s => { s.shop_name = "Berlin Mitte"; s.shop_account_id = _shop_id; s.shop_prio = 3; });
-            Assert.Equal("Berlin Mitte", read.shop_name);
-            Assert.Equal(_shop_id, read.shop_account_id);
-            Assert.Equal(3, read.shop_prio);
         }
 
         [Fact]
@@ -93,8 +84,8 @@ namespace ALVITIA.Tests.Models006
         [Fact]
         public void TimeRecord()
         {
-            var read = RoundTrip(p => new TimeRecordModel(p), t => { t.shop_id = _shop_id; t.time_record_time_start = _time; t.time_record_type = "WORK"; });
-            Assert.Equal(_shop_id, read.shop_id);
+            var read = RoundTrip(p => new TimeRecordModel(p), t => { t.time_record_param_id_1 = 4711L; t.time_record_time_start = _time; t.time_record_type = "WORK"; });
+            Assert.Equal(4711L, read.time_record_param_id_1);
             Assert.Equal(_time, read.time_record_time_start);
             Assert.Equal("WORK", read.time_record_type);
         }

@@ -23,7 +23,7 @@ namespace ALVITIA.Tests.Models006
                 {
                     SchemaUpdater.UpdateTables(connection);
 
-                    Assert.Equal(147, definitions.Length);
+                    Assert.Equal(147, definitions.Count(d => d.ModelType.Assembly == typeof(Assembly_Module_Retail).Assembly));
                     foreach (var definition in definitions)
                     {
                         var columns = connection.QueryRows($"PRAGMA table_info(\"{definition.TableName}\")").Select(r => (string)r["name"]).ToHashSet();
