@@ -18,9 +18,9 @@ namespace ALVITIA.Tests.Models006
     public class ModelRoundTripTests
     {
         private static readonly UnixTimestamp _time = UnixTimestamp.FromUnixTimeSeconds(1700000000);
-        private static readonly RowIdentifier _shop_id = (RowIdentifier)4711L;
+        internal static readonly RowIdentifier _shop_id = (RowIdentifier)4711L;
 
-        private static T RoundTrip<T>(System.Func<ModelParameters, T> create, System.Action<T> fill)
+        internal static T RoundTrip<T>(System.Func<ModelParameters, T> create, System.Action<T> fill)
             where T : Model
         {
             // An edition gives the rows their server (ShopModel.Load reads its project name).
@@ -49,15 +49,6 @@ namespace ALVITIA.Tests.Models006
             {
                 Assert.True(service.DeleteDatabase(path));
             }
-        }
-
-        [Fact]
-        public void Shop()
-        {
-            var read = RoundTrip(p => new ShopModel(p), s => { s.shop_name = "Berlin Mitte"; s.shop_account_id = _shop_id; s.shop_prio = 3; });
-            Assert.Equal("Berlin Mitte", read.shop_name);
-            Assert.Equal(_shop_id, read.shop_account_id);
-            Assert.Equal(3, read.shop_prio);
         }
 
         [Fact]
