@@ -4,9 +4,8 @@ using Xunit;
 namespace ALVITIA.Tests.Models006
 {
     /// <summary>
-    /// Pending: ShopModel.Load pads shop_ext_id1 by its server's project name, so reading a shop
-    /// back needs the edition's servers (BuildConfig and Platform.ApplicationDetails) set up in
-    /// the test first.
+    /// ShopModel.Load pads shop_ext_id1 by its server's project name (the edition's servers that
+    /// RoundTrip sets up): five digits outside "tallerel".
     /// </summary>
     [Collection("DatabaseTests")]
     public class ShopRoundTripTests
