@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Standard;
+using Xamarin.Forms;
 using Xunit;
 
 namespace ALVITIA.Tests.Framework
@@ -33,13 +34,14 @@ namespace ALVITIA.Tests.Framework
         public async Task SearchKeepsMatchingRowsUnderTheirHeaderAndDropsGroupsWithoutMatches()
         {
             var wrapper = new Wrapper();
+            wrapper.ExcludeServiceScope("Platform", "Android");
             wrapper.Services.AddFromAssembly<ListPageControl>();
             wrapper.Services.AddFromAssembly<NoBluetoothService>();
             var window_context = new NullWindowContext(wrapper);
-            var control = new ListPageControl(window_context, new CityListPage(window_context));
-            await control.TriggerUpdateListAsync();
+            var control = await Device.InvokeOnMainThreadAsync(() => new ListPageControl(window_context, new CityListPage(window_context)));
+            await Device.InvokeOnMainThreadAsync(() => control.TriggerUpdateListAsync());
 
-            await control.SearchAsync("BER");
+            await Device.InvokeOnMainThreadAsync(() => control.SearchAsync("BER"));
 
             Assert.Equal(new object[] { "east", "berlin" }, control.Source.Select(i => i.Payload));
         }

@@ -31,6 +31,7 @@ namespace ALVITIA.Tests.Framework
         public async Task TappingAnOptionOfTheSelectDialogHandsItBackAndClosesTheDialog()
         {
             var wrapper = new Wrapper();
+            wrapper.ExcludeServiceScope("Platform", "Android");
             wrapper.Services.AddFromAssembly<StandardDialogService>();
             wrapper.Services.AddFromAssembly<NoBluetoothService>();
             var chosen = new TaskCompletionSource<Option>();
