@@ -1,4 +1,5 @@
 using ALVITIA.Forms;
+using ALVITIA.Framework;
 using ALVITIA.PlatformConsole.Services;
 using ALVITIA.Retail;
 
@@ -25,6 +26,7 @@ namespace ALVITIA.PlatformConsole
                 Application = new FormsApp(new ConsoleRootPageNativeContext(wrapper, options.WindowSize));
                 ConsoleForms.Attach(Application);
                 Application.SendStart();
+                wrapper.SendAfterAppStart();
             });
 
             if (options.Port > 0)

@@ -33,6 +33,8 @@ namespace ALVITIA.PlatformConsole
             foreach (var other in new[] { "iOS", "Android", "WindowsConsole", "WindowsDesktop", "MacOSDesktop", "MacOSConsole", "MacOS", "Windows", "Desktop" })
                 Wrapper.ExcludeServiceScope("Platform", other);
 
+            global::BuildConfig.DetermineInstance(options.Edition);
+            global::Platform.SetApplication(global::BuildConfig.Instance);
             global::Platform.SetOperatingSystem(new OperatingSystemInfo(global::OperatingSystem.Linux, RuntimeInformation.OSDescription, Environment.OSVersion.Version.ToString(),
                 RuntimeInformation.OSDescription.Contains("microsoft", StringComparison.OrdinalIgnoreCase)));
             global::Platform.SetUserInterface(new UserInterfaceInfo(UserInterface.Desktop));
@@ -47,8 +49,7 @@ namespace ALVITIA.PlatformConsole
             _applyBuildProperties();
 
             MutexHelper.Implementation = new SingleProcessMutexImplementation();
-            Wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
-            Wrapper.Services.AddFromAssembly<ALVITIA.Crypto.StandardCryptographyService>();
+            Assembly_Module_Retail.LoadAssemblies(Wrapper);
 
             foreach (string line in global::Platform.ToFormattedLines(Wrapper))
                 Console.WriteLine(line);
@@ -65,6 +66,12 @@ namespace ALVITIA.PlatformConsole
             // Kept in memory only: a later start without --server goes to the editions' own URLs.
             if (!string.IsNullOrEmpty(options.Server))
                 Wrapper.Settings().Set(ServerService.ServerUrlOverride, options.Server, new SettingsStorageParameters { Storage = SettingsStorage.UNKNOWN });
+
+            Wrapper.Get<ALVITIA.Framework.FrameworkSettings>().ScheduleReload();
+            Wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
+            Wrapper.Services.AddFromAssembly<ALVITIA.Crypto.StandardCryptographyService>();
+            Wrapper.Services.AddFromAssembly<ConsoleBluetoothService>();
+            Assembly_Module_Retail.LogWrapperMessages(Wrapper);
 
             global::ALVITIA.Forms.StartupPerformance.Add("ConsoleStart: finished");
         }

@@ -40,6 +40,7 @@ namespace ALVITIA.PlatformConsole
         {
             ConsoleStart.Start(options);
             ConsoleForms.Init(Path.Combine(options.Storage, "forms"), options.WindowSize);
+            ConsoleFormsApp.Load(options);
         }
     }
 }

@@ -77,11 +77,14 @@ namespace ALVITIA.Standard
         public static implicit operator int(SettingsValue value) => (int)(long)value;
         public static explicit operator uint(SettingsValue value) => (uint)(long)value;
 
+        /// <summary>
+        /// A missing value reads as the empty string: callers split or parse the text at once.
+        /// </summary>
         public static implicit operator string(SettingsValue value)
         {
             switch (value.Raw)
             {
-                case null: return null;
+                case null: return string.Empty;
                 case bool b: return b ? "true" : "false";
                 case double d: return d.ToString("R", CultureInfo.InvariantCulture);
                 default: return Convert.ToString(value.Raw, CultureInfo.InvariantCulture);

@@ -31,8 +31,7 @@ namespace ALVITIA.Tests.App
         {
             for (var i = 0; i < 600; i++)
             {
-                var page = RootPageControl.FirstInstance == null ? null
-                    : ((IWindowContext)RootPageControl.FirstInstance).GetNavigation().GetHistory().LastOrDefault();
+                var page = RootPageControl.FirstInstance?.GetCurrentPage();
                 if (page != null && until(page))
                     return page;
                 await Task.Delay(100);

@@ -1,0 +1,71 @@
+using System;
+using System.Threading.Tasks;
+using ALVITIA.Forms;
+using ALVITIA.Framework;
+using ALVITIA.PlatformConsole;
+using Xunit;
+
+namespace ALVITIA.Tests.App
+{
+    /// <summary>
+    /// The app started as App.Console starts it, against the server stand-in: login, sync, logout
+    /// through the app's own pages on its main thread.
+    /// </summary>
+    [Collection(nameof(ConsoleAppFixture))]
+    public class AppServerTests
+    {
+        private static IWindowContext _window => RootPageControl.FirstInstance;
+
+        private static Task<T> _onMainThreadAsync<T>(Func<Task<T>> action)
+        {
+            var done = new TaskCompletionSource<T>();
+            ConsoleMainThread.BeginInvokeOnMainThread(async () =>
+            {
+                try
+                {
+                    done.SetResult(await action());
+                }
+                catch (Exception ex)
+                {
+                    done.SetException(ex);
+                }
+            });
+            return done.Task;
+        }
+
+        private static Task<bool> _loginAsync(string password) => _onMainThreadAsync(() => new LoginPage(_window).LoginAsync("demo", password));
+
+        [Fact]
+        public async Task LoginTakesTheRightPasswordAndRefusesAWrongOne()
+        {
+            Assert.False(await _loginAsync("guess"));
+            Assert.True(await _loginAsync("secret"));
+            Assert.Equal("demo", ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser.user_name_default);
+        }
+
+        [Fact]
+        public async Task FullSyncFillsTheAppsTables()
+        {
+            Assert.True(await _loginAsync("secret"));
+
+            Assert.True(await _onMainThreadAsync(() => new SyncPage(_window).SyncAsync()));
+
+            var name = await Database.Of(ConsoleStart.Wrapper).GetPersistentConnection().ExecuteScalarAsync<string>("SELECT account_user_name FROM account_user WHERE id = 7");
+            Assert.Equal("anna", name);
+        }
+
+        [Fact]
+        public async Task LogoutLeadsBackToTheLoginPage()
+        {
+            Assert.True(await _loginAsync("secret"));
+
+            await _onMainThreadAsync(async () =>
+            {
+                await LogoutHelper.LogoutAsync(_window);
+                return true;
+            });
+
+            Assert.IsType<LoginPage>(_window.GetCurrentPage());
+        }
+    }
+}
