@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.Forms;
+using ALVITIA.Standard;
 using Xamarin.Forms;
 
 namespace ALVITIA.Framework
@@ -71,6 +72,14 @@ namespace ALVITIA.Framework
                 details.DevicePassword = password;
                 details.CurrentUser = user;
                 details.CurrentPassword = password;
+
+                // The account server lists the user's other servers; the user is logged in there too.
+                var servers = Wrapper.Get<ServerService>();
+                await Task.Run(() =>
+                {
+                    servers.TryRetrieveDynamicServerList();
+                    servers.TryAuthenticationOnDynamicServers();
+                });
             }
 
             Wrapper.Get<PingService>().Clear();

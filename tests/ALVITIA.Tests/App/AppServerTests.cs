@@ -52,6 +52,8 @@ namespace ALVITIA.Tests.App
 
             var name = await Database.Of(ConsoleStart.Wrapper).GetPersistentConnection().ExecuteScalarAsync<string>("SELECT account_user_name FROM account_user WHERE id = 7");
             Assert.Equal("anna", name);
+            var shop_name = await Database.Of(ConsoleStart.Wrapper).GetPersistentConnection().ExecuteScalarAsync<string>("SELECT shop_name FROM shop WHERE id = 1");
+            Assert.Equal("Corner shop", shop_name);
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace ALVITIA.Tests.App
     /// <summary>
     /// The console start, run once in this process as App.Console's Main runs it, with the main
     /// thread on a thread of its own, its servers pointed at the server stand-in (stubs/server) with a
-    /// user and an account row of its own.
+    /// user, an account row and a shop of its own.
     /// </summary>
     public sealed class ConsoleAppFixture
     {
@@ -28,7 +28,7 @@ namespace ALVITIA.Tests.App
             Directory.CreateDirectory(server_store);
             var seed = Path.Combine(server_store, "seed.json");
             File.WriteAllText(seed, "{\"users\": [{\"user_name\": \"demo\", \"password\": \"secret\", \"user_role\": \"admin\"}],"
-                + " \"rows\": {\"account_user\": [{\"id\": 7, \"account_user_name\": \"anna\"}]},"
+                + " \"rows\": {\"account_user\": [{\"id\": 7, \"account_user_name\": \"anna\"}], \"shop\": [{\"id\": 1, \"server_id\": 1, \"shop_name\": \"Corner shop\"}]},"
                 + " \"servers\": [{\"server_id\": 1, \"tenant_id\": 1, \"tenant_name\": \"demo\", \"project_name\": \"valteria\"}]}");
             Server = ServerApp.Build(new[] { "--port", "0", "--store", server_store, "--seed", seed });
             Server.StartAsync().GetAwaiter().GetResult();
