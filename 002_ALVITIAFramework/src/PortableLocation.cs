@@ -22,6 +22,8 @@ namespace ALVITIA.Framework
         public UnixTimestamp TimestampSensor { get; set; }
         public UnixTimestamp TimestampSaved { get; set; }
         public string Provider { get; set; }
+        /// <summary>Why the location was taken (the geotracking mode and state as JSON), saved with it.</summary>
+        public string ReferenceNote { get; set; }
 
         /// <summary>
         /// A real position: inside the coordinate ranges and not the 0,0 of "no fix".

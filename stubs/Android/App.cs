@@ -562,20 +562,65 @@ namespace Android.App
     /// The host's own calls into an application and its activities (as Android's Instrumentation
     /// makes them): lifecycle methods are protected, and only the host calls them.
     /// </summary>
+    /// <summary>
+    /// The host's part in tests and examples: like Android's Instrumentation, each lifecycle call runs
+    /// on the main thread (the main looper), and the call returns once the main looper has run
+    /// everything queued meanwhile (runOnMainSync + waitForIdleSync).
+    /// </summary>
     public class Instrumentation : Java.Lang.Object
     {
-        public void CallApplicationOnCreate(Application app) => app.OnCreate();
+        public void CallApplicationOnCreate(Application app) => RunOnMainSync(app.OnCreate);
 
-        public void CallActivityOnCreate(Activity activity, Bundle icicle)
+        public void CallActivityOnCreate(Activity activity, Bundle icicle) => RunOnMainSync(() =>
         {
             activity.HostAttach(Application.Context);
             activity.OnCreate(icicle);
+        });
+
+        public void CallActivityOnStart(Activity activity) => RunOnMainSync(activity.OnStart);
+        public void CallActivityOnResume(Activity activity) => RunOnMainSync(activity.OnResume);
+        public void CallActivityOnPause(Activity activity) => RunOnMainSync(activity.OnPause);
+        public void CallActivityOnStop(Activity activity) => RunOnMainSync(activity.OnStop);
+        public void CallActivityOnDestroy(Activity activity) => RunOnMainSync(activity.OnDestroy);
+
+        /// <summary>Runs action on the main thread and waits for it; its exception is rethrown here.</summary>
+        public void RunOnMainSync(Action action)
+        {
+            if (Looper.MainLooper.IsCurrentThread)
+            {
+                action();
+                return;
+            }
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo error = null;
+            using (var done = new System.Threading.ManualResetEventSlim())
+            {
+                new Handler(Looper.MainLooper).Post(() =>
+                {
+                    try { action(); }
+                    catch (Exception e) { error = System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e); }
+                    finally { done.Set(); }
+                });
+                done.Wait();
+            }
+            error?.Throw();
+            WaitForIdleSync();
         }
 
-        public void CallActivityOnStart(Activity activity) => activity.OnStart();
-        public void CallActivityOnResume(Activity activity) => activity.OnResume();
-        public void CallActivityOnPause(Activity activity) => activity.OnPause();
-        public void CallActivityOnStop(Activity activity) => activity.OnStop();
-        public void CallActivityOnDestroy(Activity activity) => activity.OnDestroy();
+        /// <summary>Waits until the main looper has nothing queued (at most 30 s).</summary>
+        public void WaitForIdleSync()
+        {
+            if (Looper.MainLooper.IsCurrentThread)
+                return;
+            var until = DateTime.UtcNow.AddSeconds(30);
+            do
+            {
+                using (var done = new System.Threading.ManualResetEventSlim())
+                {
+                    new Handler(Looper.MainLooper).Post(done.Set);
+                    done.Wait(TimeSpan.FromSeconds(30));
+                }
+            }
+            while (!Looper.MainLooper.IsIdle && DateTime.UtcNow < until);
+        }
     }
 }

@@ -432,6 +432,15 @@ namespace Java.Interop
         public string Name { get; }
     }
 
+    /// <summary>The host's Java runtime: the counts of JNI global and weak global references
+    /// (this stand-in holds no Java objects, so both stay 0).</summary>
+    public class JniRuntime
+    {
+        public static JniRuntime CurrentRuntime { get; } = new JniRuntime();
+        public int GlobalReferenceCount => 0;
+        public int WeakGlobalReferenceCount => 0;
+    }
+
     public static class JavaObjectExtensions
     {
         public static T JavaCast<T>(this Java.Lang.IJavaObject instance) where T : class => instance as T;

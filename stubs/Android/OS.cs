@@ -94,6 +94,9 @@ namespace Android.OS
         public static void Prepare() { }
 
         public bool IsCurrentThread => System.Threading.Thread.CurrentThread == _thread;
+
+        /// <summary>Nothing waits in the queue.</summary>
+        public bool IsIdle => _queue.Count == 0;
         public Java.Lang.Thread Thread { get; } = new Java.Lang.Thread();
 
         internal void Enqueue(Action action)

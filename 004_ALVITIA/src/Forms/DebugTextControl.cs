@@ -51,7 +51,7 @@ namespace ALVITIA.Forms
       this._updateVisibility();
     }
 
-    public void SetVisible(bool value)
+    public void SetVisible(bool value = true)
     {
       // Visibility is stored in the settings, so it persists across instances and is read back
       // rather than kept in a field.

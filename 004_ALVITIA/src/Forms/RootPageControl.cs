@@ -113,7 +113,7 @@ namespace ALVITIA.Forms {
         /// Pages are only notified when the orientation actually changes. A delay of zero or up to
         /// 1 ms notifies at once.
         /// </summary>
-        public void SetDeviceOrientation(DeviceOrientation value, TimeSpan delay) {
+        public void SetDeviceOrientation(DeviceOrientation value, TimeSpan delay = default) {
             if (_device_orientation != value) {
                 Log.Information($"device orientation changed: {value}");
                 _device_orientation = value;

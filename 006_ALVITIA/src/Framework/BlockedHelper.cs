@@ -9,6 +9,31 @@ namespace ALVITIA.Framework
     public static class BlockedHelper
     {
         /// <summary>
+        /// Asks the servers (action "auth", with the device user's login) whether the device user
+        /// now has the role "blocked"; if a reachable server says so, the database, the files and
+        /// the settings are deleted. Without a device user or without any reachable server nothing
+        /// happens.
+        /// </summary>
+        public static void CheckBlocked(IWindowContext window_context)
+        {
+            var wrapper = window_context.Wrapper;
+            if (wrapper.AuthenticationDetails?.DeviceUser == null)
+                return;
+            var response = wrapper.Get<OnlineAuthenticationService>().TryAuthenticateOnlineAsync().GetAwaiter().GetResult();
+            if (!response.servers_reachable_atleast_one)
+                return;
+            var blocked = response.GetUserObjects().Any(u => string.Equals(u?.user_role, "blocked", StringComparison.OrdinalIgnoreCase))
+                || response.GetStandardUserObjects().Any(u => u != null && u.HasRole("blocked"));
+            Log.Information($"blocked: check: {(blocked ? "blocked" : "not blocked")}");
+            if (blocked)
+            {
+                DeleteDatabase(wrapper);
+                DeleteFiles(wrapper);
+                DeleteConfig(wrapper);
+            }
+        }
+
+        /// <summary>
         /// Closes the app's database and deletes its file (with SQLite's journal files).
         /// </summary>
         public static void DeleteDatabase(Wrapper wrapper)

@@ -109,6 +109,9 @@ namespace ALVITIA.PlatformAndroid
 
             MutexHelper.Implementation = new SingleProcessMutexImplementation();
             Assembly_Module_Retail.LoadAssemblies(Wrapper);
+            // Android's main thread is its main looper, there before Forms.Init (the start asks for permissions on it first).
+            ALVITIA.Standard.MainThread.PlatformIsMainThread = w => Android.OS.Looper.MainLooper.IsCurrentThread;
+            ALVITIA.Standard.MainThread.PlatformBeginInvokeOnMainThread = (w, a) => new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(a);
 
             foreach (string line in global::Platform.ToFormattedLines(Wrapper))
                 Console.WriteLine(line);
@@ -145,7 +148,8 @@ namespace ALVITIA.PlatformAndroid
                 return _locationsExternalSdcard;
             });
 
-            global::ALVITIA.Retail.AppStyle_Retail.Initialize();
+            Wrapper.Services.AddFromAssembly<libsyvonex_android>();
+            global::ALVITIA.Framework.AppStyle.Initialize(Wrapper);
 
             Wrapper.Get<ALVITIA.Framework.FrameworkSettings>().ScheduleReload();
             Wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Android.SQLiteService_Android_Cipher>();

@@ -249,7 +249,7 @@ namespace ALVITIA.PlatformAndroid
 		#region Methods - permission related
 		public override void OnRequestPermissionsResult (int request_code, string[] permissions, Permission[] grantResults)
 		{
-			Permissions.OnRequestPermissionsResult(request_code, permissions, grantResults);
+			Xamarin.Essentials.Platform.OnRequestPermissionsResult(request_code, permissions, grantResults);
 		}//OnRequestPermissionsResult
 		#endregion
 		

@@ -132,7 +132,7 @@ namespace ALVITIA.PlatformAndroid
                 }
                 // If Init throws, the process exits through Platform.Exit. Nothing after this
                 // point runs with Forms left half initialized.
-                Xamarin.Forms.Forms.Init(_activity, bundle, typeof(KeyValuePairExtensions).Assembly);
+                Xamarin.Forms.Forms.Init(_activity, bundle, typeof(ALVITIA.StandardCollectionExtensions).Assembly);
             }
             catch (Exception e)
             {

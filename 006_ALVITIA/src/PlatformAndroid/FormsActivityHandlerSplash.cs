@@ -18,8 +18,8 @@ using ALVITIA.Forms;
 
 using RequestCode = System.Int32;
 
-using static StandardFunctions;
-using static StandardCollectionExtensions;
+//using static StandardFunctions;
+using static ALVITIA.StandardCollectionExtensions;
 
 namespace ALVITIA.PlatformAndroid
 {

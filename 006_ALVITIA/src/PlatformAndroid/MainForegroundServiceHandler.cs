@@ -14,7 +14,6 @@ using ALVITIA.Logging;
 using ALVITIA.Standard;
 using ALVITIA.Storage;
 using ALVITIA.Barcode.Plat;
-using FastAndroidCamera;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
