@@ -99,7 +99,7 @@ namespace ALVITIA.PlatformAndroid
 				if (Element.IsEnabled)
 				{
 					Control.PlaySoundEffect(SoundEffects.Click);
-					Element.SendClicked();
+					((IButtonController)Element).SendClicked();
 				}
 			}
 			catch (Exception ex)

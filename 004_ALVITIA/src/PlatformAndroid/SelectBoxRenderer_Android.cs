@@ -76,7 +76,7 @@ namespace ALVITIA.PlatformAndroid
       // Scaled density converts padding and the 40 unit minimum height to pixels, e.g. at 2.0 a
       // padding of 8 becomes 16 pixels.
       float scale = Resources.DisplayMetrics.ScaledDensity;
-      var padding = Element.InnerPadding;
+      var padding = ALVITIA.Forms.Properties.ColorProperties.GetInnerPadding(Element);
       Control.SetPadding((int)(scale * padding.Left), (int)(scale * padding.Top), (int)(scale * padding.Right), (int)(scale * padding.Bottom));
       Control.SetMinHeight((int)(scale * 40));
       Control.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)Element.FontSize);

@@ -197,7 +197,7 @@ namespace ALVITIA.PlatformAndroid
                     break;
                 case nameof(TextEditControl.Placeholder):
                 case nameof(TextEditControl.PlaceholderColorNormal):
-                case nameof(TextEditControl.PlaceholderColorDisabled):
+                case "PlaceholderColorDisabled":
                     _updateText();
                     _updateTextStyle();
                     _updateColors();
@@ -209,7 +209,7 @@ namespace ALVITIA.PlatformAndroid
                     _updateAutoFillHint();
                     break;
                 case nameof(TextEditControl.TextColorNormal):
-                case nameof(TextEditControl.TextColorDisabled):
+                case "TextColorDisabled":
                     _updateColors();
                     break;
                 case nameof(TextEditControl.FontAttributes):
@@ -217,7 +217,7 @@ namespace ALVITIA.PlatformAndroid
                 case nameof(TextEditControl.FontSize):
                     _updateFont();
                     break;
-                case nameof(TextEditControl.RenderState):
+                case "RenderState":
                 case nameof(TextEditControl.Transparency):
                     _updateTextStyle();
                     _updateColors();

@@ -9,12 +9,12 @@ namespace ALVITIA.Framework
     /// </summary>
     public static class GestureProperties
     {
-        public static readonly BindableProperty TouchStartedProperty = BindableProperty.CreateAttached("TouchStarted", typeof(ICommand), typeof(GestureProperties), null);
-        public static readonly BindableProperty TouchMovedProperty = BindableProperty.CreateAttached("TouchMoved", typeof(ICommand), typeof(GestureProperties), null);
-        public static readonly BindableProperty TouchStoppedProperty = BindableProperty.CreateAttached("TouchStopped", typeof(ICommand), typeof(GestureProperties), null);
+        public static readonly BindableProperty TouchStartedProperty = BindableProperty.CreateAttached("TouchStarted", typeof(Command<Point>), typeof(GestureProperties), null);
+        public static readonly BindableProperty TouchMovedProperty = BindableProperty.CreateAttached("TouchMoved", typeof(Command<Point>), typeof(GestureProperties), null);
+        public static readonly BindableProperty TouchStoppedProperty = BindableProperty.CreateAttached("TouchStopped", typeof(Command<Point>), typeof(GestureProperties), null);
 
-        public static ICommand GetTouchStartedCommand(BindableObject view) => (ICommand)view.GetValue(TouchStartedProperty);
-        public static ICommand GetTouchMovedCommand(BindableObject view) => (ICommand)view.GetValue(TouchMovedProperty);
-        public static ICommand GetTouchStoppedCommand(BindableObject view) => (ICommand)view.GetValue(TouchStoppedProperty);
+        public static Command<Point> GetTouchStartedCommand(BindableObject view) => (Command<Point>)view.GetValue(TouchStartedProperty);
+        public static Command<Point> GetTouchMovedCommand(BindableObject view) => (Command<Point>)view.GetValue(TouchMovedProperty);
+        public static Command<Point> GetTouchStoppedCommand(BindableObject view) => (Command<Point>)view.GetValue(TouchStoppedProperty);
     }
 }

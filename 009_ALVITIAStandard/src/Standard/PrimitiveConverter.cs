@@ -35,6 +35,9 @@ namespace ALVITIA.Standard
             throw new FormatException($"Cannot convert \"{text}\" to {type?.FullName}");
         }
 
+        /// <summary>Parses the text as T; throws FormatException when it does not parse.</summary>
+        public static T FromString<T>(string text) => (T)FromString(typeof(T), text);
+
         public static bool FromString(Type type, string text, out object value)
         {
             value = null;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Android.Content;
 using AndroidX.AppCompat.App;
 using Xamarin.Forms;
-using Tasks = ALVITIA.Framework.Tasks;
+using Tasks = ALVITIA.Standard.Tasks;
 using ALVITIA.Standard;
 
 namespace ALVITIA.PlatformAndroid
