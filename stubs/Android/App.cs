@@ -163,6 +163,8 @@ namespace Android.App
         public virtual void SetContentView(View view) { }
         public virtual void SetContentView(int layout_res_id) { }
         public T FindViewById<T>(int id) where T : View => null;
+        /// <summary>The view with the id in the window; android.R.id.content is the window's content frame.</summary>
+        public View FindViewById(int id) => id == global::Android.Resource.Id.Content ? Window.DecorView : Window.FindViewById<View>(id);
         public void RunOnUiThread(Action action) => action();
         public virtual void Finish() => IsFinishing = true;
         public void FinishAffinity() => Finish();

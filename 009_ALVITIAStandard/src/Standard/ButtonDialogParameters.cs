@@ -22,6 +22,9 @@ namespace ALVITIA.Standard
 
         public string ButtonNegative { get; set; }
 
+        /// <summary>Where the dialog sits in the window (NONE: centered).</summary>
+        public ALVITIA.Forms.DialogGravity DialogGravity { get; set; }
+
         public Action<string> HandleResult { get; set; }
 
         /// <summary>
