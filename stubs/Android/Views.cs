@@ -741,7 +741,10 @@ namespace Android.Views
         public Context Context { get; }
         public WindowManagerFlags Flags { get; private set; }
         public SoftInput SoftInputMode { get; private set; }
-        public View DecorView { get; set; }
+        private View _decor_view;
+
+        /// <summary>The window's top-level view; like Android, made (a frame layout) on first use.</summary>
+        public View DecorView { get => _decor_view ??= new Android.Widget.FrameLayout(Context); set => _decor_view = value; }
         public Color StatusBarColor { get; private set; }
         public Color NavigationBarColor { get; private set; }
         public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();

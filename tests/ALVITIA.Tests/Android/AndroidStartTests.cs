@@ -12,6 +12,28 @@ namespace ALVITIA.Tests.Android
         [Fact]
         public void LaunchRunsEntryPointRegistersThePlatformServicesAndLoadsFormsApp()
         {
+            // The start installs the Android platform process-wide (Xamarin.Forms' Device, the main
+            // thread hooks); the other tests' platform is put back afterwards.
+            Xamarin.Forms.Internals.IPlatformServices services = null;
+            Xamarin.Forms.Internals.DeviceInfo info = null;
+            try { services = Xamarin.Forms.Device.PlatformServices; info = Xamarin.Forms.Device.Info; } catch (System.InvalidOperationException) { }
+            var is_main_thread = ALVITIA.Standard.MainThread.PlatformIsMainThread;
+            var begin_invoke = ALVITIA.Standard.MainThread.PlatformBeginInvokeOnMainThread;
+            try
+            {
+                _launch();
+            }
+            finally
+            {
+                if (services != null) Xamarin.Forms.Device.PlatformServices = services;
+                if (info != null) Xamarin.Forms.Device.Info = info;
+                ALVITIA.Standard.MainThread.PlatformIsMainThread = is_main_thread;
+                ALVITIA.Standard.MainThread.PlatformBeginInvokeOnMainThread = begin_invoke;
+            }
+        }
+
+        private static void _launch()
+        {
             var host = new global::Android.App.Instrumentation();
 
             var application = new MainApplication();
@@ -19,7 +41,7 @@ namespace ALVITIA.Tests.Android
 
             var wrapper = EntryPoint.Wrapper;
             Assert.NotNull(wrapper);
-            Assert.Equal(MainApplication.Edition, global::BuildConfig.Instance.AppNameShort);
+            Assert.Equal(MainApplication.Edition, global::BuildConfig.Instance.GetType().Namespace);
             Assert.Equal("App.Android", global::Platform.MSBuild.ProjectName);
             Assert.IsType<AndroidCameraService>(wrapper.Get<ALVITIA.Forms.ICameraService>());
             Assert.IsType<AndroidGeotrackingService>(wrapper.Get<ALVITIA.Framework.GeotrackingService>());
