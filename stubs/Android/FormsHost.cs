@@ -15,6 +15,29 @@ using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms.Platform.Android
 {
+    /// <summary>The system text styles (Device.Styles) at the platform's named sizes, as Forms.Init registers them.</summary>
+    public sealed class ResourcesProvider : ISystemResourcesProvider
+    {
+        public IResourceDictionary GetSystemResources()
+        {
+            var dictionary = new ResourceDictionary();
+            dictionary[Device.Styles.BodyStyleKey] = _labelStyle(NamedSize.Body);
+            dictionary[Device.Styles.TitleStyleKey] = _labelStyle(NamedSize.Title);
+            dictionary[Device.Styles.SubtitleStyleKey] = _labelStyle(NamedSize.Subtitle);
+            dictionary[Device.Styles.CaptionStyleKey] = _labelStyle(NamedSize.Caption);
+            dictionary[Device.Styles.ListItemTextStyleKey] = _labelStyle(NamedSize.Default);
+            dictionary[Device.Styles.ListItemDetailTextStyleKey] = _labelStyle(NamedSize.Small);
+            return dictionary;
+        }
+
+        private static Style _labelStyle(NamedSize size)
+        {
+            var style = new Style(typeof(Label));
+            style.Setters.Add(Label.FontSizeProperty, Device.GetNamedSize(size, typeof(Label)));
+            return style;
+        }
+    }
+
     public class FormsAppCompatActivity : AndroidX.AppCompat.App.AppCompatActivity
     {
         /// <summary>The Forms application this activity shows.</summary>

@@ -46,6 +46,8 @@ namespace Xamarin.Forms
                 return;
             Device.PlatformServices = new Platform.Android.AndroidPlatformServices(activity);
             Device.Info = new Platform.Android.AndroidDeviceInfo(activity);
+            // As Xamarin.Forms.Platform.Android's Init: the system styles come from the platform.
+            DependencyService.Register<Platform.Android.ResourcesProvider>();
             IsInitialized = true;
         }
     }

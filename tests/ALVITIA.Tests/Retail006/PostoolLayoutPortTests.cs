@@ -36,8 +36,8 @@ namespace ALVITIA.Tests.Retail006
 
             new PostoolLayoutPortService().DiffProducts(ImmutableArray.Create(tablet, phone), ImmutableArray.Create(expected), out var resolved, out var unresolved);
 
-            Assert.Equal(new[] { (expected, tablet) }, resolved);
-            Assert.Equal(new[] { ((PostoolLayoutPortTypeProductAlternatives)null, phone) }, unresolved);
+            Assert.Equal(new[] { (expected, tablet) }, resolved.ToArray());
+            Assert.Equal(new[] { ((PostoolLayoutPortTypeProductAlternatives)null, phone) }, unresolved.ToArray());
         }
 
         [Fact]
@@ -51,7 +51,7 @@ namespace ALVITIA.Tests.Retail006
 
             new PostoolLayoutPortService().DiffProducts(ImmutableArray.Create(first, second), ImmutableArray.Create(expected), out var resolved, out var unresolved);
 
-            Assert.Equal(new[] { first, second }, resolved.Select(pair => pair.Item2));
+            Assert.Equal(new[] { first, second }, resolved.Select(pair => pair.Item2).ToArray());
             Assert.Empty(unresolved);
         }
     }
