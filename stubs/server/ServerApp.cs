@@ -95,6 +95,7 @@ public static class ServerApp
         }
 
         var builder = WebApplication.CreateSlimBuilder();
+        builder.Services.AddSingleton(store);
         builder.WebHost.UseUrls("http://127.0.0.1:" + port);
         builder.WebHost.ConfigureKestrel(k => k.Limits.MaxRequestBodySize = 1L << 30);
         builder.Services.Configure<FormOptions>(f =>

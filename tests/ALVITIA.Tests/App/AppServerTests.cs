@@ -2,7 +2,12 @@ using System;
 using System.Threading.Tasks;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
+using ALVITIA.Models;
 using ALVITIA.PlatformConsole;
+using ALVITIA.Retail;
+using ALVITIA.Standard;
+using Microsoft.Extensions.DependencyInjection;
+using ServerStandIn;
 using Xunit;
 
 namespace ALVITIA.Tests.App
@@ -14,6 +19,17 @@ namespace ALVITIA.Tests.App
     [Collection(nameof(ConsoleAppFixture))]
     public class AppServerTests
     {
+        private readonly ConsoleAppFixture _fixture;
+
+        public AppServerTests(ConsoleAppFixture fixture)
+        {
+            _fixture = fixture;
+        }
+
+        private Store _serverStore => _fixture.Server.Services.GetRequiredService<Store>();
+
+        private static Task<bool> _syncAsync() => _onMainThreadAsync(() => new SyncPage(_window).SyncAsync());
+
         private static IWindowContext _window => RootPageControl.FirstInstance;
 
         private static Task<T> _onMainThreadAsync<T>(Func<Task<T>> action)
@@ -54,6 +70,20 @@ namespace ALVITIA.Tests.App
             Assert.Equal("anna", name);
             var shop_name = await Database.Of(ConsoleStart.Wrapper).GetPersistentConnection().ExecuteScalarAsync<string>("SELECT shop_name FROM shop WHERE id = 1");
             Assert.Equal("Corner shop", shop_name);
+        }
+
+        [Fact]
+        public async Task ARowEditedInTheAppAndSyncedShowsOnTheServer()
+        {
+            Assert.True(await _loginAsync("secret"));
+            Assert.True(await _syncAsync());
+
+            var shop = ConsoleStart.Wrapper.Get<ShopService>().GetById((ServerIdentifier)1, (RowIdentifier)1);
+            shop.shop_name = "Corner shop, renamed";
+            await shop.SaveAsync();
+            Assert.True(await _syncAsync());
+
+            Assert.Equal("Corner shop, renamed", _serverStore.Get("shop", 1, 1).Content["shop_name"]?.ToString());
         }
 
         [Fact]
