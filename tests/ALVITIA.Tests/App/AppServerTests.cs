@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
@@ -6,6 +7,7 @@ using ALVITIA.Models;
 using ALVITIA.PlatformConsole;
 using ALVITIA.Retail;
 using ALVITIA.Standard;
+using SkiaSharp;
 using Microsoft.Extensions.DependencyInjection;
 using ServerStandIn;
 using Xunit;
@@ -84,6 +86,31 @@ namespace ALVITIA.Tests.App
             Assert.True(await _syncAsync());
 
             Assert.Equal("Corner shop, renamed", _serverStore.Get("shop", 1, 1).Content["shop_name"]?.ToString());
+        }
+
+        [Fact]
+        public async Task APhotoQueuedInTheAppIsUploadedToTheServer()
+        {
+            Assert.True(await _loginAsync("secret"));
+            var photo = Path.Combine(Path.GetTempPath(), "alvitia-tests-photo-" + Guid.NewGuid().ToString("N") + ".png");
+            using (var bitmap = new SKBitmap(8, 8))
+            {
+                bitmap.Erase(SKColors.Orange);
+                using var data = bitmap.Encode(SKEncodedImageFormat.Png, 100);
+                File.WriteAllBytes(photo, data.ToArray());
+            }
+            var bytes = File.ReadAllBytes(photo);
+
+            string guid = null;
+            await QueueFileHandler.Get(_window, (ServerIdentifier)1).InsertAssetAsync(new PhotoFile { FullPath = photo, Comment = "shelf" }, null, row =>
+            {
+                guid = row.guid;
+                return Task.CompletedTask;
+            });
+            Assert.NotNull(guid);
+            Assert.True(await _syncAsync());
+
+            Assert.Equal(bytes, _serverStore.FileByGuid("file", guid));
         }
 
         [Fact]
