@@ -6,6 +6,8 @@ using ALVITIA.Framework;
 using ALVITIA.Models;
 using ALVITIA.PlatformConsole;
 using ALVITIA.Retail;
+using ALVITIA.Retail.Adapters;
+using ALVITIA.Retail.Tourplanner.Services.Adapters;
 using ALVITIA.Standard;
 using SkiaSharp;
 using Microsoft.Extensions.DependencyInjection;
@@ -111,6 +113,20 @@ namespace ALVITIA.Tests.App
             Assert.True(await _syncAsync());
 
             Assert.Equal(bytes, _serverStore.FileByGuid("file", guid));
+        }
+
+        [Fact]
+        public async Task AnOnlineDatabaseReadIsAnsweredFromTheServersRows()
+        {
+            Assert.True(await _loginAsync("secret"));
+            _serverStore.Save("shop", 1, 40, new System.Text.Json.Nodes.JsonObject { ["shop_name"] = "Only online", ["shop_addr_city"] = "Graz" }, _serverStore.NextStime());
+
+            var shops = new WebSource(ConsoleStart.Wrapper).GetService<ShopAdapter>();
+            var by_id = await Task.Run(() => shops.GetById((ServerIdentifier)1, (RowIdentifier)40));
+            var by_city = await Task.Run(() => shops.GetBy((ServerIdentifier)1, filter => filter["shop_addr_city"] = "Graz"));
+
+            Assert.Equal("Only online", by_id?.shop_name);
+            Assert.Equal(40L, (long)Assert.Single(by_city).id);
         }
 
         [Fact]

@@ -22,7 +22,7 @@ namespace ALVITIA.Retail.Adapters
             request.AddParam("wrapper_name", service.WrapperName);
             request.AddParam("service_name", service.ServiceName);
             request.AddParam("table_name", service.TableName);
-            request.AddParam("server_id", server_id.ToString());
+            request.AddParam("server_id", ((uint)server_id).ToString());
             request.AddParam("write_type", write_type.ToString());
             request.AddParam("row", row == null ? "{}" : JsonConvert.SerializeObject(row));
 
@@ -35,6 +35,7 @@ namespace ALVITIA.Retail.Adapters
                     var web_data = new JsonSerializer().Deserialize<DatabaseWriteResponse<TModel>>(json_reader);
                     if (web_data != null && web_data.IsSuccess)
                     {
+                        web_data.Row.Wrapper = _wrapper;
                         web_data.Row.SetService(service);
                         web_data.Row.Load();
                         return web_data.Row;

@@ -120,7 +120,7 @@ namespace ALVITIA.Retail.Adapters
             request.AddParam("wrapper_name", wrapper_name);
             request.AddParam("service_name", service_name);
             request.AddParam("table_name", service.TableName);
-            request.AddParam("server_id", server_id.ToString());
+            request.AddParam("server_id", ((uint)server_id).ToString());
             if (id != 0)
                 request.AddParam("id", ((long)id).ToString());
             request.AddParam("filter", filter_json);
@@ -144,6 +144,7 @@ namespace ALVITIA.Retail.Adapters
                     {
                         foreach (var row in web_data.Rows.Where(r => r.id != 0))
                         {
+                            row.Wrapper = _wrapper;
                             row.SetService(service);
                             row.Load();
                             result.Add(row);
