@@ -64,6 +64,8 @@ namespace ALVITIA.Retail
 				Dialogs.OpenMessageBox(_window_context, "#change password", "#password could not be changed");
 				return false;
 			}
+			// the app keeps the new password as the user's (offline login, later requests)
+			await _wrapper.Get<OnlineAuthenticationService>().CheckPasswordAndStoreOnlineUserObjectAndSyncUsersAsync(_window_context, _user.user_name_default, new_password);
 			if (_on_changed != null)
 			{
 				_on_changed();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using System.Threading.Tasks;
 using ALVITIA.Forms;
@@ -127,6 +128,34 @@ namespace ALVITIA.Tests.App
 
             Assert.Equal("Only online", by_id?.shop_name);
             Assert.Equal(40L, (long)Assert.Single(by_city).id);
+        }
+
+        private static Task<bool> _changePasswordAsync(string old_password, string new_password) => _onMainThreadAsync(() =>
+        {
+            var page = new UserChangePasswordPage(_window, ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser, old_password, null, () => { });
+            var entries = ((Xamarin.Forms.StackLayout)((Xamarin.Forms.ScrollView)page.Content).Content).Children.OfType<TextEditControl>().ToList();
+            entries[1].Text = new_password;
+            entries[2].Text = new_password;
+            return page.ChangeAsync();
+        });
+
+        [Fact]
+        public async Task ChangePasswordOnTheServerTakesTheNewOneAtTheNextLogin()
+        {
+            Assert.True(await _loginAsync("secret"));
+            try
+            {
+                Assert.True(await _changePasswordAsync("secret", "secret-2"));
+
+                Assert.False(await _loginAsync("secret"));
+                Assert.True(await _loginAsync("secret-2"));
+            }
+            finally
+            {
+                // the other tests log in with the first password
+                if (await _loginAsync("secret-2"))
+                    Assert.True(await _changePasswordAsync("secret-2", "secret"));
+            }
         }
 
         [Fact]
