@@ -1,8 +1,18 @@
 using System;
+using System.Linq;
+using System.IO;
 using System.Threading.Tasks;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
+using ALVITIA.Models;
 using ALVITIA.PlatformConsole;
+using ALVITIA.Retail;
+using ALVITIA.Retail.Adapters;
+using ALVITIA.Retail.Tourplanner.Services.Adapters;
+using ALVITIA.Standard;
+using SkiaSharp;
+using Microsoft.Extensions.DependencyInjection;
+using ServerStandIn;
 using Xunit;
 
 namespace ALVITIA.Tests.App
@@ -14,6 +24,17 @@ namespace ALVITIA.Tests.App
     [Collection(nameof(ConsoleAppFixture))]
     public class AppServerTests
     {
+        private readonly ConsoleAppFixture _fixture;
+
+        public AppServerTests(ConsoleAppFixture fixture)
+        {
+            _fixture = fixture;
+        }
+
+        private Store _serverStore => _fixture.Server.Services.GetRequiredService<Store>();
+
+        private static Task<bool> _syncAsync() => _onMainThreadAsync(() => new SyncPage(_window).SyncAsync());
+
         private static IWindowContext _window => RootPageControl.FirstInstance;
 
         private static Task<T> _onMainThreadAsync<T>(Func<Task<T>> action)
@@ -54,6 +75,87 @@ namespace ALVITIA.Tests.App
             Assert.Equal("anna", name);
             var shop_name = await Database.Of(ConsoleStart.Wrapper).GetPersistentConnection().ExecuteScalarAsync<string>("SELECT shop_name FROM shop WHERE id = 1");
             Assert.Equal("Corner shop", shop_name);
+        }
+
+        [Fact]
+        public async Task ARowEditedInTheAppAndSyncedShowsOnTheServer()
+        {
+            Assert.True(await _loginAsync("secret"));
+            Assert.True(await _syncAsync());
+
+            var shop = ConsoleStart.Wrapper.Get<ShopService>().GetById((ServerIdentifier)1, (RowIdentifier)1);
+            shop.shop_name = "Corner shop, renamed";
+            await shop.SaveAsync();
+            Assert.True(await _syncAsync());
+
+            Assert.Equal("Corner shop, renamed", _serverStore.Get("shop", 1, 1).Content["shop_name"]?.ToString());
+        }
+
+        [Fact]
+        public async Task APhotoQueuedInTheAppIsUploadedToTheServer()
+        {
+            Assert.True(await _loginAsync("secret"));
+            var photo = Path.Combine(Path.GetTempPath(), "alvitia-tests-photo-" + Guid.NewGuid().ToString("N") + ".png");
+            using (var bitmap = new SKBitmap(8, 8))
+            {
+                bitmap.Erase(SKColors.Orange);
+                using var data = bitmap.Encode(SKEncodedImageFormat.Png, 100);
+                File.WriteAllBytes(photo, data.ToArray());
+            }
+            var bytes = File.ReadAllBytes(photo);
+
+            string guid = null;
+            await QueueFileHandler.Get(_window, (ServerIdentifier)1).InsertAssetAsync(new PhotoFile { FullPath = photo, Comment = "shelf" }, null, row =>
+            {
+                guid = row.guid;
+                return Task.CompletedTask;
+            });
+            Assert.NotNull(guid);
+            Assert.True(await _syncAsync());
+
+            Assert.Equal(bytes, _serverStore.FileByGuid("file", guid));
+        }
+
+        [Fact]
+        public async Task AnOnlineDatabaseReadIsAnsweredFromTheServersRows()
+        {
+            Assert.True(await _loginAsync("secret"));
+            _serverStore.Save("shop", 1, 40, new System.Text.Json.Nodes.JsonObject { ["shop_name"] = "Only online", ["shop_addr_city"] = "Graz" }, _serverStore.NextStime());
+
+            var shops = new WebSource(ConsoleStart.Wrapper).GetService<ShopAdapter>();
+            var by_id = await Task.Run(() => shops.GetById((ServerIdentifier)1, (RowIdentifier)40));
+            var by_city = await Task.Run(() => shops.GetBy((ServerIdentifier)1, filter => filter["shop_addr_city"] = "Graz"));
+
+            Assert.Equal("Only online", by_id?.shop_name);
+            Assert.Equal(40L, (long)Assert.Single(by_city).id);
+        }
+
+        private static Task<bool> _changePasswordAsync(string old_password, string new_password) => _onMainThreadAsync(() =>
+        {
+            var page = new UserChangePasswordPage(_window, ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser, old_password, null, () => { });
+            var entries = ((Xamarin.Forms.StackLayout)((Xamarin.Forms.ScrollView)page.Content).Content).Children.OfType<TextEditControl>().ToList();
+            entries[1].Text = new_password;
+            entries[2].Text = new_password;
+            return page.ChangeAsync();
+        });
+
+        [Fact]
+        public async Task ChangePasswordOnTheServerTakesTheNewOneAtTheNextLogin()
+        {
+            Assert.True(await _loginAsync("secret"));
+            try
+            {
+                Assert.True(await _changePasswordAsync("secret", "secret-2"));
+
+                Assert.False(await _loginAsync("secret"));
+                Assert.True(await _loginAsync("secret-2"));
+            }
+            finally
+            {
+                // the other tests log in with the first password
+                if (await _loginAsync("secret-2"))
+                    Assert.True(await _changePasswordAsync("secret-2", "secret"));
+            }
         }
 
         [Fact]
