@@ -1,0 +1,51 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using ALVITIA.Skia;
+using ALVITIA.Skia.Native;
+using Xamarin.Forms;
+using Xunit;
+
+namespace ALVITIA.Tests.Ui
+{
+    public class SkiaHostTests
+    {
+        /// <summary>
+        /// A page of two boxes is laid out and drawn into an off-screen surface, and a hit test for
+        /// a left click below the first box finds the second (the tappable one).
+        /// </summary>
+        [Fact]
+        public async Task PageIsDrawnOffScreenAndAHitTestFindsTheBoxUnderThePoint()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = new Wrapper();
+            wrapper.Services.AddFromAssembly<SkiaHost>();
+            var top = new BoxView { BackgroundColor = Color.Red, HeightRequest = 50 };
+            var bottom = new BoxView { BackgroundColor = Color.Blue, HeightRequest = 50, GestureRecognizers = { new TapGestureRecognizer() } };
+            var page = new ContentPage { Content = new StackLayout { Spacing = 0, Children = { top, bottom } } };
+            const int width = 100, height = 200;
+            var buffer = Marshal.AllocHGlobal(width * height * 4);
+            try
+            {
+                var hit = await Device.InvokeOnMainThreadAsync(() =>
+                {
+                    var host = new SkiaHost(wrapper, page.ToElementModel());
+                    var surface = NativeSkiaSurface.Create(width, height, buffer);
+                    host.SendPaintSurface(new SkiaPaintEventArgs(surface, new DrawInfo(width, height)));
+                    ((IDisposable)surface).Dispose();
+                    host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.BUTTON_LEFT_CLICK), new DrawPoint(50, 75), out SkiaBaseRenderer renderer);
+                    return renderer;
+                });
+                Assert.Equal(new Rectangle(0, 50, 100, 50), bottom.Bounds);
+                var pixel = new byte[4];
+                Marshal.Copy(buffer + (75 * width + 50) * 4, pixel, 0, 4);
+                Assert.Equal(new byte[] { 255, 0, 0, 255 }, pixel); // BGRA blue
+                Assert.Same(bottom, hit?.Model.Element);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
+        }
+    }
+}
