@@ -34,6 +34,9 @@ namespace ALVITIA.Tests.Ui
                 g.Rows.Refresh();
                 return g;
             });
+            // With a filter column the rows are filtered on the thread pool and set on the main thread.
+            for (var i = 0; i < 100 && grid.Rows.GetRowsRendered().Length != 3; i++)
+                await Task.Delay(20);
             Assert.Equal(3, grid.Rows.GetRowsRendered().Length);
 
             await Device.InvokeOnMainThreadAsync(() =>
