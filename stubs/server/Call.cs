@@ -133,6 +133,8 @@ public static class Json
             return 0;
         if (value.TryGetValue<long>(out var l))
             return l;
+        if (value.TryGetValue<int>(out var i))
+            return i;
         if (value.TryGetValue<double>(out var d))
             return (long)d;
         if (value.TryGetValue<bool>(out var b))

@@ -78,6 +78,23 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task ASyncBringsARowNewOnTheServerAndRemovesARowDeletedThere()
+        {
+            Assert.True(await _loginAsync("secret"));
+            _serverStore.Save("shop", 1, 51, new System.Text.Json.Nodes.JsonObject { ["shop_name"] = "Closing soon" }, _serverStore.NextStime());
+            Assert.True(await _syncAsync());
+            var connection = Database.Of(ConsoleStart.Wrapper).GetPersistentConnection();
+            Assert.Equal(1L, await connection.ExecuteScalarAsync<long>("SELECT COUNT(*) FROM shop WHERE id = 51"));
+
+            _serverStore.Save("shop", 1, 50, new System.Text.Json.Nodes.JsonObject { ["shop_name"] = "Just opened" }, _serverStore.NextStime());
+            _serverStore.Save("shop", 1, 51, new System.Text.Json.Nodes.JsonObject { ["is_deleted"] = 1 }, _serverStore.NextStime());
+            Assert.True(await _syncAsync());
+
+            Assert.Equal("Just opened", await connection.ExecuteScalarAsync<string>("SELECT shop_name FROM shop WHERE id = 50"));
+            Assert.Equal(0L, await connection.ExecuteScalarAsync<long>("SELECT COUNT(*) FROM shop WHERE id = 51"));
+        }
+
+        [Fact]
         public async Task ARowEditedInTheAppAndSyncedShowsOnTheServer()
         {
             Assert.True(await _loginAsync("secret"));
