@@ -33,10 +33,32 @@ namespace ALVITIA.Forms
             Content = _scroll_view;
         }
 
+        private ICommand _refresh_command;
+        private bool _is_refreshing_set_by_code;
+
+        /// <summary>
+        /// Runs when the user pulls the list down; RefreshView would also run it when the code
+        /// only shows the spinner (a search sets IsRefreshing), which would reload over the search.
+        /// </summary>
         public ICommand RefreshCommand
         {
-            get => Command;
-            set => Command = value;
+            get => _refresh_command;
+            set
+            {
+                _refresh_command = value;
+                Command = value == null ? null : new Command(p => { if (!_is_refreshing_set_by_code) value.Execute(p); });
+            }
+        }
+
+        public new bool IsRefreshing
+        {
+            get => base.IsRefreshing;
+            set
+            {
+                _is_refreshing_set_by_code = true;
+                try { base.IsRefreshing = value; }
+                finally { _is_refreshing_set_by_code = false; }
+            }
         }
 
         public Command<ItemTappedEventArgs> ItemTappedCommand { get; set; }
