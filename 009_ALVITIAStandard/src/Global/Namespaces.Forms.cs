@@ -2,9 +2,7 @@
 // files use: declared here so the using lines resolve.
 namespace ALVITIA.AcccessControl { }
 namespace ALVITIA.AppEnvironment { }
-namespace ALVITIA.Barcode { }
 namespace ALVITIA.Bluetooth { }
-namespace ALVITIA.DatabaseSchema { }
 namespace ALVITIA.Exceptions { }
 namespace ALVITIA.Extensions { }
 namespace ALVITIA.Forms.Controls.Layouts { }
@@ -16,7 +14,6 @@ namespace ALVITIA.Forms.Validation.Special { }
 namespace ALVITIA.Localization { }
 namespace ALVITIA.Localization.Effects { }
 namespace ALVITIA.Localization.Properties { }
-namespace ALVITIA.Logging { }
 namespace ALVITIA.MoreLinq { }
 namespace ALVITIA.Ofm.Basic { }
 namespace ALVITIA.Ontology { }

@@ -10,7 +10,6 @@ namespace ALVITIA.Constants { }
 namespace ALVITIA.Cruncher { }
 namespace ALVITIA.Ctx { }
 namespace ALVITIA.DatabaseSchema.Querying { }
-namespace ALVITIA.DeviceInformation { }
 namespace ALVITIA.Enums { }
 namespace ALVITIA.Forms.PropertyValueEditors { }
 namespace ALVITIA.Framework.Localization.Extensions { }
@@ -22,7 +21,6 @@ namespace ALVITIA.Modules.Retail.Views { }
 namespace ALVITIA.MultiChoice { }
 namespace ALVITIA.PushNotifications { }
 namespace ALVITIA.Retail.Models { }
-namespace ALVITIA.Retail.Tourplanner.Services.Adapters { }
 namespace ALVITIA.Schema { }
 namespace ALVITIA.Standard.Data.DataSource { }
 namespace ALVITIA.Standard.Enums { }
@@ -38,4 +36,3 @@ namespace ALVITIA.Tourplanner { }
 namespace ALVITIA.Tours { }
 namespace ALVITIA.ViewModels.PropertyValueEditors { }
 namespace ALVITIA.Workflow { }
-namespace ALVITIA.Zlib { }

@@ -29,15 +29,12 @@ namespace ALVITIA.VisualElements { }
 namespace ALVITIA.Annotations { }
 namespace ALVITIA.Catalog { }
 namespace ALVITIA.Catalog.Models { }
-namespace ALVITIA.Compression { }
 namespace ALVITIA.Definitions { }
 namespace ALVITIA.Demo { }
 namespace ALVITIA.Error { }
 namespace ALVITIA.Graphics { }
 namespace ALVITIA.Ioc { }
 namespace ALVITIA.Location { }
-namespace ALVITIA.Network { }
-namespace ALVITIA.Network.Http { }
 namespace ALVITIA.Network.WebExtensions { }
 namespace ALVITIA.ORM { }
 namespace ALVITIA.Query { }
@@ -62,7 +59,6 @@ namespace ALVITIA.Standard.Network { }
 namespace ALVITIA.Standard.Http { }
 namespace ALVITIA.Framework.Rules { }
 namespace ALVITIA.Framework.Rules.Functions { }
-namespace ALVITIA.Retail.Tourplanner.Models { }
 namespace ALVITIA.App { }
 namespace ALVITIA.Models.Helpers { }
 namespace ALVITIA.Models.Providers { }
@@ -80,4 +76,3 @@ namespace ALVITIA.Forms.Extensions { }
 namespace ALVITIA.DatabaseSchema.Extensions { }
 namespace DeviceInformation { }
 namespace CustomExtensions { }
-namespace ALVITIA.Retail.Request { }
