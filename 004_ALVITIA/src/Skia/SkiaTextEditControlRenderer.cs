@@ -17,7 +17,12 @@ namespace ALVITIA.Skia {
         public SkiaTextEditControlRenderer( SkiaPlatform platform, TextEditControl element ) : base( platform, element ) {
             _editor = new TextEditor( this, Element, _textpaint_default, LineBreakMode.TailTruncation, true, true );
             // Validation state changes must trigger a redraw.
-            _invalidating_properties.AddRange( new[] { "IsValid", "IsValidatable" } );
+            _invalidating_properties.AddRange( new[] { "IsValid", "IsValidatable", "Text" } );
+        }
+
+        protected override void _elementPropertyChanged( System.ComponentModel.PropertyChangedEventArgs e ) {
+            base._elementPropertyChanged( e );
+            _editor.SendElementPropertyChanged( e.PropertyName );
         }
 
         protected override void _draw( ICanvas canvas, DrawInfo draw_info, DrawRect bounds ) {

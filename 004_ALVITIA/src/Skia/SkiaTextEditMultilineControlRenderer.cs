@@ -18,7 +18,12 @@ namespace ALVITIA.Skia {
         public SkiaTextEditMultilineControlRenderer( SkiaPlatform platform, TextEditMultilineControl element ) : base( platform, element ) {
             _editor = new TextEditor( this, Element, _textpaint_default, LineBreakMode.CharacterWrap, true, true );
             _scroll = new SkiaScrollVertical( this, true, false, true );
-            _invalidating_properties.AddRange( new[] { "IsValid", "IsValidatable" } );
+            _invalidating_properties.AddRange( new[] { "IsValid", "IsValidatable", "Text" } );
+        }
+
+        protected override void _elementPropertyChanged( System.ComponentModel.PropertyChangedEventArgs e ) {
+            base._elementPropertyChanged( e );
+            _editor.SendElementPropertyChanged( e.PropertyName );
         }
 
         protected override void _draw( ICanvas canvas, DrawInfo draw_info, DrawRect bounds ) {

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
+using ALVITIA.Forms;
 using ALVITIA.Skia;
 using ALVITIA.Skia.Native;
 using Xamarin.Forms;
@@ -41,6 +42,48 @@ namespace ALVITIA.Tests.Ui
                 Marshal.Copy(buffer + (75 * width + 50) * 4, pixel, 0, 4);
                 Assert.Equal(new byte[] { 255, 0, 0, 255 }, pixel); // BGRA blue
                 Assert.Same(bottom, hit?.Model.Element);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
+        }
+        /// <summary>
+        /// Text set in code on an edit field reaches its Skia editor: the field draws it.
+        /// </summary>
+        [Fact]
+        public async Task TextSetInCodeOnAnEditFieldIsDrawnByItsEditor()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = new Wrapper();
+            wrapper.Services.AddFromAssembly<SkiaHost>();
+            // the host registers the renderers of its controls
+            wrapper.Services.Add<SkiaRendererFactory<SkiaTextEditControlRenderer, TextEditControl>, ISkiaRendererFactory<TextEditControl>>();
+            const int width = 200, height = 40;
+            var buffer = Marshal.AllocHGlobal(width * height * 4);
+            try
+            {
+                var inked = await Device.InvokeOnMainThreadAsync(() =>
+                {
+                    var field = new TextEditControl(null) { BackgroundColor = Color.White, HeightRequest = height };
+                    var host = new SkiaHost(wrapper, new ContentPage { Content = field }.ToElementModel());
+                    int Paint()
+                    {
+                        var surface = NativeSkiaSurface.Create(width, height, buffer);
+                        host.SendPaintSurface(new SkiaPaintEventArgs(surface, new DrawInfo(width, height)));
+                        ((IDisposable)surface).Dispose();
+                        var pixels = new byte[width * height * 4];
+                        Marshal.Copy(buffer, pixels, 0, pixels.Length);
+                        var dark = 0;
+                        for (var i = 0; i < pixels.Length; i += 4)
+                            dark += pixels[i + 1] < 128 ? 1 : 0;
+                        return dark;
+                    }
+                    var before = Paint();
+                    field.Text = "WWWW";
+                    return (before, after: Paint());
+                });
+                Assert.True(inked.after > inked.before + 20, $"dark pixels before {inked.before}, after {inked.after}");
             }
             finally
             {
