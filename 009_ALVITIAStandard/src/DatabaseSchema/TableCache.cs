@@ -59,7 +59,11 @@ namespace ALVITIA.DatabaseSchema
 
         public IReadOnlyList<T> GetBy(Func<T, bool> predicate) => _current().Rows.Where(predicate).ToImmutableArray();
 
-        public T GetById(ServerIdentifier server_id, RowIdentifier id) => _current().ById.TryGetValue((server_id, id), out var row) ? row : null;
+        /// <summary>
+        /// Server id 0 (none or any) finds the row with that id on any server, as a lookup in the database does.
+        /// </summary>
+        public T GetById(ServerIdentifier server_id, RowIdentifier id) => server_id == ServerIdentifier.None ? _current().Rows.FirstOrDefault(r => r.id == id)
+            : _current().ById.TryGetValue((server_id, id), out var row) ? row : null;
 
         public IReadOnlyList<T> GetByGuid(ServerIdentifier server_id, string guid) => guid == null ? ImmutableArray<T>.Empty : _current().ByGuid[(server_id, guid)].ToImmutableArray();
 

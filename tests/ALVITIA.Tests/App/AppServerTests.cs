@@ -175,6 +175,70 @@ namespace ALVITIA.Tests.App
             }
         }
 
+        /// <summary>
+        /// A user of the stand-in with a company and role, synced to the app.
+        /// </summary>
+        private async Task _syncLinkUserAsync()
+        {
+            _serverStore.PutUser("linda", "linda-secret", new System.Text.Json.Nodes.JsonObject { ["user_company"] = "Acme", ["user_role"] = "Merchandiser" });
+            Assert.True(await _loginAsync("secret"));
+            Assert.True(await _syncAsync());
+        }
+
+        // the token the system that issues a link gives a user of this company and role
+        private static string _linkToken(string company, string role)
+        {
+            var crypto = ConsoleStart.Wrapper.Get<ALVITIA.Crypto.ICryptographyService>();
+            return crypto.SHA256(company.ToUpperInvariant()).Substring(0, 8) + crypto.SHA256(role.ToLowerInvariant()).Substring(0, 8);
+        }
+
+        // as the edition's hook hands a link to the router
+        private static Task<bool> _routeLinkAsync(string url) => _onMainThreadAsync(() =>
+        {
+            BuildConfig.Instance.RouteLink(_window, url);
+            return Task.FromResult(true);
+        });
+
+        [Fact]
+        public async Task ADeepLinkOpensThePostoolListOfItsShopForTheLinksUser()
+        {
+            await _syncLinkUserAsync();
+            var shop = ConsoleStart.Wrapper.Get<ShopService>().GetById((ServerIdentifier)1, (RowIdentifier)1);
+            Assert.NotNull(shop);
+
+            await _routeLinkAsync("alvitia://open?page=postool&shop_id=1&user_name=linda&token=" + _linkToken("Acme", "Merchandiser"));
+
+            PostoolListPage page = null;
+            for (var i = 0; i < 300 && page == null; i++, await Task.Delay(100))
+                page = _window.GetCurrentPage() as PostoolListPage;
+            Assert.NotNull(page);
+            // the page's menu is the one of its shop
+            Assert.Same(await _onMainThreadAsync(() => MenuDefinition_Shop.GetAsync(_window, shop)), await _onMainThreadAsync(page.GetMenuAsync));
+            Assert.Equal("linda", ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser.user_name_default);
+        }
+
+        [Fact]
+        public async Task ADeepLinkWithAnotherRolesTokenIsRefused()
+        {
+            await _syncLinkUserAsync();
+            var before = _window.GetCurrentPage();
+            var exit = new TaskCompletionSource<bool>();
+            var platform_exit = Platform.ExitHandler;
+            // the refusal ends the app (the console app's process); here the platform's exit only reports it
+            Platform.ExitHandler = () => exit.TrySetResult(true);
+            try
+            {
+                await _routeLinkAsync("alvitia://open?page=postool&shop_id=1&user_name=linda&token=" + _linkToken("Acme", "admin"));
+                Assert.Same(exit.Task, await Task.WhenAny(exit.Task, Task.Delay(30000)));
+            }
+            finally
+            {
+                Platform.ExitHandler = platform_exit;
+            }
+
+            Assert.Same(before, await _onMainThreadAsync(() => Task.FromResult(_window.GetCurrentPage())));
+        }
+
         [Fact]
         public async Task LogoutLeadsBackToTheLoginPage()
         {
