@@ -42,6 +42,10 @@ namespace ALVITIA.Framework
         public static async Task NavigateToLoginPageAsync(IWindowContext window_context)
         {
             await window_context.GetNavigation().NavigateToAsync(new LoginPage(window_context), NavigationFlags.ClearHistory);
+
+            // the link the app was opened with (set by the platform's start) goes to the edition's router
+            if (!string.IsNullOrEmpty(FormsApplication.LinkUrl))
+                BuildConfig.Instance.RouteLink(window_context, FormsApplication.LinkUrl);
         }
 
         /// <summary>

@@ -192,12 +192,19 @@ namespace ALVITIA.Tests.App
             return crypto.SHA256(company.ToUpperInvariant()).Substring(0, 8) + crypto.SHA256(role.ToLowerInvariant()).Substring(0, 8);
         }
 
-        // as the edition's hook hands a link to the router
-        private static Task<bool> _routeLinkAsync(string url) => _onMainThreadAsync(() =>
+        // the app opened with a link: the start's way to the login page hands it to the edition's router
+        private static async Task _routeLinkAsync(string url)
         {
-            BuildConfig.Instance.RouteLink(_window, url);
-            return Task.FromResult(true);
-        });
+            FormsApplication.LinkUrl = url;
+            try
+            {
+                await _onMainThreadAsync(async () => { await LoginPage.NavigateToLoginPageAsync(_window); return true; });
+            }
+            finally
+            {
+                FormsApplication.LinkUrl = null;
+            }
+        }
 
         [Fact]
         public async Task ADeepLinkOpensThePostoolListOfItsShopForTheLinksUser()
@@ -221,7 +228,6 @@ namespace ALVITIA.Tests.App
         public async Task ADeepLinkWithAnotherRolesTokenIsRefused()
         {
             await _syncLinkUserAsync();
-            var before = _window.GetCurrentPage();
             var exit = new TaskCompletionSource<bool>();
             var platform_exit = Platform.ExitHandler;
             // the refusal ends the app (the console app's process); here the platform's exit only reports it
@@ -236,7 +242,7 @@ namespace ALVITIA.Tests.App
                 Platform.ExitHandler = platform_exit;
             }
 
-            Assert.Same(before, await _onMainThreadAsync(() => Task.FromResult(_window.GetCurrentPage())));
+            Assert.IsType<LoginPage>(await _onMainThreadAsync(() => Task.FromResult(_window.GetCurrentPage())));
         }
 
         [Fact]
