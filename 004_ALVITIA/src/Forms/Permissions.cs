@@ -40,5 +40,26 @@ namespace ALVITIA.Forms
                 handle_status?.Invoke(status);
             });
         }
+
+        /// <summary>
+        /// The permission's current status, without asking the user.
+        /// </summary>
+        public static PermissionStatus CheckStatus<T>(Wrapper wrapper)
+            where T : Xamarin.Essentials.Permissions.BasePermission, new()
+        {
+            try
+            {
+                return (PermissionStatus)new T().CheckStatusAsync().GetAwaiter().GetResult();
+            }
+            catch (Exception ex) when (ex is NotImplementedInReferenceAssemblyException || ex is FeatureNotSupportedException)
+            {
+                return PermissionStatus.Granted;
+            }
+            catch (Exception ex)
+            {
+                Log.Error($"Permission {typeof(T).Name}: {ex}");
+                return PermissionStatus.Unknown;
+            }
+        }
     }
 }

@@ -30,7 +30,7 @@ using Android.Annotation;
 using Android.Content.Res;
 using static Android.Views.View;
 using static Android.Graphics.Drawables.GradientDrawable;
-using static ALVITIA.Skia.SkiaTextBoxRenderer;
+using static ALVITIA.Skia.SkiaTextEditControlRenderer;
 using Android.Content.PM;
 using Android.Provider;
 using Java.IO;

@@ -21,7 +21,7 @@ using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using static Android.App.ActivityOptions;
-using static ALVITIA.Standard.ImmutableArrayExtensions;
+using static ALVITIA.Standard.SequenceExtensions;
 using NFCAdapter = Android.Nfc.NfcAdapter;
 using Settings = Android.Provider.Settings;
 
