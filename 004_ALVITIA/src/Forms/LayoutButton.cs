@@ -23,7 +23,6 @@ namespace ALVITIA.Forms
 
 		public LayoutButton(IWindowContext window_context) : base(window_context)
 		{
-			Padding = new Thickness(8, 4);
 		}
 
 		public ICommand ClickedCommand

@@ -19,6 +19,7 @@ namespace ALVITIA.Forms
 
 		public TextButton(IWindowContext window_context) : base(window_context)
 		{
+			Padding = new Thickness(8, 4);
 			FillControl = _control_text = new TextControl(window_context)
 			{
 				HorizontalTextAlignment = TextAlignment.Center,
