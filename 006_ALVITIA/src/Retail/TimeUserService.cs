@@ -1,4 +1,5 @@
 using System.Linq;
+using ALVITIA.DatabaseSchema;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Models;
@@ -12,7 +13,8 @@ namespace ALVITIA.Retail
     public sealed class TimeUserService : AbstractService<TimeUserModel>
     {
         /// <summary>
-        /// The time settings of the current user, or null when there are none (or no user).
+        /// The time settings of the current user (all off when the server keeps none for the
+        /// user), or null when no user is signed in.
         /// </summary>
         public TimeUserModel Current()
         {
@@ -21,7 +23,8 @@ namespace ALVITIA.Retail
             {
                 return null;
             }
-            return GetBy(row => row.user_guid == user_guid).FirstOrDefault();
+            return GetBy(row => row.user_guid == user_guid).FirstOrDefault()
+                ?? new TimeUserModel(new ModelParameters { Mode = ModelCreationMode.New }) { user_guid = user_guid };
         }
 
         /// <summary>
