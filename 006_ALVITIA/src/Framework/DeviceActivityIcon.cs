@@ -151,9 +151,9 @@ namespace ALVITIA.Framework
                     int when_was_last_activity = 0;
                     while (true) {
                         var now = UnixTimestamp.Now;
-                        // Once the last keep-alive time has passed, a final change is sent and the
-                        // loop stops; a later Add starts a new one.
-                        var max_keep = _stack.Select(e => e.KeepRunningAtLeastUntil).MaxBy(k => k);
+                        // Once the last keep-alive time has passed (or no activity is left), a final
+                        // change is sent and the loop stops; a later Add starts a new one.
+                        var max_keep = _stack.Select(e => e.KeepRunningAtLeastUntil).DefaultIfEmpty().MaxBy(k => k);
                         if (now >= max_keep) {
                             SendStatusChanged();
                             break;

@@ -14,7 +14,7 @@ namespace ALVITIA.Framework {
 		public DeviceActivityState State;
 		public string Caller;
 		public string Message;
-		public UnixTimestamp TimeoutTimestamp;
+		public UnixTimestamp? TimeoutTimestamp;
 		public UnixTimestamp KeepRunningAtLeastUntil;
 	}
 
