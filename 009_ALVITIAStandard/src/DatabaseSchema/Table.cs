@@ -11,8 +11,8 @@ namespace ALVITIA.DatabaseSchema
     {
         /// <summary>
         /// The columns every table holds besides its own: the local key, the key unique per row of
-        /// a server, the row's server and id, its guid and its creation, modification and
-        /// server times, and its deletion mark.
+        /// a server, the row's server and id, its guid, its creation, modification,
+        /// server and expiry times, and its deletion mark.
         /// </summary>
         public static readonly ImmutableArray<(string Name, Type Type)> StandardColumns = ImmutableArray.Create(
             ("primary_key", typeof(long)),
@@ -23,6 +23,7 @@ namespace ALVITIA.DatabaseSchema
             ("ctime", typeof(UnixTimestamp)),
             ("mtime", typeof(UnixTimestamp)),
             ("stime", typeof(UnixTimestamp)),
+            ("etime", typeof(UnixTimestamp)),
             ("in_app", typeof(uint)),
             ("is_deleted", typeof(int)));
 
