@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Threading.Tasks;
@@ -62,6 +63,31 @@ namespace ALVITIA.Tests.App
             Assert.False(await _loginAsync("guess"));
             Assert.True(await _loginAsync("secret"));
             Assert.Equal("demo", ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser.user_name_default);
+        }
+
+        [Fact]
+        public async Task LoginShowsTheMainMenusTabs()
+        {
+            Assert.True(await _loginAsync("secret"));
+
+            var tab = await _onMainThreadAsync(() =>
+            {
+                ControlTrees.ScheduleInvalidation();
+                return Task.FromResult(ControlTrees.Get(_window).FindElement(new Dictionary<string, string> { { "type", nameof(TabControl) } }));
+            });
+
+            Assert.NotNull(tab);
+        }
+
+        [Fact]
+        public async Task ASyncDropsARowWhoseExpiryTimeHasPassed()
+        {
+            Assert.True(await _loginAsync("secret"));
+            _serverStore.Save("shop", 1, 52, new System.Text.Json.Nodes.JsonObject { ["shop_name"] = "Expired", ["etime"] = 1000 }, _serverStore.NextStime());
+
+            Assert.True(await _syncAsync());
+
+            Assert.Equal(0L, await Database.Of(ConsoleStart.Wrapper).GetPersistentConnection().ExecuteScalarAsync<long>("SELECT COUNT(*) FROM shop WHERE id = 52"));
         }
 
         [Fact]
