@@ -56,8 +56,9 @@ namespace ALVITIA.Framework
                     Log.Information($"Authentication: wrong password for '{request.UserName}'.");
                     return new AuthenticationResponse(null, null);
                 }
-                wrapper.AuthenticationDetails.CurrentPassword = request.Password;
             }
+            // a user signed in without a password check has no password to send (not the previous user's)
+            wrapper.AuthenticationDetails.CurrentPassword = request.SkipPasswordCheck ? null : request.Password;
             wrapper.AuthenticationDetails.CurrentUser = user;
             return new AuthenticationResponse(user, null);
         }

@@ -248,6 +248,8 @@ namespace ALVITIA.Tests.App
             // the page's menu is the one of its shop
             Assert.Same(await _onMainThreadAsync(() => MenuDefinition_Shop.GetAsync(_window, shop)), await _onMainThreadAsync(page.GetMenuAsync));
             Assert.Equal("linda", ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser.user_name_default);
+            // the server is not sent the previous user's password in linda's name
+            Assert.Null(ConsoleStart.Wrapper.AuthenticationDetails.CurrentPassword);
         }
 
         [Fact]
