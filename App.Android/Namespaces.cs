@@ -16,3 +16,6 @@ namespace ALVITIA.Standard.Exceptions { }
 namespace ALVITIA.Std { }
 namespace ALVITIA.Storage { }
 namespace ALVITIA.WidgetWrapper { }
+namespace ALVITIA.WidgetWrapper.App.Interfaces { }
+namespace ALVITIA.WidgetWrapper.Generics { }
+namespace ALVITIA.WidgetWrapper.Interfaces { }

@@ -40,8 +40,8 @@ namespace Android.Content
         public virtual Java.IO.File CacheDir => new Java.IO.File(System.IO.Path.Combine(System.IO.Path.GetTempPath(), PackageName, "cache"));
         public virtual Res.Resources.Theme Theme => new Res.Resources.Theme();
 
-        /// <summary>The host's system services: none here.</summary>
-        public virtual Java.Lang.Object GetSystemService(string name) => null;
+        /// <summary>The host's system services: only the camera manager (it lists no camera).</summary>
+        public virtual Java.Lang.Object GetSystemService(string name) => name == CameraService ? new Android.Hardware.Camera2.CameraManager() : null;
 
         public virtual Java.IO.File[] GetExternalFilesDirs(string type) => new[] { new Java.IO.File(System.IO.Path.Combine(System.IO.Path.GetTempPath(), PackageName, "external")) };
         public virtual Java.IO.File GetExternalFilesDir(string type) => GetExternalFilesDirs(type)[0];

@@ -9,12 +9,8 @@ using ALVITIA.Standard;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Exceptions;
 using ALVITIA.Standard.Exceptions;
-using static ALVITIA.Android.App;
 using AFile = Java.IO.File;
 using AView = Android.Views.View;
-using IClipboardManager = ALVITIA.Android.IClipboardManager;
-using FmsReadinessEntry = ALVITIA.Framework.FmsProcessorStateTracking.FmsReadinessEntry;
-using static ALVITIA.Framework.FmsCommon;
 using ALVITIA.Models;
 using System.Diagnostics.CodeAnalysis;
 

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using ApxLabs.FastAndroidCamera;
 using ALVITIA.Barcode;
 using Java.Interop;
+using ZXing;
 
 namespace ALVITIA.PlatformAndroid
 {

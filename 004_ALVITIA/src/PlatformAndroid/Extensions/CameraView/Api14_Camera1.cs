@@ -6,7 +6,6 @@ using Android.Views;
 using ALVITIA.Forms;
 using ALVITIA.Logging;
 using ALVITIA.Standard;
-using ALVITIA.System;
 using Java.Lang;
 using Java.Util.Concurrent.Atomic;
 using System;
