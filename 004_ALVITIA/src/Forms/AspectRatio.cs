@@ -4,9 +4,9 @@ namespace ALVITIA.Forms
 {
     /// <summary>
     /// Width to height ratio of a camera size, kept in lowest terms (1920 x 1080 is 16:9), so
-    /// equal ratios compare equal; ratios sort by their value. Built with the Android head's
-    /// camera view, whose files name it ALVITIA.Forms.AspectRatio (the library's ALVITIA.Forms
-    /// files mean ALVITIA.Skia.AspectRatio).
+    /// equal ratios compare equal; ratios sort by their value. Used by the Android head's camera
+    /// view and built with it (ALVITIA/AndroidHead.props): in the library, ALVITIA.Forms files
+    /// mean ALVITIA.Skia.AspectRatio.
     /// </summary>
     public sealed class AspectRatio : IComparable<AspectRatio>, IEquatable<AspectRatio>
     {
