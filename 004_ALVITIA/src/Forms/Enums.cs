@@ -34,7 +34,7 @@ namespace ALVITIA.Forms
         Warning = 4,
         Danger = 5,
         PRIMARY = Primary,
-        Secondary,
+        Secondary = 6,
         SecondaryFurthermost,
         Tertiary,
         Accent,
