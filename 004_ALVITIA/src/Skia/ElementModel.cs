@@ -115,10 +115,7 @@ namespace ALVITIA.Skia
 				var recognizers = _tapRecognizers().ToList();
 				foreach (var recognizer in recognizers)
 				{
-					if (recognizer.Command?.CanExecute(recognizer.CommandParameter) ?? true)
-					{
-						recognizer.Command?.Execute(recognizer.CommandParameter);
-					}
+					// SendTapped runs the command (when it can execute) and raises Tapped.
 					recognizer.SendTapped((View)_element);
 				}
 				return recognizers.Count != 0;

@@ -90,5 +90,30 @@ namespace ALVITIA.Tests.Ui
                 Marshal.FreeHGlobal(buffer);
             }
         }
+
+        /// <summary>
+        /// A click on a view with a tap gesture runs the gesture's command once.
+        /// </summary>
+        [Fact]
+        public async Task AClickRunsTheTapGesturesCommandOnce()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = new Wrapper();
+            wrapper.Services.AddFromAssembly<SkiaHost>();
+            var runs = 0;
+            var box = new BoxView { HeightRequest = 50, GestureRecognizers = { new TapGestureRecognizer { Command = new Command(() => runs++) } } };
+            await Device.InvokeOnMainThreadAsync(() =>
+            {
+                var host = new SkiaHost(wrapper, new ContentPage { Content = box }.ToElementModel());
+                var buffer = Marshal.AllocHGlobal(100 * 100 * 4);
+                var surface = NativeSkiaSurface.Create(100, 100, buffer);
+                host.SendPaintSurface(new SkiaPaintEventArgs(surface, new DrawInfo(100, 100)));
+                ((IDisposable)surface).Dispose();
+                Marshal.FreeHGlobal(buffer);
+                host.DoHitTest(new HitTestPurpose(HitTestPurposeKind.BUTTON_LEFT_CLICK), new DrawPoint(50, 25), out SkiaBaseRenderer renderer);
+                renderer.SendMouseLeftUp(new DrawPoint(50, 25));
+            });
+            Assert.Equal(1, runs);
+        }
     }
 }
