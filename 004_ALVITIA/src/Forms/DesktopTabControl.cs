@@ -29,7 +29,6 @@ namespace ALVITIA.Forms
 		}
 
 		public IReadOnlyList<DesktopTabItem> Tabs => _tabs.Select(t => t.item).ToList();
-		public DesktopTabItem FocusedTab => _focused;
 
 		public void AddTab(DesktopTabItem item)
 		{

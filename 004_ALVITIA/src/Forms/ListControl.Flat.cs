@@ -64,8 +64,6 @@ namespace ALVITIA.Forms
         public Command<ItemTappedEventArgs> ItemTappedCommand { get; set; }
         public Command<ItemVisibilityEventArgs> ItemAppearingCommand { get; set; }
 
-        public Item SelectedItem => _selected_item;
-
         public IReadOnlyList<Item> GetItems() => _items;
 
         public void SetItemTemplate(DataTemplate value)
