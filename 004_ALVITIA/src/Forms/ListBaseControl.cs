@@ -28,10 +28,21 @@ namespace ALVITIA.Forms
             Content = impl;
         }
 
+        /// <summary>
+        /// When the list has finished refreshing, the window's progress overlay that a list page
+        /// starts as it appears (WindowProgressHandler.TokenIsRefreshing) ends too.
+        /// </summary>
         public bool IsRefreshing
         {
             get => _impl.IsRefreshing;
-            set => _impl.IsRefreshing = value;
+            set
+            {
+                _impl.IsRefreshing = value;
+                if (!value)
+                {
+                    _window_context.GetWindowProgressHandler().Stop(WindowProgressHandler.TokenIsRefreshing);
+                }
+            }
         }
 
         public ICommand RefreshCommand

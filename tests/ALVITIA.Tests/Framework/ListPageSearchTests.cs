@@ -45,5 +45,28 @@ namespace ALVITIA.Tests.Framework
 
             Assert.Equal(new object[] { "east", "berlin" }, control.Source.Select(i => i.Payload));
         }
+
+        /// <summary>
+        /// The window's progress overlay, started as a list page appears, ends once the list has
+        /// loaded.
+        /// </summary>
+        [Fact]
+        public async Task TheProgressOverlayEndsOnceTheAppearingListHasLoaded()
+        {
+            var wrapper = new Wrapper();
+            wrapper.ExcludeServiceScope("Platform", "Android");
+            wrapper.Services.AddFromAssembly<ListPageControl>();
+            wrapper.Services.AddFromAssembly<NoBluetoothService>();
+            var window_context = new NullWindowContext(wrapper);
+            var control = await Device.InvokeOnMainThreadAsync(() => new ListPageControl(window_context, new CityListPage(window_context)));
+
+            await Device.InvokeOnMainThreadAsync(async () =>
+            {
+                await ((IControlWithNavigationEvents)control).WhenAppearingAsync();
+                await ((IControlWithNavigationEvents)control).WhenAppearedAsync();
+            });
+
+            Assert.False(window_context.GetWindowProgressHandler().IsRunning(WindowProgressHandler.TokenIsRefreshing));
+        }
     }
 }
