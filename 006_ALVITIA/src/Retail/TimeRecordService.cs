@@ -14,20 +14,19 @@ namespace ALVITIA.Retail
     public sealed class TimeRecordService : AbstractService<TimeRecordModel>
     {
         /// <summary>
-        /// The sub-types chosen so far for each record type: param_text_2 of the user's records,
-        /// each shown by its own text.
+        /// The sub-types chosen so far for each record type (every type has an entry, empty
+        /// without any): param_text_2 of the user's records, each shown by its own text.
         /// </summary>
         public IReadOnlyDictionary<TimeRecordType, IReadOnlyDictionary<string, string>> ListRecordTypeSub
         {
             get
             {
                 var user_guid = _wrapper.AuthenticationDetails.CurrentUser.user_guid;
-                return GetBy(row => row.user_guid == user_guid)
-                    .Where(row => !string.IsNullOrEmpty(row.time_record_param_text_2) && System.Enum.TryParse<TimeRecordType>(row.time_record_type, out _))
-                    .GroupBy(row => System.Enum.Parse<TimeRecordType>(row.time_record_type))
-                    .ToImmutableDictionary(
-                        g => g.Key,
-                        g => (IReadOnlyDictionary<string, string>)g.Select(row => row.time_record_param_text_2).Distinct().ToImmutableDictionary(s => s, s => s));
+                var rows = GetBy(row => row.user_guid == user_guid).Where(row => !string.IsNullOrEmpty(row.time_record_param_text_2)).ToList();
+                return System.Enum.GetValues<TimeRecordType>().ToImmutableDictionary(
+                    type => type,
+                    type => (IReadOnlyDictionary<string, string>)rows.Where(row => row.time_record_type == type.ToString())
+                        .Select(row => row.time_record_param_text_2).Distinct().ToImmutableDictionary(s => s, s => s));
             }
         }
 
