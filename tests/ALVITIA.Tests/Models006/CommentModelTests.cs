@@ -1,0 +1,35 @@
+using System.Linq;
+using System.Threading.Tasks;
+using ALVITIA.DatabaseSchema;
+using ALVITIA.Models;
+using ALVITIA.Standard;
+using ALVITIA.Tests.Framework006;
+using Xunit;
+
+namespace ALVITIA.Tests.Models006
+{
+    /// <summary>
+    /// The comments of a row, read with the query CommentControl makes.
+    /// </summary>
+    [Collection("DatabaseTests")]
+    public class CommentModelTests
+    {
+        [Fact]
+        public async Task CommentsOfARowAreFoundByTheCommentControlsQuery()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = FrameworkTestWrapper.Create(out _);
+            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
+            Assembly_Module_Retail.LoadAssemblies(wrapper);
+            await wrapper.SetupDatabaseAccessAsync();
+            wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
+            var comment = CommentModel.CreateNew(wrapper, (ServerIdentifier)1, "shop", (RowIdentifier)5L, "shop_comment");
+            comment.comment_text = "closed on mondays";
+            await comment.SaveAsync();
+
+            var comments = await CommentModel.SelectAll("WHERE entity_table = ? AND entity_id = ? ORDER BY date DESC", "shop", (RowIdentifier)5L).ToListAsync();
+
+            Assert.Equal("closed on mondays", comments.Single().comment_text);
+        }
+    }
+}
