@@ -45,7 +45,8 @@ namespace ALVITIA.Retail
             _shop = shop;
         
             // A failure while building the barcode pickup button is logged, and the page still
-            // opens without it.
+            // opens without it. It is built once the list control (with its FAB container) exists.
+            Initialize.Add(1, new Action(() => {
             try
             {
                 var fab_push_to_pickup_barcode = new FloatingActionButtonControl(_window_context)
@@ -66,6 +67,7 @@ namespace ALVITIA.Retail
             {
                 Log.Error($"Error while creating the FAB: {e}");
             }
+            }));
         }
 
         /// <summary>

@@ -1,0 +1,48 @@
+using System.Linq;
+using System.Threading.Tasks;
+using ALVITIA.DatabaseSchema;
+using ALVITIA.Forms;
+using ALVITIA.Models;
+using ALVITIA.Retail;
+using ALVITIA.Standard;
+using ALVITIA.Tests.Framework006;
+using Xamarin.Forms;
+using Xunit;
+
+namespace ALVITIA.Tests.Retail006
+{
+    /// <summary>
+    /// The materials page of a shop.
+    /// </summary>
+    [Collection("DatabaseTests")]
+    public class MaterialListPageTests
+    {
+        private static System.Collections.Generic.IEnumerable<Element> _descendants(Element element)
+        {
+            return new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(_descendants));
+        }
+
+        [Fact]
+        public async Task InitializedPageOffersTheBarcodePickupButton()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = FrameworkTestWrapper.Create(out _);
+            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
+            wrapper.Services.AddFromAssembly<ALVITIA.Tests.Framework.NoBluetoothService>();
+            Assembly_Module_Retail.LoadAssemblies(wrapper);
+            await wrapper.SetupDatabaseAccessAsync();
+            wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
+            var window = new NullWindowContext(wrapper);
+            var shop = new ShopModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { shop_name = "Corner shop" };
+
+            var page = await Device.InvokeOnMainThreadAsync(async () =>
+            {
+                var p = new MaterialListPage(window, shop);
+                await ((IOrderedEventController)p.Initialize).ExecuteAsync();
+                return p;
+            });
+
+            Assert.Contains(_descendants(page), e => e.StyleId == "button-pickup-barcode");
+        }
+    }
+}
