@@ -39,13 +39,26 @@ namespace ALVITIA.Retail
 		}
 
 		/// <summary>
-		/// A term that is a position ("latitude,longitude", PortableLocation.ToShortString) finds
+		/// "recent" (the home page's last-shops tile) finds the shops the user worked on lately
+		/// (the user's SHOP activity records), latest first. A term that is a position
+		/// ("latitude,longitude", PortableLocation.ToShortString) finds
 		/// the shops around it. Otherwise: shops whose name, address or ids equal the term (ignoring
 		/// case) within maxRadius degrees of the center, nearest first; shops without coordinates
 		/// come last, and without a center every match counts, by name.
 		/// </summary>
 		public ImmutableArray<ShopModel> SearchShop(string search_term, int limit, GeographicCoordinates center, int maxRadius)
 		{
+			if (search_term == "recent")
+			{
+				var user_guid = _wrapper.AuthenticationDetails.CurrentUser?.user_guid;
+				var type = AppUserActivityType.SHOP.ToString();
+				return _wrapper.Get<AppUserActivityService>()
+					.GetBy(a => a.app_user_activity_user_guid == user_guid && a.app_user_activity_type == type)
+					.OrderByDescending(a => a.app_user_activity_time_stop)
+					.Select(a => a.app_user_activity_param_guid_1).Distinct().Take(limit)
+					.Select(guid => GetRow(shop => shop.guid == guid)).Where(shop => shop != null)
+					.ToImmutableArray();
+			}
 			var parts = (search_term ?? string.Empty).Split(',');
 			if (parts.Length == 2
 				&& double.TryParse(parts[0].Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var lat)

@@ -1,0 +1,43 @@
+using System.Linq;
+using System.Threading.Tasks;
+using ALVITIA.DatabaseSchema;
+using ALVITIA.Forms;
+using ALVITIA.Models;
+using ALVITIA.Retail;
+using ALVITIA.Standard;
+using ALVITIA.Tests.Framework006;
+using Xunit;
+
+namespace ALVITIA.Tests.Retail006
+{
+    /// <summary>
+    /// The shop search of the home page's tiles.
+    /// </summary>
+    [Collection("DatabaseTests")]
+    public class ShopSearchTests
+    {
+        [Fact]
+        public async Task LastShopsTileFindsTheShopsTheUserWorkedOn()
+        {
+            FormsTestPlatform.Init();
+            // an edition gives the shops their server (ShopModel.Load reads its project name)
+            global::BuildConfig.DetermineInstance("garnobex");
+            global::Platform.SetApplication(global::BuildConfig.Instance);
+            var wrapper = FrameworkTestWrapper.Create(out _);
+            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
+            Assembly_Module_Retail.LoadAssemblies(wrapper);
+            await wrapper.SetupDatabaseAccessAsync();
+            wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
+            ShopModel shop(string name) => new ShopModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { shop_name = name };
+            var worked_on = shop("Corner shop");
+            await worked_on.SaveAsync();
+            await shop("Big store").SaveAsync();
+            await worked_on.AddUserActivityAsync(new NullWindowContext(wrapper), json => { });
+
+            // HomePage's "#last shops" tile searches "recent"
+            var found = wrapper.Get<ShopService>().SearchShop("recent", 2000, default, 1);
+
+            Assert.Equal(new[] { "Corner shop" }, found.Select(s => s.shop_name));
+        }
+    }
+}
