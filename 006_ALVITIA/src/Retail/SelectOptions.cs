@@ -67,8 +67,9 @@ namespace ALVITIA.Retail
         }
 
         /// <summary>
-        /// Takes the option as the choice of the current step and moves on; after the last step
-        /// the selected model is handed on. True when the flow has ended.
+        /// Takes the option as the choice of the current step and moves on, past steps that offer
+        /// nothing for the choices so far (their choice stays missing: null, e.g. no sub-division);
+        /// after the last step the selected model is handed on. True when the flow has ended.
         /// </summary>
         public async Task<bool> SelectAsync(Option option)
         {
@@ -82,8 +83,14 @@ namespace ALVITIA.Retail
             {
                 return true;
             }
-            _values[state.Name] = (string)option.Key;
+            // a choice of none (key "0" or empty: no division, no category) is a missing choice
+            _values[state.Name] = ((string)option.Key).NullIfZero();
             StateIndex++;
+            while (StateIndex < States.Length && GetCurrentOptions().IsEmpty)
+            {
+                _values[CurrentState.Name] = null;
+                StateIndex++;
+            }
             if (StateIndex < States.Length)
             {
                 return false;
@@ -100,7 +107,8 @@ namespace ALVITIA.Retail
         }
 
         /// <summary>
-        /// Goes one step back and forgets that step's choice. False at the first step.
+        /// Goes one step back (over the steps passed without options) and forgets that step's
+        /// choice. False at the first step.
         /// </summary>
         public bool Back()
         {
@@ -108,8 +116,12 @@ namespace ALVITIA.Retail
             {
                 return false;
             }
-            StateIndex--;
-            _values.Remove(States[StateIndex].Name);
+            do
+            {
+                StateIndex--;
+                _values.Remove(States[StateIndex].Name);
+            }
+            while (StateIndex > 0 && GetCurrentOptions().IsEmpty);
             return true;
         }
     }
