@@ -27,7 +27,6 @@ namespace Plugin.Media.Abstractions
         public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
         public int CustomPhotoSize { get; set; } = 100;
         public int CompressionQuality { get; set; } = 100;
-        public bool SaveToAlbum { get; set; }
     }
 
     /// <summary>

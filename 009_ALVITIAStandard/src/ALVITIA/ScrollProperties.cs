@@ -13,7 +13,6 @@ namespace ALVITIA
             BindableProperty.CreateAttached("ScollInterceptionCommand", typeof(ICommand), typeof(ScrollProperties), null);
 
         public static ICommand GetScollInterceptionCommand(this BindableObject bindable) => (ICommand)bindable.GetValue(ScollInterceptionCommandProperty);
-        public static void SetScollInterceptionCommand(this BindableObject bindable, ICommand value) => bindable.SetValue(ScollInterceptionCommandProperty, value);
     }
 
     public sealed class ScollInterceptionEventArgs : System.EventArgs

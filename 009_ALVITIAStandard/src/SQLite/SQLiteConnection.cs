@@ -38,8 +38,6 @@ namespace ALVITIA.SQLite
 
         public Wrapper Wrapper { get; }
 
-        public bool IsOpen => _connection != null;
-
         internal SqliteConnection InnerConnection => _connection ?? throw new DatabaseNeedsReconnectException(Result.Misuse, $"The connection to {DatabasePath} is closed.");
 
         public int Execute(string sql, params object[] args)

@@ -78,9 +78,8 @@ namespace ALVITIA.Standard
                         continue;
                     }
 
-                    var priority = type.GetCustomAttribute<ServicePriorityAttribute>()?.Priority ?? 0;
                     var implementation = type;
-                    _register(type, priority, () => Activator.CreateInstance(implementation));
+                    _register(type, 0, () => Activator.CreateInstance(implementation));
                 }
             }
         }
