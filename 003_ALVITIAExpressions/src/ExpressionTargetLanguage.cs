@@ -12,9 +12,9 @@ namespace ALVITIA.Expressions
         EVALUATION,
         SQL,
         PARSABLE,
+        Pseudo = PARSABLE,
         PSEUDO_CSHARP,
         CSharp = PSEUDO_CSHARP,
-        Pseudo = PSEUDO_CSHARP,
         PSEUDO_PHP
     }
 }

@@ -133,6 +133,17 @@ namespace ALVITIA.Tests.Expressions
         }
 
         [Fact]
+        public async Task PseudoTargetRendersTheCode()
+        {
+            // ExpressionViewPage pushes the Pseudo target and shows what ProcessExpressionAsync gives.
+            var expression = _context.Parse("IF($a > 1, \"big\", \"small\")");
+            _context.PushTarget(ExpressionTargetLanguage.Pseudo);
+            var code = ExpressionHelper.ToString(await ExpressionHelper.ProcessExpressionAsync(_context, expression, 0));
+            _context.PopTarget();
+            Assert.Contains("small", code);
+        }
+
+        [Fact]
         public async Task SyntaxErrorThrows()
         {
             await Assert.ThrowsAsync<ExpressionException>(() => _evalAsync("1 + (2"));
