@@ -5,8 +5,9 @@ namespace ALVITIA.Standard
     /// <summary>
     /// The services of one wrapper: which class serves which type, and the one instance of each
     /// class. A registration is made under the class itself, its base classes and its interfaces;
-    /// for one type the higher priority wins, at equal priority a subclass of the registered class
-    /// wins, and otherwise the later registration.
+    /// for one type the higher priority wins; at equal priority any service wins over a do-nothing
+    /// Null… one or a Test… one (UI tests register theirs with a priority), then a subclass of the
+    /// registered class wins, and otherwise the later registration.
     /// </summary>
     public sealed class ServiceRegistry
     {
@@ -70,7 +71,9 @@ namespace ALVITIA.Standard
                 {
                     if (!type.IsClass || type.IsAbstract || type.ContainsGenericParameters || !typeof(IService).IsAssignableFrom(type))
                         continue;
-                    if (type.GetConstructor(Type.EmptyTypes) == null)
+                    // A service class nested in another (the expression shell's translation) is that
+                    // class's own to register.
+                    if (type.GetConstructor(Type.EmptyTypes) == null || type.IsNested)
                         continue;
                     if (_isExcluded(type))
                     {
@@ -216,12 +219,18 @@ namespace ALVITIA.Standard
                 if (current.Priority > candidate.Priority)
                     return;
                 if (current.Priority == candidate.Priority && current.Implementation != candidate.Implementation
-                    && current.Implementation.IsSubclassOf(candidate.Implementation))
+                    && _keeps(current.Implementation, candidate.Implementation))
                     return;
                 if (current.Implementation != candidate.Implementation)
                     _wrapper.AddLogMessage(WrapperLogLevel.Debug, $"Service for {key.Name}: {candidate.Implementation.FullName} replaces {current.Implementation.FullName}");
             }
             _registrations[key] = candidate;
+        }
+
+        private static bool _keeps(Type current, Type candidate)
+        {
+            bool last_choice(Type t) => t.Name.StartsWith("Null", StringComparison.Ordinal) || t.Name.StartsWith("Test", StringComparison.Ordinal);
+            return last_choice(current) != last_choice(candidate) ? last_choice(candidate) : current.IsSubclassOf(candidate);
         }
     }
 }

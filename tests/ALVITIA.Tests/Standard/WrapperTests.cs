@@ -41,6 +41,18 @@ namespace ALVITIA.Tests.Standard
         }
 
         [Fact]
+        public void ScanOfTheLibraryServesTheAppsOwnServices()
+        {
+            var wrapper = new Wrapper();
+            wrapper.Services.AddFromAssembly<ALVITIA.Standard.Server>();
+
+            // Not the test variant, the shell's translation or a do-nothing Null service.
+            Assert.IsType<ALVITIA.Framework.StandardDialogService>(wrapper.Get<ALVITIA.Standard.Services.BaseDialogService>());
+            Assert.IsNotType<ALVITIA.Expressions.ExpressionShell.ShellTranslationService>(wrapper.Get<ALVITIA.Standard.Services.ITranslationService>());
+            Assert.IsType<ALVITIA.Retail.FilesByGuidService_Valteria>(wrapper.Get<ALVITIA.Framework.IFilesByGuidService>());
+        }
+
+        [Fact]
         public void EachWrapperSharesOneInstancePerService()
         {
             var wrapper = new Wrapper();
