@@ -41,6 +41,12 @@ namespace ALVITIA.DatabaseSchema
 
         public bool IsNullAllowed { get; }
 
+        /// <summary>
+        /// What the column holds when the row has no value: null for text and for columns mapped
+        /// with isNullAllowed (or of a nullable type), else the type's default (0).
+        /// </summary>
+        public object DefaultValue => IsNullAllowed || !Type.IsValueType ? null : Activator.CreateInstance(Type);
+
         public bool MustBeCoveredByServerQueryResult { get; }
 
         /// <summary>

@@ -200,7 +200,8 @@ namespace ALVITIA.DatabaseSchema
         }
 
         /// <summary>
-        /// The value of a mapped column as it is written to the table.
+        /// The value of a mapped column as it is written to the table; without one, the column's
+        /// <see cref="Column.DefaultValue"/>, as the typed getters read it.
         /// </summary>
         public object GetColumnValue(Column column)
         {
@@ -210,8 +211,12 @@ namespace ALVITIA.DatabaseSchema
             }
             lock (_values_lock)
             {
-                return _values.TryGetValue(column.NameHash, out var value) ? value : null;
+                if (_values.TryGetValue(column.NameHash, out var value) && value != null)
+                {
+                    return value;
+                }
             }
+            return column.DefaultValue;
         }
 
         /// <summary>

@@ -35,7 +35,8 @@ namespace ALVITIA.DatabaseSchema
         /// </summary>
         public static void UpdateTable(SQLiteConnection connection, Table table)
         {
-            _updateTable(connection, table.TableName, table.OrderedColumns.Select(c => (c.Name, SqlTypes.ToSqlType(c.Type), c.IsIndexed)));
+            // Rows the server sends without a column get the column's default, as rows the app writes.
+            _updateTable(connection, table.TableName, table.OrderedColumns.Select(c => (c.Name, SqlTypes.ToSqlType(c.Type) + (c.DefaultValue == null ? "" : " DEFAULT 0"), c.IsIndexed)));
         }
 
         private static void _updateTable(SQLiteConnection connection, string table_name, IEnumerable<(string Name, string SqlType, bool Indexed)> mapped)

@@ -76,6 +76,26 @@ namespace ALVITIA.Tests.Models006
         }
 
         [Fact]
+        public void ColumnLeftUnsetIsStoredAsItsTypesDefault()
+        {
+            // The request list asks the database for row._is_not_yet_explicitly_saved == 0 (a uint column).
+            Assembly_Module_Retail.LoadAssemblies(new Wrapper());
+            var path = Path.Combine(Path.GetTempPath(), $"alvitia-models-{System.Guid.NewGuid():N}.db");
+            var service = new SQLiteService_Generic();
+            using (var connection = service.Connect(null, path))
+            {
+                SchemaUpdater.UpdateTables(connection);
+                var row = connection.CreateModel(typeof(RequestIssueModel));
+                connection.Insert(row, typeof(RequestIssueModel));
+                // A row as the server's download stream inserts it: only the columns it knows.
+                connection.Execute("INSERT INTO request_issue (guid) VALUES (?)", "from-server");
+
+                Assert.Equal(2, new DatabaseQuery<RequestIssueModel>(null, connection).Where(r => r._is_not_yet_explicitly_saved == 0).ExecuteQuery().Length);
+            }
+            Assert.True(service.DeleteDatabase(path));
+        }
+
+        [Fact]
         public void Survey()
         {
             var read = RoundTrip(p => new FmsSurveyActionModel(p), a => { a.fms_survey_id = (RowIdentifier)12L; a.fms_survey_action_check_datetime = _time; a.fms_survey_action_data = "{\"q1\":\"yes\"}"; });
