@@ -1,6 +1,6 @@
 // Stand-in for SkiaSharp.Views.Forms.SKCanvasView (the library is not served here). Without a
 // native view behind it, InvalidateSurface paints at once into an off-screen raster surface of
-// the view's size, which LastImage then holds for whoever shows the view.
+// the view's size.
 using System;
 using Xamarin.Forms;
 
@@ -9,11 +9,6 @@ namespace SkiaSharp.Views.Forms
     public class SKCanvasView : View
     {
         public event EventHandler<SKPaintSurfaceEventArgs> PaintSurface;
-
-        /// <summary>
-        /// The picture of the last paint; null before the view has a size.
-        /// </summary>
-        public SKImage LastImage { get; private set; }
 
         public void InvalidateSurface()
         {
@@ -26,9 +21,6 @@ namespace SkiaSharp.Views.Forms
             var info = new SKImageInfo(width, height, SKColorType.Bgra8888, SKAlphaType.Premul);
             using var surface = SKSurface.Create(info);
             OnPaintSurface(new SKPaintSurfaceEventArgs(surface, info));
-            var previous = LastImage;
-            LastImage = surface.Snapshot();
-            previous?.Dispose();
         }
 
         protected virtual void OnPaintSurface(SKPaintSurfaceEventArgs e)
