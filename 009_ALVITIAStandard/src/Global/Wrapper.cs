@@ -51,7 +51,8 @@ public sealed class Wrapper
     public Action LogMessageReceived { get; set; }
 
     /// <summary>
-    /// Services marked <c>[ServiceScope(scope, value)]</c> are not registered on this wrapper.
+    /// Services of that scope (("Platform", "Android"): those in a namespace ALVITIA.PlatformAndroid)
+    /// are not registered on this wrapper.
     /// </summary>
     public void ExcludeServiceScope(string scope, string value)
     {

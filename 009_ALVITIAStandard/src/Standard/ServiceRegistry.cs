@@ -188,15 +188,13 @@ namespace ALVITIA.Standard
         }
 
         /// <summary>
-        /// A service is in the scopes its <see cref="ServiceScopeAttribute"/>s name, and in the
-        /// platform its namespace names: ALVITIA.PlatformAndroid is ("Platform", "Android").
+        /// A service is in the platform its namespace names: ALVITIA.PlatformAndroid is
+        /// ("Platform", "Android").
         /// </summary>
         private bool _isExcluded(Type type)
         {
             if (_excluded_scopes.Count == 0)
                 return false;
-            if (type.GetCustomAttributes<ServiceScopeAttribute>(true).Any(a => _excluded_scopes.Contains((a.Scope, a.Value))))
-                return true;
             return (type.Namespace ?? string.Empty).Split('.')
                 .Where(part => part.Length > "Platform".Length && part.StartsWith("Platform", StringComparison.Ordinal))
                 .Any(part => _excluded_scopes.Contains(("Platform", part.Substring("Platform".Length))));

@@ -7,16 +7,6 @@ namespace ALVITIA.Tests.Standard
     {
     }
 
-    [ServiceScope("Platform", "Android")]
-    public class AndroidSampleClockService : BaseService, ISampleClockService
-    {
-    }
-
-    [ServiceScope("Platform", "LinuxConsole")]
-    public class ConsoleSampleClockService : BaseService, ISampleClockService
-    {
-    }
-
     public class WrapperTests
     {
         [Fact]
@@ -26,18 +16,8 @@ namespace ALVITIA.Tests.Standard
             wrapper.ExcludeServiceScope("Platform", "Android");
             wrapper.Services.AddFromAssembly<WrapperTests>();
 
-            Assert.IsType<ConsoleSampleClockService>(wrapper.Get<ISampleClockService>());
-            Assert.Null(wrapper.Services.Get(typeof(AndroidSampleClockService), canFail: false));
-        }
-
-        [Fact]
-        public void PlatformNamespaceOfAServiceIsItsScope()
-        {
-            var wrapper = new Wrapper();
-            wrapper.ExcludeServiceScope("Platform", "Android");
-            wrapper.Services.AddFromAssembly<WrapperTests>();
-
-            Assert.Null(wrapper.Services.Get(typeof(PlatformAndroid.AndroidOnlySampleService), canFail: false));
+            Assert.IsType<PlatformLinuxConsole.ConsoleSampleClockService>(wrapper.Get<ISampleClockService>());
+            Assert.Null(wrapper.Services.Get(typeof(PlatformAndroid.AndroidSampleClockService), canFail: false));
         }
 
         [Fact]
@@ -64,7 +44,7 @@ namespace ALVITIA.Tests.Standard
 
             var service = wrapper.Get<ISampleClockService>();
 
-            Assert.Same(service, wrapper.Get<ConsoleSampleClockService>());
+            Assert.Same(service, wrapper.Get<PlatformLinuxConsole.ConsoleSampleClockService>());
             Assert.NotSame(service, other.Get<ISampleClockService>());
         }
     }
@@ -72,7 +52,14 @@ namespace ALVITIA.Tests.Standard
 
 namespace ALVITIA.Tests.Standard.PlatformAndroid
 {
-    public class AndroidOnlySampleService : ALVITIA.Standard.BaseService
+    public class AndroidSampleClockService : ALVITIA.Standard.BaseService, ISampleClockService
+    {
+    }
+}
+
+namespace ALVITIA.Tests.Standard.PlatformLinuxConsole
+{
+    public class ConsoleSampleClockService : ALVITIA.Standard.BaseService, ISampleClockService
     {
     }
 }
