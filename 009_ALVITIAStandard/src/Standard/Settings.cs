@@ -49,8 +49,9 @@ namespace ALVITIA.Standard
         }
 
         /// <summary>
-        /// Sets the value. Without parameters the stored ones stay; with parameters of a lower
-        /// priority than the stored value's, the stored value stays.
+        /// Sets the value. Without parameters the stored ones stay, but a value held in memory only
+        /// (a start's fallback) is now kept in the file; with parameters of a lower priority than
+        /// the stored value's, the stored value stays.
         /// </summary>
         public void Set(SettingsKey key, SettingsValue value, SettingsStorageParameters parameters = null)
         {
@@ -65,7 +66,7 @@ namespace ALVITIA.Standard
                     if (Equals(entry.Value, value) && parameters == null)
                         return;
                 }
-                entries[name] = new Entry { Value = value, Parameters = parameters ?? entry?.Parameters ?? new SettingsStorageParameters() };
+                entries[name] = new Entry { Value = value, Parameters = parameters ?? (entry?.Parameters.Storage == SettingsStorage.UNKNOWN ? null : entry?.Parameters) ?? new SettingsStorageParameters() };
                 if (DEBUG)
                     Log.Debug($"Setting {name} = {value}");
                 _save(entries);

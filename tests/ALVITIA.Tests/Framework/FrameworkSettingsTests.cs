@@ -27,5 +27,16 @@ namespace ALVITIA.Tests.Framework
 
             Assert.Equal(16384, _wrapper(directory).GetSyncChunkUploadChunkSize());
         }
+
+        [Fact]
+        public void ALanguageChosenAfterTheStartsConfigLoadIsKeptForTheNextStart()
+        {
+            var directory = Path.Combine(Path.GetTempPath(), "alvitia-fwsettings-" + Guid.NewGuid().ToString("N"));
+            var first = _wrapper(directory);
+            first.Get<FrameworkSettings>().HandleLoadAfterAppStart();
+            first.SetLanguage("DE");
+
+            Assert.Equal("DE", (string)_wrapper(directory).Settings().Get(StandardSettings.Language));
+        }
     }
 }
