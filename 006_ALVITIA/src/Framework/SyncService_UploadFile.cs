@@ -8,14 +8,12 @@ using ALVITIA.Standard;
 namespace ALVITIA.Framework
 {
     /// <summary>
-    /// Sends the queued files (photos) or shop assets of one server in chunks with the
-    /// "upload-file" or "upload-shop-asset" action. Each accepted chunk is marked, so an
+    /// Sends the queued files (photos) or shop assets of one server in chunks of the chunk size
+    /// setting with the "upload-file" or "upload-shop-asset" action. Each accepted chunk is marked, so an
     /// interrupted upload goes on where it stopped; a fully sent file moves to the uploaded folder.
     /// </summary>
     public sealed class SyncService_UploadFile : AbstractSyncService
     {
-        private const int _chunk_size = 512 * 1024;
-
         private readonly SyncLogger _logger;
         private readonly SyncUploadQueueFileTable _table;
 
@@ -64,7 +62,7 @@ namespace ALVITIA.Framework
                 diag_file.Path = file.FullPathAsset;
                 using (diag_file.TrackNetTime())
                 {
-                    foreach (var (offset, size, is_last_chunk) in file.GetMissingChunks(bytes, _chunk_size))
+                    foreach (var (offset, size, is_last_chunk) in file.GetMissingChunks(bytes, _wrapper.GetSyncChunkUploadChunkSize()))
                     {
                         if (_cancellation.IsCancelled())
                         {

@@ -160,6 +160,24 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task AQueuedFileIsSentInChunksOfTheChunkSizeSetting()
+        {
+            Assert.True(await _loginAsync("secret"));
+            var server = ConsoleStart.Wrapper.Get<ServerService>().GetById((ServerIdentifier)1);
+            var queued = Path.Combine(QueueFileHandler.Get(_window, server.ServerId).GetDirectoryQueued(), "9001.jpg");
+            Directory.CreateDirectory(Path.GetDirectoryName(queued));
+            File.WriteAllBytes(queued, new byte[20000]);
+            ConsoleStart.Wrapper.SetSyncChunkUploadChunkSize(8192);
+
+            var diag = new SyncProcessGroupDiagnostics();
+            var logger = new SyncLoggerCollection(_window, null).CreateChild(1);
+            await new SyncService_UploadFile(_window, server, new SyncProcessCancellation(), logger, SyncUploadQueueFileTable.File).ExecuteAsync(diag);
+
+            var file = diag.Children.OfType<SyncUploadFileDiagnostics>().Single(d => d.Path == queued);
+            Assert.Equal(3, file.Children.Count());
+        }
+
+        [Fact]
         public async Task AnOnlineDatabaseReadIsAnsweredFromTheServersRows()
         {
             Assert.True(await _loginAsync("secret"));
