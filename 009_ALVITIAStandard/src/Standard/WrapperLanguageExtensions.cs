@@ -5,16 +5,11 @@ namespace ALVITIA.Standard
     public static class WrapperLanguageExtensions
     {
         /// <summary>
-        /// The setting that holds the user's language (the same key as StandardSettings.Language).
-        /// </summary>
-        private static readonly SettingsKey _language = "app.language";
-
-        /// <summary>
         /// The user's language as two capital letters ("DE", "EN"); unset, the device's language.
         /// </summary>
         public static string GetLanguage(this global::Wrapper wrapper)
         {
-            var language = (string)wrapper.Settings().Get(_language);
+            var language = (string)wrapper.Settings().Get(StandardSettings.Language);
             return string.IsNullOrEmpty(language)
                 ? CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToUpperInvariant()
                 : language.ToUpperInvariant();
@@ -25,7 +20,7 @@ namespace ALVITIA.Standard
         /// </summary>
         public static void SetLanguage(this global::Wrapper wrapper, string language)
         {
-            wrapper.Settings().Set(_language, (language ?? string.Empty).ToUpperInvariant());
+            wrapper.Settings().Set(StandardSettings.Language, (language ?? string.Empty).ToUpperInvariant());
         }
     }
 }
