@@ -65,7 +65,7 @@ namespace ALVITIA.Framework
                     return;
                 }
 
-                foreach (var path in Directory.GetFiles(directory, "server-*.json").OrderBy(p => p))
+                foreach (var path in Directory.GetFiles(directory, "server-*.json").OrderBy(p => Path.GetFileNameWithoutExtension(p).Substring("server-".Length).ToLong()))
                 {
                     try
                     {

@@ -22,6 +22,20 @@ namespace ALVITIA.Tests.Framework006
         }
 
         [Fact]
+        public void DownloadedConfigOfTheHigherServerIdWinsOnASharedKey()
+        {
+            var wrapper = FrameworkTestWrapper.Create(out _);
+            var directory = Path.Combine(wrapper.Get<IStoragePathService>().GetInternalAppDirectory(), "app-config");
+            Directory.CreateDirectory(directory);
+            File.WriteAllText(Path.Combine(directory, "server-10.json"), "{\"form.responsive.mode\": \"3\"}");
+            File.WriteAllText(Path.Combine(directory, "server-2.json"), "{\"form.responsive.mode\": \"1\"}");
+
+            wrapper.Get<AppConfigService>().WriteData();
+
+            Assert.Equal("3", (string)wrapper.Settings().Get(FrameworkSettings.ResponsiveFormMode));
+        }
+
+        [Fact]
         public void SqlTransactionFrameWithParametersIsAppliedToTheDatabase()
         {
             var wrapper = FrameworkTestWrapper.Create(out _);
