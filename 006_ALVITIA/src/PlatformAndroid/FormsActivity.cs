@@ -453,6 +453,7 @@ namespace ALVITIA.PlatformAndroid
 		internal void LoadApplication ()
 		{
 			LoadApplication (new FormsApp(this));
+			EntryPoint.Wrapper.SendAfterAppStart ();
 		}//LoadApplication
 	}//FormsActivity
 }//ALVITIA.PlatformAndroid

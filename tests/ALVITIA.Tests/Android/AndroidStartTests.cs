@@ -59,6 +59,8 @@ namespace ALVITIA.Tests.Android
 
             Assert.Same(activity, global::Platform.Android.CurrentActivity);
             Assert.IsType<ALVITIA.Retail.FormsApp>(activity.FormsApplication);
+            // the app's start ran the framework's after-start step (config file loaded into the settings)
+            Assert.True(ALVITIA.Standard.SettingsWrapperExtensions.Settings(wrapper).Exists(ALVITIA.Framework.FrameworkSettings.ReadyForBackgroundSync));
         }
     }
 }
