@@ -563,7 +563,12 @@ namespace ALVITIA.Framework
             {
                 try
                 {
-                    return await _configuration.UpdateListInternalAsync();
+                    var items = await _configuration.UpdateListInternalAsync();
+                    // Each row's model puts what its cell shows into the entry, off the UI thread.
+                    foreach (var item in items ?? Array.Empty<Item>())
+                        if (item.Payload is ALVITIA.DatabaseSchema.Model model)
+                            await model.PreloadAsync(item);
+                    return items;
                 }
                 catch (Exception ex)
                 {
