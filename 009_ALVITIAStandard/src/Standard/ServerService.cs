@@ -1,5 +1,5 @@
 using System.Collections.Immutable;
-using System.Net.Http;
+using ALVITIA.Network.Http;
 using Newtonsoft.Json.Linq;
 
 namespace ALVITIA.Standard
@@ -13,8 +13,6 @@ namespace ALVITIA.Standard
     {
         public static readonly SettingsKey ServerUrlOverride = "server.url.override";
         public static readonly SettingsKey DynamicServers = "server.dynamic.list";
-
-        private static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
         public ImmutableArray<Server> GetAll()
         {
@@ -58,8 +56,9 @@ namespace ALVITIA.Standard
                 try
                 {
                     var url = account.GetServerApiUrl("app/api/server-list") + "/app/api/server-list";
-                    var response = _http.PostAsync(url, new FormUrlEncodedContent(new Dictionary<string, string>())).GetAwaiter().GetResult();
-                    var json = JObject.Parse(response.Content.ReadAsStringAsync().GetAwaiter().GetResult());
+                    JObject json;
+                    using (var response = HttpRequest.Create(_wrapper, url).Post())
+                        json = JObject.Parse(response.ReadAsString());
                     if ((string)json["result"] != "success" || !(json["servers"] is JArray servers))
                         continue;
                     _wrapper.Settings().Set(DynamicServers, servers.ToString(Newtonsoft.Json.Formatting.None));
@@ -89,13 +88,12 @@ namespace ALVITIA.Standard
                 try
                 {
                     var url = server.GetServerApiUrl("app/api/auth") + "/app/api/auth";
-                    var form = new FormUrlEncodedContent(new Dictionary<string, string>
-                    {
-                        ["verify_username"] = user.user_guid,
-                        ["verify_password"] = password,
-                    });
-                    var response = _http.PostAsync(url, form).GetAwaiter().GetResult();
-                    var json = JObject.Parse(response.Content.ReadAsStringAsync().GetAwaiter().GetResult());
+                    var request = HttpRequest.Create(_wrapper, url);
+                    request.AddParam("verify_username", user.user_guid);
+                    request.AddParam("verify_password", password);
+                    JObject json;
+                    using (var response = request.Post())
+                        json = JObject.Parse(response.ReadAsString());
                     server.SetAuthenticated(_wrapper, (string)json["user_guid"] ?? user.user_guid,
                         (bool?)json["user_exists"] == true && (bool?)json["is_password_correct"] == true);
                 }
