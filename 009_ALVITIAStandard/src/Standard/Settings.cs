@@ -139,7 +139,9 @@ namespace ALVITIA.Standard
                 var path = _path();
                 if (path != null && File.Exists(path))
                 {
-                    foreach (var property in JObject.Parse(File.ReadAllText(path)).Properties())
+                    // Text that looks like a date stays text.
+                    var json = JObject.Load(new JsonTextReader(new StringReader(File.ReadAllText(path))) { DateParseHandling = DateParseHandling.None });
+                    foreach (var property in json.Properties())
                     {
                         var stored = (JObject)property.Value;
                         _entries[property.Name] = new Entry

@@ -38,5 +38,14 @@ namespace ALVITIA.Tests.Framework
 
             Assert.Equal("DE", (string)_wrapper(directory).Settings().Get(StandardSettings.Language));
         }
+
+        [Fact]
+        public void ATextSettingIsReadBackAsItWasWritten()
+        {
+            var directory = Path.Combine(Path.GetTempPath(), "alvitia-fwsettings-" + Guid.NewGuid().ToString("N"));
+            _wrapper(directory).Settings().Set("legal.valid_from", "2026-12-13T10:00:00");
+
+            Assert.Equal("2026-12-13T10:00:00", (string)_wrapper(directory).Settings().Get("legal.valid_from"));
+        }
     }
 }
