@@ -37,8 +37,9 @@ namespace ALVITIA.Framework
             }
 
             // Only a valid object replaces the stored config of that server.
-            var values = (JsonConvert.DeserializeObject<Dictionary<string, object>>(body ?? string.Empty))
-                ?.ToDictionary(kv => kv.Key, kv => kv.Value?.ToString() ?? string.Empty);
+            // Values are kept as the server wrote them: no dates parsed, numbers in invariant form.
+            var values = (JsonConvert.DeserializeObject<Dictionary<string, object>>(body ?? string.Empty, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }))
+                ?.ToDictionary(kv => kv.Key, kv => System.Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture));
             if (values == null)
             {
                 Log.Warning($"Config of server {server.DisplayName}: empty answer");

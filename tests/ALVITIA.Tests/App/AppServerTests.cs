@@ -160,6 +160,17 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task AServerConfigValueReachesTheSettingsAsTheServerSentIt()
+        {
+            _serverStore.PutConfig("legal.valid_from", "2026-12-13T10:00:00");
+            Assert.True(await _loginAsync("secret"));
+
+            Assert.True(await _syncAsync());
+
+            Assert.Equal("2026-12-13T10:00:00", (string)ConsoleStart.Wrapper.Settings().Get("legal.valid_from"));
+        }
+
+        [Fact]
         public async Task AQueuedFileIsSentInChunksOfTheChunkSizeSetting()
         {
             Assert.True(await _loginAsync("secret"));
