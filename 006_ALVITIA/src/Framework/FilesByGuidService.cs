@@ -26,8 +26,9 @@ namespace ALVITIA.Framework
 
 	/// <summary>
 	/// No-op implementation: downloads report Skipped and disk usage is empty, so sync steps
-	/// proceed without file handling.
+	/// proceed without file handling. Only the fallback where no module brings a file service.
 	/// </summary>
+	[ServicePriority(-1)]
 	public sealed class NullFilesByGuidService : BaseService, IFilesByGuidService
 	{
 

@@ -160,6 +160,22 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task AShopsPictureOnTheServerIsDownloadedToTheDevice()
+        {
+            var guid = Guid.NewGuid().ToString();
+            var picture = Enumerable.Range(0, 300).Select(i => (byte)i).ToArray();
+            _serverStore.PutFile("shop_asset", 1, guid + ".jpg", 0, guid, picture);
+            _serverStore.Save("shop", 1, 60, new System.Text.Json.Nodes.JsonObject { ["shop_name"] = "With picture", ["shop_asset_guid"] = guid, ["in_app"] = 1 }, _serverStore.NextStime());
+            // this machine is not on Wi-Fi: downloads over any other network are allowed
+            ConsoleStart.Wrapper.Settings().Set(FrameworkSettings.SyncMobiledataFileDownload, true);
+            Assert.True(await _loginAsync("secret"));
+
+            Assert.True(await _syncAsync());
+
+            Assert.Equal(picture, File.ReadAllBytes(ConsoleStart.Wrapper.Get<FilePathHelper>().FullPath_Guid<ShopAssetModel>(guid)));
+        }
+
+        [Fact]
         public async Task AServerConfigValueReachesTheSettingsAsTheServerSentIt()
         {
             _serverStore.PutConfig("legal.valid_from", "2026-12-13T10:00:00");
