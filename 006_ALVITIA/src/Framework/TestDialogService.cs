@@ -7,8 +7,10 @@ namespace ALVITIA.Framework
 {
     /// <summary>
     /// Dialogs are answered or only logged instead of waiting for a person, so self-tests can run
-    /// unattended.
+    /// unattended. The test mode adds it over the standard service; an assembly scan leaves the
+    /// standard one in place.
     /// </summary>
+    [ServicePriority(-1)]
     public class TestDialogService : StandardDialogService
     {
         /// <summary>

@@ -160,6 +160,25 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task AConfirmDialogWaitsForTheUsersAnswer()
+        {
+            var answer = new TaskCompletionSource<bool>();
+            await _onMainThreadAsync(() =>
+            {
+                Dialogs.OpenConfirmDialog(new ConfirmDialogParameters(_window) { Title = "Visit", Message = "Delete the visit?", ButtonConfirm = "Delete", ButtonCancel = "Keep", HandleResult = r => answer.TrySetResult(r) });
+                return Task.FromResult(true);
+            });
+
+            TextButton keep = null;
+            for (var i = 0; i < 100 && keep == null && !answer.Task.IsCompleted; i++, await Task.Delay(50))
+                keep = await _onMainThreadAsync(() => Task.FromResult(RootPageControl.FirstInstance.Descendants().OfType<TextButton>().FirstOrDefault(b => b.Text == "Keep")));
+            if (keep != null)
+                await _onMainThreadAsync(() => { keep.ClickedCommand.Execute(null); return Task.FromResult(true); });
+
+            Assert.False(await answer.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+        }
+
+        [Fact]
         public async Task AShopsPictureOnTheServerIsDownloadedToTheDevice()
         {
             var guid = Guid.NewGuid().ToString();
