@@ -7,6 +7,11 @@ using ALVITIA.Logging;
 
 namespace ALVITIA.Framework
 {
+    /// <summary>
+    /// The app's translation of marked texts from the .po files; an assembly scan prefers it over
+    /// the other translation services of the library (the expression shell adds its own above it).
+    /// </summary>
+    [ServicePriority(1)]
     public partial class ManagedTranslationService : BaseService, ITranslationService, ITranslationUsageService
     {
         /// <summary>

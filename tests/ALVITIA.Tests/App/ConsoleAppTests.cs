@@ -67,6 +67,14 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public void TheAppsTextsGoThroughTheAppsTranslation()
+        {
+            var translation = ALVITIA.PlatformConsole.ConsoleStart.Wrapper.Get<ALVITIA.Standard.Services.ITranslationService>();
+
+            Assert.Equal("login", translation.Translate("#login"));
+        }
+
+        [Fact]
         public async Task UnknownPathGivesItsError()
         {
             var answer = await _getAsync("no-such-command");
