@@ -34,9 +34,12 @@ namespace ALVITIA.Framework
             return online;
         }
 
+        /// <summary>
+        /// True on Wi-Fi or a wired network (not a metered mobile connection).
+        /// </summary>
         public bool HasWifiProbably()
         {
-            return _upInterfaces().Any(n => n.NetworkInterfaceType == NetworkInterfaceType.Wireless80211);
+            return _upInterfaces().Any(n => n.NetworkInterfaceType == NetworkInterfaceType.Wireless80211 || n.NetworkInterfaceType == NetworkInterfaceType.Ethernet);
         }
 
         private static NetworkInterface[] _upInterfaces()

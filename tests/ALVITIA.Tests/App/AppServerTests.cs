@@ -185,8 +185,6 @@ namespace ALVITIA.Tests.App
             var picture = Enumerable.Range(0, 300).Select(i => (byte)i).ToArray();
             _serverStore.PutFile("shop_asset", 1, guid + ".jpg", 0, guid, picture);
             _serverStore.Save("shop", 1, 60, new System.Text.Json.Nodes.JsonObject { ["shop_name"] = "With picture", ["shop_asset_guid"] = guid, ["in_app"] = 1 }, _serverStore.NextStime());
-            // this machine is not on Wi-Fi: downloads over any other network are allowed
-            ConsoleStart.Wrapper.Settings().Set(FrameworkSettings.SyncMobiledataFileDownload, true);
             Assert.True(await _loginAsync("secret"));
 
             Assert.True(await _syncAsync());
