@@ -8,7 +8,7 @@ namespace ALVITIA.Standard
     /// <summary>
     /// The settings of a wrapper (<c>wrapper.Settings()</c>). Values are kept in memory and, unless
     /// their storage is <see cref="SettingsStorage.UNKNOWN"/>, in "settings.json" in the internal
-    /// app directory, loaded on first use. A setting differentiated by user or device is kept once
+    /// app directory, loaded on first use (and again once the storage folder is set). A setting differentiated by user or device is kept once
     /// per user or device.
     /// </summary>
     public class Settings : BaseService
@@ -26,6 +26,7 @@ namespace ALVITIA.Standard
 
         private readonly object _lock = new object();
         private Dictionary<string, Entry> _entries;
+        private string _loaded_path;
 
         public SettingsValue this[SettingsKey key]
         {
@@ -131,12 +132,14 @@ namespace ALVITIA.Standard
 
         private Dictionary<string, Entry> _load()
         {
-            if (_entries != null)
+            // Read anew when the storage folder was set after a first read.
+            var path = _path();
+            if (_entries != null && path == _loaded_path)
                 return _entries;
+            _loaded_path = path;
             _entries = new Dictionary<string, Entry>();
             try
             {
-                var path = _path();
                 if (path != null && File.Exists(path))
                 {
                     // Text that looks like a date stays text.

@@ -31,6 +31,21 @@ namespace ALVITIA.Tests.Standard
         }
 
         [Fact]
+        public void SettingsReadBeforeTheStorageFolderIsSetAreReadFromItsFileOnceItIs()
+        {
+            var written = _wrapper();
+            written.Settings().Set("https.disable", true);
+            var early = new Wrapper();
+            early.Services.AddFromAssembly<Settings>();
+            _ = early.Settings()[(SettingsKey)"https.disable"];
+
+            early.Get<IStoragePathService>().SetInternalBaseDirectory(written.Get<IStoragePathService>().GetInternalBaseDirectory());
+            early.Get<IStoragePathService>().SetHasCustomDirectories(true);
+
+            Assert.True((bool)early.Settings()[(SettingsKey)"https.disable"]);
+        }
+
+        [Fact]
         public void SettingsAreReadBackFromTheFileByANewWrapper()
         {
             var wrapper = _wrapper();
