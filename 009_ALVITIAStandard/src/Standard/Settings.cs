@@ -8,7 +8,7 @@ namespace ALVITIA.Standard
     /// <summary>
     /// The settings of a wrapper (<c>wrapper.Settings()</c>). Values are kept in memory and, unless
     /// their storage is <see cref="SettingsStorage.UNKNOWN"/>, in "settings.json" in the internal
-    /// app directory, loaded on first use. A setting differentiated by user or device is kept once
+    /// app directory, loaded on first use (and again once the storage folder is set). A setting differentiated by user or device is kept once
     /// per user or device.
     /// </summary>
     public class Settings : BaseService
@@ -26,6 +26,7 @@ namespace ALVITIA.Standard
 
         private readonly object _lock = new object();
         private Dictionary<string, Entry> _entries;
+        private string _loaded_path;
 
         public SettingsValue this[SettingsKey key]
         {
@@ -49,8 +50,9 @@ namespace ALVITIA.Standard
         }
 
         /// <summary>
-        /// Sets the value. Without parameters the stored ones stay; with parameters of a lower
-        /// priority than the stored value's, the stored value stays.
+        /// Sets the value. Without parameters the stored ones stay, but a value held in memory only
+        /// (a start's fallback) is now kept in the file; with parameters of a lower priority than
+        /// the stored value's, the stored value stays.
         /// </summary>
         public void Set(SettingsKey key, SettingsValue value, SettingsStorageParameters parameters = null)
         {
@@ -65,7 +67,7 @@ namespace ALVITIA.Standard
                     if (Equals(entry.Value, value) && parameters == null)
                         return;
                 }
-                entries[name] = new Entry { Value = value, Parameters = parameters ?? entry?.Parameters ?? new SettingsStorageParameters() };
+                entries[name] = new Entry { Value = value, Parameters = parameters ?? (entry?.Parameters.Storage == SettingsStorage.UNKNOWN ? null : entry?.Parameters) ?? new SettingsStorageParameters() };
                 if (DEBUG)
                     Log.Debug($"Setting {name} = {value}");
                 _save(entries);
@@ -130,15 +132,19 @@ namespace ALVITIA.Standard
 
         private Dictionary<string, Entry> _load()
         {
-            if (_entries != null)
+            // Read anew when the storage folder was set after a first read.
+            var path = _path();
+            if (_entries != null && path == _loaded_path)
                 return _entries;
+            _loaded_path = path;
             _entries = new Dictionary<string, Entry>();
             try
             {
-                var path = _path();
                 if (path != null && File.Exists(path))
                 {
-                    foreach (var property in JObject.Parse(File.ReadAllText(path)).Properties())
+                    // Text that looks like a date stays text.
+                    var json = JObject.Load(new JsonTextReader(new StringReader(File.ReadAllText(path))) { DateParseHandling = DateParseHandling.None });
+                    foreach (var property in json.Properties())
                     {
                         var stored = (JObject)property.Value;
                         _entries[property.Name] = new Entry

@@ -160,6 +160,68 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task AConfirmDialogWaitsForTheUsersAnswer()
+        {
+            var answer = new TaskCompletionSource<bool>();
+            await _onMainThreadAsync(() =>
+            {
+                Dialogs.OpenConfirmDialog(new ConfirmDialogParameters(_window) { Title = "Visit", Message = "Delete the visit?", ButtonConfirm = "Delete", ButtonCancel = "Keep", HandleResult = r => answer.TrySetResult(r) });
+                return Task.FromResult(true);
+            });
+
+            TextButton keep = null;
+            for (var i = 0; i < 100 && keep == null && !answer.Task.IsCompleted; i++, await Task.Delay(50))
+                keep = await _onMainThreadAsync(() => Task.FromResult(RootPageControl.FirstInstance.Descendants().OfType<TextButton>().FirstOrDefault(b => b.Text == "Keep")));
+            if (keep != null)
+                await _onMainThreadAsync(() => { keep.ClickedCommand.Execute(null); return Task.FromResult(true); });
+
+            Assert.False(await answer.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+        }
+
+        [Fact]
+        public async Task AShopsPictureOnTheServerIsDownloadedToTheDevice()
+        {
+            var guid = Guid.NewGuid().ToString();
+            var picture = Enumerable.Range(0, 300).Select(i => (byte)i).ToArray();
+            _serverStore.PutFile("shop_asset", 1, guid + ".jpg", 0, guid, picture);
+            _serverStore.Save("shop", 1, 60, new System.Text.Json.Nodes.JsonObject { ["shop_name"] = "With picture", ["shop_asset_guid"] = guid, ["in_app"] = 1 }, _serverStore.NextStime());
+            Assert.True(await _loginAsync("secret"));
+
+            Assert.True(await _syncAsync());
+
+            Assert.Equal(picture, File.ReadAllBytes(ConsoleStart.Wrapper.Get<FilePathHelper>().FullPath_Guid<ShopAssetModel>(guid)));
+        }
+
+        [Fact]
+        public async Task AServerConfigValueReachesTheSettingsAsTheServerSentIt()
+        {
+            _serverStore.PutConfig("legal.valid_from", "2026-12-13T10:00:00");
+            Assert.True(await _loginAsync("secret"));
+
+            Assert.True(await _syncAsync());
+
+            Assert.Equal("2026-12-13T10:00:00", (string)ConsoleStart.Wrapper.Settings().Get("legal.valid_from"));
+        }
+
+        [Fact]
+        public async Task AQueuedFileIsSentInChunksOfTheChunkSizeSetting()
+        {
+            Assert.True(await _loginAsync("secret"));
+            var server = ConsoleStart.Wrapper.Get<ServerService>().GetById((ServerIdentifier)1);
+            var queued = Path.Combine(QueueFileHandler.Get(_window, server.ServerId).GetDirectoryQueued(), "9001.jpg");
+            Directory.CreateDirectory(Path.GetDirectoryName(queued));
+            File.WriteAllBytes(queued, new byte[20000]);
+            ConsoleStart.Wrapper.SetSyncChunkUploadChunkSize(8192);
+
+            var diag = new SyncProcessGroupDiagnostics();
+            var logger = new SyncLoggerCollection(_window, null).CreateChild(1);
+            await new SyncService_UploadFile(_window, server, new SyncProcessCancellation(), logger, SyncUploadQueueFileTable.File).ExecuteAsync(diag);
+
+            var file = diag.Children.OfType<SyncUploadFileDiagnostics>().Single(d => d.Path == queued);
+            Assert.Equal(3, file.Children.Count());
+        }
+
+        [Fact]
         public async Task AnOnlineDatabaseReadIsAnsweredFromTheServersRows()
         {
             Assert.True(await _loginAsync("secret"));
