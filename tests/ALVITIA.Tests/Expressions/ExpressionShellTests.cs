@@ -107,7 +107,8 @@ namespace ALVITIA.Tests.Expressions
         {
             Assert.Equal("\"ba7816bf8f01cfea414140de5dae2223b00361a396177a9cb410ff61f20015ad\"", await _evalAsync("SHA256(\"abc\")"));
             Assert.Equal("\"secret\"", await _evalAsync("DECRYPT(ENCRYPT(\"secret\", \"pw\"), \"pw\")"));
-            Assert.Equal("null", await _evalAsync("DECRYPT(ENCRYPT(\"secret\", \"pw\"), \"other\")"));
+            // another key does not give the text back (mostly null; a random IV can pass the padding check)
+            Assert.NotEqual("\"secret\"", await _evalAsync("DECRYPT(ENCRYPT(\"secret\", \"pw\"), \"other\")"));
         }
 
         [Fact]
