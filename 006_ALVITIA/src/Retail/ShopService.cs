@@ -38,13 +38,28 @@ namespace ALVITIA.Retail
 			).ExecuteQuery();
 		}
 
+		private ImmutableArray<ShopModel> _matchContained(string s, int limit)
+		{
+			return _getSelect().Take(limit).Where(shop =>
+				shop.shop_name.Contains(s)
+				|| shop.shop_name_more.Contains(s)
+				|| shop.shop_addr_city.Contains(s)
+				|| shop.shop_addr_street.Contains(s)
+				|| shop.shop_name_ascii.Contains(s)
+				|| shop.shop_name_more_ascii.Contains(s)
+				|| shop.shop_addr_city_ascii.Contains(s)
+				|| shop.shop_addr_street_ascii.Contains(s)
+			).ExecuteQuery();
+		}
+
 		/// <summary>
 		/// "recent" (the home page's last-shops tile) finds the shops the user worked on lately
 		/// (the user's SHOP activity records), latest first. A term that is a position
 		/// ("latitude,longitude", PortableLocation.ToShortString) finds
 		/// the shops around it. Otherwise: shops whose name, address or ids equal the term (ignoring
-		/// case) within maxRadius degrees of the center, nearest first; shops without coordinates
-		/// come last, and without a center every match counts, by name.
+		/// case), or else whose name or address holds it, within maxRadius degrees of the center,
+		/// nearest first; shops without coordinates come last, and without a center every match
+		/// counts, by name.
 		/// </summary>
 		public ImmutableArray<ShopModel> SearchShop(string search_term, int limit, GeographicCoordinates center, int maxRadius)
 		{
@@ -66,7 +81,10 @@ namespace ALVITIA.Retail
 			{
 				return SearchShop(new PortableLocation { Latitude = lat, Longitude = lng }, limit, maxRadius);
 			}
+			// the page searches as the user types: without an exact match, a part of a name or address finds the shop
 			var matches = _matchExact(search_term, limit);
+			if (matches.IsEmpty && !string.IsNullOrWhiteSpace(search_term))
+				matches = _matchContained(search_term.Trim(), limit);
 			if (center.IsNull())
 			{
 				return matches.OrderBy(shop => shop.shop_name).ToImmutableArray();

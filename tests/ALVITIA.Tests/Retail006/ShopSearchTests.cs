@@ -17,7 +17,7 @@ namespace ALVITIA.Tests.Retail006
     public class ShopSearchTests
     {
         [Fact]
-        public async Task LastShopsTileFindsTheShopsTheUserWorkedOn()
+        public async Task LastShopsTileAndAPartOfANameFindTheirShops()
         {
             FormsTestPlatform.Init();
             // an edition gives the shops their server (ShopModel.Load reads its project name)
@@ -38,6 +38,8 @@ namespace ALVITIA.Tests.Retail006
             var found = wrapper.Get<ShopService>().SearchShop("recent", 2000, default, 1);
 
             Assert.Equal(new[] { "Corner shop" }, found.Select(s => s.shop_name));
+            // the search page searches as the user types: a part of a name finds the shop
+            Assert.Equal(new[] { "Big store" }, wrapper.Get<ShopService>().SearchShop("big", 2000, default, 1).Select(s => s.shop_name));
         }
     }
 }
