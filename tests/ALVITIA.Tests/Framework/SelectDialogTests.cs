@@ -24,6 +24,8 @@ namespace ALVITIA.Tests.Framework
 
         public SelectDialogTests()
         {
+            // the platform's facts, as a program's start sets them (the dialog's expression hooks read them)
+            global::Platform.AutoDetect();
             FormsTestPlatform.Init();
         }
 
