@@ -66,6 +66,23 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task TheNextStartOnTheSameStorageHasTheDeviceUserAndItsPassword()
+        {
+            Assert.True(await _loginAsync("secret"));
+            Assert.True(await _syncAsync());
+
+            // a new start as ConsoleStart makes it, on the same storage
+            var again = new Wrapper();
+            Assembly_Module_Retail.LoadAssemblies(again);
+            again.Get<IStoragePathService>().SetHasCustomDirectories(true);
+            again.Get<IStoragePathService>().SetInternalBaseDirectory(_fixture.Options.Storage);
+
+            Assert.Equal("demo", again.AuthenticationDetails.DeviceUser.user_name_default);
+            Assert.Equal("secret", again.AuthenticationDetails.DevicePassword);
+            Assert.DoesNotContain("secret", File.ReadAllText(Path.Combine(_fixture.Options.Storage, "settings.json")));
+        }
+
+        [Fact]
         public async Task LoginShowsTheMainMenusTabs()
         {
             Assert.True(await _loginAsync("secret"));
