@@ -71,8 +71,6 @@ namespace ALVITIA.PlatformConsole
             Wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
             Wrapper.Services.AddFromAssembly<ALVITIA.Crypto.StandardCryptographyService>();
             Wrapper.Services.AddFromAssembly<ConsoleBluetoothService>();
-            // no native translation library on this platform: the app's .po files are read in managed code
-            Wrapper.Services.Add<ALVITIA.Framework.ManagedTranslationService, ALVITIA.Standard.Services.ITranslationService>(1);
             Assembly_Module_Retail.LogWrapperMessages(Wrapper);
 
             global::ALVITIA.Forms.StartupPerformance.Add("ConsoleStart: finished");

@@ -13,12 +13,14 @@ namespace ALVITIA.Tests.Android
         public void LaunchRunsEntryPointRegistersThePlatformServicesAndLoadsFormsApp()
         {
             // The start installs the Android platform process-wide (Xamarin.Forms' Device, the main
-            // thread hooks); the other tests' platform is put back afterwards.
+            // thread hooks, the native translation library); the other tests' platform is put back
+            // afterwards.
             Xamarin.Forms.Internals.IPlatformServices services = null;
             Xamarin.Forms.Internals.DeviceInfo info = null;
             try { services = Xamarin.Forms.Device.PlatformServices; info = Xamarin.Forms.Device.Info; } catch (System.InvalidOperationException) { }
             var is_main_thread = ALVITIA.Standard.MainThread.PlatformIsMainThread;
             var begin_invoke = ALVITIA.Standard.MainThread.PlatformBeginInvokeOnMainThread;
+            var translation_library = ALVITIA.Framework.libsyvonex.Instance;
             try
             {
                 _launch();
@@ -29,6 +31,7 @@ namespace ALVITIA.Tests.Android
                 if (info != null) Xamarin.Forms.Device.Info = info;
                 ALVITIA.Standard.MainThread.PlatformIsMainThread = is_main_thread;
                 ALVITIA.Standard.MainThread.PlatformBeginInvokeOnMainThread = begin_invoke;
+                ALVITIA.Framework.libsyvonex.Instance = translation_library;
             }
         }
 
