@@ -1,41 +1,14 @@
-using System;
-using System.Threading.Tasks;
-using ALVITIA.Expressions;
 using ALVITIA.Models;
 
 namespace ALVITIA.Retail
 {
 	/// <summary>
-	/// Runs the form rules of a ticket shown in a list cell: each rule in a new rule context of the
-	/// ticket with "issue" bound to it; a missing rule gives the caller's default.
+	/// The list-cell form rules of a ticket (<see cref="ItemLayoutFormRuleExecutor"/>).
 	/// </summary>
-	public sealed class TicketItemLayoutFormRuleExecutor : IFormRuleExecutor
+	public sealed class TicketItemLayoutFormRuleExecutor : ItemLayoutFormRuleExecutor
 	{
-		private readonly TicketIssueModel _issue;
-
-		public TicketItemLayoutFormRuleExecutor(Wrapper wrapper, TicketIssueModel issue)
+		public TicketItemLayoutFormRuleExecutor(Wrapper wrapper, TicketIssueModel issue) : base(issue)
 		{
-			_issue = issue ?? throw new ArgumentNullException(nameof(issue));
-		}
-
-		async Task<bool> IFormRuleExecutor.ExecuteRuleAsync(IExpression rule, bool default_value, ExpressionSource caller, Action<IExpressionContext> context_func)
-		{
-			if (rule == null) return default_value;
-			return ExpressionHelper.ToBool(await ExpressionInterpreter.EvaluateExpressionAsync(_makeNewContext(caller, context_func), rule));
-		}
-
-		async Task<string> IFormRuleExecutor.ExecuteRuleAsync(IExpression rule, string default_value, ExpressionSource caller, Action<IExpressionContext> context_func)
-		{
-			if (rule == null) return default_value;
-			return ExpressionHelper.ToString(await ExpressionInterpreter.EvaluateExpressionAsync(_makeNewContext(caller, context_func), rule));
-		}
-
-		private IExpressionContext _makeNewContext(ExpressionSource caller, Action<IExpressionContext> context_func)
-		{
-			var context = ((IFormEntity)_issue).NewRuleContext(caller);
-			context.SetVariable("issue", _issue);
-			context_func?.Invoke(context);
-			return context;
 		}
 	}
 }
