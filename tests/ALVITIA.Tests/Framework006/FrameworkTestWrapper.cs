@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using ALVITIA.Standard;
 
 namespace ALVITIA.Tests.Framework006
@@ -20,6 +21,18 @@ namespace ALVITIA.Tests.Framework006
             paths.SetInternalBaseDirectory(Path.Combine(folder, "internal"));
             paths.SetExternalBaseDirectory(Path.Combine(folder, "external"));
             paths.SetHasCustomDirectories(true);
+            return wrapper;
+        }
+
+        /// <summary>
+        /// Such a wrapper with the retail module and its database set up, as the app's start has it.
+        /// </summary>
+        public static async Task<Wrapper> CreateRetailAsync()
+        {
+            var wrapper = Create(out _);
+            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
+            global::Assembly_Module_Retail.LoadAssemblies(wrapper);
+            await wrapper.SetupDatabaseAccessAsync();
             return wrapper;
         }
     }

@@ -18,10 +18,7 @@ namespace ALVITIA.Tests.Models006
         public async Task CommentsOfARowAreFoundByTheCommentControlsQuery()
         {
             FormsTestPlatform.Init();
-            var wrapper = FrameworkTestWrapper.Create(out _);
-            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
-            Assembly_Module_Retail.LoadAssemblies(wrapper);
-            await wrapper.SetupDatabaseAccessAsync();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
             wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
             var comment = CommentModel.CreateNew(wrapper, (ServerIdentifier)1, "shop", (RowIdentifier)5L, "shop_comment");
             comment.comment_text = "closed on mondays";

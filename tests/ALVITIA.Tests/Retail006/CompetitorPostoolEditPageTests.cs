@@ -31,10 +31,7 @@ namespace ALVITIA.Tests.Retail006
         public async Task SaveButtonSavesTheRowWithoutASavedCommand()
         {
             FormsTestPlatform.Init();
-            var wrapper = FrameworkTestWrapper.Create(out _);
-            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
-            Assembly_Module_Retail.LoadAssemblies(wrapper);
-            await wrapper.SetupDatabaseAccessAsync();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
             var dialogs = new RecordingDialogService();
             wrapper.Services.Add<RecordingDialogService, ALVITIA.Standard.Services.BaseDialogService>(int.MaxValue, () => dialogs);
             var window = new NullWindowContext(wrapper);

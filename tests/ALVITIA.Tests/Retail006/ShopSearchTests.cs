@@ -23,10 +23,7 @@ namespace ALVITIA.Tests.Retail006
             // an edition gives the shops their server (ShopModel.Load reads its project name)
             global::BuildConfig.DetermineInstance("garnobex");
             global::Platform.SetApplication(global::BuildConfig.Instance);
-            var wrapper = FrameworkTestWrapper.Create(out _);
-            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
-            Assembly_Module_Retail.LoadAssemblies(wrapper);
-            await wrapper.SetupDatabaseAccessAsync();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
             wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
             ShopModel shop(string name) => new ShopModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { shop_name = name };
             var worked_on = shop("Corner shop");

@@ -22,10 +22,7 @@ namespace ALVITIA.Tests.Retail006
         private static async Task<(TicketIssueControl control, TicketTransitionModel forward, TicketTransitionModel back)> _openTicketAsync()
         {
             FormsTestPlatform.Init();
-            var wrapper = FrameworkTestWrapper.Create(out _);
-            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
-            Assembly_Module_Retail.LoadAssemblies(wrapper);
-            await wrapper.SetupDatabaseAccessAsync();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
             var server = (ServerIdentifier)1;
             T row<T>(System.Func<ModelParameters, T> create) where T : Model => create(TableInstance.Create(wrapper, server));
 

@@ -18,10 +18,7 @@ namespace ALVITIA.Tests.Retail006
         public async Task RunningOtherRecordWithoutSubTypeKeepsItsTileTicking()
         {
             FormsTestPlatform.Init();
-            var wrapper = FrameworkTestWrapper.Create(out _);
-            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
-            Assembly_Module_Retail.LoadAssemblies(wrapper);
-            await wrapper.SetupDatabaseAccessAsync();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
             wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
             var record = TimeRecordModel.Create(wrapper, TimeRecordType.OTHER, (ServerIdentifier)1);
             await record.SaveAsync();

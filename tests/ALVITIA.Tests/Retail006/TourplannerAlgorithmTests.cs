@@ -63,10 +63,7 @@ namespace ALVITIA.Tests.Retail006
         {
             global::BuildConfig.DetermineInstance("garnobex");
             global::Platform.SetApplication(global::BuildConfig.Instance);
-            var wrapper = FrameworkTestWrapper.Create(out _);
-            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
-            Assembly_Module_Retail.LoadAssemblies(wrapper);
-            await wrapper.SetupDatabaseAccessAsync();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
             var server = (ServerIdentifier)1;
             long next_id = 1;
             T row<T>(Func<ModelParameters, T> create) where T : Model

@@ -20,10 +20,7 @@ namespace ALVITIA.Tests.Retail006
         public async Task TypeWithoutSubDivisionPassesTheSubDivisionStep()
         {
             FormsTestPlatform.Init();
-            var wrapper = FrameworkTestWrapper.Create(out _);
-            wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
-            Assembly_Module_Retail.LoadAssemblies(wrapper);
-            await wrapper.SetupDatabaseAccessAsync();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
             wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
             var server = (ServerIdentifier)1;
             await new ListTypePostoolModel(TableInstance.Create(wrapper, server)) { in_app = 1, type_postool_group = "Counter", type_postool_generation = "G1", type_postool_title = "Counter G1" }.SaveAsync();
