@@ -52,9 +52,12 @@ namespace ALVITIA.Standard
         {
             get
             {
-                string stored = _wrapper.Settings().Get(StandardSettings.DevicePassword);
-                if (_device_password == null && !string.IsNullOrEmpty(stored))
-                    _device_password = stored.Decrypt();
+                if (_device_password == null)
+                {
+                    string stored = _wrapper.Settings().Get(StandardSettings.DevicePassword);
+                    if (!string.IsNullOrEmpty(stored))
+                        _device_password = stored.Decrypt();
+                }
                 return _device_password ?? string.Empty;
             }
             set
