@@ -23,8 +23,8 @@ namespace ALVITIA.Web
         {
             base._elementPropertyChanged(e);
             // Set again on every property pass, so the shown text stays in step with the
-            // selection.
-            _html.Text = Element.TextForDisplay;
+            // selection; the display text is plain, the HTML text takes it encoded.
+            _html.Text = System.Net.WebUtility.HtmlEncode(Element.TextForDisplay);
         }
 
         protected override void _receiveValueFromRenderer(string key, string value, out bool handled)

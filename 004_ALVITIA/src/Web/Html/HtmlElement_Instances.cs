@@ -1,5 +1,4 @@
 using System;
-using System.Net;
 using ALVITIA.Forms;
 using Xamarin.Forms;
 
@@ -38,9 +37,9 @@ namespace ALVITIA.Web.Html {
 
         public string Text {
             set {
-                // The text is HTML-encoded before being set as inner HTML; an empty or null text
-                // clears the content.
-                Custom["innerhtml"] = !string.IsNullOrEmpty(value) ? "<span><span>" + WebUtility.HtmlEncode(value) + "</span></span>" : string.Empty;
+                // The text is HTML already (the renderers encode plain text), set as inner HTML as it
+                // is; an empty or null text clears the content.
+                Custom["innerhtml"] = !string.IsNullOrEmpty(value) ? "<span><span>" + value + "</span></span>" : string.Empty;
             }
         }
 
