@@ -1,10 +1,10 @@
-using System;
-using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
-using ALVITIA.Standard;
+using ALVITIA.Examples;
 using ALVITIA.Web;
 using ALVITIA.Web.Html;
-using ALVITIA.Web.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace ALVITIA.Tests.Ui
@@ -12,47 +12,54 @@ namespace ALVITIA.Tests.Ui
     public class HtmlRendererTests
     {
         /// <summary>
-        /// The browser side: keeps each queued script (no parameterless constructor, so
-        /// AddFromAssembly in other tests leaves it out).
-        /// </summary>
-        private sealed class Browser : BaseService, IJavascriptService
-        {
-            public readonly ConcurrentQueue<string> Scripts;
-            public Browser(ConcurrentQueue<string> scripts) => Scripts = scripts;
-            public string EncryptionPassphrase => "";
-            public void QueueEvaluate(string script) => Scripts.Enqueue(script);
-            public string WaitEvaluate(string script, TimeSpan timeout) => "null";
-        }
-
-        /// <summary>
-        /// A root fills its host, its children are created under it at their index, and only the
-        /// fields changed since the last render are sent again.
+        /// The web host of examples/WebForms: the page goes into the browser's container with each
+        /// view under its parent, plain text encoded once and Markdown as HTML; a click the browser
+        /// reports ticks the check box, and the next script sends only what changed.
         /// </summary>
         [Fact]
-        public void ScriptCreatesTheTreeUnderItsHostAndResendsOnlyChangedFields()
+        public void HostRendersThePageForTheBrowserAndABrowserClickTicksTheCheckBox()
         {
-            WebMainThread.Init();
-            var scripts = new ConcurrentQueue<string>();
-            var wrapper = new Wrapper();
-            wrapper.Services.Add<Browser, IJavascriptService>(factory: () => new Browser(scripts));
-            var root = new HtmlRoot(wrapper) { RootParentHtmlId = "host" };
-            var div = new HtmlDiv(wrapper);
-            var text = new HtmlText(wrapper) { Text = "a<b" };
-            root.Add(div);
-            div.Add(text);
-            HtmlRenderer.WaitRender(root);
-            var script = string.Concat(scripts);
+            // WebForms.Init installs the web platform process-wide; the other tests' platform is put
+            // back afterwards (started first, so its system styles stay the ones found).
+            FormsTestPlatform.Init();
+            var services = Device.PlatformServices;
+            var info = Device.Info;
+            var ticker = Ticker.Default;
+            var expression_search = ExpressionSearch.Default;
+            var listeners = Log.Listeners.ToList();
+            try
+            {
+                _hostRendersAndTakesAClick();
+            }
+            finally
+            {
+                Device.PlatformServices = services;
+                Device.Info = info;
+                Ticker.SetDefault(ticker);
+                ExpressionSearch.Default = expression_search;
+                foreach (var listener in Log.Listeners.Except(listeners).ToList())
+                    Log.Listeners.Remove(listener);
+            }
+        }
 
-            Assert.Contains("$( '#host' )", script);
-            Assert.Contains("html_id: '" + div.HtmlId + "',    parent_html_id: '" + root.HtmlId + "',    index_among_siblings: '0'", script);
-            Assert.Contains("html_id: '" + text.HtmlId + "',    parent_html_id: '" + div.HtmlId + "',    index_among_siblings: '0'", script);
-            Assert.Contains("$o.html( \"<span><span>a&lt;b</span></span>\" )", script);
+        private static void _hostRendersAndTakesAClick()
+        {
+            var browser = new StringWriter();
+            var host = new WebFormsHost(browser);
+            host.Render("app");
+            var page_script = browser.ToString();
 
-            div.Css["color"] = "red";
-            HtmlRenderer.WaitRender(root);
-            var last = scripts.Last();
-            Assert.Contains("$o.css('color', \"red\" )", last);
-            Assert.DoesNotContain("a&lt;b", last);
+            Assert.Contains("$( '#app' )", page_script);
+            var layout_id = WebRegistrar.GetRenderer(host.Page).Html.Children.Single().HtmlId;
+            Assert.Contains("html_id: '" + WebRegistrar.GetRenderer(host.Title).Html.HtmlId + "',    parent_html_id: '" + layout_id + "',    index_among_siblings: '0'", page_script);
+            Assert.Contains("$o.html( \"<span><span>Baker &lt;and&gt; Sons</span></span>\" )", page_script);
+            Assert.Contains("<p>Delivery <strong>confirmed</strong>?</p>", page_script);
+
+            host.Click(host.Confirmed);
+            var click_script = browser.ToString().Substring(page_script.Length);
+            Assert.True(host.Confirmed.Checked);
+            Assert.Contains("$o.css('background-color', \"" + host.Confirmed.ColorChecked.ToHexCss() + "\" )", click_script);
+            Assert.DoesNotContain("Baker", click_script);
         }
     }
 }
