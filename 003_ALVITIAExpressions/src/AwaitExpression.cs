@@ -18,7 +18,7 @@ namespace ALVITIA.Expressions
             var expression = interpreter.Expression;
             // Only the first parameter is evaluated; an asynchronous result is awaited before
             // returning.
-            return await ExpressionHelper.Await(interpreter.evaluate_param_async(0));
+            return await ExpressionHelper.Await(await interpreter.evaluate_param_async(0));
         }
     }
 }

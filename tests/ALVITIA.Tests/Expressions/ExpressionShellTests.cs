@@ -125,6 +125,12 @@ namespace ALVITIA.Tests.Expressions
         }
 
         [Fact]
+        public async Task AwaitGivesTheResultOfTheTaskANativeCallReturns()
+        {
+            Assert.Equal("\"abc\"", await _evalAsync("$r = NATIVENEW(NATIVEFINDTYPE(\"System.IO.StringReader\"), ARRAYNEW(\"abc\")); AWAIT(NATIVECALLMETHOD(NATIVETYPE($r), $r, \"ReadToEndAsync\", ARRAYNEW()))"));
+        }
+
+        [Fact]
         public async Task CompilerWritesSql()
         {
             var expression = _context.Parse("IF($a > 1 && $b == \"x\", 1, 0)");
