@@ -28,7 +28,7 @@ namespace ALVITIA.Retail
 			layout.Children.Add(_button_toggle);
 			layout.Children.Add(new TextButton(window_context)
 			{
-				Text = "#send benchmark log",
+				Text = "#send benchmark log".Translate(),
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				ClickedCommand = new Command(() => DK_Benchmark.SendLog(nameof(BenchmarkPage))),
 			});
@@ -37,7 +37,7 @@ namespace ALVITIA.Retail
 
 		private void _updateText()
 		{
-			_button_toggle.Text = DK_Benchmark.IsEnabled ? "#stop benchmarks" : "#start benchmarks";
+			_button_toggle.Text = (DK_Benchmark.IsEnabled ? "#stop benchmarks" : "#start benchmarks").Translate();
 		}
 	}
 }
