@@ -1224,7 +1224,7 @@ namespace ALVITIA.Retail
 				_issue.request_issue_user_id_modifier = _wrapper.AuthenticationDetails.CurrentUser.user_ids[() => _issue.server_id];
 				_issue.request_issue_time_modified = UnixTimestamp.Now;
 				await _issue.SaveAsync();
-				await _handle_saved.ExecuteAsync(_issue);
+				await (_handle_saved?.ExecuteAsync(_issue) ?? Task.CompletedTask);
 			});
 			// Validation runs again after the save so the changed-field counter and the submit
 			// buttons reflect the saved state.

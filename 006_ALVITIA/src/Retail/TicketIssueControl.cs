@@ -1492,8 +1492,8 @@ namespace ALVITIA.Retail
                 await _issue.SaveAsync();
 
                 // _handle_saved lives in the container. It is invoked off the main thread, right
-                // after the save.
-                await _handle_saved.ExecuteAsync( _issue );
+                // after the save; a container that was given none (the edit page's) runs without.
+                await ( _handle_saved?.ExecuteAsync( _issue ) ?? Task.CompletedTask );
             } );
 
             // Validation is run again after the save, so the changed-field counter and any

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Threading.Tasks;
+using ALVITIA.DatabaseSchema;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Models;
@@ -364,6 +365,44 @@ namespace ALVITIA.Tests.App
             });
 
             Assert.IsType<LoginPage>(_window.GetCurrentPage());
+        }
+
+        [Fact]
+        public async Task ACommentSentOnATicketsEditPageIsStoredAndSaveChangesGoesBack()
+        {
+            Assert.True(await _loginAsync("secret"));
+            T row<T>(Func<ModelParameters, T> create) where T : Model => create(TableInstance.Create(ConsoleStart.Wrapper, (ServerIdentifier)1));
+            var type = row(p => new TicketListTypeIssueModel(p) { ticket_type_issue_name = "REPAIR", ticket_type_issue_has_comments = 1 });
+            var form = row(p => new TicketFormModel(p) { ticket_form_title = "Repair" });
+            var field = row(p => new TicketFieldModel(p) { ticket_field_name = "ticket_issue_description", ticket_field_type = "TEXT-MULTILINE" });
+            var form_data = row(p => new TicketFormDataModel(p) { ticket_form_data_ticket_form_id = form.id, ticket_form_data_ticket_field_id = field.id, ticket_form_data_read_in_app = 1 });
+            var status = row(p => new TicketStatusModel(p) { ticket_status_ticket_type_issue_id = type.id, ticket_status_ticket_form_id = form.id, ticket_status_is_first_status = 1 });
+            var issue = row(p => new TicketIssueModel(p) { ticket_issue_ticket_status_id = status.id, ticket_issue_title = "Broken shelf" });
+            foreach (Model model in new Model[] { type, form, field, form_data, status, issue })
+                await model.SaveAsync();
+            var list = _window.GetCurrentPage();
+            await _onMainThreadAsync(async () => { await _window.GetNavigation().NavigateToAsync(new TicketIssueEditPage(_window, null, issue)); return true; });
+            async Task<TElement> find<TElement>(Func<TElement, bool> which) where TElement : Xamarin.Forms.Element
+            {
+                for (var i = 0; i < 200; i++, await Task.Delay(50))
+                    if (await _onMainThreadAsync(() => Task.FromResult(RootPageControl.FirstInstance.Descendants().OfType<TElement>().FirstOrDefault(which))) is TElement found)
+                        return found;
+                throw new TimeoutException("not on the page");
+            }
+            async Task tap(TextButton button) => await _onMainThreadAsync(() => { button.ClickedCommand.Execute(null); return Task.FromResult(true); });
+
+            await tap(await find<TextButton>(b => b.Text == "#ticket_comment button add show".Translate()));
+            var editor = await find<TextEditMultilineControl>(e => e.Placeholder == "#ticket_comment_text placeholder".Translate() && e.IsVisible);
+            await _onMainThreadAsync(() => Task.FromResult(editor.Text = "shelf fixed"));
+            await tap(await find<TextButton>(b => b.Text == "#ticket_comment button add send".Translate()));
+            for (var i = 0; i < 200 && ConsoleStart.Wrapper.Get<TicketCommentService>().GetBy(c => c.ticket_comment_ticket_issue_id == issue.id).Count == 0; i++)
+                await Task.Delay(50);
+            await tap(await find<TextButton>(b => b.StyleId == "button_save"));
+            for (var i = 0; i < 200 && _window.GetCurrentPage() != list; i++)
+                await Task.Delay(50);
+
+            Assert.Equal("Shelf fixed", Assert.Single(ConsoleStart.Wrapper.Get<TicketCommentService>().GetBy(c => c.ticket_comment_ticket_issue_id == issue.id)).ticket_comment_text);
+            Assert.Same(list, _window.GetCurrentPage());
         }
     }
 }
