@@ -211,8 +211,8 @@ namespace ALVITIA.Framework
             _label_success.Text = (await _configuration.GetTextSuccessAsync())?.NullIfEmpty() ?? string.Empty;
             // An empty or null configured text falls back to a translated default. For the success
             // label, empty is kept, and OnlyVisibleIfNotEmptyBehavior then keeps it hidden.
-            _label_no_search_results.Text = (await _configuration.GetTextNoSearchResultsFoundAsync())?.NullIfEmpty() ?? "#no search results found.".Translate();
-            _label_no_results.Text = (await _configuration.GetTextNoResultsFoundAsync())?.NullIfEmpty() ?? "#no results found.".Translate();
+            _label_no_search_results.Text = (await _configuration.GetTextNoSearchResultsFoundAsync())?.NullIfEmpty()?.Translate() ?? "#no search results found.".Translate();
+            _label_no_results.Text = (await _configuration.GetTextNoResultsFoundAsync())?.NullIfEmpty()?.Translate() ?? "#no results found.".Translate();
         }
 
         Task IControlWithNavigationEvents.WhenAppearingAsync()
