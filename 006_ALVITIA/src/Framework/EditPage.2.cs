@@ -180,7 +180,7 @@ namespace ALVITIA.Framework
 
                         // Any value that ExpressionHelper.ToBool does not turn into true blocks
                         // saving.
-                        if(!ExpressionHelper.ToBool(hook_result)) {
+                        if(!ExpressionHelper.ToBool(hook_result.Result)) {
                             if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("root", "app-admin", "app-debug") && !global::Platform.TestMode) {
                                 Log.Warning("Saving was aborted because of hook_result being false: " + ExpressionHelper.FormatForDebugOutput(hook_result));
                                 Dialogs.OpenMessageBox(_window_context, "This message is only visible for root users. Saving was aborted because of hook_result being false: " + ExpressionHelper.FormatForDebugOutput(hook_result));

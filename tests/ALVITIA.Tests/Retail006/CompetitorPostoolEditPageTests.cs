@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.DatabaseSchema;
+using ALVITIA.Expressions;
 using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Models;
@@ -15,7 +17,8 @@ namespace ALVITIA.Tests.Retail006
 {
     /// <summary>
     /// The save button of an edit page opened without a SavedCommand (as the shop menus open it):
-    /// the row is saved and the save pipeline ends without an error.
+    /// the row is saved and the save pipeline ends without an error, unless a prevent_saving hook
+    /// of the app's rules answers false.
     /// </summary>
     [Collection("DatabaseTests")]
     public class CompetitorPostoolEditPageTests
@@ -44,6 +47,28 @@ namespace ALVITIA.Tests.Retail006
 
             Assert.Empty(dialogs.Messages);
             Assert.True(row.IsSavedLocally);
+        }
+
+        [Fact]
+        public async Task APreventSavingHookThatAnswersFalseKeepsTheRowUnsaved()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
+            var window = new NullWindowContext(wrapper);
+            // a hook of the app's rules: no competitor postool of shop 7 is saved
+            new AppRuleContext(wrapper, window).Parse("SETHOOK(DICTNEW(\"event_name\", \"prevent_saving\", \"page_name\", \"CompetitorPostoolEditPage\"), $row.competitor_postool_shop_id != 7)",
+                new ExpressionParserOptions { SourceModules = ImmutableArray.Create("app") });
+            var hooks = wrapper.Get<ExpressionHookService>();
+            for (var i = 0; i < 100 && hooks.Hooks.IsEmpty; i++)
+                await Task.Delay(50);
+            var row = new CompetitorPostoolModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { competitor_postool_shop_id = (RowIdentifier)7L };
+            var page = new CompetitorPostoolEditPage(window, EditPageMode.CreateNew, row);
+            await ((IPageNavigationController)page).SendInitializationAsync();
+
+            var save = ((ScrollView)page.Content).Content.LogicalChildren.OfType<TextButton>().Single(b => b.Text == "#save");
+            await ((AsyncCommand)save.ClickedCommand).ExecuteAsync();
+
+            Assert.False(row.IsSavedLocally);
         }
     }
 }
