@@ -15,6 +15,8 @@ namespace ALVITIA.Expressions
 
         static readonly object _is_initialized_lock = new object();
 
+        readonly object _hooks_lock = new object();
+
         public ImmutableDictionary<Identifier, ExpressionHook> Hooks { get; private set; } = ImmutableDictionary<Identifier, ExpressionHook>.Empty;
 
         /// <summary>
@@ -45,7 +47,11 @@ namespace ALVITIA.Expressions
                 return;
             }
 
-            this.Hooks = this.Hooks.SetItem(hook.UniqueName, hook);
+            // Hooks register from tasks of their own (AddHookFunc): one at a time, so none is lost.
+            lock (_hooks_lock)
+            {
+                this.Hooks = this.Hooks.SetItem(hook.UniqueName, hook);
+            }
         }
 
         public bool TryGetHooks(out ImmutableArray<ExpressionHook> out_values, params (Identifier path, Func<Identifier, bool> check)[] checks)
