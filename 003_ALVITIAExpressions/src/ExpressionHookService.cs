@@ -108,9 +108,17 @@ namespace ALVITIA.Expressions
             }
         }
 
+        /// <summary>
+        /// Reads the hooks script again (at the start and in the sync's "Refresh rules" step), so
+        /// hooks that a sync brought are registered.
+        /// </summary>
         public void EnsureInitialized()
         {
-            this._Initialize();
+            lock (_is_initialized_lock)
+            {
+                _is_initialized = false;
+                this._Initialize();
+            }
         }
     }
 }

@@ -210,6 +210,30 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task TheHooksOfTheRulesASyncBringsAreAllActiveAfterIt()
+        {
+            Assert.True(await _loginAsync("secret"));
+            var code = string.Concat(new[] { "one", "two", "three" }.Select(name => $"SETHOOK(DICTNEW(\"event_name\", \"synced\", \"hook_name\", \"{name}\"), $event_name == \"synced\");\n"));
+            _serverStore.Save("expression_function", 1, 70, new System.Text.Json.Nodes.JsonObject { ["expression_function_name"] = "hooks", ["expression_function_module"] = "app", ["expression_function_code"] = code, ["in_app"] = 1 }, _serverStore.NextStime());
+            try
+            {
+                Assert.True(await _syncAsync());
+
+                // each hook registers from a task of its own
+                var hooks = ConsoleStart.Wrapper.Get<ALVITIA.Expressions.ExpressionHookService>();
+                var synced = Array.Empty<string>();
+                for (var i = 0; i < 100 && synced.Length < 3; i++, await Task.Delay(50))
+                    synced = hooks.GetHooks(("event_name", v => v == "synced")).Select(h => h.GetConfig("hook_name").ToString()).OrderBy(n => n).ToArray();
+                Assert.Equal(new[] { "one", "three", "two" }, synced);
+            }
+            finally
+            {
+                _serverStore.Save("expression_function", 1, 70, new System.Text.Json.Nodes.JsonObject { ["is_deleted"] = 1 }, _serverStore.NextStime());
+                Assert.True(await _syncAsync());
+            }
+        }
+
+        [Fact]
         public async Task AServerConfigValueReachesTheSettingsAsTheServerSentIt()
         {
             _serverStore.PutConfig("legal.valid_from", "2026-12-13T10:00:00");
