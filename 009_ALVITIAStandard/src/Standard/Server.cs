@@ -22,7 +22,8 @@ namespace ALVITIA.Standard
         /// <param name="backupUrl">The URL of the server's API host; null: the base URL.</param>
         /// <param name="isVisible">Whether the user sees the server in server lists.</param>
         /// <param name="isSyncEnabled">Whether rows, files and logs are exchanged with the server.</param>
-        /// <param name="isReadOnly">Whether the app only downloads from the server.</param>
+        /// <param name="isReadOnly">The editions' flag in this place (those that list their servers set
+        /// it); uploads do not depend on it, they follow isSyncEnabled.</param>
         /// <param name="isLiveScanEnabled">Whether scans are looked up on the server while online.</param>
         /// <param name="isDocumentFormAssignmentEditable">Whether document forms may be reassigned.</param>
         /// <param name="documentTypes">The tables not synchronized with this server.</param>
@@ -83,9 +84,9 @@ namespace ALVITIA.Standard
         public string DisplayName => string.IsNullOrEmpty(SubtenantName) ? $"{TenantDisplayName} {ProjectName}" : $"{TenantDisplayName} {SubtenantName} {ProjectName}";
 
         public bool DownloadRows => IsSyncEnabled;
-        public bool UploadRows => IsSyncEnabled && !IsReadOnly;
+        public bool UploadRows => IsSyncEnabled;
         public bool DownloadFiles => IsSyncEnabled;
-        public bool UploadFiles => IsSyncEnabled && !IsReadOnly;
+        public bool UploadFiles => IsSyncEnabled;
         public bool UploadLogs => IsSyncEnabled;
 
         /// <summary>

@@ -152,6 +152,24 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task AServerWithSyncEnabledTakesTheRowsWhateverItsOtherFlags()
+        {
+            Assert.True(await _loginAsync("secret"));
+            Assert.True(await _syncAsync());
+            var synced = ConsoleStart.Wrapper.Get<ServerService>().GetById((ServerIdentifier)1);
+            // flagged as estore_tallerel, norderio and pelnodex flag their servers: every flag set
+            var server = new ALVITIA.Standard.Server(1, 0, 1, synced.TenantName, synced.SubtenantName, synced.ProjectName, _ => synced.GetServerBaseUrl(), null,
+                true, true, true, true, true, System.Collections.Immutable.ImmutableArray<string>.Empty);
+            var shop = ConsoleStart.Wrapper.Get<ShopService>().GetById((ServerIdentifier)1, (RowIdentifier)1);
+            shop.shop_name = "Corner shop, sent to a flagged server";
+            await shop.SaveAsync();
+
+            await new SyncStep_UploadRow(new SyncLoggerCollection(_window, null), server).RunAsync(new SyncProcessCancellation(), new SyncStepDiagnostics());
+
+            Assert.Equal("Corner shop, sent to a flagged server", _serverStore.Get("shop", 1, 1).Content["shop_name"]?.ToString());
+        }
+
+        [Fact]
         public async Task APhotoQueuedInTheAppIsUploadedToTheServer()
         {
             Assert.True(await _loginAsync("secret"));
