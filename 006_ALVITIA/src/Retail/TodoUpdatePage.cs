@@ -28,7 +28,8 @@ namespace ALVITIA.Retail
 				HorizontalOptions = LayoutOptions.Center,
 				VerticalOptions = LayoutOptions.Center,
 			};
-			Initialize.Add(0, async () => await UpdateAsync());
+			// Once the page is on screen: the list the update shows then comes after it.
+			Appeared.Add(0, async () => await UpdateAsync());
 		}
 
 		/// <summary>
