@@ -21,6 +21,11 @@ namespace ALVITIA.Retail
         public MaterialMassPickupPage(IWindowContext window_context, ShopModel shop) : base(window_context, "#scan barcode".Translate())
         {
             _pickup_mass_control = new MaterialMassPickupControl(window_context, shop);
+            // The control with its button for typing a barcode in.
+            var fab_container = new FloatingActionButtonContainer(window_context) { Content = _pickup_mass_control };
+            foreach (var fab in _pickup_mass_control.GetFloatingActionButtons())
+                fab_container.AddFab(fab);
+            Content = fab_container;
         }
 
         /// <summary>
