@@ -28,7 +28,7 @@ namespace ALVITIA.Retail
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    layout.Children.Add(new TextControl(window_context) { Text = label, FontAttributes = FontAttributes.Bold });
+                    layout.Children.Add(new TextControl(window_context) { Text = label.Translate(), FontAttributes = FontAttributes.Bold });
                     layout.Children.Add(new TextControl(window_context) { Text = value, LineBreakMode = LineBreakMode.WordWrap });
                 }
             }
@@ -39,12 +39,12 @@ namespace ALVITIA.Retail
             add("#product", action.GetProduct().ToLabelLong());
             add("#material", action.GetMaterial().ToLabelLong());
 
-            layout.Children.Add(new TextControl(window_context) { Text = "#status", FontAttributes = FontAttributes.Bold });
+            layout.Children.Add(new TextControl(window_context) { Text = "#status".Translate(), FontAttributes = FontAttributes.Bold });
             _entry_status = new TextEditControl(window_context) { Text = action.GetStatus() ?? string.Empty };
             layout.Children.Add(_entry_status);
             layout.Children.Add(new TextButton(window_context)
             {
-                Text = "#save",
+                Text = "#save".Translate(),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 ClickedCommand = new AsyncCommand(_saveAsync),
             });
