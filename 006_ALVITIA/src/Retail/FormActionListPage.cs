@@ -10,7 +10,9 @@ namespace ALVITIA.Retail
 {
     /// <summary>
     /// The actions of a job at a shop (visit, operation, ticket, request), one cell each
-    /// (FormActionEntryCell); tapping one opens it in the action editor.
+    /// (FormActionEntryCell); tapping one opens it in the action editor. A job with check-in ends
+    /// the list with its check-out (RolloutDummyCheckoutActionEntryCell), which leads to
+    /// FormCheckoutPage, after a warning when a required action has no status.
     /// </summary>
     public sealed class FormActionListPage : ListPage
     {
@@ -33,10 +35,14 @@ namespace ALVITIA.Retail
 
         protected override Task<IReadOnlyList<Item>> _updateListInternalAsync()
         {
-            IReadOnlyList<Item> items = _rollout.GetAllActions()
+            var items = _rollout.GetAllActions()
                 .Select(action => (Item)new NonTableItem<IRolloutActionViewModel>(action))
                 .ToList();
-            return Task.FromResult(items);
+            if (_rollout.IsCheckinEnabled())
+            {
+                items.Add(new NonTableItem<RolloutDummyCheckoutAction>(new RolloutDummyCheckoutAction()));
+            }
+            return Task.FromResult<IReadOnlyList<Item>>(items);
         }
 
         protected override bool _viewValue(Item item, out Type page_type, out Func<BasePageControl> page_func)
@@ -50,6 +56,11 @@ namespace ALVITIA.Retail
                 page_type = typeof(FormActionEditPage);
                 page_func = () => new FormActionEditPage(_window_context, _rollout, action);
                 return true;
+            }
+            if (item is NonTableItem<RolloutDummyCheckoutAction>)
+            {
+                FormCheckoutPage.CheckRequiredActions(_window_context, _rollout, () => MainThread.Of(_wrapper).BeginInvokeOnMainThread(() =>
+                    _window_context.GetNavigation().NavigateTo(() => new FormCheckoutPage(_window_context, _rollout), NavigationFlags.None)));
             }
             return false;
         }

@@ -394,6 +394,72 @@ namespace ALVITIA.Tests.App
             Assert.IsType<LoginPage>(await _onMainThreadAsync(() => Task.FromResult(_window.GetCurrentPage())));
         }
 
+        // the window's page once it is a T
+        private static async Task<T> _pageAsync<T>() where T : BasePageControl
+        {
+            for (var i = 0; i < 300; i++, await Task.Delay(100))
+                if (_window.GetCurrentPage() is T page)
+                    return page;
+            throw new TimeoutException(typeof(T).Name + " did not come, the page is " + _window.GetCurrentPage());
+        }
+
+        // the window's element (page, dialogs, menu) once there is one
+        private static async Task<T> _elementAsync<T>(Func<T, bool> match) where T : Xamarin.Forms.Element
+        {
+            for (var i = 0; i < 300; i++, await Task.Delay(100))
+            {
+                var found = await _onMainThreadAsync(() => Task.FromResult(RootPageControl.FirstInstance.Descendants().OfType<T>().FirstOrDefault(match)));
+                if (found != null)
+                    return found;
+            }
+            throw new TimeoutException(typeof(T).Name + " did not come");
+        }
+
+        // what a tap on the button runs
+        private static Task _tapAsync(TextButton button) => _onMainThreadAsync(() => { button.ClickedCommand.Execute(null); return Task.FromResult(true); });
+
+        [Fact]
+        public async Task CheckOutFromACheckedInVisitsActionsWarnsOfARequiredActionAndEndsOnTheToDoList()
+        {
+            _serverStore.Save("visit", 1, 80, new System.Text.Json.Nodes.JsonObject { ["visit_shop_id"] = 1 }, _serverStore.NextStime());
+            _serverStore.Save("visit_action", 1, 81, new System.Text.Json.Nodes.JsonObject { ["visit_action_visit_id"] = 80, ["visit_action_is_required"] = 1, ["visit_action_type"] = "TEXT", ["visit_action_command"] = "Count the shelves" }, _serverStore.NextStime());
+            Assert.True(await _loginAsync("secret"));
+            Assert.True(await _syncAsync());
+            var visit = ConsoleStart.Wrapper.Get<VisitService>().GetById((ServerIdentifier)1, (RowIdentifier)80);
+
+            await _onMainThreadAsync(() => { ((IRolloutViewModel)new VisitFormViewModel(visit)).OpenRolloutStartPage(_window); return Task.FromResult(true); });
+            await _pageAsync<FormCheckinPage>();
+            await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "#form checkin button checkin".Translate()));
+            var actions = await _pageAsync<FormActionListPage>();
+            var list = await _elementAsync<ListPageControl>(l => l.Source?.OfType<NonTableItem<RolloutDummyCheckoutAction>>().Any() == true);
+            await _onMainThreadAsync(() => { list.SendViewValue(list.Source.OfType<NonTableItem<RolloutDummyCheckoutAction>>().Single()); return Task.FromResult(true); });
+            await _elementAsync<TextControl>(t => t.Text == "#form checkout warning not everything edited".Translate());
+            Assert.Same(actions, _window.GetCurrentPage());
+            await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "#ok".Translate()));
+            await _pageAsync<FormCheckoutPage>();
+            await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "#form checkout button ok".Translate()));
+
+            // the to-do update shows the list and stays behind it
+            await _pageAsync<TodoListPage>();
+            await Task.Delay(1000);
+            Assert.IsType<TodoListPage>(_window.GetCurrentPage());
+        }
+
+        [Fact]
+        public async Task TheMassPickupButtonOfTheMaterialsOpensAPageShowingThePickupControl()
+        {
+            Assert.True(await _loginAsync("secret"));
+            Assert.True(await _syncAsync());
+            var shop = ConsoleStart.Wrapper.Get<ShopService>().GetById((ServerIdentifier)1, (RowIdentifier)1);
+            await _onMainThreadAsync(() => { _window.GetNavigation().NavigateTo(new MaterialListPage(_window, shop)); return Task.FromResult(true); });
+            var button = await _elementAsync<FloatingActionButtonControl>(b => b.StyleId == "button-pickup-barcode");
+
+            await _onMainThreadAsync(async () => { await button.ClickedCommand.ExecuteAsync(); return true; });
+
+            var page = await _pageAsync<MaterialMassPickupPage>();
+            Assert.Single(await _onMainThreadAsync(() => Task.FromResult(page.Descendants().OfType<MaterialMassPickupControl>().ToList())));
+        }
+
         [Fact]
         public async Task LogoutLeadsBackToTheLoginPage()
         {
