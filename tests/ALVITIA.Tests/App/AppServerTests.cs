@@ -433,9 +433,9 @@ namespace ALVITIA.Tests.App
             var actions = await _pageAsync<FormActionListPage>();
             var list = await _elementAsync<ListPageControl>(l => l.Source?.OfType<NonTableItem<RolloutDummyCheckoutAction>>().Any() == true);
             await _onMainThreadAsync(() => { list.SendViewValue(list.Source.OfType<NonTableItem<RolloutDummyCheckoutAction>>().Single()); return Task.FromResult(true); });
-            await _elementAsync<TextControl>(t => t.Text == "#form checkout warning not everything edited".Translate());
+            var warning = await _elementAsync<ConfirmDialog>(d => d.Descendants().OfType<TextControl>().Any(t => t.Text == "#form checkout warning not everything edited".Translate()));
             Assert.Same(actions, _window.GetCurrentPage());
-            await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "#ok".Translate()));
+            await _tapAsync(await _onMainThreadAsync(() => Task.FromResult(warning.Descendants().OfType<TextButton>().Single(b => b.Text == "#ok".Translate()))));
             await _pageAsync<FormCheckoutPage>();
             await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "#form checkout button ok".Translate()));
 
