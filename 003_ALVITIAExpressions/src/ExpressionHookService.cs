@@ -15,6 +15,8 @@ namespace ALVITIA.Expressions
 
         static readonly object _is_initialized_lock = new object();
 
+        readonly object _hooks_lock = new object();
+
         public ImmutableDictionary<Identifier, ExpressionHook> Hooks { get; private set; } = ImmutableDictionary<Identifier, ExpressionHook>.Empty;
 
         /// <summary>
@@ -45,7 +47,11 @@ namespace ALVITIA.Expressions
                 return;
             }
 
-            this.Hooks = this.Hooks.SetItem(hook.UniqueName, hook);
+            // Hooks register from tasks of their own (AddHookFunc): one at a time, so none is lost.
+            lock (_hooks_lock)
+            {
+                this.Hooks = this.Hooks.SetItem(hook.UniqueName, hook);
+            }
         }
 
         public bool TryGetHooks(out ImmutableArray<ExpressionHook> out_values, params (Identifier path, Func<Identifier, bool> check)[] checks)
@@ -102,9 +108,17 @@ namespace ALVITIA.Expressions
             }
         }
 
+        /// <summary>
+        /// Reads the hooks script again (at the start and in the sync's "Refresh rules" step), so
+        /// hooks that a sync brought are registered.
+        /// </summary>
         public void EnsureInitialized()
         {
-            this._Initialize();
+            lock (_is_initialized_lock)
+            {
+                _is_initialized = false;
+                this._Initialize();
+            }
         }
     }
 }

@@ -153,6 +153,24 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task AServerWithSyncEnabledTakesTheRowsWhateverItsOtherFlags()
+        {
+            Assert.True(await _loginAsync("secret"));
+            Assert.True(await _syncAsync());
+            var synced = ConsoleStart.Wrapper.Get<ServerService>().GetById((ServerIdentifier)1);
+            // flagged as estore_tallerel, norderio and pelnodex flag their servers: every flag set
+            var server = new ALVITIA.Standard.Server(1, 0, 1, synced.TenantName, synced.SubtenantName, synced.ProjectName, _ => synced.GetServerBaseUrl(), null,
+                true, true, true, true, true, System.Collections.Immutable.ImmutableArray<string>.Empty);
+            var shop = ConsoleStart.Wrapper.Get<ShopService>().GetById((ServerIdentifier)1, (RowIdentifier)1);
+            shop.shop_name = "Corner shop, sent to a flagged server";
+            await shop.SaveAsync();
+
+            await new SyncStep_UploadRow(new SyncLoggerCollection(_window, null), server).RunAsync(new SyncProcessCancellation(), new SyncStepDiagnostics());
+
+            Assert.Equal("Corner shop, sent to a flagged server", _serverStore.Get("shop", 1, 1).Content["shop_name"]?.ToString());
+        }
+
+        [Fact]
         public async Task APhotoQueuedInTheAppIsUploadedToTheServer()
         {
             Assert.True(await _loginAsync("secret"));
@@ -208,6 +226,30 @@ namespace ALVITIA.Tests.App
             Assert.True(await _syncAsync());
 
             Assert.Equal(picture, File.ReadAllBytes(ConsoleStart.Wrapper.Get<FilePathHelper>().FullPath_Guid<ShopAssetModel>(guid)));
+        }
+
+        [Fact]
+        public async Task TheHooksOfTheRulesASyncBringsAreAllActiveAfterIt()
+        {
+            Assert.True(await _loginAsync("secret"));
+            var code = string.Concat(new[] { "one", "two", "three" }.Select(name => $"SETHOOK(DICTNEW(\"event_name\", \"synced\", \"hook_name\", \"{name}\"), $event_name == \"synced\");\n"));
+            _serverStore.Save("expression_function", 1, 70, new System.Text.Json.Nodes.JsonObject { ["expression_function_name"] = "hooks", ["expression_function_module"] = "app", ["expression_function_code"] = code, ["in_app"] = 1 }, _serverStore.NextStime());
+            try
+            {
+                Assert.True(await _syncAsync());
+
+                // each hook registers from a task of its own
+                var hooks = ConsoleStart.Wrapper.Get<ALVITIA.Expressions.ExpressionHookService>();
+                var synced = Array.Empty<string>();
+                for (var i = 0; i < 100 && synced.Length < 3; i++, await Task.Delay(50))
+                    synced = hooks.GetHooks(("event_name", v => v == "synced")).Select(h => h.GetConfig("hook_name").ToString()).OrderBy(n => n).ToArray();
+                Assert.Equal(new[] { "one", "three", "two" }, synced);
+            }
+            finally
+            {
+                _serverStore.Save("expression_function", 1, 70, new System.Text.Json.Nodes.JsonObject { ["is_deleted"] = 1 }, _serverStore.NextStime());
+                Assert.True(await _syncAsync());
+            }
         }
 
         [Fact]
@@ -351,6 +393,72 @@ namespace ALVITIA.Tests.App
             }
 
             Assert.IsType<LoginPage>(await _onMainThreadAsync(() => Task.FromResult(_window.GetCurrentPage())));
+        }
+
+        // the window's page once it is a T
+        private static async Task<T> _pageAsync<T>() where T : BasePageControl
+        {
+            for (var i = 0; i < 300; i++, await Task.Delay(100))
+                if (_window.GetCurrentPage() is T page)
+                    return page;
+            throw new TimeoutException(typeof(T).Name + " did not come, the page is " + _window.GetCurrentPage());
+        }
+
+        // the window's element (page, dialogs, menu) once there is one
+        private static async Task<T> _elementAsync<T>(Func<T, bool> match) where T : Xamarin.Forms.Element
+        {
+            for (var i = 0; i < 300; i++, await Task.Delay(100))
+            {
+                var found = await _onMainThreadAsync(() => Task.FromResult(RootPageControl.FirstInstance.Descendants().OfType<T>().FirstOrDefault(match)));
+                if (found != null)
+                    return found;
+            }
+            throw new TimeoutException(typeof(T).Name + " did not come");
+        }
+
+        // what a tap on the button runs
+        private static Task _tapAsync(TextButton button) => _onMainThreadAsync(() => { button.ClickedCommand.Execute(null); return Task.FromResult(true); });
+
+        [Fact]
+        public async Task CheckOutFromACheckedInVisitsActionsWarnsOfARequiredActionAndEndsOnTheToDoList()
+        {
+            _serverStore.Save("visit", 1, 80, new System.Text.Json.Nodes.JsonObject { ["visit_shop_id"] = 1 }, _serverStore.NextStime());
+            _serverStore.Save("visit_action", 1, 81, new System.Text.Json.Nodes.JsonObject { ["visit_action_visit_id"] = 80, ["visit_action_is_required"] = 1, ["visit_action_type"] = "TEXT", ["visit_action_command"] = "Count the shelves" }, _serverStore.NextStime());
+            Assert.True(await _loginAsync("secret"));
+            Assert.True(await _syncAsync());
+            var visit = ConsoleStart.Wrapper.Get<VisitService>().GetById((ServerIdentifier)1, (RowIdentifier)80);
+
+            await _onMainThreadAsync(() => { ((IRolloutViewModel)new VisitFormViewModel(visit)).OpenRolloutStartPage(_window); return Task.FromResult(true); });
+            await _pageAsync<FormCheckinPage>();
+            await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "#form checkin button checkin".Translate()));
+            var actions = await _pageAsync<FormActionListPage>();
+            var list = await _elementAsync<ListPageControl>(l => l.Source?.OfType<NonTableItem<RolloutDummyCheckoutAction>>().Any() == true);
+            await _onMainThreadAsync(() => { list.SendViewValue(list.Source.OfType<NonTableItem<RolloutDummyCheckoutAction>>().Single()); return Task.FromResult(true); });
+            var warning = await _elementAsync<ConfirmDialog>(d => d.Descendants().OfType<TextControl>().Any(t => t.Text == "#form checkout warning not everything edited".Translate()));
+            Assert.Same(actions, _window.GetCurrentPage());
+            await _tapAsync(await _onMainThreadAsync(() => Task.FromResult(warning.Descendants().OfType<TextButton>().Single(b => b.Text == "#ok".Translate()))));
+            await _pageAsync<FormCheckoutPage>();
+            await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "#form checkout button ok".Translate()));
+
+            // the to-do update shows the list and stays behind it
+            await _pageAsync<TodoListPage>();
+            await Task.Delay(1000);
+            Assert.IsType<TodoListPage>(_window.GetCurrentPage());
+        }
+
+        [Fact]
+        public async Task TheMassPickupButtonOfTheMaterialsOpensAPageShowingThePickupControl()
+        {
+            Assert.True(await _loginAsync("secret"));
+            Assert.True(await _syncAsync());
+            var shop = ConsoleStart.Wrapper.Get<ShopService>().GetById((ServerIdentifier)1, (RowIdentifier)1);
+            await _onMainThreadAsync(() => { _window.GetNavigation().NavigateTo(new MaterialListPage(_window, shop)); return Task.FromResult(true); });
+            var button = await _elementAsync<FloatingActionButtonControl>(b => b.StyleId == "button-pickup-barcode");
+
+            await _onMainThreadAsync(async () => { await button.ClickedCommand.ExecuteAsync(); return true; });
+
+            var page = await _pageAsync<MaterialMassPickupPage>();
+            Assert.Single(await _onMainThreadAsync(() => Task.FromResult(page.Descendants().OfType<MaterialMassPickupControl>().ToList())));
         }
 
         [Fact]
