@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using ALVITIA.Standard;
+using Mono.Options;
 
 namespace ALVITIA.PlatformConsole
 {
@@ -34,6 +35,8 @@ namespace ALVITIA.PlatformConsole
                 Wrapper.ExcludeServiceScope("Platform", other);
 
             global::BuildConfig.DetermineInstance(options.Edition);
+            if (!global::BuildConfig.HasInstance)
+                throw new OptionException("--edition: no edition " + options.Edition + " (a namespace with a BuildConfig_Local)", "edition");
             global::Platform.SetApplication(global::BuildConfig.Instance);
             global::Platform.SetOperatingSystem(new OperatingSystemInfo(global::OperatingSystem.Linux, RuntimeInformation.OSDescription, Environment.OSVersion.Version.ToString(),
                 RuntimeInformation.OSDescription.Contains("microsoft", StringComparison.OrdinalIgnoreCase)));

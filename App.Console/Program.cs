@@ -17,6 +17,7 @@ namespace ALVITIA.PlatformConsole
             try
             {
                 options = ConsoleOptions.Parse(args);
+                Start(options);
             }
             catch (OptionException e)
             {
@@ -26,7 +27,6 @@ namespace ALVITIA.PlatformConsole
                 return 2;
             }
 
-            Start(options);
             ConsoleMainThread.Run();
             return 0;
         }

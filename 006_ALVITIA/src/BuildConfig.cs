@@ -373,6 +373,8 @@ public abstract class BuildConfig : ALVITIA.Standard.IApplicationInfo
 
     private static BuildConfig _instance = null;
 
+    public static bool HasInstance => _instance != null;
+
     public static void DetermineInstance(string app_name)
     {
         // Normalizes the app name to a namespace. For example, "Retail-Directory-v3" becomes
