@@ -6,7 +6,9 @@ namespace ALVITIA.Framework
 {
     /// <summary>
     /// The device has a user but no usable database yet: downloads the prepared database from the
-    /// servers, then opens the login. A failed download can be tried again.
+    /// servers, then opens the login. Without a prepared database (the download step logs
+    /// "Continue with full sync.") the login opens too and the first sync fills the database;
+    /// offline the download can be tried again.
     /// </summary>
     public sealed class DownloadPreparedDatabasePage : PageControl, IPermissionsDisable
     {
@@ -45,7 +47,7 @@ namespace ALVITIA.Framework
                 await DatabaseSetup.SetupDatabaseAccessAsync(Wrapper);
                 ok = DatabaseSetup.HasValidDatabase(Wrapper);
             }
-            if (!ok)
+            if (!ok && !Wrapper.Get<PingService>().IsOnlineProbably())
             {
                 _set("#the database could not be downloaded", true);
                 return false;
