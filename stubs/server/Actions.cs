@@ -55,16 +55,20 @@ public static class Actions
         return result;
     }
 
-    /// <summary>change-password: the old password must be right; the caller looks for "success".</summary>
+    /// <summary>
+    /// change-password: the old password must be right (or the new one already set: the app asks
+    /// every server id, and they share the users); the caller looks for "success". A new password
+    /// has not expired.
+    /// </summary>
     public static Task ChangePassword(Call call)
     {
         var user = call.Store.FindUser(call["verify_username"]);
-        if (!Store.CheckPassword(user, call["verify_password"]))
+        if (!Store.CheckPassword(user, call["verify_password"]) && !Store.CheckPassword(user, call["new_password"]))
             return call.Error("user or current password wrong", 403);
         if (string.IsNullOrEmpty(call["new_password"]))
             return call.Error("the new password is empty");
 
-        call.Store.PutUser(user.Content["user_name"].ToString(), call["new_password"], null);
+        call.Store.PutUser(user.Content["user_name"].ToString(), call["new_password"], new JsonObject { ["user_pass_is_expired"] = 0 });
         return call.Json(new JsonObject { ["result"] = "success" });
     }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.Forms;
@@ -9,7 +10,8 @@ namespace ALVITIA.Framework
     /// <summary>
     /// Sign-in: the device user signs in again with the stored password (works offline); other
     /// credentials are checked online on all servers and, when accepted, become the device and
-    /// current user. Success opens the edition's main page.
+    /// current user. Success opens the edition's main page (the change of the password where the
+    /// servers say it has expired).
     /// </summary>
     public sealed class LoginPage : PageControl, IPermissionsDisable
     {
@@ -65,7 +67,7 @@ namespace ALVITIA.Framework
             else
             {
                 var response = await Wrapper.Get<OnlineAuthenticationService>().TryAuthenticateOnlineAsync(user_name, password);
-                var user = response.is_password_correct_somewhere ? response.GetStandardUserObjects().FirstOrDefault() : null;
+                var user = response.is_password_correct_somewhere ? User.Join(Wrapper, response.GetStandardUserObjects()) : null;
                 if (user == null)
                 {
                     _text_error.Text = (!response.servers_reachable_atleast_one ? "#no server is reachable" : "#user name or password is not correct").Translate();
@@ -88,7 +90,36 @@ namespace ALVITIA.Framework
 
             Wrapper.Get<PingService>().Clear();
             await BuildConfig.Instance.NavigateToMainPageAsync(_window_context);
+            Tasks.Forget(_changeExpiredPasswordAsync(password));
             return true;
+        }
+
+        /// <summary>
+        /// The servers' answer for the signed-in user (in the background, so that the sign-in works
+        /// offline without waiting): an expired password is shown and leads to its change, the
+        /// main page follows the change.
+        /// </summary>
+        private async Task _changeExpiredPasswordAsync(string password)
+        {
+            var connectivity = await Task.Run(() => Wrapper.Get<PingService>().CheckConnectivityAsync());
+            await ChangeIfPasswordExpiredAsync(_window_context, connectivity, password, () => Tasks.Forget(BuildConfig.Instance.NavigateToMainPageAsync(_window_context)));
+        }
+
+        /// <summary>
+        /// Where the servers' answer says the device user's password has expired, shows it and
+        /// opens the change of the password, which goes on with <paramref name="on_changed"/>.
+        /// Returns whether it had expired.
+        /// </summary>
+        public static Task<bool> ChangeIfPasswordExpiredAsync(IWindowContext window_context, Connectivity connectivity, string password, Action on_changed)
+        {
+            return MainThread.Of(window_context.Wrapper).InvokeOnMainThreadAsync(async () =>
+            {
+                if (!connectivity.ShowErrorIfPasswortIsExpired(window_context))
+                    return false;
+                await window_context.GetNavigation().NavigateToAsync(new ALVITIA.Retail.UserChangePasswordPage(window_context, window_context.Wrapper.AuthenticationDetails.DeviceUser, password,
+                    "#your password has expired".Translate(), on_changed), NavigationFlags.ClearHistory);
+                return true;
+            });
         }
     }
 }

@@ -287,17 +287,8 @@ namespace ALVITIA.Framework
             }
             else
             {
-                IUser user = null;
-                // When more than one server returns a user object, the one enumerated last wins
-                // and its server id is used.
-                foreach (var (server_id, server_data) in online_auth_response.server_responses)
-                {
-                    PhpUser user_object = server_data?.user_object;
-                    if (user_object != null)
-                    {
-                        user = user_object.ToStandardUser(_wrapper, server_id);
-                    }
-                }
+                // the user of every server that answered with one (the user on each server)
+                IUser user = User.Join(_wrapper, online_auth_response.GetStandardUserObjects());
 
                 if (user == null)
                 {

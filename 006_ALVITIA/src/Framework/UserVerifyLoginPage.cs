@@ -1,14 +1,16 @@
 using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.Forms;
+using ALVITIA.Standard;
 using Xamarin.Forms;
 
 namespace ALVITIA.Framework
 {
     /// <summary>
     /// The device has no complete user yet: the user logs in online once (the user name and
-    /// password given at setup are filled in); the user found becomes the device's user and the
-    /// start goes on from the first page.
+    /// password given at setup are filled in); the user found becomes the device's user, the
+    /// servers the account server lists for it are learnt and the user logged in on them, and the
+    /// start goes on from the first page (after a change of the password where it has expired).
     /// </summary>
     public sealed class UserVerifyLoginPage : PageControl, IPermissionsDisable
     {
@@ -42,7 +44,7 @@ namespace ALVITIA.Framework
         public async Task<bool> VerifyAsync(string user_name, string password)
         {
             var response = await Wrapper.Get<OnlineAuthenticationService>().TryAuthenticateOnlineAsync(user_name.Trim(), password);
-            var user = response.is_password_correct_somewhere ? response.GetStandardUserObjects().FirstOrDefault() : null;
+            var user = response.is_password_correct_somewhere ? User.Join(Wrapper, response.GetStandardUserObjects()) : null;
             if (user == null)
             {
                 _text_error.Text = (!response.servers_reachable_atleast_one ? "#no server is reachable" : "#user name or password is not correct").Translate();
@@ -52,7 +54,16 @@ namespace ALVITIA.Framework
             var details = Wrapper.AuthenticationDetails;
             details.DeviceUser = user;
             details.DevicePassword = password;
-            global::BuildConfig.Instance.NavigateToFirstPage(_window_context);
+
+            // The account server lists the user's other servers; the user is logged in there too.
+            var servers = Wrapper.Get<ServerService>();
+            await Task.Run(() =>
+            {
+                servers.TryRetrieveDynamicServerList();
+                servers.TryAuthenticationOnDynamicServers();
+            });
+            if (!await LoginPage.ChangeIfPasswordExpiredAsync(_window_context, response.ToConnectivity(), password, () => global::BuildConfig.Instance.NavigateToFirstPage(_window_context)))
+                global::BuildConfig.Instance.NavigateToFirstPage(_window_context);
             return true;
         }
     }

@@ -24,9 +24,9 @@ namespace ALVITIA.Retail
 		{
 			_user = user;
 			_on_changed = on_changed;
-			_entry_old = new TextEditControl(window_context) { IsPassword = true, Text = old_password ?? string.Empty, Placeholder = "#old password" };
-			_entry_new = new TextEditControl(window_context) { IsPassword = true, Placeholder = "#new password" };
-			_entry_repeat = new TextEditControl(window_context) { IsPassword = true, Placeholder = "#repeat new password" };
+			_entry_old = new TextEditControl(window_context) { IsPassword = true, Text = old_password ?? string.Empty, Placeholder = "#old password".Translate() };
+			_entry_new = new TextEditControl(window_context) { IsPassword = true, Placeholder = "#new password".Translate() };
+			_entry_repeat = new TextEditControl(window_context) { IsPassword = true, Placeholder = "#repeat new password".Translate() };
 			var layout = new StackLayout { Padding = new Thickness(10), Spacing = 10 };
 			if (!string.IsNullOrEmpty(message))
 			{
@@ -37,7 +37,7 @@ namespace ALVITIA.Retail
 			layout.Children.Add(_entry_repeat);
 			layout.Children.Add(new TextButton(window_context)
 			{
-				Text = "#change password",
+				Text = "#change password".Translate(),
 				ColorType = ColorType.Success,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				ClickedCommand = new AsyncCommand(ChangeAsync),

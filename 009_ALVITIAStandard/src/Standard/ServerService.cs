@@ -74,7 +74,8 @@ namespace ALVITIA.Standard
 
         /// <summary>
         /// Logs the device user in on each dynamic server (those the account server listed, not
-        /// the app's own) where the user is not authenticated yet, with the "auth" action.
+        /// the app's own) where the user is not authenticated yet, with the "auth" action; the
+        /// user each server answers with joins the device user (and the current user, the same person).
         /// </summary>
         public void TryAuthenticationOnDynamicServers()
         {
@@ -83,6 +84,7 @@ namespace ALVITIA.Standard
             if (!_hasDynamicServers() || user == null || user.is_empty || string.IsNullOrEmpty(password))
                 return;
             var static_ids = (global::Platform.ApplicationDetails?.GetStaticServers() ?? ImmutableArray<Server>.Empty).Select(s => s.ServerId).ToHashSet();
+            var server_users = new List<IServerSpecificUser>();
             foreach (var server in GetAll().Where(s => !static_ids.Contains(s.ServerId) && !s.IsAuthenticated(_wrapper)))
             {
                 try
@@ -91,17 +93,24 @@ namespace ALVITIA.Standard
                     var request = HttpRequest.Create(_wrapper, url);
                     request.AddParam("verify_username", user.user_guid);
                     request.AddParam("verify_password", password);
-                    JObject json;
+                    ALVITIA.Framework.OnlineAuthResponseOfServer answer;
                     using (var response = request.Post())
-                        json = JObject.Parse(response.ReadAsString());
-                    server.SetAuthenticated(_wrapper, (string)json["user_guid"] ?? user.user_guid,
-                        (bool?)json["user_exists"] == true && (bool?)json["is_password_correct"] == true);
+                        answer = new ALVITIA.Framework.OnlineAuthResponseOfServer(_wrapper, server, response.ReadAsString().FromJson<ALVITIA.Framework.OnlineAuthResponseOfServerJson>());
+                    server.SetAuthenticated(_wrapper, answer.user_guid ?? user.user_guid, answer.user_exists && answer.is_password_correct);
+                    if (answer.standard_user != null)
+                        server_users.AddRange(answer.standard_user.ServerSpecificUsers.Where(u => !user.TryGetServerSpecificUser(u.server_id, out _)));
                 }
                 catch (Exception ex)
                 {
                     Log.Warning($"Authentication on {server.DisplayName} failed: {ex.Message}");
                 }
             }
+            if (server_users.Count == 0)
+                return;
+            var joined = new User(_wrapper, user.ServerSpecificUsers.Concat(server_users), user.user_company_default, user.user_role_default);
+            if (_wrapper.AuthenticationDetails.CurrentUser.user_guid == joined.user_guid)
+                _wrapper.AuthenticationDetails.CurrentUser = joined;
+            _wrapper.AuthenticationDetails.DeviceUser = joined;
         }
 
         private readonly System.Collections.Concurrent.ConcurrentDictionary<(ServerIdentifier, string), bool> _authenticated =

@@ -37,6 +37,16 @@ namespace ALVITIA.Standard
         /// </summary>
         public static User Empty(global::Wrapper wrapper) => new User(wrapper, null, null, null);
 
+        /// <summary>
+        /// One user of what several servers know about the same person (e.g. each server's answer
+        /// to a login); null when none knows them.
+        /// </summary>
+        public static User Join(global::Wrapper wrapper, IEnumerable<IUser> users)
+        {
+            var server_specific_users = users.SelectMany(u => u.ServerSpecificUsers).ToImmutableArray();
+            return server_specific_users.IsEmpty ? null : new User(wrapper, server_specific_users, null, null);
+        }
+
         public bool is_empty => _users.IsEmpty;
 
         public IReadOnlyList<IServerSpecificUser> ServerSpecificUsers => _users;
