@@ -34,35 +34,70 @@ namespace ALVITIA.Tests.App
 
         private Store _serverStore => _fixture.Server.Services.GetRequiredService<Store>();
 
-        private static Task<bool> _syncAsync() => _onMainThreadAsync(() => new SyncPage(_window).SyncAsync());
+        private static IWindowContext _window => ConsoleAppFixture.Window;
 
-        private static IWindowContext _window => RootPageControl.FirstInstance;
+        private static Task<T> _onMainThreadAsync<T>(Func<Task<T>> action) => ConsoleAppFixture.OnMainThreadAsync(action);
 
-        private static Task<T> _onMainThreadAsync<T>(Func<Task<T>> action)
+        /// <summary>
+        /// Signs in on the login page (where a logout leads) by its entries and button; true when
+        /// the main page follows, false when the page shows an error.
+        /// </summary>
+        private async Task<bool> _loginAsync(string password, string user_name = "demo")
         {
-            var done = new TaskCompletionSource<T>();
-            ConsoleMainThread.BeginInvokeOnMainThread(async () =>
+            await _fixture.FirstStartAsync();
+            await _onMainThreadAsync(async () => { await LoginPage.NavigateToLoginPageAsync(_window); return true; });
+            var page = await ConsoleAppFixture.PageAsync<LoginPage>();
+            await ConsoleAppFixture.TypeAsync("entry-user", user_name);
+            await ConsoleAppFixture.TypeAsync("entry-password", password);
+            await ConsoleAppFixture.ClickAsync("login");
+            for (var i = 0; i < 600; i++, await Task.Delay(100))
             {
-                try
-                {
-                    done.SetResult(await action());
-                }
-                catch (Exception ex)
-                {
-                    done.SetException(ex);
-                }
-            });
-            return done.Task;
+                if (_window.GetCurrentPage() != page)
+                    return true;
+                if (!string.IsNullOrEmpty((await ConsoleAppFixture.FindAsync<TextControl>(t => t.TextColorNormal == Xamarin.Forms.Color.Red))?.Text))
+                    return false;
+            }
+            throw new TimeoutException("the login did not end");
         }
 
-        private static Task<bool> _loginAsync(string password) => _onMainThreadAsync(() => new LoginPage(_window).LoginAsync("demo", password));
+        /// <summary>
+        /// Opens the sync page from the side menu and taps "sync now"; true when the sync is done
+        /// without failures.
+        /// </summary>
+        private static async Task<bool> _syncAsync()
+        {
+            await ConsoleAppFixture.ClickAsync((await ConsoleAppFixture.FindAsync<TextButton>(b => b.Text?.EndsWith("synchronization") == true, true)).Text, true);
+            await ConsoleAppFixture.PageAsync<SyncPage>();
+            var button = await ConsoleAppFixture.FindAsync<TextButton>(b => b.Text == "sync now");
+            await ConsoleAppFixture.ClickAsync("sync now");
+            for (var i = 0; i < 1800 && !button.IsEnabled; i++)
+                await Task.Delay(100);
+            return (await ConsoleAppFixture.FindAsync<TextControl>(t => t.Text == "sync done")) != null;
+        }
 
         [Fact]
-        public async Task LoginTakesTheRightPasswordAndRefusesAWrongOne()
+        public async Task AFirstStartThroughTheScreensEndsInASyncedShopList()
         {
+            await _fixture.FirstStartAsync();
             Assert.False(await _loginAsync("guess"));
             Assert.True(await _loginAsync("secret"));
             Assert.Equal("demo", ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser.user_name_default);
+            // the account server's list brought the user's server, and the user there
+            Assert.True(ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser.TryGetServerSpecificUser((ServerIdentifier)1, out var on_server_1));
+            Assert.Equal("demo", on_server_1.user_names.First());
+
+            Assert.True(await _syncAsync());
+
+            Assert.Equal("anna", await Database.Of(ConsoleStart.Wrapper).GetPersistentConnection().ExecuteScalarAsync<string>("SELECT account_user_name FROM account_user WHERE id = 7"));
+            await ConsoleAppFixture.ClickAsync("shops nearby", true);
+            var shops = await ConsoleAppFixture.PageAsync<ShopSearchResultPage>();
+            await ConsoleAppFixture.TypeAsync("search-bar-entry", "Corner");
+            await _onMainThreadAsync(() => { shops.Descendants().OfType<SearchBarControl>().First().IconSearch.ClickedCommand.Execute(null); return Task.FromResult(true); });
+            long[] ids = null;
+            for (var i = 0; i < 300 && !(ids?.Length > 0); i++, await Task.Delay(100))
+                ids = (await ConsoleAppFixture.FindAsync<ListBaseControl>(l => true)).GetItems().OfType<TableItem<ShopModel>>().Select(item => (long)item.Payload.id).ToArray();
+            // the user's shop ("Corner shop", or its name as another test changed it)
+            Assert.Equal(new[] { 1L }, ids);
         }
 
         [Fact]
@@ -78,6 +113,9 @@ namespace ALVITIA.Tests.App
             again.Get<IStoragePathService>().SetInternalBaseDirectory(_fixture.Options.Storage);
 
             Assert.Equal("demo", again.AuthenticationDetails.DeviceUser.user_name_default);
+            // the servers the account server listed, and the user on them
+            Assert.Contains(again.Get<ServerService>().GetAll(), s => s.ServerId == (ServerIdentifier)1);
+            Assert.True(again.AuthenticationDetails.DeviceUser.TryGetServerSpecificUser((ServerIdentifier)1, out _));
             Assert.Equal("secret", again.AuthenticationDetails.DevicePassword);
             Assert.DoesNotContain("secret", File.ReadAllText(Path.Combine(_fixture.Options.Storage, "settings.json")));
         }
@@ -105,19 +143,6 @@ namespace ALVITIA.Tests.App
             Assert.True(await _syncAsync());
 
             Assert.Equal(0L, await Database.Of(ConsoleStart.Wrapper).GetPersistentConnection().ExecuteScalarAsync<long>("SELECT COUNT(*) FROM shop WHERE id = 52"));
-        }
-
-        [Fact]
-        public async Task FullSyncFillsTheAppsTables()
-        {
-            Assert.True(await _loginAsync("secret"));
-
-            Assert.True(await _onMainThreadAsync(() => new SyncPage(_window).SyncAsync()));
-
-            var name = await Database.Of(ConsoleStart.Wrapper).GetPersistentConnection().ExecuteScalarAsync<string>("SELECT account_user_name FROM account_user WHERE id = 7");
-            Assert.Equal("anna", name);
-            var shop_name = await Database.Of(ConsoleStart.Wrapper).GetPersistentConnection().ExecuteScalarAsync<string>("SELECT shop_name FROM shop WHERE id = 1");
-            Assert.Equal("Corner shop", shop_name);
         }
 
         [Fact]
@@ -252,14 +277,40 @@ namespace ALVITIA.Tests.App
             Assert.Equal(40L, (long)Assert.Single(by_city).id);
         }
 
-        private static Task<bool> _changePasswordAsync(string old_password, string new_password) => _onMainThreadAsync(() =>
+        /// <summary>
+        /// Opens the change of the password from the side menu, types the new one twice and taps
+        /// the page's button; true when the page goes back.
+        /// </summary>
+        private static async Task<bool> _changePasswordAsync(string new_password)
         {
-            var page = new UserChangePasswordPage(_window, ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser, old_password, null, () => { });
-            var entries = ((Xamarin.Forms.StackLayout)((Xamarin.Forms.ScrollView)page.Content).Content).Children.OfType<TextEditControl>().ToList();
-            entries[1].Text = new_password;
-            entries[2].Text = new_password;
-            return page.ChangeAsync();
-        });
+            await ConsoleAppFixture.ClickAsync("change password", true);
+            return await _changePasswordOnThePageAsync(await ConsoleAppFixture.PageAsync<UserChangePasswordPage>(), new_password);
+        }
+
+        private static async Task<bool> _changePasswordOnThePageAsync(UserChangePasswordPage page, string new_password)
+        {
+            await ConsoleAppFixture.TypeAsync("entry-new", new_password);
+            await ConsoleAppFixture.TypeAsync("entry-repeat", new_password);
+            await ConsoleAppFixture.ClickAsync("change password");
+            for (var i = 0; i < 600 && _window.GetCurrentPage() == page; i++)
+                await Task.Delay(100);
+            return _window.GetCurrentPage() != page;
+        }
+
+        [Fact]
+        public async Task AnExpiredPasswordIsShownAndLeadsToItsChangeBeforeTheMainPage()
+        {
+            _serverStore.PutUser("erik", "erik-secret", new System.Text.Json.Nodes.JsonObject { ["user_pass_is_expired"] = 1 });
+            Assert.True(await _loginAsync("erik-secret", "erik"));
+
+            var page = await ConsoleAppFixture.PageAsync<UserChangePasswordPage>();
+            Assert.NotNull(await ConsoleAppFixture.FindAsync<TextControl>(t => t.Text == "your password has expired"));
+            await ConsoleAppFixture.ClickAsync("ok", true);
+            Assert.True(await _changePasswordOnThePageAsync(page, "erik-new"));
+
+            await ConsoleAppFixture.PageAsync<HomePage>();
+            Assert.True(Store.CheckPassword(_serverStore.FindUser("erik"), "erik-new"));
+        }
 
         [Fact]
         public async Task ChangePasswordOnTheServerTakesTheNewOneAtTheNextLogin()
@@ -267,7 +318,7 @@ namespace ALVITIA.Tests.App
             Assert.True(await _loginAsync("secret"));
             try
             {
-                Assert.True(await _changePasswordAsync("secret", "secret-2"));
+                Assert.True(await _changePasswordAsync("secret-2"));
 
                 Assert.False(await _loginAsync("secret"));
                 Assert.True(await _loginAsync("secret-2"));
@@ -276,7 +327,7 @@ namespace ALVITIA.Tests.App
             {
                 // the other tests log in with the first password
                 if (await _loginAsync("secret-2"))
-                    Assert.True(await _changePasswordAsync("secret-2", "secret"));
+                    Assert.True(await _changePasswordAsync("secret"));
             }
         }
 

@@ -4,6 +4,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
+using ALVITIA.Forms;
+using ALVITIA.Framework;
 using ALVITIA.PlatformConsole;
 using Microsoft.AspNetCore.Builder;
 using ServerStandIn;
@@ -14,7 +17,8 @@ namespace ALVITIA.Tests.App
     /// <summary>
     /// The console start, run once in this process as App.Console's Main runs it, with the main
     /// thread on a thread of its own, its servers pointed at the server stand-in (stubs/server) with a
-    /// user, an account row and a shop of its own.
+    /// user, an account row and a shop of its own (the user's), and no prepared database; then the
+    /// device's first start through the screens' own buttons (<see cref="FirstStartAsync"/>).
     /// </summary>
     public sealed class ConsoleAppFixture
     {
@@ -27,7 +31,7 @@ namespace ALVITIA.Tests.App
             var server_store = Path.Combine(Path.GetTempPath(), "alvitia-tests-app-server-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(server_store);
             var seed = Path.Combine(server_store, "seed.json");
-            File.WriteAllText(seed, "{\"users\": [{\"user_name\": \"demo\", \"password\": \"secret\", \"user_role\": \"admin\"}],"
+            File.WriteAllText(seed, "{\"users\": [{\"user_name\": \"demo\", \"password\": \"secret\", \"user_role\": \"admin\", \"shop_id\": 1}],"
                 + " \"rows\": {\"account_user\": [{\"id\": 7, \"account_user_name\": \"anna\"}], \"shop\": [{\"id\": 1, \"server_id\": 1, \"shop_name\": \"Corner shop\"}]},"
                 + " \"servers\": [{\"server_id\": 1, \"tenant_id\": 1, \"tenant_name\": \"demo\", \"project_name\": \"valteria\"}]}");
             Server = ServerApp.Build(new[] { "--port", "0", "--store", server_store, "--seed", seed });
@@ -46,6 +50,84 @@ namespace ALVITIA.Tests.App
             ConsoleMainThread.StartThread();
             Program.Start(Options);
             SpinWait.SpinUntil(() => ConsoleFormsApp.Application != null, TimeSpan.FromSeconds(60));
+            _first_start = new Lazy<Task>(_firstStartAsync);
+        }
+
+        private readonly Lazy<Task> _first_start;
+
+        /// <summary>
+        /// The new device's first start as its user goes through it (once; what logs in or
+        /// navigates waits for it): the language, the user name and password at setup, the online
+        /// verification, then, the server having no prepared database, the login page.
+        /// </summary>
+        public Task FirstStartAsync() => _first_start.Value;
+
+        private static async Task _firstStartAsync()
+        {
+            await PageAsync<UserLanguagePage>();
+            await ClickAsync("EN");
+            await PageAsync<AutoSetupPage>();
+            await TypeAsync("entry-user", "demo");
+            await TypeAsync("entry-password", "secret");
+            await ClickAsync("next");
+            await PageAsync<UserVerifyLoginPage>();
+            await ClickAsync("login");
+            await PageAsync<LoginPage>();
+        }
+
+        public static IWindowContext Window => RootPageControl.FirstInstance;
+
+        public static Task<T> OnMainThreadAsync<T>(Func<Task<T>> action)
+        {
+            var done = new TaskCompletionSource<T>();
+            ConsoleMainThread.BeginInvokeOnMainThread(async () =>
+            {
+                try
+                {
+                    done.SetResult(await action());
+                }
+                catch (Exception ex)
+                {
+                    done.SetException(ex);
+                }
+            });
+            return done.Task;
+        }
+
+        /// <summary>
+        /// The window's current page once it is a <typeparamref name="T"/> (within two minutes).
+        /// </summary>
+        public static async Task<T> PageAsync<T>() where T : BasePageControl
+        {
+            for (var i = 0; i < 1200; i++, await Task.Delay(100))
+                if (Window.GetCurrentPage() is T page)
+                    return page;
+            throw new TimeoutException($"{typeof(T).Name} did not come; the page is {Window.GetCurrentPage()?.GetType().Name}");
+        }
+
+        /// <summary>
+        /// The first element of the current page (or the window, with its menu and dialogs) that matches.
+        /// </summary>
+        public static Task<T> FindAsync<T>(Func<T, bool> match, bool in_window = false) where T : Xamarin.Forms.Element =>
+            OnMainThreadAsync(() => Task.FromResult(((Xamarin.Forms.Element)(in_window ? RootPageControl.FirstInstance : Window.GetCurrentPage())).Descendants().OfType<T>().FirstOrDefault(match)));
+
+        /// <summary>
+        /// Taps the button with the text (of the current page, or of the window).
+        /// </summary>
+        public static async Task ClickAsync(string text, bool in_window = false)
+        {
+            var button = await FindAsync<TextButton>(b => b.Text == text, in_window) ?? throw new InvalidOperationException($"no button '{text}' on {Window.GetCurrentPage()?.GetType().Name}");
+            await OnMainThreadAsync(() => { button.ClickedCommand.Execute(null); return Task.FromResult(true); });
+        }
+
+        /// <summary>
+        /// Types the text into the current page's entry of that automation id.
+        /// </summary>
+        public static async Task TypeAsync(string automation_id, string text)
+        {
+            var entry = await FindAsync<Xamarin.Forms.View>(v => (v.AutomationId == automation_id || v.StyleId == automation_id) && v is Xamarin.Forms.Entry or TextEditControl)
+                ?? throw new InvalidOperationException($"no entry '{automation_id}' on {Window.GetCurrentPage()?.GetType().Name}");
+            await OnMainThreadAsync(() => { if (entry is TextEditControl edit) edit.Text = text; else ((Xamarin.Forms.Entry)entry).Text = text; return Task.FromResult(true); });
         }
 
         private static int _freePort()

@@ -58,6 +58,7 @@ namespace ALVITIA.Tests.App
         [Fact]
         public async Task NavigatesFromTheFirstPageToASecond()
         {
+            await _app.FirstStartAsync();
             var first = await _currentPageAsync(p => true);
 
             await _getAsync("expression/" + Uri.EscapeDataString("NAVIGATEPAGE(NATIVENEW(NATIVEFINDTYPE(\"ALVITIA.Retail.TestsOverviewPage\"), ARRAYNEW($window_context)))"));
