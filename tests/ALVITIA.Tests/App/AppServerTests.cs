@@ -78,13 +78,12 @@ namespace ALVITIA.Tests.App
         [Fact]
         public async Task AFirstStartThroughTheScreensEndsInASyncedShopList()
         {
-            await _fixture.FirstStartAsync();
+            // the verification learnt the user's server from the account server's list, and the user there
+            Assert.True((await _fixture.FirstStartAsync()).TryGetServerSpecificUser((ServerIdentifier)1, out var on_server_1));
+            Assert.Equal("demo", on_server_1.user_names.First());
             Assert.False(await _loginAsync("guess"));
             Assert.True(await _loginAsync("secret"));
             Assert.Equal("demo", ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser.user_name_default);
-            // the account server's list brought the user's server, and the user there
-            Assert.True(ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser.TryGetServerSpecificUser((ServerIdentifier)1, out var on_server_1));
-            Assert.Equal("demo", on_server_1.user_names.First());
 
             Assert.True(await _syncAsync());
 

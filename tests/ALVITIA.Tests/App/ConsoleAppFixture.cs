@@ -50,19 +50,20 @@ namespace ALVITIA.Tests.App
             ConsoleMainThread.StartThread();
             Program.Start(Options);
             SpinWait.SpinUntil(() => ConsoleFormsApp.Application != null, TimeSpan.FromSeconds(60));
-            _first_start = new Lazy<Task>(_firstStartAsync);
+            _first_start = new Lazy<Task<ALVITIA.Standard.IUser>>(_firstStartAsync);
         }
 
-        private readonly Lazy<Task> _first_start;
+        private readonly Lazy<Task<ALVITIA.Standard.IUser>> _first_start;
 
         /// <summary>
         /// The new device's first start as its user goes through it (once; what logs in or
         /// navigates waits for it): the language, the user name and password at setup, the online
-        /// verification, then, the server having no prepared database, the login page.
+        /// verification, then, the server having no prepared database, the login page. Gives the
+        /// device user it left.
         /// </summary>
-        public Task FirstStartAsync() => _first_start.Value;
+        public Task<ALVITIA.Standard.IUser> FirstStartAsync() => _first_start.Value;
 
-        private static async Task _firstStartAsync()
+        private static async Task<ALVITIA.Standard.IUser> _firstStartAsync()
         {
             await PageAsync<UserLanguagePage>();
             await ClickAsync("EN");
@@ -73,6 +74,7 @@ namespace ALVITIA.Tests.App
             await PageAsync<UserVerifyLoginPage>();
             await ClickAsync("login");
             await PageAsync<LoginPage>();
+            return ConsoleStart.Wrapper.AuthenticationDetails.DeviceUser;
         }
 
         public static IWindowContext Window => RootPageControl.FirstInstance;
