@@ -24,6 +24,7 @@ namespace ALVITIA.PlatformConsole
                     wrapper.Services.Add<ALVITIA.Framework.TestDialogService, ALVITIA.Standard.Services.BaseDialogService>(2000, () => new ALVITIA.Framework.TestDialogService());
 
                 Application = new FormsApp(new ConsoleRootPageNativeContext(wrapper, options.WindowSize));
+                ConsoleSkia.Attach(wrapper, Application.MainPage, options.WindowSize);
                 ConsoleForms.Attach(Application);
                 Application.SendStart();
                 wrapper.SendAfterAppStart();

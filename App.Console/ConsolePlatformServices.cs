@@ -6,6 +6,8 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using ALVITIA.Forms;
+using ALVITIA.Skia;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -14,7 +16,8 @@ namespace ALVITIA.PlatformConsole
     /// <summary>
     /// Xamarin.Forms' services of the LinuxConsole platform: the main thread is
     /// <see cref="ConsoleMainThread"/>, timers and the animation ticker post to it, the
-    /// application's store is a folder, and views, having no native control, measure their text.
+    /// application's store is a folder, and views are measured by their Skia renderers
+    /// (<see cref="ConsoleSkia"/>).
     /// </summary>
     public class ConsolePlatformServices : IPlatformServices
     {
@@ -101,11 +104,22 @@ namespace ALVITIA.PlatformConsole
         }
 
         /// <summary>
-        /// Text views measure their text at the font size (0.6 em a character, 1.2 em a line);
+        /// A view drawn by its own Skia renderer is measured by it (as the web platform measures
+        /// through its renderers); Xamarin.Forms' text views, which 004 draws with no renderer of
+        /// their own, measure their text at the font size (0.6 em a character, 1.2 em a line);
         /// other views ask for their width and height requests.
         /// </summary>
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
         {
+            var renderer = view.ToElementModel().GetRenderer();
+            if (renderer != null && !(renderer is SkiaViewRenderer))
+            {
+                var width_specified = !double.IsPositiveInfinity(widthConstraint) && widthConstraint >= 0;
+                var height_specified = !double.IsPositiveInfinity(heightConstraint) && heightConstraint >= 0;
+                var result = renderer.GetDesiredSizeRequest(width_specified ? (int)widthConstraint : -1, height_specified ? (int)heightConstraint : -1, width_specified, height_specified);
+                return new SizeRequest(result.Request, result.Minimum == Size.Zero ? result.Request : result.Minimum);
+            }
+
             string text = null;
             double font_size = 14;
             switch (view)

@@ -14,6 +14,21 @@ namespace ALVITIA.Skia {
         public SkiaScrollViewRenderer( SkiaPlatform platform, ScrollView element ) : base( platform, element ) {
             _scroll = new SkiaScrollVertical( this, true, true, true );
             _scroll.ApplyScrollbarPadding( element );
+            element.ScrollToRequested += _handleScrollToRequested;
+        }
+
+        /// <summary>
+        /// Scrolls at once (no animation) to the requested offset, in the range the last drawn
+        /// frame had, and tells the element that the scroll has finished.
+        /// </summary>
+        private void _handleScrollToRequested( object sender, ScrollToRequestedEventArgs e ) {
+            double y = e.Mode == ScrollToMode.Element
+                ? ((IScrollViewController)Element).GetScrollPositionForElement( (VisualElement)e.Element, e.Position ).Y
+                : e.ScrollY;
+            double overflow = _scroll.ContentSize.Height - _scroll.ViewBounds.Height;
+            _scroll.SetPosition( overflow > 0 ? Math.Clamp( y / overflow, 0, 1 ) : 0 );
+            SendScheduleSkiaInvalidation();
+            ((IScrollViewController)Element).SendScrollFinished();
         }
 
         protected override void _draw( ICanvas canvas, DrawInfo draw_info, DrawRect bounds ) {

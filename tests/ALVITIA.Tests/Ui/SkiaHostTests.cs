@@ -21,8 +21,9 @@ namespace ALVITIA.Tests.Ui
             FormsTestPlatform.Init();
             var wrapper = new Wrapper();
             wrapper.Services.AddFromAssembly<SkiaHost>();
-            var top = new BoxView { BackgroundColor = Color.Red, HeightRequest = 50 };
-            var bottom = new BoxView { BackgroundColor = Color.Blue, HeightRequest = 50, GestureRecognizers = { new TapGestureRecognizer() } };
+            wrapper.Services.Add<SkiaRendererFactory<SkiaBoxViewRenderer, BoxView>, ISkiaRendererFactory<BoxView>>();
+            var top = new BoxView { Color = Color.Red, HeightRequest = 50 };
+            var bottom = new BoxView { Color = Color.Blue, HeightRequest = 50, GestureRecognizers = { new TapGestureRecognizer() } };
             var page = new ContentPage { Content = new StackLayout { Spacing = 0, Children = { top, bottom } } };
             const int width = 100, height = 200;
             var buffer = Marshal.AllocHGlobal(width * height * 4);
