@@ -9,6 +9,7 @@ using ALVITIA.Models;
 using ALVITIA.PlatformConsole;
 using ALVITIA.Retail;
 using ALVITIA.Retail.Adapters;
+using ALVITIA.Retail.Tourplanner.Pages;
 using ALVITIA.Retail.Tourplanner.Services.Adapters;
 using ALVITIA.Standard;
 using SkiaSharp;
@@ -350,6 +351,28 @@ namespace ALVITIA.Tests.App
             }
 
             Assert.IsType<LoginPage>(await _onMainThreadAsync(() => Task.FromResult(_window.GetCurrentPage())));
+        }
+
+        /// <summary>
+        /// The tour planner's first page: the tenant's button loads the tenant's data and opens the
+        /// planner's main page, maximizing the window the console app draws the pages in.
+        /// </summary>
+        [Fact]
+        public async Task TheTourPlannersTenantButtonOpensItsMainPage()
+        {
+            Assert.True(await _loginAsync("secret"));
+            var tenants = await _onMainThreadAsync(async () => await _window.GetNavigation().NavigateToAsync(new TourplannerSelectTenantPage(_window), NavigationFlags.Replace));
+            var button = tenants.Descendants().OfType<TextButton>().First(b => b.Text == "SEG valteria");
+
+            await _onMainThreadAsync(() =>
+            {
+                button.ClickedCommand.Execute(null);
+                return Task.FromResult(true);
+            });
+
+            for (var i = 0; i < 600 && !(_window.GetCurrentPage() is TourplannerMain2Page); i++)
+                await Task.Delay(100);
+            Assert.IsType<TourplannerMain2Page>(_window.GetCurrentPage());
         }
 
         [Fact]

@@ -29,7 +29,7 @@ namespace ALVITIA.Tests.App
             var seed = Path.Combine(server_store, "seed.json");
             File.WriteAllText(seed, "{\"users\": [{\"user_name\": \"demo\", \"password\": \"secret\", \"user_role\": \"admin\"}],"
                 + " \"rows\": {\"account_user\": [{\"id\": 7, \"account_user_name\": \"anna\"}], \"shop\": [{\"id\": 1, \"server_id\": 1, \"shop_name\": \"Corner shop\"}]},"
-                + " \"servers\": [{\"server_id\": 1, \"tenant_id\": 1, \"tenant_name\": \"demo\", \"project_name\": \"valteria\"}]}");
+                + " \"servers\": [{\"server_id\": 1, \"tenant_id\": 1, \"tenant_name\": \"SEG\", \"project_name\": \"valteria\"}]}");
             Server = ServerApp.Build(new[] { "--port", "0", "--store", server_store, "--seed", seed });
             Server.StartAsync().GetAwaiter().GetResult();
 
