@@ -93,6 +93,50 @@ namespace ALVITIA.Tests.Ui
         }
 
         /// <summary>
+        /// A scroll asked of a hosted scroll view (a form's validation scrolls to its first invalid
+        /// field and then shows its message) finishes, and the next frame shows the content moved.
+        /// </summary>
+        [Fact]
+        public async Task AScrollToAnElementFinishesAndTheNextFrameShowsItOnTop()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = new Wrapper();
+            wrapper.Services.AddFromAssembly<SkiaHost>();
+            wrapper.Services.Add<SkiaRendererFactory<SkiaScrollViewRenderer, ScrollView>, ISkiaRendererFactory<ScrollView>>();
+            wrapper.Services.Add<SkiaRendererFactory<SkiaBoxViewRenderer, BoxView>, ISkiaRendererFactory<BoxView>>();
+            var bottom = new BoxView { Color = Color.Blue, HeightRequest = 100 };
+            var scroll = new ScrollView { Content = new StackLayout { Spacing = 0, Children = { new BoxView { Color = Color.Red, HeightRequest = 100 }, bottom } } };
+            const int size = 100;
+            var buffer = Marshal.AllocHGlobal(size * size * 4);
+            try
+            {
+                var finished = await Device.InvokeOnMainThreadAsync(async () =>
+                {
+                    var host = new SkiaHost(wrapper, new ContentPage { Content = scroll }.ToElementModel());
+                    void Paint()
+                    {
+                        var surface = NativeSkiaSurface.Create(size, size, buffer);
+                        host.SendPaintSurface(new SkiaPaintEventArgs(surface, new DrawInfo(size, size)));
+                        ((IDisposable)surface).Dispose();
+                    }
+                    Paint();
+                    var scrolled = scroll.ScrollToAsync(bottom, ScrollToPosition.Start, true);
+                    var done = await Task.WhenAny(scrolled, Task.Delay(5000)) == scrolled;
+                    Paint();
+                    return done;
+                });
+                Assert.True(finished);
+                var pixel = new byte[4];
+                Marshal.Copy(buffer + (50 * size + 40) * 4, pixel, 0, 4);
+                Assert.Equal(new byte[] { 255, 0, 0, 255 }, pixel); // BGRA blue
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
+        }
+
+        /// <summary>
         /// A click on a view with a tap gesture runs the gesture's command once.
         /// </summary>
         [Fact]
