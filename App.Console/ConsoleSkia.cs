@@ -61,17 +61,24 @@ namespace ALVITIA.PlatformConsole
         }
 
         /// <summary>
-        /// Draws a frame and writes it to a PNG file (e.g. from the test server:
+        /// Draws a frame on the main thread and writes it to a PNG file (e.g. from the test server,
+        /// whose expressions may be evaluated off the main thread:
         /// <c>NATIVECALLMETHOD(NATIVEFINDTYPE("ALVITIA.PlatformConsole.ConsoleSkia"), null, "SavePng", ARRAYNEW("/tmp/page.png"))</c>).
-        /// Call on the main thread.
         /// </summary>
         public static string SavePng(string path)
         {
-            Paint();
-            using (var image = SKImage.FromPixels(new SKImageInfo(_width, _height, SKColorType.Bgra8888, SKAlphaType.Premul), _buffer, _width * 4))
-            using (var data = image.Encode(SKEncodedImageFormat.Png, 100))
-            using (var file = File.Create(path))
-                data.SaveTo(file);
+            Action save = () =>
+            {
+                Paint();
+                using (var image = SKImage.FromPixels(new SKImageInfo(_width, _height, SKColorType.Bgra8888, SKAlphaType.Premul), _buffer, _width * 4))
+                using (var data = image.Encode(SKEncodedImageFormat.Png, 100))
+                using (var file = File.Create(path))
+                    data.SaveTo(file);
+            };
+            if (ConsoleMainThread.IsInvokeRequired)
+                Device.InvokeOnMainThreadAsync(save).GetAwaiter().GetResult();
+            else
+                save();
             return path;
         }
 
