@@ -8,9 +8,10 @@ namespace ALVITIA.Framework
 /**
 \brief
 Provides base class for cells which act as data channels - that is class dedicated to such cells should
-be used.
+be used. The view written inside it (in XAML too) is its Content, wrapped for validation.
 */
 
+[ContentProperty(nameof(Content))]
 public class ResponsiveDataCell : ResponsiveCell
 {
 
