@@ -6,9 +6,9 @@ namespace ALVITIA.PlatformConsole
 {
     /// <summary>
     /// Starts Xamarin.Forms on the LinuxConsole platform, as a phone platform's <c>Forms.Init</c>
-    /// does: its services, the device facts of a window, system styles, the main thread. With no
-    /// renderers, <see cref="Attach"/> takes their part for an application: it marks the views as
-    /// shown and lays the main page out in the window.
+    /// does: its services, the device facts of a window, system styles, the main thread.
+    /// <see cref="Attach"/> shows an application: it marks the views as shown (also those no Skia
+    /// renderer of <see cref="ConsoleSkia"/> draws) and lays the main page out in the window.
     /// </summary>
     public static class ConsoleForms
     {
