@@ -17,6 +17,8 @@ namespace ALVITIA.PlatformConsole
         public static void Load(ConsoleOptions options)
         {
             var wrapper = ConsoleStart.Wrapper;
+            // as the phone's splash does with the opening intent's data: the first page hands it to the edition's router
+            FormsApplication.LinkUrl = options.Link;
             ConsoleMainThread.BeginInvokeOnMainThread(() =>
             {
                 ALVITIA.Framework.AppStyle.Initialize(wrapper);

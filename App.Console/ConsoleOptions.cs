@@ -39,6 +39,12 @@ namespace ALVITIA.PlatformConsole
 
         public Size WindowSize { get; set; } = new Size(1280, 800);
 
+        /// <summary>
+        /// The link the app is opened with (a phone's opening intent's data), e.g.
+        /// <c>alvitia://open?page=postool&amp;shop_id=1&amp;user_name=NAME&amp;token=TOKEN</c>.
+        /// </summary>
+        public string Link { get; set; }
+
         public static OptionSet CreateOptionSet(ConsoleOptions o) => new OptionSet
         {
             { "edition=", "the edition (namespace of a BuildConfig_Local, e.g. demo_valteria)", v => o.Edition = v },
@@ -47,6 +53,7 @@ namespace ALVITIA.PlatformConsole
             { "server=", "URL every server's requests go to, e.g. http://127.0.0.1:5080/", v => o.Server = v },
             { "test-mode", "the framework's UI-test mode (dialogs answered at once)", v => o.TestMode = v != null },
             { "window=", "window size WIDTHxHEIGHT (default 1280x800)", v => o.WindowSize = _parseSize(v) },
+            { "link=", "the link the app is opened with, e.g. alvitia://open?page=postool&shop_id=1&user_name=NAME&token=TOKEN", v => o.Link = v },
         };
 
         /// <summary>

@@ -318,14 +318,32 @@ namespace ALVITIA.Tests.App
             var shop = ConsoleStart.Wrapper.Get<ShopService>().GetById((ServerIdentifier)1, (RowIdentifier)1);
             Assert.NotNull(shop);
 
-            await _routeLinkAsync("alvitia://open?page=postool&shop_id=1&user_name=linda&token=" + _linkToken("Acme", "Merchandiser"));
-
+            // the app started again on its storage with a link, as App.Console --link starts it (its one-time start stays as it is)
+            var first_app = ConsoleFormsApp.Application;
+            Program.Start(ConsoleOptions.Parse(new[] { "--edition", _fixture.Options.Edition, "--storage", _fixture.Options.Storage,
+                "--link", "alvitia://open?page=postool&shop_id=1&user_name=linda&token=" + _linkToken("Acme", "Merchandiser") }));
+            IWindowContext window = null;
             PostoolListPage page = null;
-            for (var i = 0; i < 300 && page == null; i++, await Task.Delay(100))
-                page = _window.GetCurrentPage() as PostoolListPage;
+            try
+            {
+                for (var i = 0; i < 300 && page == null; i++, await Task.Delay(100))
+                {
+                    var current = (window = ConsoleFormsApp.Application?.MainPage as RootPageControl)?.GetCurrentPage();
+                    // a first start asks for the language before it goes on
+                    if (current is UserLanguagePage language_page)
+                        await _onMainThreadAsync(() => { language_page.Choose("EN"); return Task.FromResult(true); });
+                    page = current as PostoolListPage;
+                }
+            }
+            finally
+            {
+                FormsApplication.LinkUrl = null;
+                Xamarin.Forms.Application.Current = first_app;
+                ConsoleStart.Wrapper.Settings().Remove(StandardSettings.Language);
+            }
             Assert.NotNull(page);
             // the page's menu is the one of its shop
-            Assert.Same(await _onMainThreadAsync(() => MenuDefinition_Shop.GetAsync(_window, shop)), await _onMainThreadAsync(page.GetMenuAsync));
+            Assert.Same(await _onMainThreadAsync(() => MenuDefinition_Shop.GetAsync(window, shop)), await _onMainThreadAsync(page.GetMenuAsync));
             Assert.Equal("linda", ConsoleStart.Wrapper.AuthenticationDetails.CurrentUser.user_name_default);
             // the server is not sent the previous user's password in linda's name
             Assert.Null(ConsoleStart.Wrapper.AuthenticationDetails.CurrentPassword);
