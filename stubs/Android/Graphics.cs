@@ -1,8 +1,10 @@
 // Stand-in for Mono.Android's Android.Graphics (Color, Paint, Canvas, Bitmap, Path, Rect, Matrix,
-// Typeface), Android.Graphics.Drawables and Android.Animation. Values are kept; a canvas records
-// nothing and a bitmap holds its size and pixels in memory only.
+// Typeface), Android.Graphics.Drawables and Android.Animation. Values are kept; a bitmap's pixels,
+// a canvas drawing on a bitmap, a path, and the decoding and encoding of JPEG and PNG files are
+// SkiaSharp's (the drawing library Android's own graphics are built on).
 using System;
 using System.IO;
+using SkiaSharp;
 
 namespace Android.Graphics
 {
@@ -81,6 +83,7 @@ namespace Android.Graphics
         public int CenterY() => (Top + Bottom) / 2;
         public bool Contains(int x, int y) => x >= Left && x < Right && y >= Top && y < Bottom;
         public void Set(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        internal SKRect ToSKRect() => new SKRect(Left, Top, Right, Bottom);
     }
 
     public class RectF : Java.Lang.Object
@@ -97,6 +100,7 @@ namespace Android.Graphics
         public float CenterX() => (Left + Right) / 2;
         public float CenterY() => (Top + Bottom) / 2;
         public void Set(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        internal SKRect ToSKRect() => new SKRect(Left, Top, Right, Bottom);
     }
 
     public class Outline : Java.Lang.Object
@@ -158,6 +162,19 @@ namespace Android.Graphics
         public float Ascent() => -TextSize * 0.8f;
         public float Descent() => TextSize * 0.2f;
 
+        internal SKPaint ToSKPaint() => new SKPaint
+        {
+            Color = new SKColor((uint)(int)Color).WithAlpha((byte)(Color.A * Alpha / 255)),
+            IsAntialias = AntiAlias,
+            StrokeWidth = StrokeWidth,
+            Style = (SKPaintStyle)Style_,
+            StrokeCap = (SKStrokeCap)StrokeCap,
+            StrokeJoin = (SKStrokeJoin)StrokeJoin,
+            TextSize = TextSize,
+            TextAlign = (SKTextAlign)TextAlign,
+            Typeface = SKTypeface.FromFamilyName(Typeface.Family, (SKFontStyleWeight)(Typeface.IsBold ? 700 : 400), SKFontStyleWidth.Normal, Typeface.IsItalic ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright),
+        };
+
         public enum Style { Fill = 0, Stroke = 1, FillAndStroke = 2 }
         public enum Align { Left = 0, Center = 1, Right = 2 }
         public enum Cap { Butt = 0, Round = 1, Square = 2 }
@@ -214,17 +231,19 @@ namespace Android.Graphics
 
     public class Path : Java.Lang.Object
     {
-        public bool IsEmpty { get; private set; } = true;
-        public void MoveTo(float x, float y) => IsEmpty = false;
-        public void LineTo(float x, float y) => IsEmpty = false;
-        public void QuadTo(float x1, float y1, float x2, float y2) => IsEmpty = false;
-        public void CubicTo(float x1, float y1, float x2, float y2, float x3, float y3) => IsEmpty = false;
-        public void AddCircle(float x, float y, float radius, Direction dir) => IsEmpty = false;
-        public void AddArc(RectF oval, float start_angle, float sweep_angle) => IsEmpty = false;
-        public void AddRoundRect(RectF rect, float rx, float ry, Direction dir) => IsEmpty = false;
-        public void AddRect(RectF rect, Direction dir) => IsEmpty = false;
-        public void Close() { }
-        public void Reset() => IsEmpty = true;
+        internal readonly SKPath _path = new SKPath();
+
+        public bool IsEmpty => _path.IsEmpty;
+        public void MoveTo(float x, float y) => _path.MoveTo(x, y);
+        public void LineTo(float x, float y) => _path.LineTo(x, y);
+        public void QuadTo(float x1, float y1, float x2, float y2) => _path.QuadTo(x1, y1, x2, y2);
+        public void CubicTo(float x1, float y1, float x2, float y2, float x3, float y3) => _path.CubicTo(x1, y1, x2, y2, x3, y3);
+        public void AddCircle(float x, float y, float radius, Direction dir) => _path.AddCircle(x, y, radius, (SKPathDirection)dir);
+        public void AddArc(RectF oval, float start_angle, float sweep_angle) => _path.AddArc(oval.ToSKRect(), start_angle, sweep_angle);
+        public void AddRoundRect(RectF rect, float rx, float ry, Direction dir) => _path.AddRoundRect(rect.ToSKRect(), rx, ry, (SKPathDirection)dir);
+        public void AddRect(RectF rect, Direction dir) => _path.AddRect(rect.ToSKRect(), (SKPathDirection)dir);
+        public void Close() => _path.Close();
+        public void Reset() => _path.Reset();
 
         public enum Direction { Cw = 0, Ccw = 1 }
     }
@@ -305,65 +324,91 @@ namespace Android.Graphics
             }
         }
 
+        internal SKMatrix ToSKMatrix() => new SKMatrix(_values[0], _values[1], _values[2], _values[3], _values[4], _values[5], _values[6], _values[7], _values[8]);
+
         public const int MscaleX = 0, MskewX = 1, MtransX = 2, MskewY = 3, MscaleY = 4, MtransY = 5;
 
         public enum ScaleToFit { Fill = 0, Start = 1, Center = 2, End = 3 }
     }
 
+    /// <summary>Draws on its bitmap (a canvas made without one draws nowhere).</summary>
     public class Canvas : Java.Lang.Object
     {
+        private readonly SKCanvas _canvas;
+
         public Canvas() { }
-        public Canvas(Bitmap bitmap) { Width = bitmap.Width; Height = bitmap.Height; }
+        public Canvas(Bitmap bitmap) { Width = bitmap.Width; Height = bitmap.Height; _canvas = new SKCanvas(bitmap._bitmap); }
 
         public int Width { get; }
         public int Height { get; }
-        public int Save() => 1;
-        public void Restore() { }
-        public void Translate(float dx, float dy) { }
-        public void Scale(float sx, float sy) { }
-        public void Rotate(float degrees) { }
-        public void Rotate(float degrees, float px, float py) { }
-        public bool ClipRect(Rect rect) => true;
-        public bool ClipPath(Path path) => true;
-        public void DrawColor(Color color) { }
-        public void DrawColor(Color color, PorterDuff.Mode mode) { }
-        public void DrawPath(Path path, Paint paint) { }
-        public void DrawText(string text, float x, float y, Paint paint) { }
-        public void DrawTextOnPath(string text, Path path, float h_offset, float v_offset, Paint paint) { }
-        public void DrawCircle(float cx, float cy, float radius, Paint paint) { }
-        public void DrawLine(float x1, float y1, float x2, float y2, Paint paint) { }
-        public void DrawRect(RectF rect, Paint paint) { }
-        public void DrawRect(Rect rect, Paint paint) { }
-        public void DrawRect(float l, float t, float r, float b, Paint paint) { }
-        public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint) { }
-        public void DrawOval(RectF oval, Paint paint) { }
-        public void DrawArc(RectF oval, float start_angle, float sweep_angle, bool use_center, Paint paint) { }
-        public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { }
-        public void DrawBitmap(Bitmap bitmap, Rect src, Rect dst, Paint paint) { }
-        public void DrawBitmap(Bitmap bitmap, Rect src, RectF dst, Paint paint) { }
-        public void DrawBitmap(Bitmap bitmap, Matrix matrix, Paint paint) { }
+        public int Save() => _canvas?.Save() ?? 1;
+        public void Restore() => _canvas?.Restore();
+        public void Translate(float dx, float dy) => _canvas?.Translate(dx, dy);
+        public void Scale(float sx, float sy) => _canvas?.Scale(sx, sy);
+        public void Rotate(float degrees) => _canvas?.RotateDegrees(degrees);
+        public void Rotate(float degrees, float px, float py) => _canvas?.RotateDegrees(degrees, px, py);
+        public bool ClipRect(Rect rect) { _canvas?.ClipRect(rect.ToSKRect()); return true; }
+        public bool ClipPath(Path path) { _canvas?.ClipPath(path._path); return true; }
+        public void DrawColor(Color color) => _canvas?.DrawColor(new SKColor((uint)(int)color));
+        public void DrawColor(Color color, PorterDuff.Mode mode) => _canvas?.DrawColor(new SKColor((uint)(int)color), Enum.Parse<SKBlendMode>(mode.ToString(), true));
+        public void DrawPath(Path path, Paint paint) => _draw(paint, p => _canvas.DrawPath(path._path, p));
+        public void DrawText(string text, float x, float y, Paint paint) => _draw(paint, p => _canvas.DrawText(text, x, y, p));
+        public void DrawTextOnPath(string text, Path path, float h_offset, float v_offset, Paint paint) => _draw(paint, p => _canvas.DrawTextOnPath(text, path._path, h_offset, v_offset, p));
+        public void DrawCircle(float cx, float cy, float radius, Paint paint) => _draw(paint, p => _canvas.DrawCircle(cx, cy, radius, p));
+        public void DrawLine(float x1, float y1, float x2, float y2, Paint paint) => _draw(paint, p => _canvas.DrawLine(x1, y1, x2, y2, p));
+        public void DrawRect(RectF rect, Paint paint) => _draw(paint, p => _canvas.DrawRect(rect.ToSKRect(), p));
+        public void DrawRect(Rect rect, Paint paint) => _draw(paint, p => _canvas.DrawRect(rect.ToSKRect(), p));
+        public void DrawRect(float l, float t, float r, float b, Paint paint) => _draw(paint, p => _canvas.DrawRect(new SKRect(l, t, r, b), p));
+        public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint) => _draw(paint, p => _canvas.DrawRoundRect(rect.ToSKRect(), rx, ry, p));
+        public void DrawOval(RectF oval, Paint paint) => _draw(paint, p => _canvas.DrawOval(oval.ToSKRect(), p));
+        public void DrawArc(RectF oval, float start_angle, float sweep_angle, bool use_center, Paint paint) => _draw(paint, p => _canvas.DrawArc(oval.ToSKRect(), start_angle, sweep_angle, use_center, p));
+        public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => _draw(paint, p => _canvas.DrawBitmap(bitmap._bitmap, left, top, p));
+        public void DrawBitmap(Bitmap bitmap, Rect src, Rect dst, Paint paint) => _draw(paint, p => _canvas.DrawBitmap(bitmap._bitmap, src?.ToSKRect() ?? bitmap._bitmap.Info.Rect, dst.ToSKRect(), p));
+        public void DrawBitmap(Bitmap bitmap, Rect src, RectF dst, Paint paint) => _draw(paint, p => _canvas.DrawBitmap(bitmap._bitmap, src?.ToSKRect() ?? bitmap._bitmap.Info.Rect, dst.ToSKRect(), p));
+
+        public void DrawBitmap(Bitmap bitmap, Matrix matrix, Paint paint) => _draw(paint, p =>
+        {
+            var sk_matrix = matrix.ToSKMatrix();
+            _canvas.Save();
+            _canvas.Concat(ref sk_matrix);
+            _canvas.DrawBitmap(bitmap._bitmap, 0, 0, p);
+            _canvas.Restore();
+        });
+
+        private void _draw(Paint paint, Action<SKPaint> draw)
+        {
+            if (_canvas == null)
+                return;
+            using var sk_paint = paint?.ToSKPaint() ?? new SKPaint();
+            draw(sk_paint);
+            _canvas.Flush();
+        }
     }
 
+    /// <summary>Pixels in memory (a SkiaSharp bitmap); JPEG and PNG are encoded by SkiaSharp.</summary>
     public class Bitmap : Java.Lang.Object
     {
-        private readonly int[] _pixels;
+        internal readonly SKBitmap _bitmap;
 
-        private Bitmap(int width, int height, Config config)
+        private Bitmap(SKBitmap bitmap, Config config)
         {
-            Width = width;
-            Height = height;
+            _bitmap = bitmap;
             _config = config;
-            _pixels = new int[Math.Max(0, width) * Math.Max(0, height)];
         }
 
-        public int Width { get; }
-        public int Height { get; }
+        private Bitmap(int width, int height, Config config) : this(new SKBitmap(Math.Max(1, width), Math.Max(1, height), SKColorType.Bgra8888, SKAlphaType.Premul), config)
+        {
+            _bitmap.Erase(SKColors.Transparent);
+        }
+
+        public int Width => _bitmap.Width;
+        public int Height => _bitmap.Height;
         private readonly Config _config;
 
         public Config GetConfig() => _config;
         public bool IsRecycled { get; private set; }
-        public int ByteCount => _pixels.Length * 4;
-        public int RowBytes => Width * 4;
+        public int ByteCount => _bitmap.ByteCount;
+        public int RowBytes => _bitmap.RowBytes;
         public bool HasAlpha => true;
 
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height, config);
@@ -371,55 +416,75 @@ namespace Android.Graphics
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
             var bitmap = new Bitmap(width, height, source.GetConfig());
-            for (int row = 0; row < height; row++)
-                for (int col = 0; col < width; col++)
-                    bitmap._pixels[row * width + col] = source.GetPixel(x + col, y + row);
+            using (var canvas = new SKCanvas(bitmap._bitmap))
+                canvas.DrawBitmap(source._bitmap, -x, -y);
             return bitmap;
         }
 
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height) => CreateBitmap(source, x, y, width, height, null, false);
-        public static Bitmap CreateScaledBitmap(Bitmap source, int width, int height, bool filter) => new Bitmap(width, height, source.GetConfig());
 
-        public int GetPixel(int x, int y) => _pixels[y * Width + x];
-        public void SetPixel(int x, int y, Color color) => _pixels[y * Width + x] = color;
+        public static Bitmap CreateScaledBitmap(Bitmap source, int width, int height, bool filter)
+            => new Bitmap(source._bitmap.Resize(new SKImageInfo(width, height, SKColorType.Bgra8888, SKAlphaType.Premul), filter ? SKFilterQuality.Medium : SKFilterQuality.None), source.GetConfig());
+
+        public int GetPixel(int x, int y) => (int)(uint)_bitmap.GetPixel(x, y);
+        public void SetPixel(int x, int y, Color color) => _bitmap.SetPixel(x, y, new SKColor((uint)(int)color));
+
         public void GetPixels(int[] pixels, int offset, int stride, int x, int y, int width, int height)
         {
             for (int row = 0; row < height; row++)
-                Array.Copy(_pixels, (y + row) * Width + x, pixels, offset + row * stride, width);
+                for (int col = 0; col < width; col++)
+                    pixels[offset + row * stride + col] = GetPixel(x + col, y + row);
         }
 
         public void SetPixels(int[] pixels, int offset, int stride, int x, int y, int width, int height)
         {
             for (int row = 0; row < height; row++)
-                Array.Copy(pixels, offset + row * stride, _pixels, (y + row) * Width + x, width);
+                for (int col = 0; col < width; col++)
+                    SetPixel(x + col, y + row, new Color(pixels[offset + row * stride + col]));
         }
 
-        public void EraseColor(Color color) => Array.Fill(_pixels, (int)color);
-        public Bitmap Copy(Config config, bool is_mutable) => CreateBitmap(this, 0, 0, Width, Height);
+        public void EraseColor(Color color) => _bitmap.Erase(new SKColor((uint)(int)color));
+        public Bitmap Copy(Config config, bool is_mutable) => new Bitmap(_bitmap.Copy(), config);
 
-        /// <summary>Writes the raw pixels (there is no image encoder here), so a stream round-trip keeps them.</summary>
         public System.Threading.Tasks.Task<bool> CompressAsync(CompressFormat format, int quality, Stream stream) => System.Threading.Tasks.Task.Run(() => Compress(format, quality, stream));
 
         public bool Compress(CompressFormat format, int quality, Stream stream)
-        {
-            using var writer = new BinaryWriter(stream, System.Text.Encoding.UTF8, true);
-            writer.Write(Width);
-            writer.Write(Height);
-            foreach (var p in _pixels)
-                writer.Write(p);
-            return true;
-        }
+            => _bitmap.Encode(stream, format == CompressFormat.Jpeg ? SKEncodedImageFormat.Jpeg : format == CompressFormat.Png ? SKEncodedImageFormat.Png : SKEncodedImageFormat.Webp, quality);
 
-        internal static Bitmap Read(Stream stream)
+        /// <summary>The picture of an encoded image (JPEG, PNG, ...), or null when it is none.</summary>
+        internal static Bitmap Decode(Stream stream, BitmapFactory.Options options)
         {
-            using var reader = new BinaryReader(stream, System.Text.Encoding.UTF8, true);
-            var bitmap = new Bitmap(reader.ReadInt32(), reader.ReadInt32(), Config.Argb8888);
-            for (int i = 0; i < bitmap._pixels.Length; i++)
-                bitmap._pixels[i] = reader.ReadInt32();
-            return bitmap;
+            using var data = SKData.Create(stream);
+            using var codec = data == null ? null : SKCodec.Create(data);
+            if (codec == null)
+                return null;
+            if (options != null)
+            {
+                options.OutWidth = codec.Info.Width;
+                options.OutHeight = codec.Info.Height;
+                options.OutMimeType = "image/" + codec.EncodedFormat.ToString().ToLowerInvariant();
+                if (options.InJustDecodeBounds)
+                    return null;
+            }
+            var bitmap = SKBitmap.Decode(codec, codec.Info.WithColorType(SKColorType.Bgra8888).WithAlphaType(SKAlphaType.Premul));
+            var sample = Math.Max(1, options?.InSampleSize ?? 1);
+            if (bitmap != null && sample > 1)
+            {
+                var scaled = bitmap.Resize(new SKImageInfo(Math.Max(1, bitmap.Width / sample), Math.Max(1, bitmap.Height / sample), SKColorType.Bgra8888, SKAlphaType.Premul), SKFilterQuality.Medium);
+                bitmap.Dispose();
+                bitmap = scaled;
+            }
+            return bitmap == null ? null : new Bitmap(bitmap, Config.Argb8888);
         }
 
         public void Recycle() => IsRecycled = true;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _bitmap.Dispose();
+            base.Dispose(disposing);
+        }
 
         public enum Config { Alpha8 = 1, Rgb565 = 3, Argb4444 = 4, Argb8888 = 5 }
 
@@ -441,23 +506,7 @@ namespace Android.Graphics
 
         public static Bitmap DecodeStream(Stream stream) => DecodeStream(stream, null, null);
 
-        public static Bitmap DecodeStream(Stream stream, Rect out_padding, Options options)
-        {
-            try
-            {
-                var bitmap = Bitmap.Read(stream);
-                if (options != null)
-                {
-                    options.OutWidth = bitmap.Width;
-                    options.OutHeight = bitmap.Height;
-                }
-                return options?.InJustDecodeBounds == true ? null : bitmap;
-            }
-            catch (EndOfStreamException)
-            {
-                return null;
-            }
-        }
+        public static Bitmap DecodeStream(Stream stream, Rect out_padding, Options options) => Bitmap.Decode(stream, options);
 
         public static Bitmap DecodeFile(string path) => DecodeFile(path, null);
 
