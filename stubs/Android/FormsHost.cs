@@ -54,7 +54,29 @@ namespace Xamarin.Forms.Platform.Android
         {
             FormsApplication = application ?? throw new ArgumentNullException(nameof(application));
             Xamarin.Forms.Application.Current = application;
+            application.DescendantAdded += (sender, e) => _render(e.Element);
+            _render(application);
             application.MainPage?.Layout(new Rectangle(0, 0, Device.Info?.ScaledScreenSize.Width ?? 0, Device.Info?.ScaledScreenSize.Height ?? 0));
+        }
+
+        /// <summary>
+        /// As Xamarin.Forms' Android platform does for the views of its pages: each view counts as
+        /// shown, and one whose renderer is registered (ExportRenderer) gets it, its native view laid
+        /// out at the view's size.
+        /// </summary>
+        private void _render(Element element)
+        {
+            if (element is VisualElement visual)
+            {
+                visual.IsPlatformEnabled = true;
+                if (Platform.GetRenderer(visual) == null && Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(visual, this) is IVisualElementRenderer renderer)
+                {
+                    renderer.SetElement(visual);
+                    visual.SizeChanged += (sender, e) => renderer.UpdateLayout();
+                }
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                _render(child);
         }
 
         protected internal override void OnStart()

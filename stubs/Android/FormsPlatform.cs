@@ -13,6 +13,8 @@ using Android.OS;
 using Android.Views;
 using AView = Android.Views.View;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.MasterDetailPage), typeof(Xamarin.Forms.Platform.Android.MasterDetailPageRenderer))]
+
 namespace Xamarin.Forms
 {
     public static class Forms
@@ -48,6 +50,8 @@ namespace Xamarin.Forms
             Device.Info = new Platform.Android.AndroidDeviceInfo(activity);
             // As Xamarin.Forms.Platform.Android's Init: the system styles come from the platform.
             DependencyService.Register<Platform.Android.ResourcesProvider>();
+            // the renderers the app's assemblies export
+            Internals.Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             IsInitialized = true;
         }
     }
@@ -108,7 +112,7 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public interface IVisualElementRenderer : IDisposable
+    public interface IVisualElementRenderer : IRegisterable, IDisposable
     {
         VisualElement Element { get; }
         AView View { get; }
@@ -329,6 +333,30 @@ namespace Xamarin.Forms.Platform.Android
     {
         public FrameRenderer(Context context) : base(context)
         {
+        }
+    }
+
+    /// <summary>A master-detail page on a phone: the detail fills the page, the master is a drawer over it.</summary>
+    public class MasterDetailPageRenderer : VisualElementRenderer<MasterDetailPage>
+    {
+        public MasterDetailPageRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<MasterDetailPage> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement != null)
+                e.NewElement.SizeChanged += (sender, args) => _layoutPages();
+            _layoutPages();
+        }
+
+        private void _layoutPages()
+        {
+            if (Element == null || Element.Width <= 0 || Element.Height <= 0)
+                return;
+            Element.Detail?.Layout(new Rectangle(0, 0, Element.Width, Element.Height));
+            Element.Master?.Layout(new Rectangle(0, 0, Element.Width, Element.Height));
         }
     }
 

@@ -1,6 +1,8 @@
 // Stand-in for Mono.Android's Android.Views (View, ViewGroup, touch and key events, windows,
 // surfaces) and Android.Views.InputMethods. A view keeps its properties and measures to what it is
-// told; nothing is drawn, as there is no screen.
+// told; nothing is drawn, as there is no screen. There is no touch screen either: the host hands a
+// gesture's MotionEvents (down, moves, up) to a view's DispatchTouchEvent, and a view group passes
+// them on to the child under the touch, as Android does.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -77,6 +79,8 @@ namespace Android.Views
             Action = action;
             _x = x;
             _y = y;
+            RawX = x[0];
+            RawY = y[0];
         }
 
         public static MotionEvent Obtain(long down_time, long event_time, MotionEventActions action, float x, float y, int meta_state) => new MotionEvent(action, x, y);
@@ -85,10 +89,10 @@ namespace Android.Views
         public MotionEventActions ActionMasked => (MotionEventActions)((int)Action & (int)MotionEventActions.Mask);
         public int ActionIndex => ((int)Action & (int)MotionEventActions.PointerIndexMask) >> (int)MotionEventActions.PointerIndexShift;
         public int PointerCount => _x.Length;
-        public float RawX => _x[0];
+        public float RawX { get; }
         public float Pressure { get; set; } = 1;
         public float GetPressure(int pointer_index) => Pressure;
-        public float RawY => _y[0];
+        public float RawY { get; }
         public long EventTime { get; set; }
         public long DownTime { get; set; }
         public InputSourceType Source { get; set; } = InputSourceType.Touchscreen;
@@ -100,6 +104,15 @@ namespace Android.Views
         public int GetPointerId(int pointer_index) => pointer_index;
         public int FindPointerIndex(int pointer_id) => pointer_id < _x.Length ? pointer_id : -1;
         public void Recycle() { }
+
+        public void OffsetLocation(float delta_x, float delta_y)
+        {
+            for (int i = 0; i < _x.Length; i++)
+            {
+                _x[i] += delta_x;
+                _y[i] += delta_y;
+            }
+        }
     }
 
     [Flags]
@@ -602,6 +615,45 @@ namespace Android.Views
         {
             foreach (var child in _children.ToArray())
                 RemoveView(child);
+        }
+
+        private View _touch_target;
+
+        /// <summary>
+        /// As Android: a touch that goes down on a child (the topmost under it) goes to that child,
+        /// in its own coordinates, with every later event of the gesture; else to the group itself.
+        /// </summary>
+        public override bool DispatchTouchEvent(MotionEvent e)
+        {
+            if (e.ActionMasked == MotionEventActions.Down)
+            {
+                _touch_target = null;
+                for (int i = _children.Count - 1; i >= 0 && _touch_target == null; i--)
+                {
+                    var child = _children[i];
+                    if (child.Visibility == ViewStates.Visible && e.GetX() >= child.Left && e.GetX() < child.Right && e.GetY() >= child.Top && e.GetY() < child.Bottom
+                        && _dispatchTo(child, e))
+                        _touch_target = child;
+                }
+                return _touch_target != null || base.DispatchTouchEvent(e);
+            }
+            var target = _touch_target;
+            if (e.ActionMasked == MotionEventActions.Up || e.ActionMasked == MotionEventActions.Cancel)
+                _touch_target = null;
+            return target != null ? _dispatchTo(target, e) : base.DispatchTouchEvent(e);
+        }
+
+        private static bool _dispatchTo(View child, MotionEvent e)
+        {
+            e.OffsetLocation(-child.Left, -child.Top);
+            try
+            {
+                return child.DispatchTouchEvent(e);
+            }
+            finally
+            {
+                e.OffsetLocation(child.Left, child.Top);
+            }
         }
 
         public void SetClipChildren(bool clip) => ClipChildren = clip;
