@@ -10,7 +10,8 @@ namespace ALVITIA.PlatformAndroid
 {
     /// <summary>
     /// NFC on Android: while an activity is in front, tags are dispatched to it (foreground dispatch);
-    /// a tag the activity receives as a new intent becomes an <see cref="NfcFormsTag"/> for the pages.
+    /// a tag the activity receives as a new intent becomes an <see cref="NfcFormsTag"/>, raised and handed
+    /// to the NFC scan page shown (NfcScanPage, ProductNfcScanPage).
     /// </summary>
     public class AndroidNfcService : BaseService
     {
@@ -61,6 +62,17 @@ namespace ALVITIA.PlatformAndroid
 
             LastTag = nfc_tag;
             TagDetected?.Invoke(nfc_tag);
+
+            // The page shown that waits for a tag takes it.
+            switch (((activity as Xamarin.Forms.Platform.Android.FormsAppCompatActivity)?.FormsApplication?.MainPage as RootPageControl)?.GetCurrentPage())
+            {
+                case ALVITIA.Framework.NfcScanPage nfc_scan_page:
+                    nfc_scan_page.HandleTagId(nfc_tag.Id);
+                    break;
+                case ALVITIA.Retail.ProductNfcScanPage product_nfc_scan_page:
+                    product_nfc_scan_page.HandleCodeAsync(Convert.ToHexString(nfc_tag.Id)).Forget();
+                    break;
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.App: Application, Activity, Service, dialogs, alarms,
 // notifications and jobs. The lifecycle methods are plain virtual methods that a host (a test)
-// calls in Android's order; nothing is shown, scheduled or notified outside this process.
+// calls in Android's order; nothing is shown, scheduled or notified outside this process: the host
+// fires an alarm with its PendingIntent's Send, a scheduled job runs here once its latency is over.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -138,7 +139,7 @@ namespace Android.App
         protected internal virtual void OnDestroy() { IsDestroyed = true; Application?.Dispatch(c => c.OnActivityDestroyed(this)); }
         protected virtual void OnRestart() { }
         protected virtual void OnSaveInstanceState(Bundle outState) => Application?.Dispatch(c => c.OnActivitySaveInstanceState(this, outState));
-        protected virtual void OnNewIntent(Intent intent) { }
+        protected internal virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         protected virtual void OnPostCreate(Bundle savedInstanceState) { }
         public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
@@ -231,25 +232,31 @@ namespace Android.App
 
     public class PendingIntent : Java.Lang.Object
     {
-        private PendingIntent(Intent intent, int request_code)
+        private readonly Action _send;
+
+        private PendingIntent(Intent intent, int request_code, Action send)
         {
             Intent = intent;
             RequestCode = request_code;
+            _send = send;
         }
 
         public Intent Intent { get; }
         public int RequestCode { get; }
 
-        public static PendingIntent GetActivity(Context context, int request_code, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, request_code);
-        public static PendingIntent GetBroadcast(Context context, int request_code, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, request_code);
-        public static PendingIntent GetService(Context context, int request_code, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, request_code);
+        public static PendingIntent GetActivity(Context context, int request_code, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, request_code, () => context.StartActivity(intent));
+        public static PendingIntent GetBroadcast(Context context, int request_code, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, request_code, () => context.SendBroadcast(intent));
+        public static PendingIntent GetService(Context context, int request_code, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, request_code, () => context.StartService(intent));
+
+        /// <summary>Does what the intent was made for: starts the activity or service, or sends the broadcast.</summary>
+        public void Send() => _send();
 
         public void Cancel() { }
     }
 
     public enum AlarmType { RtcWakeup = 0, Rtc = 1, ElapsedRealtimeWakeup = 2, ElapsedRealtime = 3 }
 
-    /// <summary>Keeps the alarms set, by request code; no alarm fires here.</summary>
+    /// <summary>Keeps the alarms set, by request code; no alarm fires by itself here: the host sends its operation.</summary>
     public class AlarmManager : Java.Lang.Object
     {
         public const long IntervalFifteenMinutes = 900000;
@@ -257,13 +264,13 @@ namespace Android.App
         public const long IntervalHour = 3600000;
         public const long IntervalDay = 86400000;
 
-        public Dictionary<int, (AlarmType type, long trigger_at, long interval)> Alarms { get; } = new Dictionary<int, (AlarmType, long, long)>();
+        public Dictionary<int, (AlarmType type, long trigger_at, long interval, PendingIntent operation)> Alarms { get; } = new Dictionary<int, (AlarmType, long, long, PendingIntent)>();
 
-        public void Set(AlarmType type, long trigger_at_millis, PendingIntent operation) => Alarms[operation.RequestCode] = (type, trigger_at_millis, 0);
+        public void Set(AlarmType type, long trigger_at_millis, PendingIntent operation) => Alarms[operation.RequestCode] = (type, trigger_at_millis, 0, operation);
         public void SetExact(AlarmType type, long trigger_at_millis, PendingIntent operation) => Set(type, trigger_at_millis, operation);
         public void SetAndAllowWhileIdle(AlarmType type, long trigger_at_millis, PendingIntent operation) => Set(type, trigger_at_millis, operation);
         public void SetExactAndAllowWhileIdle(AlarmType type, long trigger_at_millis, PendingIntent operation) => Set(type, trigger_at_millis, operation);
-        public void SetRepeating(AlarmType type, long trigger_at_millis, long interval_millis, PendingIntent operation) => Alarms[operation.RequestCode] = (type, trigger_at_millis, interval_millis);
+        public void SetRepeating(AlarmType type, long trigger_at_millis, long interval_millis, PendingIntent operation) => Alarms[operation.RequestCode] = (type, trigger_at_millis, interval_millis, operation);
         public void SetInexactRepeating(AlarmType type, long trigger_at_millis, long interval_millis, PendingIntent operation) => SetRepeating(type, trigger_at_millis, interval_millis, operation);
         public void Cancel(PendingIntent operation) => Alarms.Remove(operation.RequestCode);
     }
@@ -529,7 +536,10 @@ namespace Android.App.Job
         }
     }
 
-    /// <summary>Keeps the jobs scheduled, by id (a new job replaces a pending one of the same id).</summary>
+    /// <summary>
+    /// Keeps the jobs scheduled, by id (a new job replaces a pending one of the same id), and runs each
+    /// on the main looper once its minimum latency is over: its service is created and the job started.
+    /// </summary>
     public class JobScheduler : Java.Lang.Object
     {
         public const int ResultSuccess = 1;
@@ -538,11 +548,30 @@ namespace Android.App.Job
 
         public int Schedule(JobInfo job)
         {
-            Pending[job.Id] = job;
+            lock (Pending)
+                Pending[job.Id] = job;
+            new Handler(Looper.MainLooper).PostDelayed(() => _run(job), job.MinLatencyMillis);
             return ResultSuccess;
         }
 
-        public void Cancel(int job_id) => Pending.Remove(job_id);
+        public void Cancel(int job_id)
+        {
+            lock (Pending)
+                Pending.Remove(job_id);
+        }
+
+        private void _run(JobInfo job)
+        {
+            lock (Pending)
+            {
+                if (!Pending.TryGetValue(job.Id, out var pending) || pending != job)
+                    return;
+                Pending.Remove(job.Id);
+            }
+            var service = (JobService)Activator.CreateInstance(job.Service.Type);
+            service.OnCreate();
+            service.OnStartJob(new JobParameters { JobId = job.Id });
+        }
     }
 
     public class JobParameters : Java.Lang.Object
@@ -584,6 +613,8 @@ namespace Android.App
         public void CallActivityOnPause(Activity activity) => RunOnMainSync(activity.OnPause);
         public void CallActivityOnStop(Activity activity) => RunOnMainSync(activity.OnStop);
         public void CallActivityOnDestroy(Activity activity) => RunOnMainSync(activity.OnDestroy);
+        /// <summary>An intent for the running activity (a tag read, a notification tapped), as Android delivers it.</summary>
+        public void CallActivityOnNewIntent(Activity activity, Intent intent) => RunOnMainSync(() => activity.OnNewIntent(intent));
 
         /// <summary>Runs action on the main thread and waits for it; its exception is rethrown here.</summary>
         public void RunOnMainSync(Action action)

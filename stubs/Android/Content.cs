@@ -1,7 +1,9 @@
 // Stand-in for Mono.Android's Android.Content (Context, Intent, receivers, preferences),
 // Android.Content.Res (resources, configuration) and Android.Content.PM (permissions, package facts).
-// Plain objects: there is no Android system behind them, so a system service asked for is absent
-// (null), a broadcast or started activity reaches nobody, and preferences live in memory.
+// Plain objects: there is no Android system behind them. The system services the stand-in has are
+// handed out one of each per process (others are absent: null); a service started or a broadcast sent
+// to a class of this process is created and given the intent on the main looper, as Android does; an
+// implicit broadcast or a started activity reaches nobody, and preferences live in memory.
 using System;
 using System.Collections.Generic;
 
@@ -40,18 +42,51 @@ namespace Android.Content
         public virtual Java.IO.File CacheDir => new Java.IO.File(System.IO.Path.Combine(System.IO.Path.GetTempPath(), PackageName, "cache"));
         public virtual Res.Resources.Theme Theme => new Res.Resources.Theme();
 
-        /// <summary>The host's system services: only the camera manager (it lists no camera).</summary>
-        public virtual Java.Lang.Object GetSystemService(string name) => name == CameraService ? new Android.Hardware.Camera2.CameraManager() : null;
+        /// <summary>
+        /// The host's system services, one of each per process: alarms, jobs and notifications kept in
+        /// memory, the window manager with the phone-sized display, a camera manager that lists no
+        /// camera and a Bluetooth manager without an adapter (a device without Bluetooth).
+        /// </summary>
+        private static readonly Dictionary<string, Java.Lang.Object> _system_services = new Dictionary<string, Java.Lang.Object>
+        {
+            [AlarmService] = new Android.App.AlarmManager(),
+            [JobSchedulerService] = new Android.App.Job.JobScheduler(),
+            [NotificationService] = new Android.App.NotificationManager(),
+            [WindowService] = new Android.Views.WindowManagerImpl(),
+            [CameraService] = new Android.Hardware.Camera2.CameraManager(),
+            [BluetoothService] = new Android.Bluetooth.BluetoothManager(),
+        };
+
+        public virtual Java.Lang.Object GetSystemService(string name) => _system_services.TryGetValue(name, out var service) ? service : null;
 
         public virtual Java.IO.File[] GetExternalFilesDirs(string type) => new[] { new Java.IO.File(System.IO.Path.Combine(System.IO.Path.GetTempPath(), PackageName, "external")) };
         public virtual Java.IO.File GetExternalFilesDir(string type) => GetExternalFilesDirs(type)[0];
         public virtual string GetString(int res_id) => res_id.ToString();
         public virtual void StartActivity(Intent intent) { }
         public virtual void StartActivity(Type type) { }
-        public virtual ComponentName StartService(Intent intent) => intent.Component;
-        public virtual ComponentName StartForegroundService(Intent intent) => intent.Component;
+        public virtual ComponentName StartService(Intent intent)
+        {
+            if (intent.Component?.Type == null)
+                return null;
+            _postToMainLooper(() =>
+            {
+                var service = (Android.App.Service)Activator.CreateInstance(intent.Component.Type);
+                service.OnCreate();
+                service.OnStartCommand(intent, 0, 1);
+            });
+            return intent.Component;
+        }
+
+        public virtual ComponentName StartForegroundService(Intent intent) => StartService(intent);
         public virtual bool StopService(Intent intent) => true;
-        public virtual void SendBroadcast(Intent intent) { }
+
+        public virtual void SendBroadcast(Intent intent)
+        {
+            if (intent.Component?.Type != null)
+                _postToMainLooper(() => ((BroadcastReceiver)Activator.CreateInstance(intent.Component.Type)).OnReceive(Android.App.Application.Context ?? this, intent));
+        }
+
+        private static void _postToMainLooper(Action action) => new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(action);
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => null;
         public virtual void UnregisterReceiver(BroadcastReceiver receiver) { }
         public virtual Context CreateConfigurationContext(Res.Configuration configuration) => this;
@@ -103,6 +138,7 @@ namespace Android.Content
         {
             PackageName = context?.PackageName;
             ClassName = cls?.Name;
+            Type = cls?.Type;
         }
 
         public ComponentName(Context context, string class_name) : this(context?.PackageName, class_name)
@@ -117,6 +153,8 @@ namespace Android.Content
 
         public string PackageName { get; }
         public string ClassName { get; }
+        /// <summary>The class of this process that the host creates for the component (none for another app's).</summary>
+        internal Type Type { get; }
 
         public string FlattenToShortString() => PackageName + "/" + (ClassName != null && PackageName != null && ClassName.StartsWith(PackageName + ".") ? ClassName.Substring(PackageName.Length) : ClassName);
     }

@@ -1,7 +1,8 @@
 // Stand-in for Mono.Android's Android.Locations (Location; LocationManager is in Locations.cs), Android.Provider (settings), Android.Telephony,
 // Android.Net.Wifi, Android.Nfc and Android.Annotation, and for Google Play services' location API
 // (Android.Gms.*). There is no GPS, radio, NFC or Play services here: providers are off, no fix
-// is delivered, a Play services client never connects and settings checks answer "unavailable".
+// is delivered, a Play services client never connects and settings checks answer "unavailable";
+// an NFC tag reaches the app only when the host hands one to the activity.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -147,10 +148,23 @@ namespace Android.Nfc
         public void DisableForegroundDispatch(Android.App.Activity activity) { }
     }
 
-    public class Tag : Java.Lang.Object
+    /// <summary>A tag read: the host that reads one makes it with its id and techs and hands it to the activity in an intent.</summary>
+    public class Tag : Java.Lang.Object, Android.OS.IParcelable
     {
-        public byte[] GetId() => Array.Empty<byte>();
-        public IList<string> GetTechList() => new List<string>();
+        private readonly byte[] _id;
+        private readonly string[] _tech_list;
+
+        public Tag(byte[] id, params string[] tech_list)
+        {
+            _id = id;
+            _tech_list = tech_list;
+        }
+
+        public byte[] GetId() => (byte[])_id.Clone();
+        public IList<string> GetTechList() => new List<string>(_tech_list);
+
+        public int DescribeContents() => 0;
+        public void WriteToParcel(Android.OS.Parcel dest, Android.OS.ParcelableWriteFlags flags) => dest.WriteString(Convert.ToHexString(_id));
     }
 }
 

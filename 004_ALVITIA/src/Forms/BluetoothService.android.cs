@@ -412,7 +412,7 @@ namespace ALVITIA.Forms
                     _initHardware();
                     _updateHasHardwareKeyboard();
 
-                    _hardware_state = _adapter.State switch
+                    _hardware_state = _adapter?.State switch
                     {
                         State.Off => BluetoothHardwareState.PoweredOff,
                         State.On => BluetoothHardwareState.PoweredOn,
