@@ -10,11 +10,15 @@ namespace ALVITIA.Tests.Android
     public class AndroidStartTests
     {
         [Fact]
-        public void LaunchRunsEntryPointRegistersThePlatformServicesAndLoadsFormsApp()
+        public void LaunchRunsEntryPointRegistersThePlatformServicesAndLoadsFormsApp() => WithAndroidPlatform(_launch);
+
+        /// <summary>
+        /// The start installs the Android platform process-wide (Xamarin.Forms' Device, the main
+        /// thread hooks, the native translation library); the other tests' platform is put back
+        /// after <paramref name="test"/>.
+        /// </summary>
+        internal static void WithAndroidPlatform(System.Action test)
         {
-            // The start installs the Android platform process-wide (Xamarin.Forms' Device, the main
-            // thread hooks, the native translation library); the other tests' platform is put back
-            // afterwards.
             Xamarin.Forms.Internals.IPlatformServices services = null;
             Xamarin.Forms.Internals.DeviceInfo info = null;
             try { services = Xamarin.Forms.Device.PlatformServices; info = Xamarin.Forms.Device.Info; } catch (System.InvalidOperationException) { }
@@ -23,7 +27,7 @@ namespace ALVITIA.Tests.Android
             var translation_library = ALVITIA.Framework.libsyvonex.Instance;
             try
             {
-                _launch();
+                test();
             }
             finally
             {
