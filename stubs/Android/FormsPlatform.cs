@@ -42,11 +42,10 @@ namespace Xamarin.Forms
         {
             Context = activity;
             ApplicationContext = activity.ApplicationContext;
-            if (IsInitialized)
-                return;
+            // As Xamarin.Forms.Platform.Android's Init: each activity's Init gives Forms its platform,
+            // and the system styles come from the platform.
             Device.PlatformServices = new Platform.Android.AndroidPlatformServices(activity);
             Device.Info = new Platform.Android.AndroidDeviceInfo(activity);
-            // As Xamarin.Forms.Platform.Android's Init: the system styles come from the platform.
             DependencyService.Register<Platform.Android.ResourcesProvider>();
             IsInitialized = true;
         }

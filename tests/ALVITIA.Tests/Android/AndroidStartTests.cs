@@ -39,6 +39,20 @@ namespace ALVITIA.Tests.Android
             }
         }
 
+        /// <summary>
+        /// Launches MainActivity; its resume asks for the start's permissions off the main thread and
+        /// then loads FormsApp: this returns once FormsApp shows its first page.
+        /// </summary>
+        internal static MainActivity LaunchActivity(global::Android.App.Instrumentation host)
+        {
+            var activity = new MainActivity();
+            host.CallActivityOnCreate(activity, null);
+            host.CallActivityOnStart(activity);
+            host.CallActivityOnResume(activity);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => (activity.FormsApplication?.MainPage as ALVITIA.Forms.RootPageControl)?.GetCurrentPage() != null, System.TimeSpan.FromSeconds(60)));
+            return activity;
+        }
+
         private static void _launch()
         {
             var host = new global::Android.App.Instrumentation();
@@ -59,10 +73,7 @@ namespace ALVITIA.Tests.Android
             // The crash handler takes the exceptions the host raises from Java callbacks.
             Assert.True(global::Android.Runtime.AndroidEnvironment.Raise(new System.Exception("test")));
 
-            var activity = new MainActivity();
-            host.CallActivityOnCreate(activity, null);
-            host.CallActivityOnStart(activity);
-            host.CallActivityOnResume(activity);
+            var activity = LaunchActivity(host);
 
             Assert.Same(activity, global::Platform.Android.CurrentActivity);
             Assert.IsType<ALVITIA.Retail.FormsApp>(activity.FormsApplication);
