@@ -12,17 +12,18 @@ using Xunit;
 
 namespace ALVITIA.Tests.Android
 {
+    [Collection(nameof(AndroidHostFixture))]
     public class BackgroundWorkTests
     {
+        private readonly AndroidHostFixture _android;
+
+        public BackgroundWorkTests(AndroidHostFixture android) => _android = android;
+
         [Fact]
-        public void BootSetsTheAlarmTheAlarmSchedulesTheJobAndTheJobDoesTheBackgroundWork() => AndroidStartTests.WithAndroidPlatform(() =>
+        public void BootSetsTheAlarmTheAlarmSchedulesTheJobAndTheJobDoesTheBackgroundWork()
         {
-            var edition = _edition();
-            global::BuildConfig.DetermineInstance(MainApplication.Edition);
-            // The device boots: the app's process starts, then its boot receiver gets the broadcast.
-            var host = new Instrumentation();
-            var application = new MainApplication();
-            host.CallApplicationOnCreate(application);
+            var host = _android.Host;
+            var application = _android.Application;
             var alarms = (AlarmManager)application.GetSystemService(Context.AlarmService);
             var jobs = (JobScheduler)application.GetSystemService(Context.JobSchedulerService);
             var alarms_before = alarms.Alarms.ToArray();
@@ -31,7 +32,7 @@ namespace ALVITIA.Tests.Android
             var store = Path.Combine(Path.GetTempPath(), "alvitia-tests-android-server-" + Guid.NewGuid().ToString("N"));
             var server = ServerStandIn.ServerApp.Build(new[] { "--port", "0", "--store", store });
             server.StartAsync().GetAwaiter().GetResult();
-            var settings = Wrappers.LatestInstance.Settings();
+            var settings = EntryPoint.Wrapper.Settings();
             var memory = new SettingsStorageParameters { Storage = SettingsStorage.UNKNOWN };
             var server_url = (string)settings.Get(ServerService.ServerUrlOverride);
             settings.Set(ServerService.ServerUrlOverride, server.Urls.First() + "/", memory);
@@ -44,6 +45,7 @@ namespace ALVITIA.Tests.Android
             Log.AddHandler(handler);
             try
             {
+                // The device boots: the app's boot receiver gets the broadcast.
                 host.RunOnMainSync(() => new BootReceiver().OnReceive(application, new Intent(Intent.ActionBootCompleted)));
 
                 var alarm = alarms.Alarms[AlarmReceiver.RequestCode];
@@ -71,14 +73,7 @@ namespace ALVITIA.Tests.Android
                 alarms.Alarms.Clear();
                 foreach (var (request_code, set) in alarms_before)
                     alarms.Alarms[request_code] = set;
-                if (edition != null)
-                    global::BuildConfig.DetermineInstance(edition);
             }
-        });
-
-        private static string _edition()
-        {
-            try { return global::BuildConfig.Instance.GetType().Namespace; } catch (Exception) { return null; }
         }
     }
 }

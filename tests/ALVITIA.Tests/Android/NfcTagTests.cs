@@ -14,15 +14,18 @@ using Xunit;
 
 namespace ALVITIA.Tests.Android
 {
+    [Collection(nameof(AndroidHostFixture))]
     public class NfcTagTests
     {
+        private readonly AndroidHostFixture _android;
+
+        public NfcTagTests(AndroidHostFixture android) => _android = android;
+
         [Fact]
-        public void ATagReadWhileTheProductNfcScanPageIsShownOpensTheShopOfItsPostool() => AndroidStartTests.WithAndroidPlatform(() =>
+        public void ATagReadWhileTheProductNfcScanPageIsShownOpensTheShopOfItsPostool()
         {
-            var host = new Instrumentation();
-            host.CallApplicationOnCreate(new MainApplication());
-            var activity = AndroidStartTests.LaunchActivity(host);
-            var root_page = (RootPageControl)activity.FormsApplication.MainPage;
+            var host = _android.Host;
+            var root_page = (RootPageControl)_android.Activity.FormsApplication.MainPage;
             var wrapper = root_page.Wrapper;
             var server_id = wrapper.Get<ServerService>().GetAll().First().ServerId;
             var tag_id = Guid.NewGuid().ToByteArray().Take(7).ToArray();
@@ -34,9 +37,9 @@ namespace ALVITIA.Tests.Android
 
             // The tag is held to the device: Android hands it to the activity in front.
             var intent = new Intent(NfcAdapter.ActionTagDiscovered).PutExtra(NfcAdapter.ExtraTag, new Tag(tag_id, "android.nfc.tech.NfcA"));
-            host.CallActivityOnNewIntent(activity, intent);
+            host.CallActivityOnNewIntent(_android.Activity, intent);
 
             Assert.True(SpinWait.SpinUntil(() => root_page.GetCurrentPage() is ShopPage, TimeSpan.FromSeconds(30)));
-        });
+        }
     }
 }

@@ -1,0 +1,57 @@
+using System;
+using System.Threading;
+using ALVITIA.Forms;
+using ALVITIA.PlatformAndroid;
+using global::Android.App;
+using Xunit;
+
+namespace ALVITIA.Tests.Android
+{
+    /// <summary>
+    /// The Android host's part (stubs/Android), done once in this process as a device launches the
+    /// app: it creates the application and calls the lifecycle methods in Android's order. The start
+    /// installs the Android platform process-wide (Xamarin.Forms' Device, the main thread hooks, the
+    /// native translation library); the other tests' platform is put back after the Android tests.
+    /// </summary>
+    public sealed class AndroidHostFixture : IDisposable
+    {
+        private readonly Xamarin.Forms.Internals.IPlatformServices _services;
+        private readonly Xamarin.Forms.Internals.DeviceInfo _info;
+        private readonly Func<Wrapper, bool> _is_main_thread = ALVITIA.Standard.MainThread.PlatformIsMainThread;
+        private readonly Action<Wrapper, Action> _begin_invoke = ALVITIA.Standard.MainThread.PlatformBeginInvokeOnMainThread;
+        private readonly ALVITIA.Framework.libsyvonex_native _translation_library = ALVITIA.Framework.libsyvonex.Instance;
+
+        public Instrumentation Host { get; } = new Instrumentation();
+
+        public MainApplication Application { get; }
+
+        public MainActivity Activity { get; }
+
+        public AndroidHostFixture()
+        {
+            try { _services = Xamarin.Forms.Device.PlatformServices; _info = Xamarin.Forms.Device.Info; } catch (InvalidOperationException) { }
+            Application = new MainApplication();
+            Host.CallApplicationOnCreate(Application);
+            Activity = new MainActivity();
+            Host.CallActivityOnCreate(Activity, null);
+            Host.CallActivityOnStart(Activity);
+            Host.CallActivityOnResume(Activity);
+            // The resume asks for the start's permissions off the main thread, then loads FormsApp.
+            SpinWait.SpinUntil(() => (Activity.FormsApplication?.MainPage as RootPageControl)?.GetCurrentPage() != null, TimeSpan.FromSeconds(60));
+        }
+
+        public void Dispose()
+        {
+            if (_services != null) Xamarin.Forms.Device.PlatformServices = _services;
+            if (_info != null) Xamarin.Forms.Device.Info = _info;
+            ALVITIA.Standard.MainThread.PlatformIsMainThread = _is_main_thread;
+            ALVITIA.Standard.MainThread.PlatformBeginInvokeOnMainThread = _begin_invoke;
+            ALVITIA.Framework.libsyvonex.Instance = _translation_library;
+        }
+    }
+
+    [CollectionDefinition(nameof(AndroidHostFixture))]
+    public sealed class AndroidHostCollection : ICollectionFixture<AndroidHostFixture>
+    {
+    }
+}
