@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using ALVITIA.PlatformAndroid;
 using ALVITIA.PlatformConsole.Services;
 using ALVITIA.Standard;
+using Android.Content;
+using Android.Nfc;
 using Mono.Options;
 
 namespace ALVITIA.Examples.AndroidHost
@@ -12,7 +15,8 @@ namespace ALVITIA.Examples.AndroidHost
     /// <c>AndroidHost --port 5082 [--server http://127.0.0.1:5080/] [--storage /tmp/alvitia-android]
     /// [--link URL]</c>: does the Android host's part for the Android head on the host stand-in. It
     /// creates MainApplication and MainActivity and calls their lifecycle methods through
-    /// Instrumentation, as Android launches the app, then serves the app's test server until /exit.
+    /// Instrumentation, as Android launches the app, then serves the app's test server until /exit,
+    /// and hands the activity the NFC tags given on standard input.
     /// </summary>
     public static class Program
     {
@@ -64,13 +68,30 @@ namespace ALVITIA.Examples.AndroidHost
 
             var activity = new MainActivity();
             if (link != null)
-                activity.Intent = new global::Android.Content.Intent(global::Android.Content.Intent.ActionView, global::Android.Net.Uri.Parse(link));
+                activity.Intent = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(link));
             host.CallActivityOnCreate(activity, null);
             host.CallActivityOnStart(activity);
             host.CallActivityOnResume(activity);
 
             // EntryPoint leaves the Console scope out on Android, so the wrapper has no test server.
             new TestServerService().Start(port);
+
+            // Each line on standard input is an NFC tag held to the device: its id in hex, then its
+            // techs (e.g. "04A1B2C3 android.nfc.tech.NfcA"); Android hands it to the activity in front.
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                var parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                try
+                {
+                    if (parts.Length > 0)
+                        host.CallActivityOnNewIntent(activity, new Intent(NfcAdapter.ActionTagDiscovered).PutExtra(NfcAdapter.ExtraTag, new Tag(Convert.FromHexString(parts[0]), parts.Skip(1).ToArray())));
+                }
+                catch (FormatException e)
+                {
+                    Console.Error.WriteLine("not a tag id in hex: " + parts[0] + ": " + e.Message);
+                }
+            }
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }
