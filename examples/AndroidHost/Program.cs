@@ -47,8 +47,8 @@ namespace ALVITIA.Examples.AndroidHost
                 return 2;
             }
 
-            // The app keeps its files under the home folder (Personal) and the temp folder (the
-            // stand-in's files, cache and external folders).
+            // The app keeps its files in the Personal folder (under the home folder) and the temp
+            // folder (the stand-in's files, cache and external folders).
             if (storage != null)
             {
                 foreach (var (variable, folder) in new[] { ("HOME", "home"), ("TMPDIR", "tmp") })
@@ -57,6 +57,7 @@ namespace ALVITIA.Examples.AndroidHost
                     Directory.CreateDirectory(path);
                     Environment.SetEnvironmentVariable(variable, path);
                 }
+                Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
             }
 
             var host = new global::Android.App.Instrumentation();
