@@ -3,6 +3,7 @@
 // and the payload "command:data". A sql-transaction's data holds statements split by 0x1E; a
 // statement is its SQL, then one "type:value" per parameter, split by 0x1F (types string, ulong,
 // null).
+using System.Globalization;
 using System.IO.Compression;
 using System.Text;
 using System.Text.Json;
@@ -167,7 +168,11 @@ public static class DownloadStream
         return sql.ToString();
     }
 
-    /// <summary>A value as the app binds it: whole numbers from 0 up as ulong, null as null, the rest as text.</summary>
+    /// <summary>
+    /// A value as the app binds it: whole numbers from 0 up as ulong, null as null, the rest as text;
+    /// a time the app uploads written out ("yyyy-MM-dd HH:mm:ss", UTC) goes back as the seconds its
+    /// timestamp columns hold.
+    /// </summary>
     public static string Parameter(JsonNode value)
     {
         switch (value?.GetValueKind())
@@ -183,6 +188,8 @@ public static class DownloadStream
                 var number = value.ToJsonString();
                 return ulong.TryParse(number, out _) ? "ulong:" + number : "string:" + number;
             case JsonValueKind.String:
+                if (DateTime.TryParseExact(value.GetValue<string>(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out var time))
+                    return "ulong:" + new DateTimeOffset(time).ToUnixTimeSeconds();
                 return "string:" + _clean(value.GetValue<string>());
             default:
                 return "string:" + _clean(value.ToJsonString());
