@@ -75,14 +75,14 @@ namespace ALVITIA.Forms
       _pickercontrol2.SelectedOption = Option.From((OptionKey)a.Month.ToString(), _formatMonth(a.Month));
       _pickercontrol3.SelectedOption = Option.From((OptionKey)a.Year.ToString(), a.Year.ToString());
 
-      _button_cancel = new TextButton(window_context) { Text = "#cancel", ClickedCommand = new Xamarin.Forms.Command((Action)(() => Cancel?.Execute(null))) };
+      _button_cancel = new TextButton(window_context) { Text = "#cancel".Translate(), ClickedCommand = new Xamarin.Forms.Command((Action)(() => Cancel?.Execute(null))) };
 
       SetColumn(_button_cancel, 0);
       SetRow(_button_cancel, 1);
 
       // Captures _result_date before waiting, then polls each picker every 50 ms until none is
       // busy before calling Done.
-      _button_ok = new TextButton(window_context) { Text = "#ok", ClickedCommand = new Xamarin.Forms.Command(async () =>
+      _button_ok = new TextButton(window_context) { Text = "#ok".Translate(), ClickedCommand = new Xamarin.Forms.Command(async () =>
       {
         Date result_date = _result_date;
 

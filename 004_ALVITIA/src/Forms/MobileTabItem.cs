@@ -56,7 +56,7 @@ namespace ALVITIA.Forms
 			{
 				this._button = new MobileTabControlButton(this._window_context, this._parent, this)
 				{
-					Text = this.Header
+					Text = this.Header.Translate()
 				};
 				this._button.UpdateColors();
 			}

@@ -113,7 +113,7 @@ namespace ALVITIA.Forms
 
       _button_cancel = new TextButton(window_context)
       {
-        Text = "#cancel",
+        Text = "#cancel".Translate(),
         ClickedCommand = new Command(() =>
         {
           Cancel?.Execute(null);
@@ -124,7 +124,7 @@ namespace ALVITIA.Forms
 
       _button_ok = new TextButton(window_context)
       {
-        Text = "#ok",
+        Text = "#ok".Translate(),
         ClickedCommand = new Command(async () =>
         {
           // The result is read at the click; the loops below only delay Done until both wheels

@@ -25,14 +25,14 @@ namespace ALVITIA.Forms
     {
       _button_true = new TextButton(window_context)
       {
-        Text = "#yes",
+        Text = "#yes".Translate(),
         ClickedCommand = new Command(() => { _sendValueChanged(true); }),
       };
       Children.Add(_button_true);
 
       _button_false = new TextButton(window_context)
       {
-        Text = "#no",
+        Text = "#no".Translate(),
         ClickedCommand = new Command(() => { _sendValueChanged(false); }),
       };
       Children.Add(_button_false);

@@ -62,7 +62,7 @@ namespace ALVITIA.Framework
 			_state_control = new BluetoothHardwareStateControl (window_context);
 
 			_button_add_device = new IconTextButton (window_context) {
-				Text = "#bluetooth device setup",
+				Text = "#bluetooth device setup".Translate(),
 				FontIcon = AssetsSyvonex.FONT_ICON_ADD_CIRCLE_OUTLINE_WHITE,
 				BackgroundColorNormal = Color.FromHex ("#0381b6"),
 				TextColorNormal = Color.FromHex ("#ffffff"),
@@ -87,7 +87,7 @@ namespace ALVITIA.Framework
 
 			_button_open_logs = new TextButton (window_context)
 			{
-				Text = "#bluetooth button open log",				
+				Text = "#bluetooth button open log".Translate(),				
 				BackgroundColorNormal = Color.FromHex ("#0381b6"),
 				TextColorNormal = Color.FromHex ("#ffffff"),
 				ClickedCommand = new Command (() => 
@@ -103,7 +103,7 @@ namespace ALVITIA.Framework
 
 			_checkbox_show_all = new LabeledCheckBoxControl (_window_context)
 			{
-				Text = "#bluetooth show all devices",
+				Text = "#bluetooth show all devices".Translate(),
 				Checked = (bool) _wrapper.Settings ().Get (FormsSettings.BluetoothShowAllDevices),
 				CheckedChangedCommand = new Command<CheckedChangedEventArgs> ((CheckedChangedEventArgs e) =>
 				{

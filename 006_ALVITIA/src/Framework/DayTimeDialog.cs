@@ -142,7 +142,7 @@ namespace ALVITIA.Framework
                 };
 
                 // The buttom layout children.
-                layout_bottom.Children.Add(new TextControl(window_context) { Text = "#daytime show range", HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 32 });
+                layout_bottom.Children.Add(new TextControl(window_context) { Text = "#daytime show range".Translate(), HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 32 });
                 // The start and stop boxes are added after the label and before OK, which fixes
                 // their left-to-right order in the bottom row.
                 layout_bottom.Children.Add(select_time_start);

@@ -478,25 +478,25 @@ namespace ALVITIA.Framework
 
             _textlabel1 = new TextControl(window_context)
             {
-                Text = "#megabytes downloaded: ",
+                Text = "#megabytes downloaded: ".Translate(),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = AppStyle.DefaultFontSize - 1
             };
             _textlabel2 = new TextControl(window_context)
             {
-                Text = "#megabytes uploaded: ",
+                Text = "#megabytes uploaded: ".Translate(),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = AppStyle.DefaultFontSize - 1
             };
             _textlabel3 = new TextControl(window_context)
             {
-                Text = "#megabit per second download speed: ",
+                Text = "#megabit per second download speed: ".Translate(),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = AppStyle.DefaultFontSize - 1
             };
             _textlabel4 = new TextControl(window_context)
             {
-                Text = "#megabit per second upload speed: ",
+                Text = "#megabit per second upload speed: ".Translate(),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = AppStyle.DefaultFontSize - 1
             };

@@ -18,7 +18,7 @@ namespace ALVITIA.Framework
 			var layout = new StackLayout { Padding = new Thickness(10), Spacing = 10 };
 			layout.Children.Add(new TextControl(window_context)
 			{
-				Text = "#help support text",
+				Text = "#help support text".Translate(),
 				LineBreakMode = LineBreakMode.WordWrap,
 			});
 			layout.Children.Add(new TextControl(window_context)
@@ -28,7 +28,7 @@ namespace ALVITIA.Framework
 			});
 			layout.Children.Add(new TextButton(window_context)
 			{
-				Text = "#close",
+				Text = "#close".Translate(),
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				ClickedCommand = new Command(() => _window_context.GetNavigation().CloseDialog(this)),
 			});

@@ -19,7 +19,7 @@ namespace ALVITIA.Framework
                 Padding = 20,
                 Children =
                 {
-                    new TextControl(window_context) { Text = "#hold nfc tag to device", LineBreakMode = LineBreakMode.WordWrap },
+                    new TextControl(window_context) { Text = "#hold nfc tag to device".Translate(), LineBreakMode = LineBreakMode.WordWrap },
                 },
             };
         }

@@ -113,11 +113,11 @@ namespace ALVITIA.Framework
 
 			_text1.Text = _formatText (queue_state, red ? "#sync status control text need sync red" : "#sync status control text need sync orange");
 			_text2a.Text = string.Format ("{0:0}", queue_state.CountQueuedRows);
-			_text2b.Text = "#sync status control text queued rows";
+			_text2b.Text = "#sync status control text queued rows".Translate();
 			// Files and shop assets are counted together here, matching the 50-item limit used
 			// above.
 			_text3a.Text = string.Format ("{0:0}", queue_state.CountQueuedFiles + queue_state.CountQueuedShopAssets);
-			_text3b.Text = "#sync status control text queued files";
+			_text3b.Text = "#sync status control text queued files".Translate();
 
 			_updateColors ();
 		}

@@ -36,7 +36,7 @@ namespace ALVITIA.Framework
             };
             _button_accept = new TextButton(window_context)
             {
-                Text = "#ok",
+                Text = "#ok".Translate(),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 ClickedCommand = new Command(() => Tasks.Forget(AcceptAsync())),
             };

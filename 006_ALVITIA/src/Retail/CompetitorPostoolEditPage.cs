@@ -30,10 +30,10 @@ namespace ALVITIA.Retail
 			_row = competitor_postool;
 			_photo_control = new PhotoControl(window_context);
 			_photo_control.SetShop(competitor_postool?.GetShop());
-			_button_save = new TextButton(window_context) { Text = "#save", ColorType = ColorType.Success, HorizontalOptions = LayoutOptions.FillAndExpand };
+			_button_save = new TextButton(window_context) { Text = "#save".Translate(), ColorType = ColorType.Success, HorizontalOptions = LayoutOptions.FillAndExpand };
 			var layout = new StackLayout { Padding = new Thickness(10), Spacing = 10 };
 			layout.Children.Add(_photo_control);
-			layout.Children.Add(new TextButton(window_context) { Text = "#new photo", ColorType = ColorType.Primary, HorizontalOptions = LayoutOptions.FillAndExpand, ClickedCommand = new Command(_takePhoto) });
+			layout.Children.Add(new TextButton(window_context) { Text = "#new photo".Translate(), ColorType = ColorType.Primary, HorizontalOptions = LayoutOptions.FillAndExpand, ClickedCommand = new Command(_takePhoto) });
 			layout.Children.Add(_button_save);
 			Content = new ScrollView { Content = layout };
 		}

@@ -36,7 +36,7 @@ namespace ALVITIA.Retail
 				Always = 100,
 				Content = new TextButton(window_context)
 				{
-					Text = "#save",
+					Text = "#save".Translate(),
 					ColorType = ColorType.Success,
 					HorizontalOptions = LayoutOptions.FillAndExpand,
 					ClickedCommand = new AsyncCommand(SaveAsync),

@@ -242,7 +242,7 @@ namespace ALVITIA.Retail
                         {
                             // Unlike the other cells this key is shown as it stands, with no
                             // Translate call.
-                            o.Text = "#form checkout action text";
+                            o.Text = "#form checkout action text".Translate();
                         },
                         (o) =>
                         {

@@ -288,7 +288,7 @@ namespace ALVITIA.Retail
 			{
 				return new DayTimeRenderControl(_window_context)
 				{
-					AlternativeText = "#none available",
+					AlternativeText = "#none available".Translate(),
 					Data = new DayTimeData(shop.shop_openinghours_bitmask_hex ?? string.Empty)
 				};
 			});

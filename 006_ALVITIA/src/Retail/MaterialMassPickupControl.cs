@@ -45,7 +45,7 @@ namespace ALVITIA.Retail
 
 			_button_save = new TextButton(_window_context)
 			{
-				Text = "#save",
+				Text = "#save".Translate(),
 				ClickedCommand = new Command(async () =>
 				{
 					// The button is re-enabled in finally, so a failed save still lets the user

@@ -33,12 +33,12 @@ namespace ALVITIA.Retail
             {
                 if (item.Payload == OperationHeaderStatus.DONE)
                 {
-                    _title.Text = "#done rollouts";
+                    _title.Text = "#done rollouts".Translate();
                     Type = HeaderCellType.Dark;
                 }
                 else if (item.Payload == OperationHeaderStatus.NOT_DONE)
                 {
-                    _title.Text = "#ongoing rollouts";
+                    _title.Text = "#ongoing rollouts".Translate();
                     Type = HeaderCellType.Dark;
                 }
                 else if (item.Payload == OperationHeaderStatus.EMPTY)
@@ -51,7 +51,7 @@ namespace ALVITIA.Retail
                 else
                 {
                     // Any other status value shows as an error header.
-                    _title.Text = "#unknown";
+                    _title.Text = "#unknown".Translate();
                     Type = HeaderCellType.Error;
                 }
             }

@@ -33,7 +33,7 @@ namespace ALVITIA.Retail
 				0, 0, 1, 2,
 				(it, o, row) => {
 					o.TextColorNormal = Xamarin.Forms.Color.FromHex("#b26b00");
-					o.Text = "#passive postool placeholder";
+					o.Text = "#passive postool placeholder".Translate();
 				},
 				o => { o.FontAttributes = Xamarin.Forms.FontAttributes.Bold; });
 			this._builder.AddTextWithHeader(

@@ -284,7 +284,7 @@ namespace ALVITIA.Retail
                             }
                             else
                             {
-                                grid_headline_status.Text = "#postool module actual: ";
+                                grid_headline_status.Text = "#postool module actual: ".Translate();
                                 grid_headline_text.Text = unsaved_type_postool_actual.ToLabelShort();
                                 entry_is_valid = false;
                             }
@@ -329,7 +329,7 @@ namespace ALVITIA.Retail
                             }
                             else
                             {
-                                grid_headline_status.Text = "#postool module actual: ";
+                                grid_headline_status.Text = "#postool module actual: ".Translate();
                                 grid_headline_text.Text = type_postool_actual.ToLabelShort();
                                 grid_button_edit.FontIcon = AssetsSyvonex.FONT_ICON_DEVICES_OTHER_ORANGE;
                                 handle_button = () => _window_context.GetNavigation().NavigateTo(new PostoolEditPage(_window_context, EditPageMode.Edit, postool: postool_actual, save_directly: true, readonly_mode: true));
@@ -353,7 +353,7 @@ namespace ALVITIA.Retail
                 }
                 else
                 {
-                    grid_headline_status.Text = "#postool module expected: ";
+                    grid_headline_status.Text = "#postool module expected: ".Translate();
                     grid_headline_text.Text = type_postool_expected.ToLabelShort();
                     // Barcode scanning is offered only when the parent's id is below the queue
                     // offset. Otherwise the slot is marked invalid and its button is hidden.

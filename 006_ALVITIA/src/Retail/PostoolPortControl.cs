@@ -325,7 +325,7 @@ namespace ALVITIA.Retail
                 ListTypeProductModel type_product_actual = actual_product != null ? this._wrapper.Get<ListTypeProductService>().GetById(actual_product.server_id, actual_product.type_product_id) : null;
                 // labels
                 {
-                    this.Children.Add(new TextControl(this._window_context) { Text = "#product on port expected: " }.UseAsGrid(row, 1));
+                    this.Children.Add(new TextControl(this._window_context) { Text = "#product on port expected: ".Translate() }.UseAsGrid(row, 1));
 
                     string product_name = type_product_expected != null ? Table.ToLabelLong(type_product_expected, "null") : "-";
                     this.Children.Add(new TextControl(this._window_context) { Text = product_name }.UseAsGrid(row, 2));
@@ -348,7 +348,7 @@ namespace ALVITIA.Retail
                     }
 
                     row++;
-                    this.Children.Add(new TextControl(this._window_context) { Text = "#product on port actual: " }.UseAsGrid(row, 1));
+                    this.Children.Add(new TextControl(this._window_context) { Text = "#product on port actual: ".Translate() }.UseAsGrid(row, 1));
 
                     string product_actual_name = type_product_actual != null ? Table.ToLabelLong(type_product_actual, "null") : "-";
                     this.Children.Add(new TextControl(this._window_context) { Text = product_actual_name }.UseAsGrid(row, 2));

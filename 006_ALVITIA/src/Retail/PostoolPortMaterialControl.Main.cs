@@ -210,7 +210,7 @@ namespace ALVITIA.Retail
 						HeightRequest = _row_height,
 						Children =
 						{
-							new TextControl(_window_context) {Text = "#material on port expected: "},
+							new TextControl(_window_context) {Text = "#material on port expected: ".Translate()},
 							new TextControl(_window_context) {Text = expected, LineBreakMode = LineBreakMode.WordWrap},
 							new CheckBoxControl(_window_context)
 							{
@@ -262,7 +262,7 @@ namespace ALVITIA.Retail
 						HeightRequest = _row_height,
 						Children =
 						{
-							new TextControl(_window_context) {Text = "#material on port actual: "},
+							new TextControl(_window_context) {Text = "#material on port actual: ".Translate()},
 							new TextControl(_window_context) {Text = (type_material_actual != null) ? type_material_actual.ToLabelShort("null") : "-", LineBreakMode = LineBreakMode.WordWrap},
 							new CheckBoxControl(_window_context)
 							{

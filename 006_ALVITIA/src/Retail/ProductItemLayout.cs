@@ -28,7 +28,7 @@ namespace ALVITIA.Retail
             _image = _builder.AddImage();
 
             // Type produkt
-            _builder.AddText(0, 0, 1, 2, (it, o, row) => { o.TextColorNormal = Color.Black; var row2 = row.GetListTypeProduct(); if (row2 != null) { o.Text = row2.ToLabelShort("#unknown type_product"); } else { o.Text = "#unknown type_product"; } }, o => { o.FontAttributes = FontAttributes.Bold; });
+            _builder.AddText(0, 0, 1, 2, (it, o, row) => { o.TextColorNormal = Color.Black; var row2 = row.GetListTypeProduct(); if (row2 != null) { o.Text = row2.ToLabelShort("#unknown type_product"); } else { o.Text = "#unknown type_product".Translate(); } }, o => { o.FontAttributes = FontAttributes.Bold; });
 
             // IMEI
             _builder.AddTextWithHeader(1, "S/N: ", (it, o, row) => { o.Text = row.product_imei; });

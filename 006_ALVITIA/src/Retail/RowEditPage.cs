@@ -50,7 +50,7 @@ namespace ALVITIA.Retail
             _fields = new StackLayout { Padding = new Thickness(10), Spacing = 6 };
             _button_save = new TextButton(window_context)
             {
-                Text = "#save",
+                Text = "#save".Translate(),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 IsVisible = !read_only,
             };

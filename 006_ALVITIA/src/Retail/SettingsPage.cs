@@ -17,7 +17,7 @@ namespace ALVITIA.Retail
         {
             _text_language = new TextControl(window_context);
             var layout = new StackLayout { Padding = new Thickness(10), Spacing = 10 };
-            layout.Children.Add(new TextControl(window_context) { Text = "#language", FontAttributes = FontAttributes.Bold });
+            layout.Children.Add(new TextControl(window_context) { Text = "#language".Translate(), FontAttributes = FontAttributes.Bold });
             layout.Children.Add(_text_language);
             foreach (var language in global::BuildConfig.Instance.VisibleLanguages.OrderBy(l => l))
             {

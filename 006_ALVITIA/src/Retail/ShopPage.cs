@@ -28,7 +28,7 @@ namespace ALVITIA.Retail
             });
             layout.Children.Add(new TextButton(window_context)
             {
-                Text = "#shop master data",
+                Text = "#shop master data".Translate(),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 ClickedCommand = new Command(() => _window_context.GetNavigation().NavigateTo(new ShopEditPage(_window_context, EditPageMode.Edit, _shop))),
             });

@@ -31,7 +31,7 @@ namespace ALVITIA.Retail
 			var layout = new StackLayout { Padding = new Thickness(10), Spacing = 10 };
 			layout.Children.Add(new TextButton(window_context)
 			{
-				Text = "#new photo",
+				Text = "#new photo".Translate(),
 				ColorType = ColorType.Primary,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				ClickedCommand = new Command(_takePhoto),

@@ -271,7 +271,7 @@ namespace ALVITIA.Retail
 
             if (result == null || result.Any() == false)
             {
-                this._result_text_label.Text = "#no shops found";
+                this._result_text_label.Text = "#no shops found".Translate();
                 ValidationScope.IsVisible[this._result_text_label] = true;
 
 

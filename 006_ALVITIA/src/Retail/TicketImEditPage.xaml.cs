@@ -423,7 +423,7 @@ namespace ALVITIA.Retail
 			});
 
             // todo categorie
-            this.header_ticket_ce_todo_description.Text = "#damage category:";
+            this.header_ticket_ce_todo_description.Text = "#damage category:".Translate();
 
 			this.entry_ticket_ce_pickup_date_desired.Text = this._row.ticket_ce_pickup_date_desired;
 			this.editor_ticket_ce_todo_reason.Text = this._row.ticket_ce_todo_reason;

@@ -689,7 +689,7 @@ namespace ALVITIA.Retail
 
             // COLLAPSE
             var collapseGroup = new CollapseGroup( _window_context );
-            collapseGroup.Add( new CollapseHeader( _window_context ) { Text = "#issue header comments" } );
+            collapseGroup.Add( new CollapseHeader( _window_context ) { Text = "#issue header comments".Translate() } );
             collapseGroup.Add( collapsebody );
             Add( collapseGroup );
         }
@@ -843,7 +843,7 @@ namespace ALVITIA.Retail
 
             // COLLAPSE
             var collapseGroup = new CollapseGroup( _window_context );
-            collapseGroup.Add( new CollapseHeader( _window_context ) { Text = "#issue header photos" } );
+            collapseGroup.Add( new CollapseHeader( _window_context ) { Text = "#issue header photos".Translate() } );
             collapseGroup.Add( collapsebody );
             Add( collapseGroup );
         }
@@ -1125,7 +1125,7 @@ namespace ALVITIA.Retail
 
             // COLLAPSE
             var collapseGroup = new CollapseGroup( _window_context );
-            collapseGroup.Add( new CollapseHeader( _window_context ) { Text = "#issue header actions" } );
+            collapseGroup.Add( new CollapseHeader( _window_context ) { Text = "#issue header actions".Translate() } );
             collapseGroup.Add( collapsebody );
             Add( collapseGroup );
         }

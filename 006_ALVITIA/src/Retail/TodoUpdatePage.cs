@@ -24,7 +24,7 @@ namespace ALVITIA.Retail
 			_user = user ?? _wrapper.AuthenticationDetails.CurrentUser;
 			Content = new TextControl(window_context)
 			{
-				Text = "#updating todos",
+				Text = "#updating todos".Translate(),
 				HorizontalOptions = LayoutOptions.Center,
 				VerticalOptions = LayoutOptions.Center,
 			};

@@ -19,10 +19,10 @@ namespace ALVITIA.Retail
                 Spacing = 10,
                 Children =
                 {
-                    new TextControl(window_context) { Text = "#tourplanner description", LineBreakMode = LineBreakMode.WordWrap },
+                    new TextControl(window_context) { Text = "#tourplanner description".Translate(), LineBreakMode = LineBreakMode.WordWrap },
                     new TextButton(window_context)
                     {
-                        Text = "#open tourplanner",
+                        Text = "#open tourplanner".Translate(),
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                         ClickedCommand = new Command(() => _window_context.GetNavigation().NavigateTo(new TourplannerSelectTenantPage(_window_context))),
                     },

@@ -140,9 +140,9 @@ namespace ALVITIA.Retail
 			{
 				// Any type other than PACKSTATION restores the default labels and shows street2
 				// again. This undoes an earlier switch to PACKSTATION.
-				header_user_address_name.Text = "#user_address_name:";
-				header_user_address_name_more.Text = "#user_address_name_more:";
-				header_user_address_addr_street.Text = "#user_address_addr_street:";
+				header_user_address_name.Text = "#user_address_name:".Translate();
+				header_user_address_name_more.Text = "#user_address_name_more:".Translate();
+				header_user_address_addr_street.Text = "#user_address_addr_street:".Translate();
 
 				ValidationScope.IsVisible[entry_user_address_addr_street2] = true;
 			}

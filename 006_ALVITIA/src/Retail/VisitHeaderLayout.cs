@@ -19,27 +19,27 @@ namespace ALVITIA.Retail
             {
                 if( hi.Payload == VisitHeaderStatus.OK )
                 {
-                    _title.Text = "#visits completed ok";
+                    _title.Text = "#visits completed ok".Translate();
                     Type = HeaderCellType.Header;
                 }
                 else if( hi.Payload == VisitHeaderStatus.NOT_OK )
                 {
-                    _title.Text = "#visits completed not ok";
+                    _title.Text = "#visits completed not ok".Translate();
                     Type = HeaderCellType.Header;
                 }
                 else if( hi.Payload == VisitHeaderStatus.PROGRESS )
                 {
-                    _title.Text = "#visits in progress";
+                    _title.Text = "#visits in progress".Translate();
                     Type = HeaderCellType.Header;
                 }
                 else if( hi.Payload == VisitHeaderStatus.OPEN )
                 {
-                    _title.Text = "#visits new";
+                    _title.Text = "#visits new".Translate();
                     Type = HeaderCellType.Header;
                 }
                 else
                 {
-                    _title.Text = "#unknown";
+                    _title.Text = "#unknown".Translate();
                     Type = HeaderCellType.Unknown;
                 }
             }

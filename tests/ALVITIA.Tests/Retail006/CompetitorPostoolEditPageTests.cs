@@ -42,7 +42,7 @@ namespace ALVITIA.Tests.Retail006
             var page = new CompetitorPostoolEditPage(window, EditPageMode.CreateNew, row);
             await ((IPageNavigationController)page).SendInitializationAsync();
 
-            var save = ((ScrollView)page.Content).Content.LogicalChildren.OfType<TextButton>().Single(b => b.Text == "#save");
+            var save = ((ScrollView)page.Content).Content.LogicalChildren.OfType<TextButton>().Single(b => b.Text == "#save".Translate());
             await ((AsyncCommand)save.ClickedCommand).ExecuteAsync();
 
             Assert.Empty(dialogs.Messages);
@@ -65,7 +65,7 @@ namespace ALVITIA.Tests.Retail006
             var page = new CompetitorPostoolEditPage(window, EditPageMode.CreateNew, row);
             await ((IPageNavigationController)page).SendInitializationAsync();
 
-            var save = ((ScrollView)page.Content).Content.LogicalChildren.OfType<TextButton>().Single(b => b.Text == "#save");
+            var save = ((ScrollView)page.Content).Content.LogicalChildren.OfType<TextButton>().Single(b => b.Text == "#save".Translate());
             await ((AsyncCommand)save.ClickedCommand).ExecuteAsync();
 
             Assert.False(row.IsSavedLocally);
