@@ -20,6 +20,7 @@ namespace ALVITIA.Tests.Android
         private readonly Func<Wrapper, bool> _is_main_thread = ALVITIA.Standard.MainThread.PlatformIsMainThread;
         private readonly Action<Wrapper, Action> _begin_invoke = ALVITIA.Standard.MainThread.PlatformBeginInvokeOnMainThread;
         private readonly ALVITIA.Framework.libsyvonex_native _translation_library = ALVITIA.Framework.libsyvonex.Instance;
+        private readonly ALVITIA.Framework.PdfHelper.IPdfHelper _pdf_helper = ALVITIA.Framework.PdfHelper.Instance;
         private static readonly string[] _device_folders = { "HOME", "XDG_DATA_HOME", "TMPDIR" };
         private readonly string[] _folders = Array.ConvertAll(_device_folders, Environment.GetEnvironmentVariable);
 
@@ -45,6 +46,8 @@ namespace ALVITIA.Tests.Android
             Host.CallActivityOnResume(Activity);
             // The resume asks for the start's permissions off the main thread, then loads FormsApp.
             SpinWait.SpinUntil(() => (Activity.FormsApplication?.MainPage as RootPageControl)?.GetCurrentPage() != null, TimeSpan.FromSeconds(60));
+            // As a user waits for the app: the head's media and PDF setup runs on the main thread 3 s after its start.
+            SpinWait.SpinUntil(() => ALVITIA.Framework.PdfHelper.Instance != _pdf_helper, TimeSpan.FromSeconds(60));
         }
 
         public void Dispose()
@@ -56,6 +59,7 @@ namespace ALVITIA.Tests.Android
             ALVITIA.Standard.MainThread.PlatformIsMainThread = _is_main_thread;
             ALVITIA.Standard.MainThread.PlatformBeginInvokeOnMainThread = _begin_invoke;
             ALVITIA.Framework.libsyvonex.Instance = _translation_library;
+            ALVITIA.Framework.PdfHelper.Instance = _pdf_helper;
         }
     }
 
