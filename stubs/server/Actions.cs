@@ -126,7 +126,8 @@ public static class Actions
 
     /// <summary>
     /// database-read: rows of table_name (one id, or those matching every filter value), with the
-    /// response_columns; gzip'd JSON {result, rows, sql}.
+    /// response_columns; gzip'd JSON {result, rows, sql}. A filter's key is a column, or a column with
+    /// the condition the app writes after it: "= ?", or "IN (?)" with a comma-separated value.
     /// </summary>
     public static Task DatabaseRead(Call call)
     {
@@ -143,7 +144,7 @@ public static class Actions
         var rows = call.Store.Rows(table, call.ServerId)
             .Where(r => !r.Removed && (id == 0 || r.Id == id))
             .Select(r => DownloadStream.RowForApp(r, call.ServerId))
-            .Where(r => filter.All(f => r[f.Key]?.ToString() == f.Value?.ToString()))
+            .Where(r => filter.All(f => _matches(r, f.Key, f.Value?.ToString())))
             .Select(r => _only(r, columns))
             .ToArray();
 
@@ -172,6 +173,15 @@ public static class Actions
         var saved = call.Store.Save(table, call.ServerId, id, row, call.Store.NextStime());
 
         return call.GzipJson(new JsonObject { ["result"] = "success", ["row"] = DownloadStream.RowForApp(saved, call.ServerId) });
+    }
+
+    private static bool _matches(JsonObject row, string key, string value)
+    {
+        var column_and_condition = key.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        var values = column_and_condition.Length > 1 && column_and_condition[1].Trim().StartsWith("IN", StringComparison.OrdinalIgnoreCase)
+            ? (value ?? string.Empty).Split(',', StringSplitOptions.TrimEntries)
+            : new[] { value };
+        return values.Contains(row[column_and_condition[0]]?.ToString());
     }
 
     private static JsonObject _only(JsonObject row, HashSet<string> columns)

@@ -532,11 +532,24 @@ namespace ALVITIA.Tests.App
 
         /// <summary>
         /// The tour planner's first page: the tenant's button loads the tenant's data and opens the
-        /// planner's main page, maximizing the window the console app draws the pages in.
+        /// planner's main page, maximizing the window the console app draws the pages in; there a
+        /// plan the server holds (its rollout's shops and tours, its starting point) opens from
+        /// "Planung öffnen" and its planning runs from "Planung starten" until "Stop".
         /// </summary>
         [Fact]
-        public async Task TheTourPlannersTenantButtonOpensItsMainPage()
+        public async Task TheTourPlannersTenantButtonOpensItsMainPageWhereASavedPlanIsPlanned()
         {
+            void put(string table, long id, string json) => _serverStore.Save(table, 1, id, (System.Text.Json.Nodes.JsonObject)System.Text.Json.Nodes.JsonNode.Parse(json), _serverStore.NextStime());
+            put("operation_group", 60, "{\"operation_group_name\": \"Rollout Nord\", \"operation_group_tour_offset\": 2}");
+            put("operation", 60, "{\"operation_group_id\": 60, \"operation_worktime_planned\": 60}");
+            put("shop", 61, "{\"shop_id\": 61, \"shop_geo_lat\": 53.55, \"shop_geo_lng\": 9.99}");
+            put("shop", 62, "{\"shop_id\": 62, \"shop_geo_lat\": 53.08, \"shop_geo_lng\": 8.8}");
+            put("operation_shop", 61, "{\"operation_id\": 60, \"operation_shop_shop_id\": 61}");
+            put("operation_shop", 62, "{\"operation_id\": 60, \"operation_shop_shop_id\": 62}");
+            put("tourplanner_tour", 60, "{\"tourplanner_tour_operation_group_id\": 60, \"tourplanner_tour_title\": \"Tour 1\"}");
+            put("tourplanner_plan", 60, "{\"tourplanner_plan_operation_group_id\": 60, \"tourplanner_plan_mode\": \"MANUAL\", \"tourplanner_plan_source\": \"APP\"}");
+            put("tourplanner_startingpoint", 60, "{\"tourplanner_startingpoint_operation_group_id\": 60, \"tourplanner_startingpoint_tourplanner_plan_id\": 60, \"tourplanner_startingpoint_tourplanner_tour_id\": 60,"
+                + " \"tourplanner_startingpoint_geo_lat\": 53.4, \"tourplanner_startingpoint_geo_lng\": 9.6, \"tourplanner_startingpoint_radius\": 300000, \"tourplanner_startingpoint_day_count\": 20}");
             Assert.True(await _loginAsync("secret"));
             var tenants = await _onMainThreadAsync(async () => await _window.GetNavigation().NavigateToAsync(new TourplannerSelectTenantPage(_window), NavigationFlags.Replace));
             var button = tenants.Descendants().OfType<TextButton>().First(b => b.Text == "SEG valteria");
@@ -550,6 +563,18 @@ namespace ALVITIA.Tests.App
             for (var i = 0; i < 600 && !(_window.GetCurrentPage() is TourplannerMain2Page); i++)
                 await Task.Delay(100);
             Assert.IsType<TourplannerMain2Page>(_window.GetCurrentPage());
+
+            // the welcome tab's button, then the load tab's
+            await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "Planung öffnen" && b.Parent is WelcomeTabView));
+            await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "Planung öffnen" && b.Parent is LoadPlanView));
+            var plans = await _elementAsync<DataGridControl>(g => g.Parent is LoadPlanFromSaveView && g.Rows.GetRows().Any(r => r.RowContext is TourplannerPlanModel { id: (RowIdentifier)60 }));
+            // what the plan's cell hands on at a double click
+            await _onMainThreadAsync(() => { plans.SendDoubleClick(plans.Rows.GetRows().First(r => ((TourplannerPlanModel)r.RowContext).id == (RowIdentifier)60).RowContext); return Task.FromResult(true); });
+            await _tapAsync(await _elementAsync<DesktopTextButton>(b => b.Text == "Planung starten"));
+            await _elementAsync<TextControl>(t => t.Parent is RolloutExecRunningView && t.Text?.EndsWith(" von 1000") == true && !t.Text.StartsWith("0 "));
+            await _tapAsync(await _elementAsync<DesktopTextButton>(b => b.Text == "Stop"));
+
+            Assert.NotNull(await _elementAsync<RolloutExecIdleView>(v => v.IsVisible));
         }
 
         [Fact]
