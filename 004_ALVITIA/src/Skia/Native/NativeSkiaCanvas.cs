@@ -25,11 +25,15 @@ namespace ALVITIA.Skia.Native
 
 		public void DrawText(string text, DrawPoint p, DrawSize? max_size, TextPaint paint, LineBreakMode line_break_mode, TextAlignment alignment_horizontal)
 		{
-			// Draws the whole string at p with no shaping; max_size, line break mode and alignment
-			// are ignored here.
+			// Draws the whole string with no shaping; line break mode and alignment are ignored
+			// here. p is the top left of the text's area, as the managed canvas draws it; Skia draws
+			// at the baseline, which is centred in max_size's height as the glyph renderer centres a
+			// character in its cell (without max_size, one ascent below p).
 			var skia_paint = paint.GetUnshapedTextPaint();
+			var metrics = skia_paint.FontMetrics;
+			var height = max_size?.Height ?? metrics.Descent - metrics.Ascent;
 
-			_canvas.DrawText(text, p.ToSkia(), skia_paint);
+			_canvas.DrawText(text, p.X, p.Y + (height - metrics.Descent - metrics.Ascent) / 2, skia_paint);
 		}
 
 		public void Clear(DrawColor color)
