@@ -1,9 +1,12 @@
 // Stand-in for Mono.Android's Android.App: Application, Activity, Service, dialogs, alarms,
 // notifications and jobs. The lifecycle methods are plain virtual methods that a host (a test)
 // calls in Android's order; nothing is shown, scheduled or notified outside this process: the host
-// fires an alarm with its PendingIntent's Send, a scheduled job runs here once its latency is over.
+// fires an alarm with its PendingIntent's Send, a scheduled job runs here once its latency is over;
+// an alert dialog shown is kept in AlertDialog.Shown until dismissed, and the host presses its
+// buttons or items.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.OS;
 using Android.Views;
@@ -322,40 +325,125 @@ namespace Android.App
         public bool RequestWindowFeature(WindowFeatures feature_id) => true;
     }
 
+    /// <summary>
+    /// A dialog of a title, a message or a list of items, and up to three buttons: it keeps what its
+    /// builder set and counts as shown (in <see cref="Shown"/>) until it is dismissed. A button's
+    /// PerformClick or the list's PerformItemClick is the user's tap: it runs the handler with the
+    /// which-value Android gives (the button's DialogButtonType, the item's position) and dismisses
+    /// the dialog.
+    /// </summary>
     public class AlertDialog : Dialog
     {
+        /// <summary>The dialogs on the screen, the last one in front: for the host (or a test) to read and answer.</summary>
+        public static List<AlertDialog> Shown { get; } = new List<AlertDialog>();
+
+        private readonly Dictionary<int, Android.Widget.Button> _buttons = new Dictionary<int, Android.Widget.Button>();
+
         public AlertDialog(Context context) : base(context)
         {
         }
 
-        public void SetMessage(string message) { }
+        public string Title { get; private set; }
+        public string Message { get; private set; }
+        public string[] Items { get; private set; }
+
+        public override void SetTitle(string title) => Title = title;
+        public void SetMessage(string message) => Message = message;
 
         /// <summary>The list of a dialog made with Builder.SetItems.</summary>
         public Android.Widget.ListView ListView { get; internal set; }
 
+        /// <summary>The button of that DialogButtonType (Positive -1, Negative -2, Neutral -3); null when the builder set none.</summary>
+        public Android.Widget.Button GetButton(int which_button) => _buttons.TryGetValue(which_button, out var button) ? button : null;
+
+        public override void Show()
+        {
+            lock (Shown)
+            {
+                Shown.Remove(this);
+                Shown.Add(this);
+            }
+            base.Show();
+        }
+
+        public override void Dismiss()
+        {
+            lock (Shown)
+                Shown.Remove(this);
+            base.Dismiss();
+        }
+
+        /// <summary>The host's tap on the front dialog's button or item with that text; false when it shows none.</summary>
+        public static bool Press(string text)
+        {
+            AlertDialog dialog;
+            lock (Shown)
+                dialog = Shown.Count == 0 ? null : Shown[Shown.Count - 1];
+            var button = dialog?._buttons.Values.FirstOrDefault(b => b.Text == text);
+            if (button != null)
+                return button.PerformClick();
+            var position = dialog?.Items == null ? -1 : Array.IndexOf(dialog.Items, text);
+            return position >= 0 && dialog.ListView.PerformItemClick(null, position, position);
+        }
+
+        public override string ToString() => string.Join("\n", new[] { Title, Message }.Concat(Items ?? new string[0]).Where(t => !string.IsNullOrEmpty(t)))
+            + string.Concat(_buttons.OrderBy(b => b.Key).Select(b => " [" + b.Value.Text + "]"));
+
+        private void _addButton(int which, string text, EventHandler<DialogClickEventArgs> handler)
+        {
+            var button = new Android.Widget.Button(Context) { Text = text };
+            button.Click += (sender, e) =>
+            {
+                handler?.Invoke(this, new DialogClickEventArgs(which));
+                Dismiss();
+            };
+            _buttons[which] = button;
+        }
+
         public class Builder : Java.Lang.Object
         {
             private readonly Context _context;
+            private readonly List<(int which, string text, EventHandler<DialogClickEventArgs> handler)> _buttons = new List<(int, string, EventHandler<DialogClickEventArgs>)>();
+            private string _title;
+            private string _message;
+            private string[] _items;
+            private EventHandler<DialogClickEventArgs> _items_handler;
 
             public Builder(Context context) => _context = context;
 
-            public Builder SetTitle(string title) => this;
-            public Builder SetMessage(string message) => this;
+            public Builder SetTitle(string title) { _title = title; return this; }
+            public Builder SetMessage(string message) { _message = message; return this; }
             public Builder SetCancelable(bool cancelable) => this;
             public Builder SetView(View view) => this;
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
-
-            private string[] _items;
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons.Add(((int)DialogButtonType.Positive, text, handler)); return this; }
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons.Add(((int)DialogButtonType.Negative, text, handler)); return this; }
+            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons.Add(((int)DialogButtonType.Neutral, text, handler)); return this; }
 
             public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
             {
                 _items = items;
+                _items_handler = handler;
                 return this;
             }
 
-            public AlertDialog Create() => new AlertDialog(_context) { ListView = _items == null ? null : new Android.Widget.ListView(_context) };
+            public AlertDialog Create()
+            {
+                var dialog = new AlertDialog(_context) { Title = _title, Message = _message, Items = _items };
+                foreach (var (which, text, handler) in _buttons)
+                    dialog._addButton(which, text, handler);
+                if (_items != null)
+                {
+                    dialog.ListView = new Android.Widget.ListView(_context);
+                    // As Android's list of items: the tap's position goes to the handler, then the dialog closes.
+                    dialog.ListView.ItemClickHandler = position =>
+                    {
+                        _items_handler?.Invoke(dialog, new DialogClickEventArgs(position));
+                        dialog.Dismiss();
+                    };
+                }
+                return dialog;
+            }
+
             public AlertDialog Show() { var dialog = Create(); dialog.Show(); return dialog; }
         }
     }

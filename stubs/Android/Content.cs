@@ -357,6 +357,9 @@ namespace Android.Content
         void OnClick(IDialogInterface dialog, int which);
     }
 
+    /// <summary>The which-value of a dialog's button (an item's is its position).</summary>
+    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+
     public class DialogClickEventArgs : EventArgs
     {
         public DialogClickEventArgs(int which) => Which = which;

@@ -241,6 +241,16 @@ namespace Android.Widget
         public void SetSelection(int position) { }
         public void SmoothScrollToPosition(int position) { }
         public void SetSelectionFromTop(int position, int y) { }
+
+        /// <summary>What a tap on a row does (a dialog's list: its item handler); set by its owner.</summary>
+        internal Action<int> ItemClickHandler { get; set; }
+
+        /// <summary>A tap on the row at position; false when nothing handles it.</summary>
+        public bool PerformItemClick(View view, int position, long id)
+        {
+            ItemClickHandler?.Invoke(position);
+            return ItemClickHandler != null;
+        }
     }
 
     public interface IListAdapter
