@@ -1,18 +1,21 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using Android.App;
 using Android.Runtime;
 
 namespace ALVITIA.PlatformAndroid
 {
     /// <summary>
-    /// The Android application of the estore_tallerel edition (the edition _MSBuild_App_Android was
-    /// built for). Its static constructor hands EntryPoint the edition and the build facts before
+    /// The Android application of the edition it was built for (the build property Edition, by
+    /// default estore_tallerel, the edition _MSBuild_App_Android was built for). Its static
+    /// constructor hands EntryPoint the edition and the build facts before
     /// FrameworkMainApplication's constructor runs EntryPoint.Start.
     /// </summary>
     [Application(Label = "ALVITIA", AllowBackup = false, LargeHeap = true)]
     public class MainApplication : FrameworkMainApplication
     {
-        public const string Edition = "estore_tallerel";
+        public static readonly string Edition = typeof(MainApplication).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == nameof(Edition)).Value;
 
         static MainApplication()
         {
