@@ -55,6 +55,7 @@ namespace Xamarin.Forms.Platform.Android
             FormsApplication = application ?? throw new ArgumentNullException(nameof(application));
             Xamarin.Forms.Application.Current = application;
             application.DescendantAdded += (sender, e) => _render(e.Element);
+            application.DescendantRemoved += (sender, e) => (e.Element is VisualElement visual ? Platform.GetRenderer(visual) : null)?.Dispose();
             _render(application);
             application.MainPage?.Layout(new Rectangle(0, 0, Device.Info?.ScaledScreenSize.Width ?? 0, Device.Info?.ScaledScreenSize.Height ?? 0));
         }
@@ -62,17 +63,25 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>
         /// As Xamarin.Forms' Android platform does for the views of its pages: each view counts as
         /// shown, and one whose renderer is registered (ExportRenderer) gets it, its native view laid
-        /// out at the view's size.
+        /// out at the view's size; a view with effects and no renderer of its own gets the default
+        /// one, so that its effects have a native view. A view taken off a page loses its renderer.
         /// </summary>
         private void _render(Element element)
         {
             if (element is VisualElement visual)
             {
                 visual.IsPlatformEnabled = true;
-                if (Platform.GetRenderer(visual) == null && Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(visual, this) is IVisualElementRenderer renderer)
+                if (Platform.GetRenderer(visual) == null && (Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(visual, this)
+                    ?? (visual is View view && view.Effects.Count > 0 ? new DefaultRenderer(this) : null)) is IVisualElementRenderer renderer)
                 {
                     renderer.SetElement(visual);
-                    visual.SizeChanged += (sender, e) => renderer.UpdateLayout();
+                    if (visual.Width > 0 && visual.Height > 0)
+                        renderer.UpdateLayout();
+                    visual.SizeChanged += (sender, e) =>
+                    {
+                        if (Platform.GetRenderer(visual) == renderer)
+                            renderer.UpdateLayout();
+                    };
                 }
             }
             foreach (var child in ((IElementController)element).LogicalChildren)
@@ -166,7 +175,7 @@ namespace Xamarin.Forms.Platform.Android
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
         {
             var renderer = Platform.GetRenderer(view);
-            if (renderer != null)
+            if (renderer != null && !(renderer is DefaultRenderer))
             {
                 var px = renderer.GetDesiredSize((int)_context.ToPixels(widthConstraint), (int)_context.ToPixels(heightConstraint));
                 return new SizeRequest(new Size(_context.FromPixels(px.Request.Width), _context.FromPixels(px.Request.Height)));

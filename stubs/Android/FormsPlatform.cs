@@ -1,7 +1,8 @@
 // Stand-in for Xamarin.Forms.Platform.Android: Forms.Init, the activity that hosts a Forms
 // application, renderer and effect base classes, image source handlers and colour/size extensions.
-// A renderer keeps its element and native control and answers sizes from them; Forms.Init gives
-// Xamarin.Forms this host's platform services (AndroidPlatformServices).
+// A renderer keeps its element and native control and answers sizes from them, and the element's
+// effects attach to it; Forms.Init gives Xamarin.Forms this host's platform services
+// (AndroidPlatformServices) and the renderers and effects the app's assemblies export.
 using System;
 using System.ComponentModel;
 using System.Reflection;
@@ -49,7 +50,8 @@ namespace Xamarin.Forms
             Device.PlatformServices = new Platform.Android.AndroidPlatformServices(activity);
             Device.Info = new Platform.Android.AndroidDeviceInfo(activity);
             DependencyService.Register<Platform.Android.ResourcesProvider>();
-            // the renderers the app's assemblies export
+            // the renderers the app's assemblies export; the registrar takes their exported effects
+            // (ExportEffect, under the assembly's ResolutionGroupName) with them
             Internals.Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             IsInitialized = true;
         }
@@ -122,8 +124,8 @@ namespace Xamarin.Forms.Platform.Android
         void UpdateLayout();
     }
 
-    /// <summary>Renders a Forms element as an Android view group.</summary>
-    public abstract class VisualElementRenderer<TElement> : ViewGroup, IVisualElementRenderer where TElement : VisualElement
+    /// <summary>Renders a Forms element as an Android view group; the element's effects attach to it.</summary>
+    public abstract class VisualElementRenderer<TElement> : ViewGroup, IVisualElementRenderer, IEffectControlProvider where TElement : VisualElement
     {
         protected VisualElementRenderer(Context context) : base(context)
         {
@@ -153,7 +155,16 @@ namespace Xamarin.Forms.Platform.Android
             }
             OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
             ElementChanged?.Invoke(this, new VisualElementChangedEventArgs(old, element));
+            Internals.EffectUtilities.RegisterEffectControlProvider(this, old, element);
         }
+
+        void IEffectControlProvider.RegisterEffect(Effect effect)
+        {
+            if (effect is PlatformEffect platform_effect)
+                OnRegisterEffect(platform_effect);
+        }
+
+        protected virtual void OnRegisterEffect(PlatformEffect effect) => effect.SetContainer(this);
 
         private void _onElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -193,6 +204,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (disposing && Element != null)
             {
+                Internals.EffectUtilities.UnregisterEffectControlProvider(this, Element);
                 Element.PropertyChanged -= _onElementPropertyChanged;
                 Platform.SetRenderer(Element, null);
             }
@@ -215,6 +227,12 @@ namespace Xamarin.Forms.Platform.Android
         public TNativeView Control { get; private set; }
 
         protected virtual TNativeView CreateNativeControl() => default;
+
+        protected override void OnRegisterEffect(PlatformEffect effect)
+        {
+            base.OnRegisterEffect(effect);
+            effect.SetControl(Control);
+        }
 
         protected void SetNativeControl(TNativeView control)
         {
@@ -255,6 +273,14 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
+    /// <summary>The renderer of a view that has none of its own: a view group without a native control.</summary>
+    public class DefaultRenderer : VisualElementRenderer<View>
+    {
+        public DefaultRenderer(Context context) : base(context)
+        {
+        }
+    }
+
     public class ListViewRenderer : ViewRenderer<ListView, global::Android.Widget.ListView>
     {
         public ListViewRenderer(Context context) : base(context)
@@ -283,7 +309,7 @@ namespace Xamarin.Forms.Platform.Android
         internal void BaseAttachedToWindow() => base.OnAttachedToWindow();
     }
 
-    public class ScrollViewRenderer : ScrollViewRendererAttachment, IVisualElementRenderer
+    public class ScrollViewRenderer : ScrollViewRendererAttachment, IVisualElementRenderer, IEffectControlProvider
     {
         public ScrollViewRenderer(Context context) : base(context)
         {
@@ -313,6 +339,16 @@ namespace Xamarin.Forms.Platform.Android
                 Platform.SetRenderer(element, this);
             }
             OnElementChanged(new VisualElementChangedEventArgs(old, element));
+            Internals.EffectUtilities.RegisterEffectControlProvider(this, old, element);
+        }
+
+        void IEffectControlProvider.RegisterEffect(Effect effect)
+        {
+            if (effect is PlatformEffect platform_effect)
+            {
+                platform_effect.SetContainer(this);
+                platform_effect.SetControl(this);
+            }
         }
 
         protected virtual void OnElementChanged(VisualElementChangedEventArgs e) => ElementChanged?.Invoke(this, e);
@@ -325,7 +361,18 @@ namespace Xamarin.Forms.Platform.Android
             return new SizeRequest(new Size(MeasuredWidth, MeasuredHeight));
         }
 
-        public void UpdateLayout() { }
+        public void UpdateLayout() => Layout(0, 0, (int)Context.ToPixels(Element?.Width ?? 0), (int)Context.ToPixels(Element?.Height ?? 0));
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+            {
+                Internals.EffectUtilities.UnregisterEffectControlProvider(this, Element);
+                Element.PropertyChanged -= HandlePropertyChanged;
+                Platform.SetRenderer(Element, null);
+            }
+            base.Dispose(disposing);
+        }
     }
 
     public class FrameRenderer : ViewRenderer<Frame, global::Android.Widget.FrameLayout>
@@ -540,10 +587,18 @@ namespace Xamarin.Forms.Platform.Android
 
 namespace Xamarin.Forms.Platform.Android.AppCompat
 {
+    /// <summary>A frame drawn by a card (here a frame layout), its native control.</summary>
     public class FrameRenderer : ViewRenderer<Frame, global::Android.Widget.FrameLayout>
     {
         public FrameRenderer(Context context) : base(context)
         {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Frame> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement != null && Control == null)
+                SetNativeControl(new global::Android.Widget.FrameLayout(Context));
         }
     }
 }

@@ -8,7 +8,10 @@ namespace Java.Lang
 {
     public class Object : IDisposable, IJavaObject
     {
-        public IntPtr Handle { get; protected set; }
+        private static long _last_handle;
+
+        /// <summary>As a Java peer's: set while the object lives, zero once it is disposed.</summary>
+        public IntPtr Handle { get; protected set; } = (IntPtr)System.Threading.Interlocked.Increment(ref _last_handle);
 
         public Class Class => new Class(GetType());
 
@@ -22,6 +25,7 @@ namespace Java.Lang
         public virtual void Dispose()
         {
             Dispose(true);
+            Handle = IntPtr.Zero;
         }
 
         protected virtual void Dispose(bool disposing)

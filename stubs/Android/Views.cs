@@ -2,7 +2,8 @@
 // surfaces) and Android.Views.InputMethods. A view keeps its properties and measures to what it is
 // told; nothing is drawn, as there is no screen. There is no touch screen either: the host hands a
 // gesture's MotionEvents (down, moves, up) to a view's DispatchTouchEvent, and a view group passes
-// them on to the child under the touch, as Android does.
+// them on to the child under the touch; a view's touch listener gets them before its OnTouchEvent,
+// as Android does.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -294,7 +295,9 @@ namespace Android.Views
         public virtual void SetBackgroundResource(int res_id) { }
         public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable drawable) => Background = drawable;
         public void SetLayerType(LayerType type, Paint paint) { }
-        public void SetOnTouchListener(IOnTouchListener listener) => Touch += (s, e) => e.Handled = listener.OnTouch(this, e.Event);
+        private IOnTouchListener _touch_listener;
+        /// <summary>As Android: the view's one touch listener (null takes it off), asked first for each touch.</summary>
+        public void SetOnTouchListener(IOnTouchListener listener) => _touch_listener = listener;
         public void SetOnClickListener(IOnClickListener listener) => Click += (s, e) => listener.OnClick(this);
         public void SetOnKeyListener(IOnKeyListener listener) => KeyPress += (s, e) => e.Handled = listener.OnKey(this, e.KeyCode, e.Event);
         public void SetTag(int key, Java.Lang.Object tag) => _tags[key] = tag;
@@ -322,6 +325,8 @@ namespace Android.Views
 
         public virtual bool DispatchTouchEvent(MotionEvent e)
         {
+            if (_touch_listener != null && Enabled && _touch_listener.OnTouch(this, e))
+                return true;
             if (Touch != null)
             {
                 var args = new TouchEventArgs(true, e);

@@ -1,0 +1,22 @@
+// The platform renderers and the touch effect of 004 and 006, exported for Xamarin.Forms (SmtImageWithTouch's renderer exports itself).
+using Xamarin.Forms;
+
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.MaterialFrame), typeof(ALVITIA.PlatformAndroid.AndroidMaterialFrameRenderer))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.CameraControl), typeof(ALVITIA.PlatformAndroid.CameraControlRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.CircularTextControl), typeof(ALVITIA.PlatformAndroid.CircularTextRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.CustomTextEditMultilineControl), typeof(ALVITIA.PlatformAndroid.CustomTextEditMultilineControlRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.DateControl), typeof(ALVITIA.PlatformAndroid.DateControlRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.EmbeddedSkiaControl), typeof(ALVITIA.PlatformAndroid.EmbeddedSkiaControlRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.FloatingActionButtonControl), typeof(ALVITIA.PlatformAndroid.FloatingActionButtonRenderer2_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.ImageControl), typeof(ALVITIA.PlatformAndroid.ImageControlRenderer_Android))]
+[assembly: ExportRenderer(typeof(ListView), typeof(ALVITIA.PlatformAndroid.ListViewRenderer_Android))]
+[assembly: ExportRenderer(typeof(ScrollView), typeof(ALVITIA.PlatformAndroid.ScrollViewRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.SelectBox), typeof(ALVITIA.PlatformAndroid.SelectBoxRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.TextEditControl), typeof(ALVITIA.PlatformAndroid.TextEditControlRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.TextEditMultilineControl), typeof(ALVITIA.PlatformAndroid.TextEditMultilineControlRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.TimeControl), typeof(ALVITIA.PlatformAndroid.TimeControlRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Forms.VideoControl), typeof(ALVITIA.PlatformAndroid.VideoControlRenderer_Android))]
+[assembly: ExportRenderer(typeof(ALVITIA.Framework.BarcodeScannerView), typeof(ALVITIA.PlatformAndroid.BarcodeScannerViewRenderer))]
+[assembly: ExportRenderer(typeof(ALVITIA.Framework.PaintControl), typeof(ALVITIA.PlatformAndroid.PaintControlRenderer))]
+[assembly: ResolutionGroupName("ALVITIA")]
+[assembly: ExportEffect(typeof(ALVITIA.Forms.TouchEffect_Android), "TouchEffect")]
