@@ -7,8 +7,9 @@ namespace ALVITIA.Framework
     /// <summary>
     /// The device has a user but no usable database yet: downloads the prepared database from the
     /// servers, then opens the login. Without a prepared database (the download step logs
-    /// "Continue with full sync.") the login opens too and the first sync fills the database;
-    /// offline the download can be tried again.
+    /// "Continue with full sync.") the device user's essential sync stores the user and its
+    /// essential tables, the login opens too and the first full sync fills the rest; offline the
+    /// download can be tried again.
     /// </summary>
     public sealed class DownloadPreparedDatabasePage : PageControl, IPermissionsDisable
     {
@@ -52,6 +53,8 @@ namespace ALVITIA.Framework
                 _set("#the database could not be downloaded", true);
                 return false;
             }
+            if (!ok)
+                await Wrapper.Get<OnlineAuthenticationService>().CheckPasswordAndStoreOnlineUserObjectAndSyncUsersAsync(_window_context, Wrapper.AuthenticationDetails.DeviceUser.user_name_default, Wrapper.AuthenticationDetails.DevicePassword);
             await MainThread.Of(Wrapper).InvokeOnMainThreadAsync(async () => await LoginPage.NavigateToLoginPageAsync(_window_context));
             return true;
         }

@@ -80,7 +80,8 @@ namespace ALVITIA.Tests.App
         [Fact]
         public async Task AFirstStartThroughTheScreensEndsInASyncedShopList()
         {
-            // the verification learnt the user's server from the account server's list, and the user there
+            // the verification learnt the user's server from the account server's list, and the user
+            // there, whom the first start stored for the next one
             Assert.True((await _fixture.FirstStartAsync()).TryGetServerSpecificUser((ServerIdentifier)1, out var on_server_1));
             Assert.Equal("demo", on_server_1.user_names.First());
             Assert.False(await _loginAsync("guess"));
@@ -102,17 +103,14 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
-        public async Task TheNextStartOnTheSameStorageHasTheDeviceUserAndItsPassword()
+        public async Task TheNextStartOnTheSameStorageOpensTheLoginPageForTheDeviceUserAndItsPassword()
         {
-            Assert.True(await _loginAsync("secret"));
-            Assert.True(await _syncAsync());
+            // the first start alone (no prepared database, no sync) left the device user
+            Assert.Equal("demo", (await _fixture.FirstStartAsync()).user_name_default);
 
-            // a new start as ConsoleStart makes it, on the same storage
-            var again = new Wrapper();
-            Assembly_Module_Retail.LoadAssemblies(again);
-            again.Get<IStoragePathService>().SetHasCustomDirectories(true);
-            again.Get<IStoragePathService>().SetInternalBaseDirectory(_fixture.Options.Storage);
-
+            var again = _fixture.StartAgain();
+            // the first page's checks: the login page, where the device user's name and stored password sign in offline
+            Assert.True(Authentication.UserHasCompleteProfile(again) && DatabaseSetup.HasValidDatabase(again));
             Assert.Equal("demo", again.AuthenticationDetails.DeviceUser.user_name_default);
             // the servers the account server listed, and the user on them
             Assert.Contains(again.Get<ServerService>().GetAll(), s => s.ServerId == (ServerIdentifier)1);

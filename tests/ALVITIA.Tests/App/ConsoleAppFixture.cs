@@ -59,11 +59,11 @@ namespace ALVITIA.Tests.App
         /// The new device's first start as its user goes through it (once; what logs in or
         /// navigates waits for it): the language, the user name and password at setup, the online
         /// verification, then, the server having no prepared database, the login page. Gives the
-        /// device user it left.
+        /// device user it left, as the next start on the same storage finds it before any sync.
         /// </summary>
         public Task<ALVITIA.Standard.IUser> FirstStartAsync() => _first_start.Value;
 
-        private static async Task<ALVITIA.Standard.IUser> _firstStartAsync()
+        private async Task<ALVITIA.Standard.IUser> _firstStartAsync()
         {
             await PageAsync<UserLanguagePage>();
             await ClickAsync("EN");
@@ -74,7 +74,19 @@ namespace ALVITIA.Tests.App
             await PageAsync<UserVerifyLoginPage>();
             await ClickAsync("login");
             await PageAsync<LoginPage>();
-            return ConsoleStart.Wrapper.AuthenticationDetails.DeviceUser;
+            return StartAgain().AuthenticationDetails.DeviceUser;
+        }
+
+        /// <summary>
+        /// A new start as ConsoleStart makes it, on the same storage.
+        /// </summary>
+        public Wrapper StartAgain()
+        {
+            var again = new Wrapper();
+            Assembly_Module_Retail.LoadAssemblies(again);
+            again.Get<ALVITIA.Standard.IStoragePathService>().SetHasCustomDirectories(true);
+            again.Get<ALVITIA.Standard.IStoragePathService>().SetInternalBaseDirectory(Options.Storage);
+            return again;
         }
 
         public static IWindowContext Window => RootPageControl.FirstInstance;
