@@ -197,10 +197,15 @@ public static class Actions
 
     #region server facts
 
-    /// <summary>server-list: the store's servers; one without url or api_url is reached here.</summary>
+    /// <summary>
+    /// server-list: the store's servers; one without url or api_url is reached here. A store that
+    /// lists none has this stand-in as its one tenant server (id 1), as every user has a tenant.
+    /// </summary>
     public static Task ServerList(Call call)
     {
         var servers = call.Store.Servers();
+        if (servers.Count == 0)
+            servers.Add(new JsonObject { ["server_id"] = 1, ["tenant_id"] = 1 });
         foreach (var server in servers)
         {
             server["url"] ??= call.BaseUrl;
