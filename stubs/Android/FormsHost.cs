@@ -79,6 +79,14 @@ namespace Xamarin.Forms.Platform.Android
                 _render(child);
         }
 
+        /// <summary>As Xamarin.Forms' activity: the back key goes to the application's page first, and only a press it leaves finishes the activity.</summary>
+        public override void OnBackPressed()
+        {
+            if (FormsApplication?.MainPage?.SendBackButtonPressed() == true)
+                return;
+            base.OnBackPressed();
+        }
+
         protected internal override void OnStart()
         {
             base.OnStart();

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
+using ALVITIA.DatabaseSchema;
+using ALVITIA.Forms;
+using ALVITIA.Framework;
+using ALVITIA.Models;
+using ALVITIA.PlatformAndroid;
+using ALVITIA.Retail;
+using ALVITIA.Standard;
+using Xunit;
+
+namespace ALVITIA.Tests.Android
+{
+    /// <summary>
+    /// A shop's "new photo" with the built-in camera (the default camera setting) on a device
+    /// without a camera: the camera dialog's view gets its Android renderer, whose start fails.
+    /// </summary>
+    [Collection(nameof(AndroidHostFixture))]
+    public class CameraDialogTests
+    {
+        private sealed class RecordingDialogService : AndroidDialogService
+        {
+            public readonly ConcurrentQueue<string> Messages = new ConcurrentQueue<string>();
+
+            public override void OpenMessageBox(MessageBoxParameters p)
+            {
+                Messages.Enqueue(p.Message);
+                base.OpenMessageBox(p);
+            }
+        }
+
+        private readonly AndroidHostFixture _android;
+
+        public CameraDialogTests(AndroidHostFixture android) => _android = android;
+
+        [Fact]
+        public void WithoutACameraTheDialogShowsWhyAndTheBackKeyClosesIt()
+        {
+            var host = _android.Host;
+            var root_page = (RootPageControl)_android.Activity.FormsApplication.MainPage;
+            var wrapper = root_page.Wrapper;
+            var dialogs = new RecordingDialogService();
+            wrapper.Services.Add<RecordingDialogService, ALVITIA.Standard.Services.BaseDialogService>(int.MaxValue, () => dialogs);
+            var shop = new ShopModel(TableInstance.Create(wrapper, wrapper.Get<ServerService>().GetAll().First().ServerId)) { shop_name = "Photo shop" };
+            shop.SaveAsync().GetAwaiter().GetResult();
+            host.RunOnMainSync(() => ((IWindowContext)root_page).GetNavigation().NavigateTo(new ShopPhotoPage(root_page, shop)));
+            Assert.True(SpinWait.SpinUntil(() => root_page.GetCurrentPage() is ShopPhotoPage, TimeSpan.FromSeconds(30)));
+
+            host.RunOnMainSync(() => root_page.GetCurrentPage().Descendants().OfType<TextButton>().First(b => b.Text == "#new photo".Translate()).ClickedCommand.Execute(null));
+
+            Assert.True(SpinWait.SpinUntil(() => !dialogs.Messages.IsEmpty, TimeSpan.FromSeconds(30)));
+            Assert.StartsWith("Failed to get a list of camera devices System.Exception: No camera available.", dialogs.Messages.Single());
+            CameraDialog dialog = null;
+            host.RunOnMainSync(() => dialog = root_page.Descendants().OfType<CameraDialog>().Single());
+            Assert.IsType<CameraControlRenderer_Android>(Xamarin.Forms.Platform.Android.Platform.GetRenderer(dialog.Descendants().OfType<CameraControl>().Single()));
+
+            host.RunOnMainSync(() => _android.Activity.OnBackPressed());
+            Assert.True(SpinWait.SpinUntil(() => !root_page.HasDialog(d => d is CameraDialog), TimeSpan.FromSeconds(30)));
+            Assert.IsType<ShopPhotoPage>(root_page.GetCurrentPage());
+        }
+    }
+}
