@@ -34,6 +34,9 @@ namespace ALVITIA.Tests.Android
             Assert.IsType<ALVITIA.Retail.FormsApp>(_android.Activity.FormsApplication);
             // the app's start ran the framework's after-start step (config file loaded into the settings)
             Assert.True(ALVITIA.Standard.SettingsWrapperExtensions.Settings(wrapper).Exists(ALVITIA.Framework.FrameworkSettings.ReadyForBackgroundSync));
+            // the first page's title is translated by the native library (the device has no .po file: the key without its marker)
+            var window = (ALVITIA.Forms.IWindowContext)_android.Activity.FormsApplication.MainPage;
+            Assert.Equal("language", Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => new ALVITIA.Framework.UserLanguagePage(window, null).Title).Result);
         }
     }
 }
