@@ -55,7 +55,13 @@ namespace Xamarin.Forms.Platform.Android
             FormsApplication = application ?? throw new ArgumentNullException(nameof(application));
             Xamarin.Forms.Application.Current = application;
             application.DescendantAdded += (sender, e) => _render(e.Element);
-            application.DescendantRemoved += (sender, e) => (e.Element is VisualElement visual ? Platform.GetRenderer(visual) : null)?.Dispose();
+            application.DescendantRemoved += (sender, e) =>
+            {
+                var renderer = e.Element is VisualElement visual ? Platform.GetRenderer(visual) : null;
+                if (ReferenceEquals(renderer?.View?.Parent, Window.DecorView))
+                    renderer.View.Detach();
+                renderer?.Dispose();
+            };
             _render(application);
             application.MainPage?.Layout(new Rectangle(0, 0, Device.Info?.ScaledScreenSize.Width ?? 0, Device.Info?.ScaledScreenSize.Height ?? 0));
         }
@@ -64,7 +70,8 @@ namespace Xamarin.Forms.Platform.Android
         /// As Xamarin.Forms' Android platform does for the views of its pages: each view counts as
         /// shown, and one whose renderer is registered (ExportRenderer) gets it, its native view laid
         /// out at the view's size; a view with effects and no renderer of its own gets the default
-        /// one, so that its effects have a native view. A view taken off a page loses its renderer.
+        /// one, so that its effects have a native view; a renderer's native view is attached to the
+        /// activity's window. A view taken off a page loses its renderer.
         /// </summary>
         private void _render(Element element)
         {
@@ -75,6 +82,9 @@ namespace Xamarin.Forms.Platform.Android
                     ?? (visual is View view && view.Effects.Count > 0 ? new DefaultRenderer(this) : null)) is IVisualElementRenderer renderer)
                 {
                     renderer.SetElement(visual);
+                    // its native view is in the activity's window (ScrollViewRenderer_Android scrolls only then)
+                    if (renderer.View != null && !renderer.View.IsAttachedToWindow)
+                        renderer.View.Attach((global::Android.Views.ViewGroup)Window.DecorView);
                     if (visual.Width > 0 && visual.Height > 0)
                         renderer.UpdateLayout();
                     visual.SizeChanged += (sender, e) =>
