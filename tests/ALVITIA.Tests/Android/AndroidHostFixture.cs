@@ -50,6 +50,23 @@ namespace ALVITIA.Tests.Android
             SpinWait.SpinUntil(() => ALVITIA.Framework.PdfHelper.Instance != _pdf_helper, TimeSpan.FromSeconds(60));
         }
 
+        /// <summary>What find gives on the main thread, as soon as it gives something (null after 60 s).</summary>
+        public static async System.Threading.Tasks.Task<T> WaitForAsync<T>(Func<T> find) where T : class
+        {
+            T found = null;
+            for (var i = 0; i < 600 && found == null; i++, await System.Threading.Tasks.Task.Delay(100))
+                found = await Xamarin.Forms.Device.InvokeOnMainThreadAsync(find);
+            return found;
+        }
+
+        /// <summary>The front-most alert dialog on the screen that matches, as soon as one is shown (null after 30 s).</summary>
+        public static AlertDialog ShownDialog(Func<AlertDialog, bool> match)
+        {
+            AlertDialog dialog = null;
+            SpinWait.SpinUntil(() => { lock (AlertDialog.Shown) dialog = System.Linq.Enumerable.LastOrDefault(AlertDialog.Shown, match); return dialog != null; }, TimeSpan.FromSeconds(30));
+            return dialog;
+        }
+
         public void Dispose()
         {
             for (int i = 0; i < _device_folders.Length; i++)

@@ -36,8 +36,8 @@ namespace ALVITIA.Tests.Android
 
             host.RunOnMainSync(() => root_page.GetCurrentPage().Descendants().OfType<TextButton>().First(b => b.Text == "#new photo".Translate()).ClickedCommand.Execute(null));
 
-            global::Android.App.AlertDialog message = null;
-            Assert.True(SpinWait.SpinUntil(() => { lock (global::Android.App.AlertDialog.Shown) message = global::Android.App.AlertDialog.Shown.LastOrDefault(d => d.Message?.StartsWith("Failed to get a list of camera devices System.Exception: No camera available.") == true); return message != null; }, TimeSpan.FromSeconds(30)));
+            var message = AndroidHostFixture.ShownDialog(d => d.Message?.StartsWith("Failed to get a list of camera devices System.Exception: No camera available.") == true);
+            Assert.NotNull(message);
             host.RunOnMainSync(() => message.GetButton((int)global::Android.Content.DialogButtonType.Positive).PerformClick());
             CameraDialog dialog = null;
             host.RunOnMainSync(() => dialog = root_page.Descendants().OfType<CameraDialog>().Single());

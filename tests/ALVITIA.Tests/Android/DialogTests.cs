@@ -19,13 +19,6 @@ namespace ALVITIA.Tests.Android
 
         public DialogTests(AndroidHostFixture android) => _android = android;
 
-        private static AlertDialog _shown(string title)
-        {
-            AlertDialog dialog = null;
-            SpinWait.SpinUntil(() => { lock (AlertDialog.Shown) dialog = AlertDialog.Shown.LastOrDefault(d => d.Title == title); return dialog != null; }, TimeSpan.FromSeconds(30));
-            return dialog;
-        }
-
         [Fact]
         public async Task AMessageIsReadableAndAButtonDialogAnswersWithTheButtonPressed()
         {
@@ -36,14 +29,14 @@ namespace ALVITIA.Tests.Android
 
             // a tag that no product or POS tool has: the page says so
             host.CallActivityOnNewIntent(_android.Activity, new Intent(NfcAdapter.ActionTagDiscovered).PutExtra(NfcAdapter.ExtraTag, new Tag(new byte[] { 0xAB, 0xCD, 0xEF }, "android.nfc.tech.NfcA")));
-            var message = _shown("NFC");
+            var message = AndroidHostFixture.ShownDialog(d => d.Title == "NFC");
             Assert.EndsWith("\nABCDEF", message.Message);
             host.RunOnMainSync(() => message.GetButton((int)DialogButtonType.Positive).PerformClick());
             Assert.DoesNotContain(message, AlertDialog.Shown);
 
             var answer = new TaskCompletionSource<string>();
             host.RunOnMainSync(() => Dialogs.OpenButtonDialog(new ButtonDialogParameters(root_page) { Title = "Delete", Message = "Delete the photo?", ButtonPositive = "Yes", ButtonNegative = "No", HandleResult = answer.SetResult }));
-            var dialog = _shown("Delete");
+            var dialog = AndroidHostFixture.ShownDialog(d => d.Title == "Delete");
             host.RunOnMainSync(() => dialog.GetButton((int)DialogButtonType.Negative).PerformClick());
             Assert.Equal("No", await answer.Task.WaitAsync(TimeSpan.FromSeconds(30)));
         }

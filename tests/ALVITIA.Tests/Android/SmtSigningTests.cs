@@ -31,14 +31,6 @@ namespace ALVITIA.Tests.Android
 
         private static Task<T> _onMainThreadAsync<T>(Func<T> action) => Xamarin.Forms.Device.InvokeOnMainThreadAsync(action);
 
-        private static async Task<T> _waitForAsync<T>(Func<T> find) where T : class
-        {
-            T found = null;
-            for (var i = 0; i < 600 && found == null; i++, await Task.Delay(100))
-                found = await _onMainThreadAsync(find);
-            return found;
-        }
-
         private static void _tap(Xamarin.Forms.Element page, string text) => page.Descendants().OfType<TextButton>().First(b => b.Text == text).ClickedCommand.Execute(null);
 
         [Fact]
@@ -67,7 +59,7 @@ namespace ALVITIA.Tests.Android
             {
                 Assert.True(await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => new LoginPage(window).LoginAsync("driver", "secret")));
 
-                var start = await _waitForAsync(() => window.GetCurrentPage() as SmtStartPage);
+                var start = await AndroidHostFixture.WaitForAsync(() => window.GetCurrentPage() as SmtStartPage);
                 await _onMainThreadAsync(() =>
                 {
                     start.Descendants().OfType<TextEditControl>().First().Text = "4711";
@@ -76,7 +68,7 @@ namespace ALVITIA.Tests.Android
                 });
 
                 // the note's pages are shown above the signature pad
-                var sign = await _waitForAsync(() => window.GetCurrentPage() is BasePageControl page && page.GetType().Name == "SmtSignScrollPage" && page.Descendants().OfType<CachedImageControl>().Count() == 2 ? page : null);
+                var sign = await AndroidHostFixture.WaitForAsync(() => window.GetCurrentPage() is BasePageControl page && page.GetType().Name == "SmtSignScrollPage" && page.Descendants().OfType<CachedImageControl>().Count() == 2 ? page : null);
                 Assert.NotNull(sign);
                 var pad = Xamarin.Forms.Platform.Android.Platform.GetRenderer(sign.Descendants().OfType<SmtImageWithTouch>().Single()).View;
                 await _onMainThreadAsync(() =>
@@ -90,7 +82,7 @@ namespace ALVITIA.Tests.Android
                     return true;
                 });
 
-                Assert.NotNull(await _waitForAsync(() => window.GetCurrentPage() as SmtStartPage));
+                Assert.NotNull(await AndroidHostFixture.WaitForAsync(() => window.GetCurrentPage() as SmtStartPage));
                 var connection = Database.Of(wrapper).GetPersistentConnection();
                 var id = await connection.ExecuteScalarAsync<long>("SELECT id FROM file WHERE file_base = 'SMT' AND file_group = 'SIGNATURE' AND file_param_1 = 'DELIVERY-NOTE' AND file_param_3 = 4711");
                 var queued = QueueFileHandler.Get(window, (ServerIdentifier)1).ListFilesQueued().Single(f => Path.GetFileNameWithoutExtension(f.FullPathAsset) == id.ToString());

@@ -20,14 +20,6 @@ namespace ALVITIA.Tests.Android
 
         public TouchEffectTests(AndroidHostFixture android) => _android = android;
 
-        private static async Task<T> _waitForAsync<T>(Func<T> find) where T : class
-        {
-            T found = null;
-            for (var i = 0; i < 600 && found == null; i++, await Task.Delay(100))
-                found = await Xamarin.Forms.Device.InvokeOnMainThreadAsync(find);
-            return found;
-        }
-
         [Fact]
         public async Task ATapOnTheHomePagesSyncStateOpensTheSyncPageThroughTheTouchEffect()
         {
@@ -41,7 +33,7 @@ namespace ALVITIA.Tests.Android
             try
             {
                 Assert.True(await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => new LoginPage(window).LoginAsync("demo", "secret")));
-                var sync_state = await _waitForAsync(() => (window.GetCurrentPage() as HomePage)?.Descendants().OfType<SyncStateControl2>().FirstOrDefault());
+                var sync_state = await AndroidHostFixture.WaitForAsync(() => (window.GetCurrentPage() as HomePage)?.Descendants().OfType<SyncStateControl2>().FirstOrDefault());
                 Assert.IsType<TouchEffect_Android>(sync_state.Effects.Single());
 
                 // a finger taps the panel's native view
@@ -52,7 +44,7 @@ namespace ALVITIA.Tests.Android
                     view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 100, 50));
                 });
 
-                Assert.NotNull(await _waitForAsync(() => window.GetCurrentPage() as SyncPage));
+                Assert.NotNull(await AndroidHostFixture.WaitForAsync(() => window.GetCurrentPage() as SyncPage));
             }
             finally
             {
