@@ -52,7 +52,7 @@ namespace ALVITIA.Framework
 		Task<IReadOnlyList<Item>> IListPageControlConfiguration
 				.CustomSearchInternalAsync(string[] search_terms) =>
 						this._customSearchInternalAsync(search_terms);
-		void IListPageControlConfiguration.CustomSearchClear() { }
+		void IListPageControlConfiguration.CustomSearchClear() => this._customSearchClear();
 		[PermitNull]
 		List<Item> IListPageControlConfiguration.CustomSearchInternalPost([PermitNull] List<Item> value) =>
 						this._customSearchInternalPost(value);

@@ -108,11 +108,7 @@ namespace ALVITIA.Framework
         {
             return _customSearchInternalAsync(search_terms);
         }
-        /// <summary>
-        /// Does nothing and does not forward to _customSearchClear, so overriding that hook has no
-        /// effect through this interface.
-        /// </summary>
-        void IListPageControlConfiguration.CustomSearchClear() { }
+        void IListPageControlConfiguration.CustomSearchClear() => _customSearchClear();
         List<Item> IListPageControlConfiguration.CustomSearchInternalPost(List<Item> value)
         {
             return _customSearchInternalPost(value);
