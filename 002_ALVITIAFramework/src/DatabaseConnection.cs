@@ -621,6 +621,7 @@ namespace ALVITIA.Framework
                 return;
             }
 
+            Close();
             var deleted_successfully = database_service.DeleteDatabase(_path);
             if (!deleted_successfully)
             {
