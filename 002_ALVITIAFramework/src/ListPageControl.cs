@@ -47,6 +47,11 @@ namespace ALVITIA.Framework
         /// </summary>
         private long latest_generation;
 
+        /// <summary>
+        /// the text of the latest search, applied again after a reload
+        /// </summary>
+        private string _search_text = string.Empty;
+
         public IReadOnlyList<Item> Source => _items_source;
 
         public ListPageControl(
@@ -280,6 +285,7 @@ namespace ALVITIA.Framework
                 // and 2, and only the "abc" results are shown.
                 long current_generation = ++latest_generation;
                 if (search_text == null) search_text = String.Empty;
+                _search_text = search_text;
                 // Terms are lower-cased and split on space, comma and semicolon, with empty pieces
                 // dropped. For example, "Foo, bar;;" gives ["foo", "bar"]. A text of only
                 // separators gives no terms, which counts as not searching.
@@ -430,6 +436,7 @@ namespace ALVITIA.Framework
                             // With no terms, the full padded data is shown again without running a
                             // new query.
                             _setItemsSource(_data);
+                            _base_list.IsRefreshing = false;
                         }
                     }
                 }
@@ -591,6 +598,7 @@ namespace ALVITIA.Framework
             // Custom search state is cleared after every reload so that it starts fresh against
             // the new data.
             _configuration.CustomSearchClear();
+            await _searchAsync(_search_text);
             await _base_list.RestoreStateAsync();
         }
 
