@@ -37,8 +37,8 @@ namespace ALVITIA.Framework
             lock (_lock_is_ready)
             {
                 Log.Information($"Mark database connection as ready... ({_tcses.Length} waiting)");
-                // Waiters are completed while the lock is held. By default, SetResult can run
-                // their continuations synchronously on this thread before _is_ready is set.
+                // Waiters are completed while the lock is held. Their continuations run
+                // asynchronously, so none of them runs on this thread before _is_ready is set.
                 foreach (var (i, tcs) in _tcses.Select((o, i) => (i, o)))
                 {
                     Log.Information($"Mark waiter {i} as ready...");
@@ -75,7 +75,7 @@ namespace ALVITIA.Framework
                         // arrival order and match the indexes logged in SetReady.
                         var waiter_id = _tcses.Length;
                         Log.Information($"Wait until database connection is ready (waiter {waiter_id})...");
-                        var tcs = new TaskCompletionSource<LockedInternalConnection>();
+                        var tcs = new TaskCompletionSource<LockedInternalConnection>(TaskCreationOptions.RunContinuationsAsynchronously);
                         _tcses.Add(tcs);
                         return WaitForResult();
                         // The local function lets the finishing log line run only once the
