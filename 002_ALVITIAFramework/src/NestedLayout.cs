@@ -43,7 +43,13 @@ namespace ALVITIA.Framework
             this._layout.Layout(new Rectangle(x + x_value, y, width - x_value, height));
         }
 
-        protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint) =>
-            this._layout.Measure(widthConstraint, heightConstraint);
+        protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
+        {
+            var x_value = Math.Max(this._indent - 1, 0)*70 + 70;
+            var request = this._layout.Measure(widthConstraint - x_value, heightConstraint);
+            return new SizeRequest(
+                new Size(request.Request.Width + x_value, request.Request.Height),
+                new Size(request.Minimum.Width + x_value, request.Minimum.Height));
+        }
     }
 }
