@@ -228,13 +228,17 @@ namespace ALVITIA.Framework
 			if (compression_quality == 0) compression_quality = DefaultJpegQuality;
 			try
 			{
-				// The bitmap is fully decoded before File.Create truncates the target. Decoding
-				// from a file that was already emptied would have nothing to read.
+				// The bitmap is fully decoded and re-encoded in memory before the target is
+				// overwritten. Decoding from a file that was already emptied would have nothing to read.
 				using (var bitmap = Android.Graphics.BitmapFactory.DecodeFile(storage_instructions.FullPath))
 				{
-					using (var stream = File.Create(storage_instructions.FullPath))
+					if (bitmap == null) throw new InvalidDataException("Unable to decode jpeg.");
+					using (var stream = new MemoryStream())
 					{
-						bitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, compression_quality, stream);
+						if (bitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, compression_quality, stream))
+						{
+							File.WriteAllBytes(storage_instructions.FullPath, stream.ToArray());
+						}
 					}
 				}
 			}
