@@ -256,15 +256,15 @@ namespace ALVITIA.Framework
 				return;
 
 			// Ids at or above OFFSET_QUEUE_ID_TRANSLATE are left out of the count and the stime.
-			// COUNT is not filtered by server, so each server row holds the whole table's count;
-			// CachedCount then sums these, so with two servers a 10-row table reports 20. The
-			// parameter order must follow the placeholders: server, server, table, server. The
+			// COUNT is filtered by server, so each server row holds that server's count and
+			// CachedCount's sum gives the table total. The parameter order must follow the
+			// placeholders: table, server, server, server, table, server. The
 			// REPLACE leaves the ids columns NULL, so the two updates below must run after it.
 			connection.Execute(@"REPLACE INTO " + TABLENAME_METADATA + " (table_name, server_id, count, latest_stime, latest_stime_deleted) VALUES (?, ?, " +
-				@"(SELECT COUNT(rowid) FROM " + table + @" WHERE id < " + ALVITIA.DatabaseSchema.Model.OFFSET_QUEUE_ID_TRANSLATE + "), " +
+				@"(SELECT COUNT(rowid) FROM " + table + @" WHERE id < " + ALVITIA.DatabaseSchema.Model.OFFSET_QUEUE_ID_TRANSLATE + @" AND server_id = ?), " +
                 @"(SELECT MAX(stime) FROM " + table + @" WHERE id < " + ALVITIA.DatabaseSchema.Model.OFFSET_QUEUE_ID_TRANSLATE + @" AND server_id = ?), " +
 				@"(SELECT MAX(stime_deleted) FROM " + TABLENAME_DELETED + @" WHERE table_name_deleted = ? AND server_id_deleted = ?)" +
-				")", (string)table, (int)server_id, (int)server_id, (string)table, (int)server_id);
+				")", (string)table, (int)server_id, (int)server_id, (int)server_id, (string)table, (int)server_id);
 			// latest_ids inside the subquery refers to the metadata row being updated. For
 			// example, if rows 5 and 9 both have the maximum stime, the value becomes "5,9".
 			connection.Execute(@"UPDATE " + TABLENAME_METADATA + " SET latest_ids = (SELECT GROUP_CONCAT(id) FROM " + table + @" WHERE stime = latest_stime AND id < " + ALVITIA.DatabaseSchema.Model.OFFSET_QUEUE_ID_TRANSLATE + " AND server_id = ?" +
