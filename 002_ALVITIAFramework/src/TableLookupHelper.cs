@@ -92,7 +92,7 @@ namespace ALVITIA.Framework
 					if (single_value != null)
 					{
 						var result = new T[] { (T)(object)single_value };
-						global_cache[key] = result;
+						lock (global_cache) { global_cache[key] = result; }
 						return result;
 					}
 					// Don't lookup new records using the database server.
@@ -104,21 +104,24 @@ namespace ALVITIA.Framework
 					// The result may be empty, and an empty array is cached under the key just
 					// like a hit.
 					var result = single_value.OfType<T>().ToArray();
-					global_cache[key] = result;
+					lock (global_cache) { global_cache[key] = result; }
 					return result;
 				}
 			}
 
 			// The type check guards against a list cached for a different type under a colliding
 			// key.
-			if (global_cache.TryGetValue(key, out var cached_value) && cached_value is IReadOnlyList<T> cached_list) return cached_list;
+			bool found;
+			IReadOnlyList<IModel> cached_value;
+			lock (global_cache) { found = global_cache.TryGetValue(key, out cached_value); }
+			if (found && cached_value is IReadOnlyList<T> cached_list) return cached_list;
 
 			var result_0 = _fetch<T>(_wrapper, column_name, column_value, server_id);
 			// Empty results are not cached, so rows inserted later are found on the next call;
 			// every miss queries the database again.
 			if (result_0 != null && result_0.Count > 0)
 			{
-				global_cache[key] = result_0;
+				lock (global_cache) { global_cache[key] = result_0; }
 				return result_0;
 			}
 
@@ -134,7 +137,7 @@ namespace ALVITIA.Framework
 
 			var key = server_id.ToString() + typeof(T).Name + column_name + column_value;
 
-			global_cache.Remove(key);
+			lock (global_cache) { global_cache.Remove(key); }
 		}
 
 		void ITableLookupHelper.ClearCache()
