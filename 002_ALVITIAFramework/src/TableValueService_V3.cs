@@ -88,7 +88,7 @@ namespace ALVITIA.Framework {
 		}
 
 		void ITableValueService.SetPropertyValue<T> (RowObjectIdentifier object_id, TableIndex type_id, RowUniqueIdentifier unique_key, PropertyNameHash property_hash, T value) {
-			var references = default (ImmutableArray<WeakReference<IModel>>);
+			var references = ImmutableArray<WeakReference<IModel>>.Empty;
 			lock (_lock) {
 				var key = (property_hash, (long) unique_key);
 				_getValuesDict (type_id)[key] = value;
