@@ -85,7 +85,7 @@ namespace ALVITIA.Framework {
 		}
 
 		void ITableValueService.SetPropertyValue<T> (RowObjectIdentifier object_id, TableIndex type_id, RowUniqueIdentifier unique_key, PropertyNameHash property_hash, T value) {
-			var references = default (ImmutableArray<WeakReference<IModel>>);
+			var references = ImmutableArray<WeakReference<IModel>>.Empty;
 			lock (_lock) {
 				var key1 = (long) unique_key * 1000 + (int) type_id;
 				var key2 = (property_hash, key1);
