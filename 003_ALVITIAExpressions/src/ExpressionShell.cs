@@ -41,8 +41,8 @@ namespace ALVITIA.Expressions
 
       // Parameter Set
       string[] extra_parameters = new string[] { };
-      // The "<>" entry catches every bare argument; it also prints the usage text for each one,
-      // but the argument is still returned from Parse and used as a script file.
+      // The "<>" entry sees every argument no option takes: a bare argument is a script file
+      // (Parse returns it); only an unknown option is reported.
       p = new MonoOptionSet
           {
             { 
@@ -87,7 +87,7 @@ namespace ALVITIA.Expressions
             },
             { 
               "<>", 
-              (v) => ShowError("Unknown parameter: " + v, p)
+              (v) => { if (v.StartsWith("-")) ShowError("Unknown parameter: " + v, p); }
             }
           };
 
