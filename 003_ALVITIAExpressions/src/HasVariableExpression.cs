@@ -52,10 +52,9 @@ namespace ALVITIA.Expressions
                     ?? "";
                 context.PopTarget();
 
-                // Under EVALUATION the name is looked up now and its value is inlined, quoted. An
-                // unknown name falls through to the SQL literal null.
-                if (context.TryGetVariable(sVarname, out object? variable))
-                    return $"(({ExpressionHelper.EscapeWithDoubleQuote(ExpressionHelper.ToString(variable))}) IS NULL OR ({ExpressionHelper.EscapeWithDoubleQuote(ExpressionHelper.ToString(variable))}) = 0)";
+                // Under EVALUATION the name is looked up now and its existence is inlined as a
+                // constant condition.
+                return context.TryGetVariable(sVarname, out object? _) ? "(1 = 1)" : "(1 = 0)";
             }
             else if (peek != ExpressionTargetLanguage.NULL)
             {
