@@ -46,7 +46,7 @@ namespace ALVITIA.Expressions
 							// rejected by name because, through delegate covariance, it would
 							// otherwise match the Func<object> case below and be judged by the
 							// Task object instead of a result.
-							if (func is Action<object> || func is Action || func is Func<Task>)
+							if (func is Action<object> || func is Action || (func is Func<Task> && !(func is Func<Task<object>>)))
 							{
 								exprContext.AddLog(LogLevel.ERROR, Module.Any, () =>
 									$"{Operator}: invalid lambda call: function {Operator} cannot be used with a lambda that returns nothing. has param indices = {expr.GetParamIndices().Join(",")}, param 0 = {ExpressionHelper.FormatForDebugOutput(param0)} ({param0?.GetType().Name}), param 1 = {ExpressionHelper.FormatForDebugOutput(param1)} ({param1?.GetType().Name}) ");
@@ -154,6 +154,9 @@ namespace ALVITIA.Expressions
 									case Func<Task<object>> f:
 										output = await f();
 										break;
+									case Func<Task> f:
+										await f();
+										break;
 									case Func<object> f:
 										output = f();
 										break;
@@ -223,7 +226,7 @@ namespace ALVITIA.Expressions
 							int output_count = 0;
 							// ALL and NONE need a truth value per element, so lambdas that return
 							// nothing are refused, as in WHERE.
-							if (func is Action<object> || func is Action || func is Func<Task>)
+							if (func is Action<object> || func is Action || (func is Func<Task> && !(func is Func<Task<object>>)))
 							{
 								exprContext.AddLog(LogLevel.ERROR, Module.Any, () =>
 									$"{Operator}: invalid lambda call: function {Operator} cannot be used with a lambda that returns nothing. has param indices = {expr.GetParamIndices().Join(",")}, param 0 = {ExpressionHelper.FormatForDebugOutput(param0)} ({param0?.GetType().Name}), param 1 = {ExpressionHelper.FormatForDebugOutput(param1)} ({param1?.GetType().Name}) ");
@@ -289,7 +292,7 @@ namespace ALVITIA.Expressions
 						{
 							ExpressionDictionary input_data = ExpressionHelper.ToDictionary(param0);
 							object func = param1;
-							if (func is Action<object> || func is Action || func is Func<Task>)
+							if (func is Action<object> || func is Action || (func is Func<Task> && !(func is Func<Task<object>>)))
 							{
 								exprContext.AddLog(LogLevel.ERROR, Module.Any, () =>
 									$"{Operator}: invalid lambda call: function {Operator} cannot be used with a lambda that returns nothing. has param indices = {expr.GetParamIndices().Join(",")}, param 0 = {ExpressionHelper.FormatForDebugOutput(param0)} ({param0?.GetType().Name}), param 1 = {ExpressionHelper.FormatForDebugOutput(param1)} ({param1?.GetType().Name}) ");
@@ -365,7 +368,7 @@ namespace ALVITIA.Expressions
 						{
 							ExpressionDictionary input_data = ExpressionHelper.ToDictionary(param0);
 							object func = param1;
-							if (func is Action<object> || func is Action || func is Func<Task>)
+							if (func is Action<object> || func is Action || (func is Func<Task> && !(func is Func<Task<object>>)))
 							{
 								exprContext.AddLog(LogLevel.ERROR, Module.Any, () =>
 									$"{Operator}: invalid lambda call: function {Operator} cannot be used with a lambda that returns nothing. has param indices = {expr.GetParamIndices().Join(",")}, param 0 = {ExpressionHelper.FormatForDebugOutput(param0)} ({param0?.GetType().Name}), param 1 = {ExpressionHelper.FormatForDebugOutput(param1)} ({param1?.GetType().Name}) ");
