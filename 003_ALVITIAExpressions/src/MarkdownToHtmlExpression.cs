@@ -16,7 +16,7 @@ namespace ALVITIA.Expressions
 			var context = interpreter.Context;
 			var expression = interpreter.Expression;
 
-			var value = ExpressionHelper.ToString(await interpreter.evaluate_param_async(0))?.ToLower() ?? string.Empty;
+			var value = ExpressionHelper.ToString(await interpreter.evaluate_param_async(0)) ?? string.Empty;
 			// Newlines become CRLF before conversion. A null value becomes an empty string, which
 			// gives empty HTML.
 			return Markdig.Markdown.ToHtml(value.Replace("\n", "\r\n"), _markdownPipeline.Value);
