@@ -272,6 +272,10 @@ namespace ALVITIA.Expressions
                         {
                             last_exception = tpce;
                         }
+                        catch (ArgumentException ae)
+                        {
+                            last_exception = ae;
+                        }
                     }
                 }
                 throw last_exception ?? new ExpressionException("Method '" + name + "' not found on type " + t.Name + ".");
@@ -309,6 +313,11 @@ namespace ALVITIA.Expressions
                         param_index++;
                         if (param_index >= actual_parameters.Length)
                         {
+                            if (!parameter.HasDefaultValue)
+                            {
+                                matched = false;
+                                break;
+                            }
                             actual_parameters = actual_parameters.ToImmutableArray().Add(parameter.HasDefaultValue ? parameter.DefaultValue : null).ToArray(); 
                             continue;
                         }
@@ -341,7 +350,7 @@ namespace ALVITIA.Expressions
                         }
                     }
                     
-                    if (matched)
+                    if (matched && param_index + 1 >= actual_parameters.Length)
                     {
                         return constructor.Invoke(actual_parameters);
                     }
