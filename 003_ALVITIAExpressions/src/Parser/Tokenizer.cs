@@ -46,7 +46,7 @@ namespace ALVITIA.Expressions.Parser
         {
             // These tokens are always one character long, so the next character always starts a
             // new token even when its class matches.
-            if (s.IsAny("(", ")", "{", "}", "[", "]", "\"", "'", ",", ";", "\n")) return true;
+            if (s.IsAny("(", ")", "{", "}", "[", "]", "\"", "'", ",", ";", "\n", "\\")) return true;
             return false;
         }
 
@@ -59,12 +59,15 @@ namespace ALVITIA.Expressions.Parser
             Token tok = new Token();
             // The appended space makes the final token differ in class from the next character, so
             // it gets flushed into the list.
+            int pos = -1;
             foreach (char c in (s + " ").ToCharArray())
             {
+                pos++;
                 if (c == '\r') continue;
                 TypeOfChar cur_char_type = _getTypeOfChar(c);
                 // Inside an identifier, ':' , '<' and balanced '>' or ',' are joined to it, so
-                // names like "a::b" or "List<int,string>" stay one token.
+                // names like "a::b" or "List<int,string>" stay one token. A '<' is joined only
+                // between names, so "$a<5" or "$a<$b" stay comparisons.
                 if (last_char_type == TypeOfChar.IdentifierCharacter && tok.Length > 0)
                 {
                     if (c.IsAny(':') && tok.Length >= 1 && char.IsLetterOrDigit(tok[-1]))
@@ -75,7 +78,7 @@ namespace ALVITIA.Expressions.Parser
                     {
                         cur_char_type = TypeOfChar.IdentifierCharacter;
                     }
-                    else if (c.IsAny('<'))
+                    else if (c.IsAny('<') && (char.IsLetter(tok[0]) || tok[0] == '_') && pos + 1 < s.Length && (char.IsLetter(s[pos + 1]) || s[pos + 1] == '_'))
                     {
                         cur_char_type = TypeOfChar.IdentifierCharacter;
                     }
@@ -223,6 +226,10 @@ namespace ALVITIA.Expressions.Parser
                 {
                     list.Add(token);
                 }
+            }
+            if (in_single_line_comment)
+            {
+                list.Add(new Token(")"));
             }
             return list.ToImmutableArray();
         }
