@@ -251,7 +251,7 @@ namespace ALVITIA.Expressions.Parser
                     .Select(c => _resolveMethodCalls(c)).ToImmutableArray();
                 // Turns "obj.method(args)" into method(obj, args). For CALLFUNCTION and CALLMETHOD
                 // the object goes after the first child instead.
-                if(op.IsAny(".", "?.") && child.Length == 2) // p => p.Name, p => p->Name
+                if(op.IsAny(".", "->", "?.", "?->") && child.Length == 2) // p => p.Name, p => p->Name
                 {
                     if(child[1] is TreeCall methodCall && methodCall.Operator.IsNone(";", "GETVARIABLE"))
                     {
