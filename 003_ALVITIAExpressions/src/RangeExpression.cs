@@ -35,9 +35,9 @@ namespace ALVITIA.Expressions
                 range_min = swap;
             }
 
-            // The count is max - min, so max itself is excluded: RANGE(2, 5) yields 2, 3, 4, and
-            // RANGE(5, 5) is empty.
-            return Enumerable.Range(range_min, range_max - range_min);
+            // The count is max - min + 1, so max itself is included: RANGE(2, 5) yields 2, 3, 4, 5, and
+            // RANGE(5, 5) yields 5.
+            return Enumerable.Range(range_min, range_max - range_min + 1);
         }
     }
 }
