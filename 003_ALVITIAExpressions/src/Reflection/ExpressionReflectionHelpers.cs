@@ -212,11 +212,11 @@ namespace ALVITIA.Expressions.Reflection
 			}
 
 			/// <summary>
-			/// The IsAssignableFrom call has its arguments the other way round from the usual form:
-			/// it is true when destination_type derives from or implements source_type.
+			/// The IsAssignableFrom call is true when source_type derives from or implements
+			/// destination_type.
 			/// </summary>
 			public static bool CanCast (Type source_type, Type destination_type) {
-				if (source_type.IsAssignableFrom (destination_type)) {
+				if (destination_type.IsAssignableFrom (source_type)) {
 					return true;
 				}
 				// User-defined operators may be declared on either type, so both are searched.
@@ -294,7 +294,8 @@ namespace ALVITIA.Expressions.Reflection
 		internal static class _Cast {
 			/// <summary>
 			/// Tries, in order: an exact type match, then a round trip through the string form,
-			/// then a plain unboxing cast, which throws on a mismatch.
+			/// then a user-defined conversion operator, then a plain unboxing cast, which throws
+			/// on a mismatch.
 			/// </summary>
 			public static object _GenericCast<T> (object o) {
 				if (o is T v) {
@@ -306,7 +307,23 @@ namespace ALVITIA.Expressions.Reflection
 					return vv;
 				}
 
+				if (o != null) {
+					var op = _FindConversionOperator (o.GetType (), typeof (T));
+					if (op != null) {
+						return op.Invoke (null, new [] { o });
+					}
+				}
+
 				return (T) o;
+			}
+
+			private static MethodInfo _FindConversionOperator (Type source_type, Type destination_type) {
+				return new [] { source_type, destination_type }
+					.SelectMany (t => t.GetMethods (BindingFlags.Public | BindingFlags.Static))
+					.FirstOrDefault (mi => (mi.Name == "op_Implicit" || mi.Name == "op_Explicit")
+						&& mi.ReturnType == destination_type
+						&& mi.GetParameters ().Length == 1
+						&& mi.GetParameters ()[0].ParameterType == source_type);
 			}
 
 			public static object Cast (object value, Type type) {
