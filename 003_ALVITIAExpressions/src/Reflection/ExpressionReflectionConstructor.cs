@@ -50,7 +50,7 @@ namespace ALVITIA.Expressions.Reflection {
 				key_builder.Append(constructor_info.Attributes);
 				key_builder.Append('-');
 				foreach (ParameterInfo parameter in constructor_info.GetParameters()) {
-					key_builder.Append(parameter.ParameterType?.FullName);
+					key_builder.Append(parameter.ParameterType?.FullName ?? parameter.ParameterType?.ToString());
 					key_builder.Append('-');
 				}
 				key_builder.Append('-');

@@ -72,12 +72,14 @@ namespace ALVITIA.Expressions.Reflection
 			sb.Append('-');
 			sb.Append(method_info.Attributes);
 			sb.Append('-');
+			sb.Append(string.Join(",", method_info.GetGenericArguments().Select(t => t.ToString())));
+			sb.Append('-');
 			foreach (var pi in method_info.GetParameters())
 			{
 				// Parameter types are part of the key so that overloads sharing a name stay apart;
-				// FullName is null for open generic parameters, so those types add nothing to the
-				// key.
-				sb.Append(pi.ParameterType?.FullName);
+				// FullName is null for open generic parameters, so those types fall back to their
+				// ToString form.
+				sb.Append(pi.ParameterType?.FullName ?? pi.ParameterType?.ToString());
 				sb.Append('-');
 			}
 			sb.Append('-');
