@@ -94,8 +94,8 @@ namespace ALVITIA.Expressions.Reflection
                 var c = input[i];
                 if (c == '<')
                 {
-                    // Reads comma-separated arguments. Each nested call stops at ',' without
-                    // consuming it or consumes the closing '>', and i++ steps past the '<' or ','.
+                    // Reads comma-separated arguments. Each nested call stops at ',' or '>' without
+                    // consuming it, i++ steps past the '<' or ',', and the closing '>' is consumed here.
                     do
                     {
                         i++;
@@ -104,10 +104,12 @@ namespace ALVITIA.Expressions.Reflection
                         if (i >= input.Length)
                             break;
                     } while (input[i] == ',');
+                    if (i < input.Length)
+                        i++;
                 }
                 else if (c == '>')
                 {
-                    i++;
+                    // Left unconsumed so the enclosing argument list closes on it.
                     break;
                 }
                 else if (c == ',')
