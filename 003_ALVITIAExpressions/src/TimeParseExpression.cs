@@ -85,7 +85,8 @@ namespace ALVITIA.Expressions
       IExpressionContext context = compiler.Context;
       IExpression expression = compiler.Expression;
 
-      return $"datetime({await compiler.evaluate_param_async(0)}, 'unixepoch')";
+      var p = await compiler.evaluate_param_async(0);
+      return $"CASE WHEN {p} GLOB '[0-9][0-9].[0-9][0-9].[0-9][0-9][0-9][0-9]*' THEN datetime(substr({p}, 7, 4) || '-' || substr({p}, 4, 2) || '-' || substr({p}, 1, 2) || substr({p}, 11)) ELSE COALESCE(datetime({p}, 'unixepoch'), datetime({p})) END";
     }
 
     #endregion
