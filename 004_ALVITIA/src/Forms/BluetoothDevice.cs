@@ -147,7 +147,7 @@ namespace ALVITIA.Forms
 		/// </summary>
 		public bool IsLoggingAllowed => !string.IsNullOrEmpty(this.Name) && (BluetoothExtensions.HasDebug() || this.Name.StartsWith("BCST-70-") || this.Name.StartsWith("BarCode Scanner", StringComparison.OrdinalIgnoreCase));
 
-		public bool IsFake => _address.Contains("FAKE");
+		public bool IsFake => this.Address.Contains("FAKE");
 
 		private Android.Bluetooth.BluetoothDevice _native_device;
 		private MyBluetoothGattCallback _native_gatt_callback;
@@ -188,7 +188,7 @@ namespace ALVITIA.Forms
 				// array.
 				d.ConnectionTimestampsFailed = ((string)_wrapper.Settings().Get($"{nameof(BluetoothDevice)}.{_id}.{BluetoothDevicePropertyName.connection_timestamps_failed}")).Split(',').Select(s => UnixTimestamp.FromUnixTimeSeconds(global::NumericExtensions.ToLong(s, 0L))).Where(t => t != default(UnixTimestamp)).ToImmutableArray();
 				d.ConnectionTimestampsSuccessful = ((string)_wrapper.Settings().Get($"{nameof(BluetoothDevice)}.{_id}.{BluetoothDevicePropertyName.connection_timestamps_successful}")).Split(',').Select(s => UnixTimestamp.FromUnixTimeSeconds(global::NumericExtensions.ToLong(s, 0L))).Where(t => t != default(UnixTimestamp)).ToImmutableArray();
-				d.CountReceivedValues = (int)_wrapper.Settings().Get($"{nameof(BluetoothDevice)}.{_id}.{BluetoothDevicePropertyName.count_received_values}");
+				d.CountReceivedValues = (int)(long)_wrapper.Settings().Get($"{nameof(BluetoothDevice)}.{_id}.{BluetoothDevicePropertyName.count_received_values}");
 			});
 		}
 
