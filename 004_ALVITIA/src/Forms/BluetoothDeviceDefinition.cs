@@ -311,7 +311,8 @@ namespace ALVITIA.Forms
         }
 
         /// <summary>
-        /// Only key-down events are used, so each physical press is buffered once. The nested calls
+        /// Only key-down events are used, so each physical press that yields a character is
+        /// buffered once. The nested calls
         /// take the same lock again, which Monitor allows because it is re-entrant.
         /// </summary>
         public void HandleKeyEvent(BluetoothDevice device, Android.Views.KeyEvent e)
@@ -326,7 +327,7 @@ namespace ALVITIA.Forms
                         {
                             HandleBarcodeEnterReceived(device);
                         }
-                        else
+                        else if (e.UnicodeChar != 0)
                         {
                             // UnicodeChar is an int code point; Convert.ToChar throws above
                             // 0xFFFF, and that exception is caught and logged below.
