@@ -537,7 +537,7 @@ namespace ALVITIA.Forms
                 Log.Fatal($"Bluetooth-related exception during TryHandleKeyEvent: {e2}");
             }
 
-            return true;
+            return false;
         }
 
         protected override void _askUserToEnableHardwareIfNeeded(IWindowContext window_context)
