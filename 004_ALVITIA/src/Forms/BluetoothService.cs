@@ -239,6 +239,10 @@ namespace ALVITIA.Forms
                     }
                     _is_thread_started = true;
                 }
+                else
+                {
+                    return;
+                }
             }
             var thread = new Thread(_internalThreadLoop);
             thread.Start();
