@@ -22,12 +22,6 @@ namespace Android.Bluetooth
         public MajorDeviceClass MajorDeviceClass { get; set; } = MajorDeviceClass.Uncategorized;
     }
 
-    public sealed class ParcelUuid : Java.Lang.Object
-    {
-        public ParcelUuid(Java.Util.UUID uuid) => Uuid = uuid;
-
-        public Java.Util.UUID Uuid { get; }
-    }
 
     public class BluetoothDevice : Java.Lang.Object
     {
@@ -48,7 +42,7 @@ namespace Android.Bluetooth
         public BluetoothDeviceType Type { get; set; }
         public Bond BondState { get; set; } = Bond.None;
 
-        public ParcelUuid[] GetUuids() => Array.Empty<ParcelUuid>();
+        public Android.OS.ParcelUuid[] GetUuids() => Array.Empty<Android.OS.ParcelUuid>();
 
         public bool CreateBond() => false;
 
@@ -159,5 +153,15 @@ namespace Android.Bluetooth
     {
         public BluetoothAdapter Adapter => BluetoothAdapter.DefaultAdapter;
         public IList<BluetoothDevice> GetConnectedDevices(ProfileType profile) => new List<BluetoothDevice>();
+    }
+}
+
+namespace Android.OS
+{
+    public sealed class ParcelUuid : Java.Lang.Object
+    {
+        public ParcelUuid(Java.Util.UUID uuid) => Uuid = uuid;
+
+        public Java.Util.UUID Uuid { get; }
     }
 }

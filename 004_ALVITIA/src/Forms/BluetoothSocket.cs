@@ -86,7 +86,7 @@ namespace ALVITIA.Forms
 
 			// One extra attempt per service UUID the device reports; these come after the two
 			// reflection attempts.
-			foreach(var uuid_info in _device.NativeDevice.GetUuids())
+			foreach(var uuid_info in _device.NativeDevice.GetUuids() ?? Array.Empty<Android.OS.ParcelUuid>())
 			{
 				var uuid = uuid_info.Uuid;
 				yield return ($"uuid:{uuid}", $"with uuid {uuid}", () =>
