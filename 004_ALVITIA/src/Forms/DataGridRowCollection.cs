@@ -20,6 +20,7 @@ namespace ALVITIA.Forms
         private ImmutableArray<DataGridRenderedRow> _rows_rendered  = ImmutableArray<DataGridRenderedRow>.Empty;
         private ImmutableArray<DataGridFilter> _filters             = ImmutableArray<DataGridFilter>.Empty;
         private ImmutableArray<DataGridFooter> _footers             = ImmutableArray<DataGridFooter>.Empty;
+        private int _filter_generation;
 
         public DataGridRowCollection(DataGridControl parent, DataGridColumnCollection columns)
         {
@@ -110,6 +111,7 @@ namespace ALVITIA.Forms
         /// </summary>
         private void _apply_filters(ImmutableArray<DataGridRenderedRow> rows, Action<ImmutableArray<DataGridRenderedRow>> then)
         {
+            var generation = ++_filter_generation;
             if (_filters.Length == 0 && _footers.Length == 0)
             {
                 then(rows);
@@ -127,6 +129,8 @@ namespace ALVITIA.Forms
                     f.Calculate(fr);
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    if (generation != _filter_generation)
+                        return;
                     then(fr);
                     _parent.SendInvalidateSkia();
                 });
