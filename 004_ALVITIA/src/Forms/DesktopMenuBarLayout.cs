@@ -40,6 +40,8 @@ namespace ALVITIA.Forms
             foreach (var item in Items)
             {
                 var child = item.View as View;
+                if (child == null)
+                    continue;
                 var w = child.Measure(300.0, 20.0).Request.Width + 20.0;
                 
                 child.Layout(new Rectangle(x + 1 + pos, y + 1, w - 2, height - 2));

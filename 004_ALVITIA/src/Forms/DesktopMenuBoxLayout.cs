@@ -50,12 +50,14 @@ namespace ALVITIA.Forms
             
             // Every row takes the widest item's width. The submenu x position below depends on the
             // same width.
-            var w = Items.Max(i => ((View) i.View).Measure(300.0, 20.0).Request.Width);
+            var w = Items.Max(i => ((View) i.View)?.Measure(300.0, 20.0).Request.Width ?? 0.0);
             var pos = 0.0;
             
             foreach (var item in Items)
             {
                 var child = item.View as View;
+                if (child == null)
+                    continue;
                 var h = child.HeightRequest;
                 child.Layout(new Rectangle(x + 1, y + 1 + pos, w - 2, h));
 
@@ -73,8 +75,8 @@ namespace ALVITIA.Forms
         {
             return new SizeRequest(
                 new Size(
-                    Items.Count == 0 ? 200.0 : 2.0 + Items.Max(c => ((View) c.View).Measure(widthConstraint, heightConstraint).Request.Width),
-                    Items.Count == 0 ? 10.0 : 2.0 + Items.Sum(c => (c.View as View).HeightRequest + 1) ));
+                    Items.Count == 0 ? 200.0 : 2.0 + Items.Max(c => ((View) c.View)?.Measure(widthConstraint, heightConstraint).Request.Width ?? 0.0),
+                    Items.Count == 0 ? 10.0 : 2.0 + Items.Sum(c => c.View == null ? 0.0 : (c.View as View).HeightRequest + 1) ));
         }
         
         protected override void _hideAllItems()
