@@ -29,7 +29,7 @@ namespace ALVITIA.Forms
 		void OnResourceChanged(ImageResource oldValue, ImageResource newValue)
 		{
 			// Converted through the window's wrapper each time the resource changes.
-			Source = newValue.ToImageSource(_window_context.Wrapper);
+			Source = newValue?.ToImageSource(_window_context.Wrapper);
 		}
 
 		public static readonly BindableProperty ResourceProperty = BindableProperty.Create(nameof(Resource), typeof(ImageResource), typeof(AnimatedImageControl), default(ImageResource), propertyChanged: (bindable, oldValue, newValue) => ((AnimatedImageControl)bindable).OnResourceChanged((ImageResource)oldValue, (ImageResource)newValue));

@@ -20,8 +20,7 @@ namespace ALVITIA.Forms
 		}
 
 		/// <summary>
-		/// A change of Resource always replaces Source; the change handler calls ToImageSource on
-		/// the new value, including when it is null.
+		/// A change of Resource always replaces Source; a null resource clears it.
 		/// </summary>
 		public static readonly BindableProperty ResourceProperty = BindableProperty.Create(nameof(Resource), typeof(ImageResource), typeof(CachedImageControl), null, BindingMode.OneWay, null, (bindable, oldValue, newValue) => ((CachedImageControl)bindable).OnResourceChanged((ImageResource)oldValue, (ImageResource)newValue));
 
@@ -62,17 +61,17 @@ namespace ALVITIA.Forms
 		private void OnResourceChanged(ImageResource oldValue, ImageResource newValue)
 		{
 			// Assigns through the obsolete Source wrapper, which writes to the base property.
-			this.Source = newValue.ToImageSource(_window_context.Wrapper);
+			this.Source = newValue?.ToImageSource(_window_context.Wrapper);
 		}
 
 		private void OnLoadingPlaceholderResourceChanged(ImageResource oldValue, ImageResource newValue)
 		{
-			this.LoadingPlaceholder = newValue.ToImageSource(this._window_context.Wrapper);
+			this.LoadingPlaceholder = newValue?.ToImageSource(this._window_context.Wrapper);
 		}
 
 		private void OnErrorPlaceholderResourceChanged(ImageResource oldValue, ImageResource newValue)
 		{
-			this.ErrorPlaceholder = newValue.ToImageSource(this._window_context.Wrapper);
+			this.ErrorPlaceholder = newValue?.ToImageSource(this._window_context.Wrapper);
 		}
 
 		#region Xamarin.Forms: Must be called "Xaml" to avoid masking a superclass method!

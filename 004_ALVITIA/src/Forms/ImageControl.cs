@@ -14,9 +14,10 @@ namespace ALVITIA.Forms
                 propertyChanged: (bindable, oldValue, newValue) => ((ImageControl)bindable).OnResourceChanged((ImageResource)oldValue, (ImageResource)newValue));
         void OnResourceChanged(ImageResource oldValue, ImageResource newValue)
         {
-            // Every resource change rebuilds Source through the window context's Wrapper; the
+            // Every non-null resource change rebuilds Source through the window context's Wrapper,
+            // and a null resource clears Source; the
             // context is held only for this conversion.
-            Source = newValue.ToImageSource(_window_context.Wrapper);
+            Source = newValue?.ToImageSource(_window_context.Wrapper);
         }
 
         public ImageControl(IWindowContext window_context)
