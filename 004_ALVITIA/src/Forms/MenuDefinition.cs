@@ -24,7 +24,7 @@ namespace ALVITIA.Forms
         protected MenuDefinition( IWindowContext window_context )
         {
             _window_context = window_context;
-            _wrapper = window_context.Wrapper;
+            _wrapper = window_context?.Wrapper;
         }
 
         /// <summary>
