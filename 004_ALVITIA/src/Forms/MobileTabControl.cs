@@ -93,7 +93,8 @@ namespace ALVITIA.Forms
 			if (content != null)
 			{
 				// Content joins Children lazily, the first time it is created.
-				if (!this.Children.Contains(content))
+				bool is_new = !this.Children.Contains(content);
+				if (is_new)
 					this.Children.Add(content);
 
 				var content2 = content as IMobileTabControlContent;
@@ -101,7 +102,7 @@ namespace ALVITIA.Forms
 				{
 					// Shown and hidden events fire only on a real change of IsVisible, compared
 					// before the new value is applied.
-					bool current = content.IsVisible;
+					bool current = !is_new && content.IsVisible;
 					if (current && !value_new) //hide
 						content2.SendTabHidden(item, this);
 					else if (!current && value_new) //show
