@@ -39,7 +39,7 @@ namespace ALVITIA.Forms
 		}
 
 		/// <summary>
-		/// An existing key is updated in its slot first; otherwise the first free slot is used, and
+		/// An existing key is updated where it is held first; otherwise the first free slot is used, and
 		/// only when all 30 are taken does the key go to _additional.
 		/// </summary>
 		internal void SetItem(TKey key, TValue value)
@@ -52,6 +52,12 @@ namespace ALVITIA.Forms
 					_values[n] = value;
 					return;
 				}
+			}
+
+			if (_additional.ContainsKey(key))
+			{
+				_additional = _additional.SetItem(key, value);
+				return;
 			}
 
 			// Add new item in place
