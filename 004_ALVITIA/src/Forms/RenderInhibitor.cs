@@ -113,11 +113,11 @@ namespace ALVITIA.Forms
 		/// <param name="action_id">One action is removed before the other is queued.</param>
 		public static void ExecuteOrQueue(Wrapper wrapper, string action_id, Action execute_func, int priority = 0)
 		{
-			// While an action runs, the call also runs at once; execution then still continues to
-			// the check below.
+			// While an action runs, the call also runs at once and then returns.
 			if(IsRunningRightNow)
 			{
 				execute_func();
+				return;
 			}
 
 			if(IsInhibited())
@@ -135,6 +135,7 @@ namespace ALVITIA.Forms
 			if(IsRunningRightNow)
 			{
 				execute_func();
+				return;
 			}
 
 			RenderInhibitorThread.EnsureStarted(wrapper);
