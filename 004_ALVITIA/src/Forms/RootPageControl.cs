@@ -493,12 +493,11 @@ namespace ALVITIA.Forms {
                     yield return page;
                 }
             }
-            // GetSerializableState is called on the current page with no null check on the page
-            // itself.
+            // GetSerializableState is called on the current page only when there is one.
             var current = _page_detail.GetCurrentPage();
             SerializableState current_state;
             try {
-                current_state = current.GetSerializableState();
+                current_state = current?.GetSerializableState();
             } catch (SerializationNotPossibleException) {
                 current_state = null;
             }
@@ -524,7 +523,7 @@ namespace ALVITIA.Forms {
                 state.Children
                     .Where(s => s.GetValue("RootPageControl_child_position_type") == "HISTORY")
                     .Select(s => (position_index: s.GetValue("RootPageControl_child_position_index"), state: s))
-                    .OrderBy(s => s.position_index)
+                    .OrderBy(s => (int)s.position_index)
                     .Select(s => s.state);
             var child_state_current =
                 state.Children
