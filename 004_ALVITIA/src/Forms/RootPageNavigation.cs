@@ -181,7 +181,10 @@ namespace ALVITIA.Forms
 					// disturb the enumeration.
 					foreach (BasePageControl page_for_disposal in _history.ImmutableArray)
 					{
-						await page_for_disposal.DisposePageAsync();
+						if (page_for_disposal != new_page)
+						{
+							await page_for_disposal.DisposePageAsync();
+						}
 						_history.Remove(page_for_disposal);
 					}
 
