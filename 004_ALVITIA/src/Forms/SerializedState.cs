@@ -179,7 +179,7 @@ namespace ALVITIA.Forms
 		/// </summary>
 		internal bool ContainsAnything()
 		{
-			if (_data.Count == 0)
+			if (_data.Keys.All(k => k == "Name" || k == "TypeFullName"))
 				return _children.Any(c => c.ContainsAnything());
 
 			return true;
