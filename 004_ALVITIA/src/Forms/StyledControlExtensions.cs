@@ -65,7 +65,7 @@ namespace ALVITIA.Forms
                 return styled_view.GetTextColor(interaction_state);
 
             var color = Properties.ColorProperties.GetTextColorNormal(element);
-            return (color == default) ? element.BackgroundColor : color;
+            return (color == default) ? Color.Default : color;
         }
         #endregion
     }
