@@ -24,8 +24,12 @@ namespace ALVITIA.Forms
       VerticalOptions = Xamarin.Forms.LayoutOptions.Fill;
 
       // Style is applied before the initial Date assignment so Text is set from the styled format.
+      // When Date already holds the default, its change is raised so that Text is set all the same.
       DefaultStyle(this);
-      Date = Date.Default;
+      if (Equals(Date, Date.Default))
+        OnPropertyChanged(DateProperty.PropertyName);
+      else
+        Date = Date.Default;
     }
 
     public event EventHandler<DateChangedEventArgs> DateSelected;

@@ -40,9 +40,12 @@ namespace ALVITIA.Forms
             // by TimeOfDay.Default.
             DefaultStyle(this);
 
-            // Assigning Time here makes OnPropertyChanged fill in Text, raise TimeSelected and
-            // trigger validation during construction.
-            Time = TimeOfDay.Default;
+            // Assigning Time here, or raising its change when it already holds the default, makes
+            // OnPropertyChanged fill in Text, raise TimeSelected and trigger validation during construction.
+            if (Equals(Time, TimeOfDay.Default))
+                OnPropertyChanged(TimeProperty.PropertyName);
+            else
+                Time = TimeOfDay.Default;
         }
 
         /// <summary>
