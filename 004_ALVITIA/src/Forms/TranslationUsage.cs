@@ -33,8 +33,9 @@ namespace ALVITIA.Forms
 			if (!string.IsNullOrEmpty(cleaned_name))
 			{
 				var app_name_short = Platform.ApplicationDetails.AppNameShort;
-				var roles = wrapper.AuthenticationDetails.CurrentUser.Roles;
+				var roles = wrapper.AuthenticationDetails.CurrentUser?.Roles;
 				var company_name = wrapper.AuthenticationDetails.CurrentUser?.user_company_default;
+				if (roles == null) return;
 				// One record per role of the current user; a user with no roles records nothing.
 				foreach (var role in roles)
 				{
