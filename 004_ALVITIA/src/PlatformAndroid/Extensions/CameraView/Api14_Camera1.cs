@@ -85,6 +85,11 @@ namespace ALVITIA.PlatformAndroid.Extensions.CameraView
             // attaches it later.
             this.chooseCamera();
             this._openCamera();
+            if (!this.IsCameraOpened())
+            {
+                _orientation.StopListening();
+                return false;
+            }
             if (_preview.IsReady())
             {
                 this._setupPreview();
@@ -375,6 +380,7 @@ namespace ALVITIA.PlatformAndroid.Extensions.CameraView
             catch (System.Exception e)
             {
                 Log.Error(e);
+                _isPictureCaptureInProgress.Set(false);
                 this._startBackgroundThread();
             }
         }
@@ -394,6 +400,7 @@ namespace ALVITIA.PlatformAndroid.Extensions.CameraView
                     // here only when a camera is open.
                     _camera_parameters.SetRotation(orientation);
                     _camera.SetParameters(_camera_parameters);
+                    _camera.SetDisplayOrientation(this._calcDisplayOrientation(orientation));
                 }
             }
             catch (System.Exception e)
