@@ -1055,7 +1055,7 @@ namespace ALVITIA.PlatformAndroid.Extensions.CameraView
 		{
 			zoomLevel = 1f;
 			zoom = null;
-			mZoomDistance = 0f;
+			mZoomDistance = default(float?);
 		}
 
 		#region Listener stuff
