@@ -212,15 +212,6 @@ namespace Android.Media
     }
 }
 
-namespace AndroidX.Core.OS
-{
-    public interface IParcelableCompatCreatorCallbacks
-    {
-        Java.Lang.Object CreateFromParcel(Parcel source, Java.Lang.ClassLoader loader);
-        Java.Lang.Object[] NewArray(int size);
-    }
-}
-
 namespace Java.Lang
 {
     public static class ObjectArrayExtensions

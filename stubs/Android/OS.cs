@@ -38,6 +38,17 @@ namespace Android.OS
         int DescribeContents();
     }
 
+    public interface IParcelableCreator
+    {
+        Java.Lang.Object CreateFromParcel(Parcel source);
+        Java.Lang.Object[] NewArray(int size);
+    }
+
+    public interface IParcelableClassLoaderCreator : IParcelableCreator
+    {
+        Java.Lang.Object CreateFromParcel(Parcel source, Java.Lang.ClassLoader loader);
+    }
+
     public enum ParcelableWriteFlags { None = 0, ReturnValue = 1 }
 
     public class Parcel : Java.Lang.Object

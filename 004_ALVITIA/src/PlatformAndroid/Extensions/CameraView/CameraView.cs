@@ -74,8 +74,13 @@ namespace ALVITIA.PlatformAndroid.Extensions.CameraView
                 return new SavedStateCreator();
             }
 
-            public class SavedStateCreator : Java.Lang.Object, AndroidX.Core.OS.IParcelableCompatCreatorCallbacks
+            public class SavedStateCreator : Java.Lang.Object, IParcelableClassLoaderCreator
             {
+                public Java.Lang.Object CreateFromParcel(Parcel source)
+                {
+                    return new SavedState(source);
+                }
+
                 public Java.Lang.Object CreateFromParcel(Parcel source, Java.Lang.ClassLoader loader)
                 {
                     return new SavedState(source);
