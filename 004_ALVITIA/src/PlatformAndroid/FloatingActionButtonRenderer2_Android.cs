@@ -214,6 +214,13 @@ namespace ALVITIA.PlatformAndroid
 				((ITouchEffectEvents)Element).SendReleased(new Xamarin.Forms.Point());
 				return true;
 			}
+			// Cancel restores the normal colour without reporting a release.
+			if (e.Action == MotionEventActions.Cancel)
+			{
+				circle.BackgroundColor = Element.ColorNormal.ToAndroid();
+				circle.Invalidate();
+				return true;
+			}
 			return false;
 		}
 
