@@ -599,6 +599,7 @@ namespace Android.Graphics.Drawables
         public ScaleDrawable(Drawable drawable, Android.Views.GravityFlags gravity, float scale_width, float scale_height) => Drawable = drawable;
         public Drawable Drawable { get; }
         public int Level { get; set; }
+        public bool SetLevel(int level) { Level = level; return true; }
     }
 
     public class LayerDrawable : Drawable

@@ -165,9 +165,10 @@ namespace ALVITIA.PlatformAndroid
         {
             var drawable1 = new ScaleDrawable(drawable,
                 GravityFlags.NoGravity,
-                RequestToPixels(width, context),
-                RequestToPixels(height, context)).Drawable;
-            drawable1.SetBounds(0, 0, width, height);
+                -1f,
+                -1f);
+            drawable1.SetLevel(10000);
+            drawable1.SetBounds(0, 0, RequestToPixels(width, context), RequestToPixels(height, context));
             return drawable1;
         }
     }
