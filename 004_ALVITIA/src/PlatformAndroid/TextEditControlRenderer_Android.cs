@@ -72,9 +72,13 @@ namespace ALVITIA.PlatformAndroid
                 // Done.
                 if (actionId == ImeAction.Done || (actionId == ImeAction.ImeNull && e.KeyCode == Keycode.Enter))
                 {
+                    bool hadFocus = Control.HasFocus;
                     Control.ClearFocus();
                     KeyboardManager.HideKeyboard(Control, false);
-                    Element.SendCompleted();
+                    if (!hadFocus)
+                    {
+                        Element.SendCompleted();
+                    }
                 }
             }
 
@@ -154,8 +158,8 @@ namespace ALVITIA.PlatformAndroid
 
         void OnFocusChange(object sender, View.FocusChangeEventArgs e)
         {
-            // Losing focus also counts as completion, so SendCompleted can run twice: once from
-            // Done, then again when ClearFocus removes focus.
+            // Losing focus also counts as completion; Done relies on this when ClearFocus removes
+            // focus.
             if (!e.HasFocus)
             {
                 Element.SendCompleted();
@@ -203,6 +207,7 @@ namespace ALVITIA.PlatformAndroid
                     _updateColors();
                     break;
                 case nameof(TextEditControl.Keyboard):
+                case nameof(TextEditControl.IsPassword):
                     _updateKeyboard();
                     break;
                 case nameof(TextEditControl.AutoFillHint):
@@ -368,8 +373,8 @@ namespace ALVITIA.PlatformAndroid
         void _updateTextStyle()
         {
             // Empty text shows italics, which applies to the placeholder; typed text is normal. A
-            // null family keeps the current typeface family.
-            Control.SetTypeface(null, (string.IsNullOrEmpty(Element.Text) == true ? TypefaceStyle.Italic : TypefaceStyle.Normal));
+            // typeface from the element's font family is passed, so that family is kept.
+            Control.SetTypeface(Element.FontFamily.ToTypeface(Element.FontAttributes), (string.IsNullOrEmpty(Element.Text) == true ? TypefaceStyle.Italic : TypefaceStyle.Normal));
         }
     }
 }

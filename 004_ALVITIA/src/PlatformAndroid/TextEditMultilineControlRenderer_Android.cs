@@ -216,7 +216,11 @@ namespace ALVITIA.PlatformAndroid
 
         private void OnKeyboardBackPressed(object sender, EventArgs eventArgs)
         {
-            this.Element?.SendCompleted();
+            // A focused editor completes through OnFocusChange when ClearFocus removes its focus.
+            if (this.Control?.HasFocus != true)
+            {
+                this.Element?.SendCompleted();
+            }
             this.Control?.ClearFocus();
         }
 
