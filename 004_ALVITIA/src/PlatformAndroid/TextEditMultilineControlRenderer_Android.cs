@@ -243,7 +243,7 @@ namespace ALVITIA.PlatformAndroid
         {
             // Empty text shows in italics, so the placeholder appears italic and typed text
             // normal.
-            this.Control.SetTypeface(null, String.IsNullOrEmpty(this.Element.Text) ? TypefaceStyle.Italic : TypefaceStyle.Normal);
+            this.Control.SetTypeface(this.Element.FontFamily.ToTypeface(this.Element.FontAttributes), String.IsNullOrEmpty(this.Element.Text) ? TypefaceStyle.Italic : TypefaceStyle.Normal);
         }
     }
 }
