@@ -21,6 +21,7 @@ namespace ALVITIA.PlatformAndroid
 
         private VideoView _video_view;
         private bool _is_prepared;
+        private int _generation_own;
         private MediaController _media_controller;
 
         public VideoControlRenderer_Android(Context context) : base(context)
@@ -62,6 +63,7 @@ namespace ALVITIA.PlatformAndroid
                 lock (VideoControlRenderer_Android.generation_lock)
                 {
                     generation_here = ++VideoControlRenderer_Android._generation_latest;
+                    this._generation_own = generation_here;
                 }
 
                 Thread thread = new Thread(() =>
@@ -89,8 +91,11 @@ namespace ALVITIA.PlatformAndroid
                 lock (VideoControlRenderer_Android.generation_lock)
                 {
                     // Bumping the generation stops the old element's polling thread after its
-                    // current sleep.
-                    VideoControlRenderer_Android._generation_latest++;
+                    // current sleep; a new element's own bump above already does so.
+                    if (args.NewElement == null)
+                    {
+                        VideoControlRenderer_Android._generation_latest++;
+                    }
                 }
 
                 args.OldElement.PlayRequested -= this.OnPlayRequested;
@@ -104,6 +109,14 @@ namespace ALVITIA.PlatformAndroid
             if (this.Control != null && this._video_view != null)
             {
                 this._video_view.Prepared -= this.OnVideoViewPrepared;
+            }
+
+            lock (VideoControlRenderer_Android.generation_lock)
+            {
+                if (this._generation_own == VideoControlRenderer_Android._generation_latest)
+                {
+                    VideoControlRenderer_Android._generation_latest++;
+                }
             }
 
             base.Dispose(disposing);
