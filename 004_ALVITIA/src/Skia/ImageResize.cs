@@ -161,15 +161,15 @@ namespace ALVITIA.Skia
 
 							// y value * weighting
 							inner_pixelSum += value * weighting;
-							inner_weightSum += 1;
+							inner_weightSum += weighting;
 						}
 
 						// compute x weighting
 						var weighting_x = 1.0 - Math.Abs(input_x - input_x_iterator);
 						pixelSum += inner_pixelSum * weighting_x;
-						// Dividing by the number of samples rather than the summed weights lowers
-						// the result for fractional positions.
-						weightSum += 1;
+						// Dividing by the summed weights keeps the result at full level for
+						// fractional positions.
+						weightSum += inner_weightSum * weighting_x;
 					}
 
 					// save pixel value into new image
