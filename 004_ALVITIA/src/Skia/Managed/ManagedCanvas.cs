@@ -188,7 +188,7 @@ namespace ALVITIA.Skia.Managed
 					_canvas_colorarray[index] = color;
 				}
 				for (var y=top+1; y<=bottom; y++) {
-					Array.Copy(_canvas_bytearray, (top * _canvas_width + left)*4, _canvas_bytearray, (y * _canvas_width + left)*4, (right - left)*4);
+					Array.Copy(_canvas_bytearray, (top * _canvas_width + left)*4, _canvas_bytearray, (y * _canvas_width + left)*4, (right - left + 1)*4);
 				}
 				return;
 			}
