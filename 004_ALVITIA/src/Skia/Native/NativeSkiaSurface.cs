@@ -19,6 +19,11 @@ namespace ALVITIA.Skia.Native
 
 		protected abstract void _finishPixels();
 
+		/// <summary>
+		/// Runs after the Skia surface is released, for what a subclass holds beside it.
+		/// </summary>
+		protected virtual void _releaseResources () { }
+
 
 		public ICanvas Canvas => _canvas;
 
@@ -57,6 +62,7 @@ namespace ALVITIA.Skia.Native
 				// read-back needs the live surface.
 				_finishPixels ();
 				_surface?.Dispose ();
+				_releaseResources ();
 				_is_disposed = true;
 			}
 		}

@@ -5,8 +5,11 @@ namespace ALVITIA.Skia.Native
 {
 	public sealed class NativeSkiaSurfaceHardware : NativeSkiaSurface
 	{
-		public NativeSkiaSurfaceHardware (SKSurface surface, int surface_width, int surface_height, IntPtr backbuffer) : base (surface, surface_width, surface_height, backbuffer)
+		private readonly GRContext _gl_context;
+
+		public NativeSkiaSurfaceHardware (GRContext gl_context, SKSurface surface, int surface_width, int surface_height, IntPtr backbuffer) : base (surface, surface_width, surface_height, backbuffer)
 		{
+			_gl_context = gl_context;
 		}
 
 		/// <summary>
@@ -16,25 +19,40 @@ namespace ALVITIA.Skia.Native
 		public static bool TryCreate (int surface_width, int surface_height, IntPtr backbuffer, out ISurface out_surface)
 		{
 			out_surface = null;
+			GRContext gl_context = null;
+			GRBackendRenderTarget gl_render_target = null;
 			try {
-				var gl_context = GRContext.Create (GRBackend.OpenGL);
+				gl_context = GRContext.Create (GRBackend.OpenGL);
 				if (gl_context == null) {
 					throw new ArgumentNullException ("context");
 				}
 				// Framebuffer 0 is the default framebuffer of the current GL context.
 				var gl_framebufferinfo = new GRGlFramebufferInfo (0, SKColorType.Rgba8888.ToGlSizedFormat ());
-				var gl_render_target = new GRBackendRenderTarget (surface_width, surface_height, 0, 1, gl_framebufferinfo);
+				gl_render_target = new GRBackendRenderTarget (surface_width, surface_height, 0, 1, gl_framebufferinfo);
 				// A bottom-left origin matches GL's coordinate convention.
 				var surface_hardware = SKSurface.Create (gl_context, gl_render_target, GRSurfaceOrigin.BottomLeft, SKColorType.Rgba8888);
 				if (surface_hardware != null) {
-					out_surface = new NativeSkiaSurfaceHardware (surface_hardware, surface_width, surface_height, backbuffer);
+					out_surface = new NativeSkiaSurfaceHardware (gl_context, surface_hardware, surface_width, surface_height, backbuffer);
 				} else {
 					throw new ArgumentNullException (nameof (surface_hardware));
 				}
 			} catch (Exception ex) {
 				Log.Warning (ex);
+			} finally {
+				gl_render_target?.Dispose ();
+				if (out_surface == null) {
+					gl_context?.Dispose ();
+				}
 			}
 			return out_surface != null;
+		}
+
+		/// <summary>
+		/// The GPU context of a created surface lives as long as the surface and is released after it.
+		/// </summary>
+		protected override void _releaseResources ()
+		{
+			_gl_context.Dispose ();
 		}
 
 		protected override void _finishPixels ()
