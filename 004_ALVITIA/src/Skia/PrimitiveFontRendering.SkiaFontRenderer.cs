@@ -76,7 +76,7 @@ namespace ALVITIA.Skia
 						Log.Debug($"face not found: {typeface}");
 					}
 
-					if (face == null || face.GetGlyphs(character.ToString() ?? "").Length == 0)
+					if (face == null || Array.TrueForAll(face.GetGlyphs(character.ToString() ?? ""), g => g == 0))
 						return false;
 
 					// A glyph only counts as present if it also renders to a non-empty buffer at
