@@ -56,7 +56,12 @@ namespace ALVITIA.Skia {
                 var animations = _animations;
                 if ( animations.Count > 0 ) {
                     foreach ( var animation in animations ) {
-                        animation.Tick();
+                        try {
+                            animation.Tick();
+                        } catch ( Exception ex ) {
+                            // A failing animation is logged and must not end the loop for the others.
+                            Log.Fatal( ex );
+                        }
                     }
                 }
                 // The delay of about 16 ms gives roughly 60 ticks per second. Task.Delay timing is
