@@ -130,8 +130,8 @@ namespace ALVITIA.Skia
         {
             Log.Information("key down: " + key);
             bool handled = false;
-            // Keys F7 to F9, K and Tab are consumed by debug actions before the focused element
-            // sees them.
+            // Keys F7 to F9 and K, and Tab while debugging, are consumed by debug actions before
+            // the focused element sees them.
             if (!handled && key == SkiaKey.F7)
             {
                 SkiaPlatform.IS_DEBUG = !SkiaPlatform.IS_DEBUG;
@@ -148,7 +148,7 @@ namespace ALVITIA.Skia
                 _printTree();
                 handled = true;
             }
-            if (!handled && key == SkiaKey.Tab)
+            if (!handled && SkiaPlatform.IS_DEBUG && key == SkiaKey.Tab)
             {
                 if (!ManagedCanvas.LogsEnabled) { ManagedCanvas.LogsEnabled = true; }
                 var logs = ManagedCanvas.GetLogsStatic();
