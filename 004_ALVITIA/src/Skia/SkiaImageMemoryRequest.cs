@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Security.Cryptography;
@@ -18,6 +19,7 @@ namespace ALVITIA.Skia
         private readonly System.Threading.CancellationToken _cancellationToken;
         private readonly Action<SkiaImageMemory> _onSuccess;
         private readonly Action _onFailure;
+        private static readonly ConcurrentDictionary<string, object> _pathLocks = new ConcurrentDictionary<string, object>();
 
         public SkiaImageMemoryRequest(Wrapper wrapper, IDrawImageFactory image_factory, ALVITIA.Forms.ImageResource resource, System.Threading.CancellationToken cancellationToken, Action<SkiaImageMemory> onSuccess, Action onFailure)
         {
@@ -81,6 +83,8 @@ namespace ALVITIA.Skia
                                 var path = Path.Combine(_wrapper.Get<IStoragePathService>().GetExternalAppDirectory(), "uri", key);
                                 // Creates the uri folder before any read or download targets it.
                                 Directory.CreateDirectory(Path.GetDirectoryName(path));
+                                lock (_pathLocks.GetOrAdd(path, _ => new object()))
+                                {
                                 if (SkiaImageMemory.TryGet(path, out var memory))
                                 {
                                     memory.Increment();
@@ -94,10 +98,13 @@ namespace ALVITIA.Skia
                                         if (bitmap != null)
                                         {
                                             DrawImage image = DrawImage.FromBitmap(bitmap);
-                                            var new_memory = new SkiaImageMemory(path, image);
-                                            new_memory.Increment();
-                                            SkiaImageMemory.Store(new_memory);
-                                            result = new_memory;
+                                            if (image != null)
+                                            {
+                                                var new_memory = new SkiaImageMemory(path, image);
+                                                new_memory.Increment();
+                                                SkiaImageMemory.Store(new_memory);
+                                                result = new_memory;
+                                            }
                                         }
                                     }
                                     // Runs when the file is missing, or when the existing file
@@ -132,6 +139,7 @@ namespace ALVITIA.Skia
                                             throw;
                                         }
                                     }
+                                }
                                 }
                             }
                             break;
