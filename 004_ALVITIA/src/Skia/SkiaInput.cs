@@ -210,7 +210,13 @@ namespace ALVITIA.Skia
             }
 
             _current_hover_renderer = null;
-            // Leaving the surface abandons any left drag without calling PerformStop.
+            // Leaving the surface cancels any running left press and resets the handler: a drag
+            // is cancelled and a press that is no drag does not become a click.
+            if (_drag_handler_left.IsRunning)
+            {
+                _drag_handler_left.RendererDrag?.SendMouseDragCancel(new SkiaDragEventArgs { PointCurrent = p });
+                _drag_handler_left.RendererClick?.SendMouseLeftCancel(p);
+            }
             _drag_handler_left = SkiaDragLeftHandler.Empty;
         }
     }
