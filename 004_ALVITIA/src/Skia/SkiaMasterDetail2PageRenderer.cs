@@ -49,7 +49,7 @@ namespace ALVITIA.Skia
         {
             if (!(Element.Detail is null))
             {
-                Rectangle bounds = Element.Bounds;
+                Rectangle bounds = new Rectangle(0, 0, Element.Bounds.Width, Element.Bounds.Height);
                 Element.Detail.Layout(bounds);
                 if (!(Element.Master is null))
                 {
@@ -73,6 +73,10 @@ namespace ALVITIA.Skia
 
         private void _drawChildPage(ICanvas canvas, DrawInfo draw_info, DrawRect bounds, Page child_page)
         {
+            if (child_page is null)
+            {
+                return;
+            }
             var renderer = SkiaRegistrar.GetRenderer(child_page.ToElementModel());
             DrawRect child_bounds = renderer.Model.Bounds.ToDrawRect();
             child_bounds.Offset(bounds.Left, bounds.Top);
@@ -104,6 +108,10 @@ namespace ALVITIA.Skia
 
         private void _doHitTestChildPage(IHitTestPurpose purposes, DrawPoint p, HitTestResult res, int depth, Page child_page)
         {
+            if (child_page is null)
+            {
+                return;
+            }
             SkiaRegistrar.GetRenderer(child_page.ToElementModel()).DoHitTest(purposes, p, res, depth + 1);
         }
     }
