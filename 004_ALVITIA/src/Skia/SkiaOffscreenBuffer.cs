@@ -29,6 +29,8 @@ namespace ALVITIA.Skia
             {
                 _width = width;
                 _height = height;
+                (_surface as global::System.IDisposable)?.Dispose();
+                Marshal.FreeCoTaskMem(_ptr);
                 _ptr = Marshal.AllocCoTaskMem(4 * width * height);
                 _surface = Surfaces.Create(_wrapper, width, height, _ptr);
             }
