@@ -164,6 +164,7 @@ namespace ALVITIA.Skia
 
             _scroll_offset = _scroll_offset_drag_origin + e.DiffOrigin.Width * _scrollbar_drag_scale;
             _calculateOffset();
+            _is_dragging = false;
             return true;
         }
 
