@@ -312,14 +312,15 @@ namespace ALVITIA.Skia.Text
             }
             else if (_textinput.is_ctrl && key == SkiaKey.X)
             {
-                // Cut, copy and paste are deferred to the next draw; they do not save history or
-                // notify the element.
+                // Cut, copy and paste are deferred to the next draw; cut and paste then save history
+                // and notify the element like other edits.
                 _before_next_drawcall += (canvas, bounds_view, location_text) =>
                 {
                     var (selection_source, selection_target, selection_text) = _text_characters.GetSelection();
                     selection_source.RemoveUpTo(selection_target, n => n is TextNodeCharacter);
                     Wrapper.Get<IClipboardService>().SetClipboardText(selection_text);
                     _updateLayout();
+                    SendTextChanged();
                 };
             }
             else if (_textinput.is_ctrl && key == SkiaKey.C)
@@ -346,6 +347,7 @@ namespace ALVITIA.Skia.Text
                         selection_source.Prepend(node);
                     }
                     _updateLayout();
+                    SendTextChanged();
                 };
             }
             else if (_textinput.is_ctrl && key == SkiaKey.Z)
@@ -380,6 +382,7 @@ namespace ALVITIA.Skia.Text
             else if (_textinput.ToChar(key, out var character))
             {
                 _handleCharacter(character);
+                SendTextChanged();
             }
             else
             {
@@ -647,6 +650,8 @@ namespace ALVITIA.Skia.Text
 
             var now = _text_characters.PlainText;
             var before = _history_back.Pop();
+            while (before == now && _history_back.Count != 0)
+                before = _history_back.Pop();
 
             // The current text is not pushed when it already tops the redo stack, so repeated undo
             // and redo do not stack duplicates.
@@ -655,8 +660,8 @@ namespace ALVITIA.Skia.Text
 
             _text_characters = TextCharacterList.FromPlainText(_text_context, _paint_text, before);
 
-            // SendTextChanged saves the restored text back onto the undo stack, so the next undo
-            // returns the same text again.
+            // SendTextChanged saves the restored text back onto the undo stack; the next undo skips
+            // entries equal to the current text.
             SendTextChanged();
         }
 
