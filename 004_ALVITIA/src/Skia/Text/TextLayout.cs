@@ -68,6 +68,7 @@ namespace ALVITIA.Skia.Text
 			if (multiline)
 			{
 				var position = DrawPoint.Empty;
+				var max_width = position.X;
 
 				foreach (var (_, node) in text.EnumerateNodes())
 				{
@@ -83,7 +84,10 @@ namespace ALVITIA.Skia.Text
 							// first character of a line is placed even if it alone is wider than
 							// the width.
 							if (position.X + char_width > constraints.Width)
+							{
+								max_width = Math.Max(max_width, position.X);
 								position = new DrawPoint(0, position.Y + line_height);
+							}
 
 							var char_rect = DrawRect.Create(position.X, position.Y, char_width, line_height);
 							character.SetLayout(new TextCharacterLayout(char_rect));
@@ -105,9 +109,8 @@ namespace ALVITIA.Skia.Text
 					}
 				}
 
-				// Width is the pen X on the last line, not the widest line, so a wrapped block
-				// reports the width of its final line.
-				layout_size = new DrawSize(position.X, position.Y + line_height);
+				// Width is the widest line of the wrapped block, including the final line.
+				layout_size = new DrawSize(Math.Max(max_width, position.X), position.Y + line_height);
 				layout_position = constraints.ComputePosition(layout_size);
 			}
 			else
