@@ -260,7 +260,7 @@ namespace ALVITIA.Web.Html {
             } else {
                 rot1 = -90 + (((percent - 50) * 180) / 50);
                 rot2 = 270;
-                bg = "#0083ff";
+                bg = tint;
             }
             // The rule is emitted as a style block in a sibling div because a pseudo-element
             // cannot be styled inline; Invariant keeps decimal points.
