@@ -383,12 +383,10 @@ namespace ALVITIA.Web.Html
 					" var $o = $( '#" + id + "' )." + jquery_method_call + "; "
 				);
 
-				// Unlike the element's own bags, these selector bags are marked clean by
-				// measuring.
-				foreach (var item in se_options.Custom.GetDirtyItemsAndMarkClean())
+				// Like the element's own bags, these selector bags are read in full
+				// without marking them clean.
+				foreach (var (name, value) in se_options.Custom.Values)
 				{
-					var name = item.name;
-					var value = item.value;
 					if (value == null)
 						continue;
 
@@ -402,51 +400,36 @@ namespace ALVITIA.Web.Html
 					}
 				}
 
-				foreach (var item in se_options.Css.GetDirtyItemsAndMarkClean())
+				foreach (var (name, value) in se_options.Css.Values)
 				{
-					var name = item.name;
-					var value = item.value;
-			
 					_addJavascript(sb,
 						" $o.css('" + name + "', " + _escapeString(value) + " ); "
 					);
 				}
 
-				foreach (var item in se_options.Attr.GetDirtyItemsAndMarkClean())
+				foreach (var (name, value) in se_options.Attr.Values)
 				{
-					var name = item.name;
-					var value = item.value;
-			
 					_addJavascript(sb,
 						" $o.attr('" + name + "', " + _escapeString(value) + " ); "
 					);
 				}
 
-				foreach (var item in se_options.Prop.GetDirtyItemsAndMarkClean())
+				foreach (var (name, value) in se_options.Prop.Values)
 				{
-					var name = item.name;
-					var value = item.value;
-			
 					_addJavascript(sb,
 						" $o.prop('" + name + "', " + _escapeString(value) + " ); "
 					);
 				}
 
-				foreach (var item in se_options.Data.GetDirtyItemsAndMarkClean())
+				foreach (var (name, value) in se_options.Data.Values)
 				{
-					var name = item.name;
-					var value = item.value;
-			
 					_addJavascript(sb,
 						" $o.attr('data-" + name + "', " + _escapeString(value) + " ); "
 					);
 				}
 
-				foreach (var item in se_options.Classes.GetDirtyItemsAndMarkClean(true))
+				foreach (var (name, added) in se_options.Classes.Values)
 				{
-					var name = item.name;
-					var added = item.value;
-
 					_addJavascript(sb,
 						" $o." + (added ? "addClass" : "removeClass") + "('" + name + "'); "
 					);
@@ -475,7 +458,7 @@ namespace ALVITIA.Web.Html
 			{
 				// Cache key is the first 32 hex characters of SHA-256 of the script, lowercased,
 				// so identical measure scripts reuse a stored size across runs.
-				var js_hash = sha.ComputeHash(Encoding.ASCII.GetBytes(js.Replace(id, ""))).ToHexString().Substring(0, 32).ToLower();
+				var js_hash = sha.ComputeHash(Encoding.UTF8.GetBytes(js.Replace(id, ""))).ToHexString().Substring(0, 32).ToLower();
 
 				var cache_directory = Path.Combine(wrapper.Get<ALVITIA.Standard.IStoragePathService>().GetInternalAppDirectory(), "html-measure-cache");
 				var hash_path = Path.Combine(cache_directory, js_hash);
