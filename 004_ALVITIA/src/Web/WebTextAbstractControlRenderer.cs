@@ -66,10 +66,9 @@ namespace ALVITIA.Web {
 
         Log.Debug( $"measure: wr {_element.WidthRequest} hr {_element.HeightRequest} fs {_element.FontSize} ff {_element.FontFamily} b {_element.Bounds} text {_element.GetText()}" );
 
+        // The snapshot holds the whole text as the element shows it (converted to HTML above),
+        // so that is what is measured, also for NoWrap.
         var options = new HtmlMeasureOptions( _html );
-        if( _element.LineBreakMode == LineBreakMode.NoWrap ) {
-          options.Custom[ "innerhtml" ] = text.Substring( 0, 1 );
-        }
 
         // The browser measurement waits at most 3 seconds.
         var ret = HtmlRenderer.MeasureElement(
