@@ -57,8 +57,24 @@ namespace ALVITIA.Assets
                 // overwritten by FileMode.Create.
                 if (!File.Exists(outputFile))
                     using (Stream resourceStream = GetStream())
+                    {
+                        if (resourceStream == null)
+                            throw new FileNotFoundException("No manifest resource named '" + ResourceName + "'.");
                         using (FileStream outputStream = new FileStream(outputFile, FileMode.Create))
-                            resourceStream.CopyTo(outputStream);
+                        {
+                            try
+                            {
+                                resourceStream.CopyTo(outputStream);
+                            }
+                            catch
+                            {
+                                // Remove the partial file so a later call extracts it again.
+                                outputStream.Dispose();
+                                File.Delete(outputFile);
+                                throw;
+                            }
+                        }
+                    }
             }
             catch (UnauthorizedAccessException) { /* write access is denied - ignored */ }
             catch (Exception e)
