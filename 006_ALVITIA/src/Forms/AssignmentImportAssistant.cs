@@ -372,7 +372,7 @@ namespace ALVITIA.Forms
 
             private void _handleProgress((double min, double max, double value) obj)
             {
-                _progressbar.Progress = (obj.value - obj.min) / Math.Max(1, obj.max - obj.min);
+                Device.BeginInvokeOnMainThread(() => _progressbar.Progress = (obj.value - obj.min) / Math.Max(1, obj.max - obj.min));
             }
 
             protected override bool _handleValidate()
