@@ -25,6 +25,7 @@ namespace ALVITIA.Framework
 
 		private BluetoothBondState _bond_state;
 		private BluetoothLogicalConnectionState _logical_connection_state;
+		private BluetoothDiscoveredState _discovered_state;
 		private BluetoothDeviceDefinition _device_definition;
 
 		public BluetoothDevice Device => _device;
@@ -196,15 +197,18 @@ namespace ALVITIA.Framework
 
 			var bond_state = _device.BondState;
 			var logical_connection_state = _device.LogicalConnectionState;
+			var discovered_state = _device.DiscoveredState;
 			var device_definition = _device.Definition;
 			// The definition is compared by reference, so a replaced definition object redraws the
 			// row even if its content is the same.
 			if (_bond_state != bond_state ||
 				_logical_connection_state != logical_connection_state ||
+				_discovered_state != discovered_state ||
 				_device_definition != device_definition)
 			{
 				_bond_state = bond_state;
 				_logical_connection_state = logical_connection_state;
+				_discovered_state = discovered_state;
 				_device_definition = device_definition;
 
 				// The first call always redraws, because the cached fields start at their defaults
