@@ -198,16 +198,16 @@ namespace ALVITIA.Framework
 			var total_height = 0d;
 			foreach (var child in Children)
 			{
-				// Only device rows are measured, so the "no devices" message adds no height to the
-				// request.
-				if (child is BluetoothDeviceControl pairing)
+				// Device rows and the "no devices" message are measured, matching the layout.
+				if (child is BluetoothDeviceControl ||
+					child is BluetoothNoDevicesFoundControl)
 				{
 					if (total_height != 0)
 					{
 						total_height += 10;	// Row spacing.
 					}
 
-					var child_height = pairing.HeightRequest;
+					var child_height = child.HeightRequest;
 					total_height += child_height;
 				}
 			}
