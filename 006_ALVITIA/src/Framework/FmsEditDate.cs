@@ -33,9 +33,9 @@ namespace ALVITIA.Framework
             {
                 // The fixed format is tried first, then any invariant-culture date; a result of
                 // DateTime.MinValue counts as no answer and falls back to Date.Default.
-                if (DateTime.TryParseExact(actionData.mValues[_data.Id] ?? string.Empty, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out DateTime date) && date != DateTime.MinValue)
+                if (DateTime.TryParseExact(actionData.mValues[_data.Id] ?? string.Empty, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date) && date != DateTime.MinValue)
                     editText.Date = Date.FromDateTime(date);
-                else if (DateTime.TryParse(actionData.mValues[_data.Id] ?? string.Empty, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out date) && date != DateTime.MinValue)
+                else if (DateTime.TryParse(actionData.mValues[_data.Id] ?? string.Empty, CultureInfo.InvariantCulture, DateTimeStyles.None, out date) && date != DateTime.MinValue)
                     editText.Date = Date.FromDateTime(date);
                 else
                     editText.Date = Date.Default;
