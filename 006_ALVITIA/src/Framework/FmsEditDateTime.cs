@@ -76,9 +76,8 @@ namespace ALVITIA.Framework
         }
 
         /// <summary>
-        /// Formatted without ToLocalTime, so this text can differ from the saved value by the UTC
-        /// offset.
+        /// Formatted with ToLocalTime, so this text matches the saved value.
         /// </summary>
-        public override string[] Values { get { return new[] { editText.UnixTimestamp.IsNotNull() ? editText.UnixTimestamp.DateTime.ToString("dd'.'MM'.'yyyy HH':'mm':'ss", CultureInfo.InvariantCulture) : string.Empty }; } }
+        public override string[] Values { get { return new[] { editText.UnixTimestamp.IsNotNull() ? editText.UnixTimestamp.DateTime.ToLocalTime().ToString("dd'.'MM'.'yyyy HH':'mm':'ss", CultureInfo.InvariantCulture) : string.Empty }; } }
     }
 }
