@@ -69,11 +69,11 @@ namespace ALVITIA.Framework
 		}
 
 		/// <summary>
-		/// Latest action by highest id for this survey, user and shop; Epoch if there is none.
+		/// Latest completed action by highest id for this survey, user and shop; Epoch if there is none.
 		/// </summary>
 		public UnixTimestamp GetLastCompletedTimestamp(FmsSurveyModel fms_survey, RowIdentifier user_id, RowIdentifier shop_id)
 		{
-			var fsa = GetBy(fsa => fsa.fms_survey_id == fms_survey.id && fsa.user_id == user_id && fsa.shop_id == shop_id).Sort(SortOrder.Descending, fsa => fsa.id).FirstOrDefault();
+			var fsa = GetBy(fsa => fsa.fms_survey_id == fms_survey.id && fsa.user_id == user_id && fsa.shop_id == shop_id && fsa.fms_survey_action_is_completed != 0).Sort(SortOrder.Descending, fsa => fsa.id).FirstOrDefault();
 			return fsa?.fms_survey_action_time_save ?? UnixTimestamp.Epoch;
 		}
 
