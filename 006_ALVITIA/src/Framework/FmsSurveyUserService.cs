@@ -81,13 +81,13 @@ namespace ALVITIA.Framework
         {
             if (debug == null)
             {
-                return true;
+                Log.RemoveLater("match fms_survey_user: diagnostics are disabled.");
             }
 
             if (target_model == null)
             {
                 Log.RemoveLater($"match fms_survey_user: fms_survey is null: {target_model}");
-                debug.Add("fms_survey is null ??");
+                debug?.Add("fms_survey is null ??");
                 return true;
             }
 
@@ -98,7 +98,7 @@ namespace ALVITIA.Framework
             if ((bool)visibility_enabled == false)
             {
                 Log.RemoveLater("match fms_survey_user: visibility is disabled.");
-                debug.Add("fms_survey_user is disabled");
+                debug?.Add("fms_survey_user is disabled");
                 return true;
             }
 
@@ -106,7 +106,7 @@ namespace ALVITIA.Framework
             if (roles.Contains("root") && (bool)_wrapper.Settings().Get(FmsSurveysShowAllIfRoot))
             {
                 Log.RemoveLater("match fms_survey_user: show all for root.");
-                debug.Add($"show all surveys for root: fms_survey_id = {target_model.id}");
+                debug?.Add($"show all surveys for root: fms_survey_id = {target_model.id}");
                 return true;
             }
 
@@ -116,7 +116,7 @@ namespace ALVITIA.Framework
             if (user_id.IsAny(user_ids.Values))
             {
                 Log.RemoveLater("match fms_survey_user: show for user_id inside fms_survey row.");
-                debug.Add($"show for user_id inside fms_survey row: fms_survey_id = {target_model.id}, fms_survey.user_id = {target_model.user_id}");
+                debug?.Add($"show for user_id inside fms_survey row: fms_survey_id = {target_model.id}, fms_survey.user_id = {target_model.user_id}");
                 return true;
             }
 
