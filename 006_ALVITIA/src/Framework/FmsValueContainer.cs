@@ -162,9 +162,9 @@ namespace ALVITIA.Framework
                 } // if
             } // if
 
-            // Validity is defined by whether an error message was produced. A configured custom
-            // message that is empty therefore makes a failed check pass.
-            var is_valid = String.IsNullOrEmpty(error_message);
+            // Validity is defined by whether both limit checks passed, so a configured custom
+            // message that is empty still reports a failed check.
+            var is_valid = valid_min && valid_max;
 
             var validation_control = _getValidationLabel();
             if (validation_control != null)
