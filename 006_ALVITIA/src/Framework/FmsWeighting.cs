@@ -107,14 +107,14 @@ namespace ALVITIA.Framework
         /// </summary>
         private void _validate()
         {
-            double value = 0;
+            decimal value = 0;
 
             foreach (var (id, label, textedit) in _textedits)
             {
                 // A comma is turned into a dot before parsing, so "1,5" and "1.5" both read as
                 // 1.5. Thousands separators are not supported this way. An empty or unparsable
                 // field is marked invalid and adds nothing to the sum.
-                if (Double.TryParse((textedit.Text ?? String.Empty).Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out var current_value))
+                if (Decimal.TryParse((textedit.Text ?? String.Empty).Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out var current_value))
                 {
                     DeclarationScope.IsValid[textedit] = true;
 
