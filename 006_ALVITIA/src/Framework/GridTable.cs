@@ -117,6 +117,7 @@ namespace ALVITIA.Framework
                 this.Children.RemoveAt(i);
             }
 
+            this.cells.Clear();
             this.countRows = 0;
             this.countColumns = 0;
             this.columnDefinitions = new GridLength[] { };
@@ -271,6 +272,8 @@ namespace ALVITIA.Framework
                 // Before the first allocation the constraints can be unbounded, so they are
                 // clamped to 100..500 wide and 1000..5000 high to get finite star sizes.
                 CalculateLayout(widthConstraint.Clamp(100, 500), heightConstraint.Clamp(1000, 5000));
+                // Steps from measuring are tentative; layout must compute them again for the real size.
+                this.isLayoutInvalid = true;
             }
 
             var size = new Size(cacheX.TotalRequest, cacheY.TotalRequest);
