@@ -197,7 +197,7 @@ namespace ALVITIA.Framework
             // shows the explanation and stays on this page.
             Permissions.RequestThreaded<Permissions.Bluetooth>(_wrapper, permission_status => {
                 if (permission_status != PermissionStatus.Granted) {
-                    Dialogs.OpenMessageBox(_window_context, "barcode scanner setup permission explain text");
+                    Dialogs.OpenMessageBox(_window_context, Appn.String("barcode scanner setup permission explain text"));
                     return;
                 }
                 // The page is created inside the factory passed to NavigateTo, not here.
