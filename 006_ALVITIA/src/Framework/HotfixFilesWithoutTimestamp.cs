@@ -89,7 +89,7 @@ namespace ALVITIA.Framework
                                 var normalized = old_order_number.Replace(" ", "");
                                 // Numbers already 10 digits long without spaces stay unchanged;
                                 // longer ones are not padded, only stripped of spaces.
-                                if (normalized != null && normalized.Length != 10)
+                                if (normalized != null && (normalized.Length != 10 || normalized != old_order_number))
                                 {
                                     var new_order_number = normalized.PadLeft(10, '0');
                                     var file_target = Path.Combine(folder, Path.GetFileName(file_source).Replace("_order-" + old_order_number + "_", "_order-" + new_order_number + "_"));
