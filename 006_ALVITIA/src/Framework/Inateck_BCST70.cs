@@ -114,7 +114,7 @@ namespace ALVITIA.Framework
                     // Only attempts the user requested are announced while connecting. Background
                     // reconnect attempts stay silent.
                     if (device.ConnectionAttemptCurrentIsRequestedByUser)
-                        if (BluetoothExtensions.HasSounds()) AudioPlayer.Play(_wrapper, SoundConnected);
+                        if (BluetoothExtensions.HasSounds()) AudioPlayer.Play(_wrapper, SoundConnecting);
                     break;
                 case BluetoothLogicalConnectionState.Connected:
                     if (BluetoothExtensions.HasSounds()) AudioPlayer.Play(_wrapper, SoundConnected);

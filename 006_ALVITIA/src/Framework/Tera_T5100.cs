@@ -320,10 +320,9 @@ namespace ALVITIA.Framework
             switch (state_new) {
                 case BluetoothLogicalConnectionState.Connecting:
                     // Only a user-requested attempt gets a sound while connecting; background
-                    // reconnects stay silent. The sound played here is the connected one, not
-                    // SoundConnecting.
+                    // reconnects stay silent.
                     if (device.ConnectionAttemptCurrentIsRequestedByUser && BluetoothExtensions.HasSounds()) {
-                        AudioPlayer.Play(_wrapper, SoundConnected);
+                        AudioPlayer.Play(_wrapper, SoundConnecting);
                     }
                     break;
                 case BluetoothLogicalConnectionState.Connected:
