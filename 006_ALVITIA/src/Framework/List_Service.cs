@@ -99,8 +99,8 @@ namespace ALVITIA.Framework
         }
 
         /// <summary>
-        /// Entries are overwritten, never cleared, so a row removed from the database stays in the
-        /// list until the app restarts.
+        /// Entries are cleared and reloaded on each refresh, so a row removed from the database
+        /// leaves the list at the next refresh.
         /// </summary>
         public void RefreshList()
         {
@@ -124,6 +124,7 @@ namespace ALVITIA.Framework
 
             // The empty entry is written first so that, in a dictionary with nothing removed, it
             // comes ahead of the sorted rows when enumerated.
+            Clear();
             if (WithEmpty)
             {
                 this[OptionKey.Empty] = Option.EmptyTitle;
