@@ -10,8 +10,8 @@ namespace ALVITIA.Framework
     public partial class ManagedTranslationService : BaseService, ITranslationService, ITranslationUsageService
     {
         /// <summary>
-        /// This cache is keyed only by text, not by language. A result stays cached after the
-        /// language changes.
+        /// This cache is keyed by source language, target language and text. A language change
+        /// uses separate entries.
         /// </summary>
         private static readonly Dictionary<string, string> translatedStrings = new Dictionary<string, string>();
 
@@ -70,13 +70,14 @@ namespace ALVITIA.Framework
 
             // Only successful lookups are cached, so missing texts are looked up again on every
             // call.
-            if (translatedStrings.TryGetValue(text, out var result)) return result;
+            var key = language_from + "#" + language_to + "#" + text;
+            if (translatedStrings.TryGetValue(key, out var result)) return result;
 
             result = DetermineTranslation(wrapper, language_from, language_to, text);
 
             if (result != null)
             {
-                translatedStrings[text] = result;
+                translatedStrings[key] = result;
                 return result;
             }
             else
