@@ -146,7 +146,7 @@ namespace ALVITIA.Framework
 							// assets are queued as well.
 							if (state.CountQueuedRows != 0 || (state.CountQueuedFiles != 0 && state.CountQueuedShopAssets != 0))
 							{
-								_times_triggered++;
+								Trigger();
 							}
 							// The queue is polled once a minute, so queued work syncs even with no
 							// explicit trigger.
