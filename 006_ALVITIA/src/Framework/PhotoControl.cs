@@ -116,10 +116,10 @@ namespace ALVITIA.Framework
 
 			int h = this.GetRowHeight();
 
-			// The height sums every child, including hidden ones, while `LayoutChildren` advances
-			// only for visible rows. Each child adds its row height plus spacing plus padding;
+			// The height sums only visible children, as `LayoutChildren` advances only for
+			// visible rows. Each child adds its row height plus spacing plus padding;
 			// with the defaults, that is h + 20.
-			return this.Children.Sum( c => c.GetRowHeight() + row_bottom_padding + spacing );
+			return this.Children.Where( c => c.IsVisible ).Sum( c => c.GetRowHeight() + row_bottom_padding + spacing );
 		}
 
 		double ISimplifiedMeasureControl.SimplifiedMeasureHeight => this._measureHeight();
@@ -168,9 +168,8 @@ namespace ALVITIA.Framework
 
 			lsis[ this.Children.OfType<ModelBasedPhotoControlRow>().ToArray() ] = false;
 
-			// Rows are hidden rather than removed from `Children`, so they keep their place in
-			// layout and measuring, but they are no longer numbered and no longer appear in
-			// `_photos`.
+			// Rows are hidden rather than removed from `Children`; hidden rows take no place in
+			// layout or measuring, are no longer numbered and no longer appear in `_photos`.
 			this._photos.Clear();
 
 			this._serializePhotos();
@@ -215,11 +214,11 @@ namespace ALVITIA.Framework
 
 			bool hide = this._hideIfEmpty && isEmpty;
 
-			// The control is hidden whenever the shop forbids asset photos, even if photos are
-			// present; only the explanation row inside it reflects the flag.
+			// The control stays visible whenever the shop forbids asset photos, even if it is
+			// empty, so that the explanation row inside it can be shown.
 			bool shop_is_prohibited = (this._shop?.shop_shop_asset_is_prohibited == 1);
 
-			LayoutScope.IsVisible[ this ] = !(hide || shop_is_prohibited);
+			LayoutScope.IsVisible[ this ] = !hide || shop_is_prohibited;
 		}
 
 		private bool _hideIfEmpty = true;
