@@ -296,15 +296,15 @@ namespace ALVITIA.Framework
 
     /// <summary>
     /// The title takes the top 28 units, leaving 38 at the right for the buttons. When the row is
-    /// taller than 56, the delete button moves down to 28 so it sits beside the title. When the row
+    /// taller than 94, the delete button moves down to 28 so it sits beside the title. When the row
     /// is taller than 94, the paint button goes to 66, otherwise to 28. For a height of 100, delete
     /// sits at 28 and paint at 66.
     /// </summary>
     protected override void LayoutChildren(double x, double y, double width, double height)
     {
       _text_title?.Layout(new Rectangle(x, y, width - 38, 28));
-      _button_delete_boxview?.Layout(new Rectangle(x + width - 28, y + (height > 56 ? 28 : 0), 28, 28));
-      _button_delete?.Layout(new Rectangle(x + width - 28, y + (height > 56 ? 28 : 0), 28, 28));
+      _button_delete_boxview?.Layout(new Rectangle(x + width - 28, y + (height > 94 ? 28 : 0), 28, 28));
+      _button_delete?.Layout(new Rectangle(x + width - 28, y + (height > 94 ? 28 : 0), 28, 28));
       _button_paint_boxview?.Layout(new Rectangle(x + width - 28, y + (height > 94 ? 66 : 28), 28, 28));
       _button_paint?.Layout(new Rectangle(x + width - 28, y + (height > 94 ? 66 : 28), 28, 28));
     }
