@@ -47,8 +47,8 @@ namespace ALVITIA.Framework
 
 			foreach (string male_salutation in MaleSalutations)
 			{
-				// A prefix match needs no space after it, so "Herrmann" becomes "mann" and MALE.
-				if (text.StartsWith(male_salutation, global::System.StringComparison.Ordinal))
+				// A prefix match must end the word, so "Herrmann" is a name, not a salutation.
+				if (IsWordPrefix(text, male_salutation, global::System.StringComparison.Ordinal))
 				{
 					text = text.Substring(male_salutation.Length).Trim();
 
@@ -60,7 +60,7 @@ namespace ALVITIA.Framework
 			// "Mr." can never match "Mrs." because the dot differs.
 			foreach (string female_salutation in FemaleSalutations)
 			{
-				if (text.StartsWith(female_salutation, global::System.StringComparison.Ordinal))
+				if (IsWordPrefix(text, female_salutation, global::System.StringComparison.Ordinal))
 				{
 					text = text.Substring(female_salutation.Length).Trim();
 
@@ -92,7 +92,7 @@ namespace ALVITIA.Framework
 
 			foreach (string male_salutation in MaleSalutations)
 			{
-				if (text.StartsWith(male_salutation, global::System.StringComparison.OrdinalIgnoreCase))
+				if (IsWordPrefix(text, male_salutation, global::System.StringComparison.OrdinalIgnoreCase))
 				{
 					text = text.Substring(male_salutation.Length).Trim();
 
@@ -102,7 +102,7 @@ namespace ALVITIA.Framework
 
 			foreach (string female_salutation in FemaleSalutations)
 			{
-				if (text.StartsWith(female_salutation, global::System.StringComparison.OrdinalIgnoreCase))
+				if (IsWordPrefix(text, female_salutation, global::System.StringComparison.OrdinalIgnoreCase))
 				{
 					text = text.Substring(female_salutation.Length).Trim();
 
@@ -111,6 +111,12 @@ namespace ALVITIA.Framework
 			}
 
 			return SalutationType.NONE;
+		}
+
+		private static bool IsWordPrefix(string text, string salutation, global::System.StringComparison comparison)
+		{
+			return text.StartsWith(salutation, comparison)
+				&& (salutation.EndsWith(".") || text.Length == salutation.Length || !char.IsLetter(text[salutation.Length]));
 		}
 	}
 }
