@@ -422,7 +422,7 @@ namespace ALVITIA.Framework
 			// Sub-divisions are tied to a parent through this required key. Their keys carry an
 			// index, like the keys of divisions, clusters and companies.
 			RequireForeignKey("list_division_sub", "division_sub_division_id", RequireIndex.REQUIRED);
-			RequireRelation("list_division_sub", "division_sub_division_id", "list_division_sub");
+			RequireRelation("list_division_sub", "division_sub_division_id", "list_division");
 			RequireColumn("list_division_sub", "division_sub_key", unique: RequireIndex.OPTIONAL);
 			RequireColumn("list_division_sub", "division_sub_title");
 			RequireColumn("list_division_sub", "division_sub_file_guid");
