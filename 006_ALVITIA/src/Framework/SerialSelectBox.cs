@@ -45,6 +45,7 @@ public class SerialSelectBox : Layout<View>
         this.Children.Add(this.IconSearch);
         this.Children.Add(this.IconBarcode);
         this.Children.Add(this.IconNfc);
+        this.updateButtons();
     }
 
     public SelectBox SelectBox { get; private set; }
@@ -62,8 +63,8 @@ public class SerialSelectBox : Layout<View>
     private bool hasSearchButton;
 
     /// <summary>
-    /// Barcode and NFC buttons are on by default, search is off, although all three are added in
-    /// the constructor.
+    /// Barcode and NFC buttons are on by default, search is off; the constructor adds all three
+    /// and then drops the ones that are off.
     /// </summary>
     private bool hasBarcodeButton = true;
 
