@@ -59,6 +59,7 @@ namespace ALVITIA.Framework
 
         private async Task _updateMenuAsync()
         {
+            int generation = ++_rebuild_generation;
             var items_shown_in_menu = new HashSet<string>();
             // Visibility checks are awaited off the UI thread; only the ids found here are drawn
             // below. Items sharing an id share one result.
@@ -76,6 +77,7 @@ namespace ALVITIA.Framework
                 }
             });
 
+            if (generation != _rebuild_generation) return;
             // Children and _list are cleared together; layout and measure read only _list, so both
             // must stay in step.
             Children.Clear();
@@ -83,6 +85,7 @@ namespace ALVITIA.Framework
             int row = 0;
             // Continues on the caller's context before touching views.
             await Task.Yield();
+            if (generation != _rebuild_generation) return;
 
             foreach (var sectionData in side_menu_current.GetMenuSections())
             {
@@ -100,6 +103,7 @@ namespace ALVITIA.Framework
                     Children.Add(section_title);
                     row++;
                     await Task.Yield();
+                    if (generation != _rebuild_generation) return;
                 }
 
                 foreach (var item in sectionData.MenuItems)
@@ -134,6 +138,7 @@ namespace ALVITIA.Framework
                         _list.Add((row, btn_menu.HeightRequest, btn_menu, favorite_control));
                         row++;
                         await Task.Yield();
+                        if (generation != _rebuild_generation) return;
                     }
                     else
                     {
@@ -204,6 +209,7 @@ namespace ALVITIA.Framework
 
         private readonly IWindowContext _window_context;
         private MenuDefinition side_menu_current;
+        private int _rebuild_generation;
         private readonly List<(int Index, double height, View control, View? control_uv)> _list = new List<(int Index, double height, View control, View? control_uv)>();
     }
 }
