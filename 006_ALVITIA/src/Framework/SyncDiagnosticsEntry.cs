@@ -66,7 +66,14 @@ namespace ALVITIA.Framework {
 			}
 		}
 		[JsonProperty("children")]
-		private ImmutableArray<T> _json_children => _children.ImmutableArray;
+		private ImmutableArray<T> _json_children {
+			get => _children.ImmutableArray;
+			set {
+				if (!value.IsDefault)
+					foreach (var c in value)
+						AddChild(c);
+			}
+		}
 
 		private static readonly object _lock_serialize = new object();
 
