@@ -123,9 +123,7 @@ namespace ALVITIA.Framework
         {
             // The update is marshalled to the main thread, because StateChanged may be raised on
             // any thread and controls must be changed on the UI thread.
-            Task.Run( () =>
-            {
-                Device.BeginInvokeOnMainThread( () =>
+            Device.BeginInvokeOnMainThread( () =>
                 {
                     try
                     {
@@ -143,7 +141,6 @@ namespace ALVITIA.Framework
                         Log.Error( t );
                     }
                 } );
-            } );
         }
     }
 
