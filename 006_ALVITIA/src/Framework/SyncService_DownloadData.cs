@@ -372,6 +372,9 @@ namespace ALVITIA.Framework
             var read = _readBuffer(pipe, _command_buffer, length_of_command);
             _count_read_bytes += length_of_command;
 
+            if (!read)
+                return false;
+
             _processLine(_command_buffer.AsMemory().Slice(0, length_of_command));
 
             return read;
@@ -472,6 +475,7 @@ namespace ALVITIA.Framework
                 DatabaseLock.WaitForInvoke(delegate
                 {
                     var transaction = _database.UseTransaction();
+                    var rolled_back = false;
                     try
                     {
                         foreach (var statement in data.Span.Split(_record_separator))
@@ -537,12 +541,14 @@ namespace ALVITIA.Framework
                     }
                     catch (Exception)
                     {
+                        rolled_back = true;
                         transaction.Rollback();
                         throw;
                     }
                     finally
                     {
-                        transaction.Commit();
+                        if (!rolled_back)
+                            transaction.Commit();
                     }
                 });
 
