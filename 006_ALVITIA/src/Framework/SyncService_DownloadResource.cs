@@ -175,6 +175,12 @@ namespace ALVITIA.Framework
                 {
                     var response_data = Convert.FromBase64String(_wrapper.Get<IStorageFileService>().ReadAllText(first_path_temp));
                     var computedHash = sha.ComputeHash(response_data).ToHexString().ToUpper();
+                    if (!string.Equals(computedHash, sha1, StringComparison.OrdinalIgnoreCase))
+                    {
+                        Log.Warning("downloaded resource hash " + computedHash + " does not match expected " + sha1);
+                        _wrapper.Get<IStorageFileService>().TryDelete(first_path_temp);
+                        return false;
+                    }
                     _wrapper.Get<IStorageFileService>().WriteAllBytes(first_path, response_data);
                     _wrapper.Get<IStorageFileService>().WriteAllText(first_path + ".sha1", computedHash);
                     _wrapper.Get<IStorageFileService>().TryDelete(first_path_temp);
