@@ -165,7 +165,7 @@ namespace ALVITIA.Framework
 			try
 			{
 				using (var input = new LZipStream (File.OpenRead (fn_filedownload), CompressionMode.Decompress))
-				using (var output = File.OpenWrite (fn_filetoreplace))
+				using (var output = File.Create (fn_filetoreplace))
 				{
 					int copied_size = 0;
 					// Guessed decompressed size of 5.5 times the compressed size, since the real
