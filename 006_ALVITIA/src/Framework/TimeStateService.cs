@@ -55,13 +55,16 @@ namespace ALVITIA.Framework
         void _updateStateInternal()
         {
             TimeUserModel model = Wrapper.Get<TimeUserService>().Current();
-            // This dereferences model before the null check below, so a null model fails here.
+            // Without a current time user the user details are neither logged nor mirrored into settings.
+            if (model != null)
+            {
             Log.Debug($"Update TIME state: geotracking mode = {model.GeotrackingMode}, is time enabled = {model.IsTimeEnabled}, is time icon visible = {model.IsTimeIconVisible}, predefined work time = [{model.PredefinedWorkTimeStart}, {model.PredefinedWorkTimeStop}]");
             // update time record service information  
             _wrapper.Settings().Set(FrameworkSettings.TimeIsTimeEnabled, model.IsTimeEnabled);
             _wrapper.Settings().Set(FrameworkSettings.TimeIsRecordingEnabled, model.IsRecordingEnabled);
             _wrapper.Settings().Set(FrameworkSettings.TimeUserGeotrackingMode, ((int)model.GeotrackingMode).ToString());
             _wrapper.Settings().Set(FrameworkSettings.TimeIsIconVisible, model.IsTimeIconVisible);
+            }
             _wrapper.LogTimeState();
             TimeRecordService service = Wrapper.Get<TimeRecordService>();
             TimeRecordModel current_record = service.LastTimeRecord(TimeRecordType.RECORD);
