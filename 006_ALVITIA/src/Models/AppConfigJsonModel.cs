@@ -10,7 +10,7 @@ namespace ALVITIA.Models
         [JsonProperty("app_config_key")] public string app_config_key { get => _app_config_key ?? string.Empty; set => _app_config_key = value; }
         [JsonProperty("app_config_language")] public string app_config_language { get => _app_config_language ?? string.Empty; set => _app_config_language = value; }
         [JsonProperty("app_config_manufacturer")] public string app_config_manufacturer { get => _app_config_manufacturer ?? string.Empty; set => _app_config_manufacturer = value; }
-        [JsonConverter(typeof(ALVITIA.Standard.JsonConverters.UnsignedIntConverter))] public uint app_config_priority { get => _app_config_priority; set => _app_config_priority = value; }
+        [JsonProperty("app_config_priority")][JsonConverter(typeof(ALVITIA.Standard.JsonConverters.UnsignedIntConverter))] public uint app_config_priority { get => _app_config_priority; set => _app_config_priority = value; }
         [JsonProperty("app_config_user_company")] public string app_config_user_company { get => _app_config_user_company ?? string.Empty; set => _app_config_user_company = value; }
         [JsonProperty("app_config_user_guid")] public string app_config_user_guid { get => _app_config_user_guid ?? string.Empty; set => _app_config_user_guid = value; }
         [JsonProperty("app_config_user_role")] public string app_config_user_role { get => _app_config_user_role ?? string.Empty; set => _app_config_user_role = value; }
