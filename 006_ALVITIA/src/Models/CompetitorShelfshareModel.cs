@@ -167,12 +167,12 @@ namespace ALVITIA.Models
         {
             // Unlike the other competitor models, this label is fixed and includes neither id nor
             // type title.
-            return $"{"#competitor_shelfshare ".Translate()}";
+            return $"{"#competitor_shelfshare".Translate()}";
         }
 
         protected override String _getDisplayNameShort()
         {
-            return $"{"#competitor_shelfshare ".Translate()}";
+            return $"{"#competitor_shelfshare".Translate()}";
         }
 
         #endregion

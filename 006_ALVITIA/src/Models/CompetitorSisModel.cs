@@ -398,7 +398,7 @@ CompetitorSisModel
 	_getDisplayNameLong
 	()
 	{
-		return "#competitor_sis ".Translate();
+		return "#competitor_sis".Translate();
 	}
 
 	protected
@@ -407,7 +407,7 @@ CompetitorSisModel
 	_getDisplayNameShort
 	()
 	{
-		return "#competitor_sis ".Translate();
+		return "#competitor_sis".Translate();
 	}
 
 
