@@ -286,8 +286,8 @@ namespace ALVITIA.Models
 		[JsonConverter(typeof(UnixTimestampWrittenOutConverter))]
 		public UnixTimestamp inquiry_date_finished
 		{
-			// OnSaving overwrites this with the current time on every save while inquiry_status is
-			// "DONE".
+			// OnSaving sets this to the current time on the save that first marks the inquiry
+			// finished while inquiry_status is "DONE".
 			get => GetPropertyValue<UnixTimestamp>((-3829693702834901379));
 			set => SetPropertyValue((-3829693702834901379), value);
 		}
@@ -809,13 +809,14 @@ namespace ALVITIA.Models
 		public override void OnSaving()
 		{
 			// The check runs on every save, not only when the status changes. An inquiry saved
-			// three times while "DONE" ends up with the time of the third save as its finished
+			// three times while "DONE" keeps the time of the first of those saves as its finished
 			// date.
 			if(inquiry_status == "DONE") {
 				// Only ever raised here. A status other than "DONE" leaves both fields as they
 				// were.
+				if (inquiry_is_finished != 1)
+					inquiry_date_finished = UnixTimestamp.Now;
 				inquiry_is_finished = 1;
-				inquiry_date_finished = UnixTimestamp.Now;
 			}
 			// Must stay last so the base logic works on the already adjusted finished flag and
 			// date.
