@@ -21,6 +21,8 @@ namespace ALVITIA.Models
         {
             _type_issue = type_issue;
             _request_type_issue_title = type_issue.request_type_issue_title;
+            _statuses = ImmutableArray<MasterdataRequestStatus>.Empty;
+            _transitions = ImmutableArray<MasterdataRequestTransition>.Empty;
         }
 
         /// <summary>
