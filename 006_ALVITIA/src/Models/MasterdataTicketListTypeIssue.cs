@@ -21,6 +21,8 @@ namespace ALVITIA.Models
         {
             _type_issue = type_issue;
             _ticket_type_issue_title = type_issue.ticket_type_issue_title;
+            _statuses = ImmutableArray<MasterdataTicketStatus>.Empty;
+            _transitions = ImmutableArray<MasterdataTicketTransition>.Empty;
         }
 
         /// <summary>
