@@ -56,8 +56,8 @@ namespace ALVITIA.Models
 
 		SerializableState ISerializableStatePart.GetSerializableState() => _serializable_state;
 
-		RowIdentifier IRolloutViewModel.GetId() => _operation.id;
-		ServerIdentifier IRolloutViewModel.GetServerId() => _operation.server_id;
+		RowIdentifier IRolloutViewModel.GetId() => _operation_shop.id;
+		ServerIdentifier IRolloutViewModel.GetServerId() => _operation_shop.server_id;
 
 		ShopModel IRolloutViewModel.GetShop() => _operation_shop.GetShop();
 		RowIdentifier IRolloutViewModel.GetShopId() => _operation_shop.operation_shop_shop_id;
