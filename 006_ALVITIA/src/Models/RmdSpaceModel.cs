@@ -429,7 +429,7 @@ namespace ALVITIA.Models
 			}
 			set
 			{
-				rmd_graphic_width = value.NullIfZero()?.ToDouble() ?? default;
+				rmd_graphic_width = value.NullIfZero()?.ToDouble();
 			}
 		}
 
@@ -449,7 +449,7 @@ namespace ALVITIA.Models
 			{
 				// As with the width, text that NullIfZero treats as zero clears the stored height,
 				// and the displayed value then comes from the type.
-				rmd_graphic_height = value.NullIfZero()?.ToDouble() ?? default;
+				rmd_graphic_height = value.NullIfZero()?.ToDouble();
 			}
 		}
 		public override void OnSaved()
