@@ -174,7 +174,7 @@ namespace ALVITIA.Models
         }
         void IRolloutActionViewModel.WriteToPostool(PostoolModel postool)
         {
-            postool.postool_visit_action_id = _request_action.id;
+            postool.postool_request_action_id = _request_action.id;
             // A type already set on the postool is kept; the action's type is only a default for a
             // postool whose type is still zero.
             if (postool.type_postool_id == 0)

@@ -142,7 +142,7 @@ namespace ALVITIA.Models
 		/// </summary>
 		void IRolloutActionViewModel.WriteToPostool(PostoolModel postool)
 		{
-			postool.postool_visit_action_id = _ticket_action.id;
+			postool.postool_ticket_action_id = _ticket_action.id;
 			if (postool.type_postool_id == RowIdentifier.Zero)
 			{
 				postool.type_postool_id = _ticket_action.ticket_action_type_postool_id;
