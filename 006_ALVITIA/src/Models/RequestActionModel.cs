@@ -443,13 +443,13 @@ namespace ALVITIA.Models
                     break;
             }
             // Builds the target property from the type, with dashes turned to underscores and
-            // lowercased, so a type like "DRIVE" writes "request_action_time_drive" on the
+            // lowercased, so a type like "DRIVE" writes "request_issue_action_time_drive" on the
             // request. A type with no matching property on the request issue depends on how
             // SetPropertyValue treats unknown names.
-            _request.SetPropertyValue<UnixTimestamp>("request_action_time_" + request_action_type.Replace("-", "_").ToLower(), UnixTimestamp.Now);
-            // Same naming rule applied to the status, so "NOT OK" becomes
-            // "request_action_status_not ok"; the space is kept, because only dashes are replaced.
-            _request.SetPropertyValue<string>("request_action_status_" + request_action_status.Replace("-", "_").ToLower(), request_action_status);
+            _request.SetPropertyValue<UnixTimestamp>("request_issue_action_time_" + request_action_type.Replace("-", "_").ToLower(), UnixTimestamp.Now);
+            // The status column follows the same rule with the action type, so type "DRIVE" writes
+            // "request_issue_action_status_drive". The value stored is the unmodified status string.
+            _request.SetPropertyValue<string>("request_issue_action_status_" + request_action_type.Replace("-", "_").ToLower(), request_action_status);
             // The request is saved again here even when one of the branches above already saved
             // it, so a status change can cost two saves.
             _request.Save();

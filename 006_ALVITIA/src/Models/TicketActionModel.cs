@@ -489,14 +489,14 @@ namespace ALVITIA.Models
                     break;
             }
             // The ticket column name is built from the action type: lower-cased with "-" turned
-            // into "_", so type "PHOTO-AFTER" writes "ticket_action_time_photo_after". A type with
+            // into "_", so type "PHOTO-AFTER" writes "ticket_issue_action_time_photo_after". A type with
             // no matching column on the ticket is not checked here, so every type value needs a
             // counterpart there.
-            this._ticket.SetPropertyValue<UnixTimestamp>("ticket_action_time_" + this.ticket_action_type.Replace("-", "_").ToLower(), UnixTimestamp.Now);
-            // The status column follows the same rule with the status itself, so "NOT OK" writes
-            // "ticket_action_status_not ok" (the space is kept, only dashes are replaced). The
-            // value stored is the unmodified status string.
-            this._ticket.SetPropertyValue<string>("ticket_action_status_" + this.ticket_action_status.Replace("-", "_").ToLower(), this.ticket_action_status);
+            this._ticket.SetPropertyValue<UnixTimestamp>("ticket_issue_action_time_" + this.ticket_action_type.Replace("-", "_").ToLower(), UnixTimestamp.Now);
+            // The status column follows the same rule with the action type, so type "PHOTO-AFTER"
+            // writes "ticket_issue_action_status_photo_after". The value stored is the unmodified status
+            // string.
+            this._ticket.SetPropertyValue<string>("ticket_issue_action_status_" + this.ticket_action_type.Replace("-", "_").ToLower(), this.ticket_action_status);
             // Saved in every case, even when a status branch above already saved, so the ticket
             // may be written twice in one call.
             this._ticket.Save();
