@@ -553,7 +553,7 @@ namespace ALVITIA.Framework
 
         public override string ToString()
         {
-            return $"[{nameof(PhpUser)}: {nameof(user_id)}={user_id}, {nameof(user_role)}={user_role}, {nameof(user_company)}={user_company}, {nameof(user_name)}={user_name}, {nameof(user_pass_hash)}={user_pass_hash}, {nameof(user_email)}={user_email}, {nameof(user_phone)}={user_phone}, {nameof(user_cellphone)}={user_cellphone}, {nameof(user_first)}={user_first}, {nameof(user_last)}={user_last}, {nameof(user_pseudonym)}={user_pseudonym}, {nameof(user_division_cluster_ids)}={user_division_cluster_ids}, {nameof(user_division_ids)}={user_division_ids}, {nameof(user_division_sub_ids)}={user_division_sub_ids}]";
+            return $"[{nameof(PhpUser)}: {nameof(user_id)}={user_id}, {nameof(user_role)}={user_role}, {nameof(user_company)}={user_company}, {nameof(user_name)}={user_name}, {nameof(user_pass_hash)}={(string.IsNullOrEmpty(user_pass_hash) ? string.Empty : "***")}, {nameof(user_email)}={user_email}, {nameof(user_phone)}={user_phone}, {nameof(user_cellphone)}={user_cellphone}, {nameof(user_first)}={user_first}, {nameof(user_last)}={user_last}, {nameof(user_pseudonym)}={user_pseudonym}, {nameof(user_division_cluster_ids)}={user_division_cluster_ids}, {nameof(user_division_ids)}={user_division_ids}, {nameof(user_division_sub_ids)}={user_division_sub_ids}]";
         }
     }
 }

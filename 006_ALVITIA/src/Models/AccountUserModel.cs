@@ -91,9 +91,9 @@ namespace ALVITIA.Models {
 		}
 		
 		public override string ToString() {
-			// The text includes the password hash and contact data, so anything logging this
-			// string records them as well.
-			return $"[{nameof(AccountUserModel)}: account_user_id={id}, account_user_guid={guid}, {nameof(account_user_role)}={account_user_role}, {nameof(account_user_company)}={account_user_company}, {nameof(account_user_name)}={account_user_name}, {nameof(account_user_pass_hash)}={account_user_pass_hash}, {nameof(account_user_email)}={account_user_email}, {nameof(account_user_phone)}={account_user_phone}, {nameof(account_user_cellphone)}={account_user_cellphone}, {nameof(account_user_first)}={account_user_first}, {nameof(account_user_last)}={account_user_last}, {nameof(account_user_pseudonym)}={account_user_pseudonym}]";
+			// The text shows only whether a password hash is set, never the hash itself; contact
+			// data is included, so anything logging this string records it as well.
+			return $"[{nameof(AccountUserModel)}: account_user_id={id}, account_user_guid={guid}, {nameof(account_user_role)}={account_user_role}, {nameof(account_user_company)}={account_user_company}, {nameof(account_user_name)}={account_user_name}, {nameof(account_user_pass_hash)}={(string.IsNullOrEmpty(account_user_pass_hash) ? string.Empty : "***")}, {nameof(account_user_email)}={account_user_email}, {nameof(account_user_phone)}={account_user_phone}, {nameof(account_user_cellphone)}={account_user_cellphone}, {nameof(account_user_first)}={account_user_first}, {nameof(account_user_last)}={account_user_last}, {nameof(account_user_pseudonym)}={account_user_pseudonym}]";
 		}
 		
 		/// <summary>

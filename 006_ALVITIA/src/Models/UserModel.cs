@@ -87,12 +87,11 @@ namespace ALVITIA.Models
         }
 
         /// <summary>
-        /// The text includes the password hash, so this output should not reach logs that are
-        /// shared.
+        /// The text shows only whether a password hash is set, never the hash itself.
         /// </summary>
         public override string ToString()
         {
-            return $"[{nameof(UserModel)}: user_id={id}, user_guid={guid}, user_role={user_role}, user_company={user_company}, user_name={user_name}, user_pass_hash={user_pass_hash}, user_email={user_email}, user_phone={user_phone}, user_cellphone={user_cellphone}, user_first={user_first}, user_last={user_last}, user_pseudonym={user_pseudonym}]";
+            return $"[{nameof(UserModel)}: user_id={id}, user_guid={guid}, user_role={user_role}, user_company={user_company}, user_name={user_name}, user_pass_hash={(string.IsNullOrEmpty(user_pass_hash) ? string.Empty : "***")}, user_email={user_email}, user_phone={user_phone}, user_cellphone={user_cellphone}, user_first={user_first}, user_last={user_last}, user_pseudonym={user_pseudonym}]";
         }
 
         [JsonProperty(PropertyName = UserTable.dummy1), Column(UserTable.dummy1)]
