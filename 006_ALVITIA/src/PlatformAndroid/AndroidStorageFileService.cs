@@ -110,8 +110,8 @@ namespace ALVITIA.PlatformAndroid
           Log.Error(err);
         }
 
-        // Check if file exist
-        bool copied_success = File.Exists(newFullPath);
+        // Check if file exist and matches the source
+        bool copied_success = File.Exists(newFullPath) && File.Exists(oldFullPath) && _sameContent(oldFullPath, newFullPath);
         bool old_existed = File.Exists(oldFullPath);
         Log.Debug(string.Format("File exist in old path: {0}, file exists in new path: {1}", old_existed, copied_success));
 
@@ -128,6 +128,34 @@ namespace ALVITIA.PlatformAndroid
         _libsyvonex_has_filesystem_function = false;
         Log.Fatal(err);
         return false;
+      }
+    }
+
+    private static bool _sameContent(string firstPath, string secondPath)
+    {
+      using (FileStream first = File.OpenRead(firstPath))
+      using (FileStream second = File.OpenRead(secondPath))
+      {
+        if (first.Length != second.Length)
+          return false;
+        byte[] firstBuffer = new byte[81920];
+        byte[] secondBuffer = new byte[81920];
+        int read;
+        while ((read = first.Read(firstBuffer, 0, firstBuffer.Length)) > 0)
+        {
+          int offset = 0;
+          while (offset < read)
+          {
+            int n = second.Read(secondBuffer, offset, read - offset);
+            if (n == 0)
+              return false;
+            offset += n;
+          }
+          for (int i = 0; i < read; i++)
+            if (firstBuffer[i] != secondBuffer[i])
+              return false;
+        }
+        return true;
       }
     }
 
@@ -186,9 +214,8 @@ namespace ALVITIA.PlatformAndroid
         else
           Log.Debug("Problem during move?");
 
-        // Returns true even when the source still exists, so a copy that left the source behind is
-        // reported as a successful move.
-        return copied_success;
+        // Returns true only when the destination exists and the source is gone.
+        return copied_success && !old_existed;
       }
       catch (Exception err)
       {
