@@ -107,6 +107,11 @@ namespace ALVITIA.PlatformAndroid
 						Log.Error(exception);
 					}
 				}
+
+				if (result == "")
+				{
+					break;
+				}
 			}
 
 			return result;
