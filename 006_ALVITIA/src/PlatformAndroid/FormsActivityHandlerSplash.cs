@@ -104,7 +104,7 @@ namespace ALVITIA.PlatformAndroid
                 {
                     if (!Platform.ApplicationDetails.AppNameShort.Contains("partner"))
                     {
-                        _addShortcut(this.GetType());
+                        _addShortcut(_activity.GetType());
                     }
                 }
             }
@@ -128,7 +128,7 @@ namespace ALVITIA.PlatformAndroid
                     {
                         try
                         {
-                            parameters[key] = extras.GetString(key);
+                            parameters[key] = extras.GetString(key) ?? extras.Get(key)?.ToString();
                         }
                         catch
                         {
