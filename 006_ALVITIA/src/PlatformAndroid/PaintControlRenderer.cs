@@ -185,7 +185,7 @@ namespace ALVITIA.PlatformAndroid
         {
             try
             {
-                using (var output = System.IO.File.OpenWrite(fullpath))
+                using (var output = System.IO.File.Create(fullpath))
                 {
                     // The match is ordinal and case-sensitive; any other ending, ".JPG" included,
                     // is saved as PNG.
@@ -235,7 +235,7 @@ namespace ALVITIA.PlatformAndroid
                         using (Bitmap scaled = Bitmap.CreateScaledBitmap(this.CanvasBitmap, width, height, true))
                         {
                             canvas.DrawBitmap(scaled, 0, 0, null);
-                            using (var output = Wrappers.LatestInstance.Get<ALVITIA.Standard.IStorageFileService>().OpenStream(fullpath, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write))
+                            using (var output = Wrappers.LatestInstance.Get<ALVITIA.Standard.IStorageFileService>().OpenStream(fullpath, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                             {
                                 // Written back to the same path as JPEG at quality 80, whatever
                                 // the file's extension.
