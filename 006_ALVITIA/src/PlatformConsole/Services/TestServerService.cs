@@ -42,7 +42,7 @@ namespace ALVITIA.PlatformConsole.Services
             TcpListener listener = null;
             try
             {
-                listener = new TcpListener(new IPEndPoint(IPAddress.Any, port));
+                listener = new TcpListener(new IPEndPoint(IPAddress.Loopback, port));
                 listener.Start();
 
                 while (Listen)
