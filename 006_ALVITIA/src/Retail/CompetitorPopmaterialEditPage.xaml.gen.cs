@@ -151,10 +151,11 @@ namespace ALVITIA.Retail
 		#endregion
 		protected override void WhenAppeared()
 		{
-			// When TakePhotoOnLoad is set, the camera is opened before the base appearance
-			// handling runs, and this happens on every appearance.
+			// When TakePhotoOnLoad is set, the camera is opened once, before the base appearance
+			// handling runs.
 			if (TakePhotoOnLoad)
 			{
+				TakePhotoOnLoad = false;
 				_takePhoto();
 			}
 			base.WhenAppeared();

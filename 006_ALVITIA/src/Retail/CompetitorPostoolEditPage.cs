@@ -70,6 +70,7 @@ namespace ALVITIA.Retail
 		{
 			if (TakePhotoOnLoad)
 			{
+				TakePhotoOnLoad = false;
 				_takePhoto();
 			}
 			base.WhenAppeared();

@@ -85,6 +85,7 @@ namespace ALVITIA.Retail
 		{
 			if( TakePhotoOnLoad )
 			{
+				TakePhotoOnLoad = false;
 				_takePhoto();
 			}
 
