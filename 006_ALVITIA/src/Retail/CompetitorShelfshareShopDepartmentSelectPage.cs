@@ -47,7 +47,7 @@ namespace ALVITIA.Retail
 
             if (item is TableItem<ALVITIA.Models.ShopDepartmentModel> itemShopDepartment)
             {
-                page_type = typeof(ShopDepartmentEditPage);
+                page_type = typeof(CompetitorShelfshareCreateListPage);
                 // The created page gets both the shop and the chosen department, so the
                 // shelf-share list opened next is scoped to that pair.
                 page_func = () => { return new CompetitorShelfshareCreateListPage(_window_context, _shop, itemShopDepartment.Payload); };
