@@ -79,6 +79,10 @@ namespace ALVITIA.Retail
 		/// </summary>
 		public static string[] DistinctValues(string columnName, ListTypeCompetitorModel type_competitor)
 		{
+			if (type_competitor is null)
+			{
+				return Array.Empty<string>();
+			}
 			var table_competitor_sis = Tables.GetTableName(typeof(CompetitorSisModel));
 			var table_competitor = Tables.GetTableName(typeof(CompetitorModel));
 			return Database.Of(type_competitor.Wrapper).GetPersistentConnection().Query<JustOneColumn>(
