@@ -115,7 +115,7 @@ namespace ALVITIA.Retail
                 });
             }
 
-            this.Source = OptionSource.Create(() => list, () => (OptionKey)_row.GetString(_field));
+            this.Source = OptionSource.Create(() => options, () => (OptionKey)_row.GetString(_field));
 
             // Picking an option stores its key as a string and re-runs the form rules.
             this.OptionSelectedCommand = new AsyncCommand<OptionSelectedEventArgs>(async e =>
