@@ -111,7 +111,7 @@ namespace ALVITIA.Retail
                 });
             }
 
-            this.Source = OptionSource.Create(() => list, () => (OptionKey)_row.GetString(_field));
+            this.Source = OptionSource.Create(() => options, () => (OptionKey)_row.GetString(_field));
 
             this.OptionSelectedCommand = new AsyncCommand<OptionSelectedEventArgs>(async e =>
             {
