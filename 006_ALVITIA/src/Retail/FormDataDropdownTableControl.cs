@@ -58,6 +58,8 @@ namespace ALVITIA.Retail
 
         private static readonly Dictionary<string, LazyCommonList> _lists = new Dictionary<string, LazyCommonList>();
 
+        private bool _reload_rows;
+
         /// <summary>
         /// Rebuilds the options and replaces every command on the select box. It runs on load,
         /// after a new entry is saved and after a scan; each run evaluates the rules again.
@@ -67,6 +69,8 @@ namespace ALVITIA.Retail
             // Walk through each option.
 
             string field_source_id = _field.field_source ?? "field_source_missing()";
+            bool reload_rows = _reload_rows;
+            _reload_rows = false;
             IService? service = null;
             var options = new List<Option>();
 
@@ -87,9 +91,18 @@ namespace ALVITIA.Retail
             {
                 FormDataCacheService cache = _wrapper.Get<FormDataCacheService>();
 
-                // The lifecycle event is part of the key, so load, scan and new-entry refreshes
-                // cache their rows separately, while a repeat of the same event reuses the cached
-                // rows.
+                // A refresh after a new entry is saved fetches the rows afresh.
+                if (reload_rows)
+                {
+                    return ExpressionHelper
+                        .ToDictionary(await ExpressionInterpreter
+                        .EvaluateCodeAsync(rule_context_source, field_source_id))
+                        .Values
+                        .ToArray();
+                }
+
+                // The lifecycle event is part of the key, so load and scan refreshes cache their
+                // rows separately, while a repeat of the same event reuses the cached rows.
                 string key = FormDataCacheKey.Build(
                     _field,
                     _form_data,
@@ -287,6 +300,7 @@ namespace ALVITIA.Retail
 
                                         // Needed for relation fields.
                                         // Maybe only needed for 'dropdown table control'.
+                                        _reload_rows = true;
                                         await _updateControlsAsync(nameof(_selectbox.NewSelectedCommand));
 
                                         // Clearing the command makes this handler run only for the
