@@ -291,15 +291,20 @@ namespace ALVITIA.Retail
 				// navigation does not leave the indicator running.
 				this._window_context.GetWindowProgressHandler().Start(WindowProgressHandler.TokenSearch);
 
-				await Task.Run(async () =>
+				var found_shortcut = await Task.Run(async () =>
 				{
-					// When the term matched a shortcut the result page still opens; navigation
+					// When the term matched a shortcut the result page is not opened; navigation
 					// progress is only started when it did not.
 					if(!await ShopSearchHelper.SearchShortcutAsync(this._window_context, search_term, true))
 					{
 						PageControl.StartNavigationProgress(this._window_context);
+						return false;
 					}
+					return true;
 				});
+
+				if(found_shortcut)
+					return;
 
 				// The statics are set before navigating, as the result page reads them from
 				// HomePage.
