@@ -15,7 +15,7 @@ namespace ALVITIA.Retail
 
         /// <summary>
         /// Only entries containing a letter are treated as layout keys and replaced by all matching
-        /// ids; purely numeric entries are dropped from the result.
+        /// ids; purely numeric entries are kept in the result as they are.
         /// </summary>
         internal ImmutableArray<string> ResolveKeys(string s)
         {
@@ -42,6 +42,10 @@ namespace ALVITIA.Retail
                         // An unknown key is logged and contributes nothing.
                         Log.Fatal("Could not resolve type_postool_layout key.");
                     }
+                }
+                else
+                {
+                    result.Add(item);
                 }
             }
 
