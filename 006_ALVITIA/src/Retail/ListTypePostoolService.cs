@@ -54,11 +54,12 @@ namespace ALVITIA.Retail
                 query = query.Where(list_type_postool => list_type_postool.type_postool_generation == type_postool_generation);
             }
 
-            // Any non-null value, true or false, narrows the result to rows with show_in_inquiry
-            // equal to 1.
+            // Any non-null value narrows the result to rows with show_in_inquiry
+            // equal to 1 for true or 0 for false.
             if (type_postool_show_in_inquiry != null)
             {
-                query = query.Where(list_type_postool => list_type_postool.type_postool_show_in_inquiry == 1);
+                var show_in_inquiry = type_postool_show_in_inquiry.Value ? 1 : 0;
+                query = query.Where(list_type_postool => list_type_postool.type_postool_show_in_inquiry == show_in_inquiry);
             }
 
             return query.ExecuteQuery();
