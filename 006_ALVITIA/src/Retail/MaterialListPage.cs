@@ -182,6 +182,8 @@ namespace ALVITIA.Retail
 
             var groups = new List<Grouping<PostoolModel, Item>>();
 
+            _all_postool_ids = _all_postool_ids.Union(data.Keys.Select(k => (RowIdentifier)k.id));
+
             foreach (var key in data.Keys)
             {
                 // With a preselected postool, only that one group is listed.
