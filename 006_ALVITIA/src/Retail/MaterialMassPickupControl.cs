@@ -86,7 +86,7 @@ namespace ALVITIA.Retail
 			// The save button takes a 36-unit strip at the bottom; the list gets the rest less a
 			// 10-unit gap.
 			_items_layout.Layout(new Rectangle(x, y, width, height - 10 - 36));
-			_button_save.Layout(new Rectangle(x, y + height - 10, width, 36));
+			_button_save.Layout(new Rectangle(x, y + height - 36, width, 36));
 		}
 
 		protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
@@ -102,7 +102,11 @@ namespace ALVITIA.Retail
 			EntryDialog dialog = new EntryDialog(_window_context, "#mass pickup barcode enter dialog title", "#mass pickup barcode enter dialog text", "", "#ok", "#cancel");
 			dialog.Done += (s, e) =>
 			{
-				// A cancelled dialog still adds a line for the empty barcode.
+				// A cancelled dialog adds nothing.
+				if (!e.IsAccepted)
+				{
+					return;
+				}
 				string barcode = e.IsAccepted ? (e.Input ?? string.Empty) : string.Empty;
 				AddMaterial(barcode, true);
 			};
