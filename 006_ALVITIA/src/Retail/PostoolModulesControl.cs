@@ -179,6 +179,7 @@ namespace ALVITIA.Retail
                     // RemoveRange drops the claimed items so they are not shown again as leftovers
                     // below.
                     modified_unsaved_postools_of_modules = modified_unsaved_postools_of_modules.RemoveRange(current_unsaved_postools_of_modules);
+                    modified_postools_of_modules = modified_postools_of_modules.RemoveAll(p => p.postool_type_postool_module_id == type_postool_module.id);
                 }
                 else if (modified_postools_of_modules.Any(p => p.postool_type_postool_module_id == type_postool_module.id))
                 {
