@@ -48,12 +48,11 @@ namespace ALVITIA.Retail
 		public ProductModel GetByImei( ServerIdentifier server_id, string product_imei, bool include_passive = false )
 		{	if( string.IsNullOrWhiteSpace(product_imei) ) return null;
 			string product_imei_upper = product_imei?.ToUpperInvariant() ?? String.Empty;
-			// The query itself keeps only unsynced pickups or items never picked up, so
-			// include_passive = true does not widen this result.
+			// The query keeps every match; passive products are only left out below when
+			// include_passive is false.
 			IEnumerable<ProductModel> result = _getSelect().
 			Where(	product => product.server_id == server_id
-			&&		product.product_imei == product_imei_upper
-			&& 		( product._is_pickup_unsynced == 1 || product.product_time_pickup.IsNull() ) ).ExecuteQuery();
+			&&		product.product_imei == product_imei_upper ).ExecuteQuery();
 			if( ! include_passive ) {
 				result = result.Where(product => product._is_pickup_unsynced == 1 || product.product_time_pickup.IsNull());
 			}
