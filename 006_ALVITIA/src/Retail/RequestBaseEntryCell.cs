@@ -53,11 +53,15 @@ namespace ALVITIA.Retail
 				// The value spans two columns, column_start + 1 and column_start + 2.
 				Xamarin.Forms.Grid.SetColumnSpan( additional_info_value, 2 );
 				
-				// The value hides itself when empty, and the label copies the value's visibility,
-				// so a pair with no value takes no space.
+				// The value hides itself when empty, and so does the label, which is only written
+				// with a value, so a pair with no value takes no space.
 				additional_info_value.Behaviors.Add( new OnlyVisibleIfNotEmptyBehavior(_window_context) );
+				additional_info_key.Behaviors.Add( new OnlyVisibleIfNotEmptyBehavior(_window_context) );
 				
 				BindingProperties.SetMaster( additional_info_key, additional_info_value, MasterSlaveRelationshipType.VisibilityMatches );
+				
+				((Xamarin.Forms.Grid)this.Content).Children.Add( additional_info_key );
+				((Xamarin.Forms.Grid)this.Content).Children.Add( additional_info_value );
 				
 				result.Add( (additional_info_key,additional_info_value) );
 			}
@@ -88,7 +92,7 @@ namespace ALVITIA.Retail
 						var row = field_name_values[i];
 						string field_name = row.Item1;
 						string field_value = row.Item2;
-						tb_name.Text = field_name;
+						tb_name.Text = string.IsNullOrWhiteSpace( field_value ) ? string.Empty : field_name;
 						tb_value.Text = field_value;
 					} else {
 						tb_name.Text = string.Empty;
