@@ -161,8 +161,11 @@ namespace ALVITIA.Retail
       {
          List<Item> items = new List<Item>();
 
+         // The query compiler reads every value the condition names, so the shop's id is read
+         // here, where a missing shop gives 0.
+         RowIdentifier shop_id = _shop?.id ?? (RowIdentifier)0;
          IReadOnlyList<RequestIssueModel> requests = _filterListInternal(await _wrapper
-          .Get<RequestIssueService>().GetByAsync(row => row._is_not_yet_explicitly_saved == 0 && _shop == null | row.request_issue_shop_id == _shop.id));
+          .Get<RequestIssueService>().GetByAsync(row => row._is_not_yet_explicitly_saved == 0 && (_shop == null || row.request_issue_shop_id == shop_id)));
          if (_shop != null)
             if (_wrapper.AuthenticationDetails.AuthenticationToken == AuthenticationToken.SYSTEM)
             {
