@@ -17,8 +17,8 @@ namespace ALVITIA.Retail {
 			var groups = (s ?? string.Empty).Split(',').Where(i => i.Length != 0).ToArray();
 			var result = new List<string>();
 			foreach (var item in groups) {
-				// Entries with no letter, such as plain numeric ids, are skipped and never reach
-				// the result.
+				// Entries with no letter, such as plain numeric ids, are added to the result
+				// as they are.
 				if (item.Any(char.IsLetter)) {//if they are entity group names then convert them into entity ids
 					// "ALL" takes every group of the table instead of matching by name.
 					var stock_groups = item == "ALL" ? CachedData.GetBy(q => q.request_orderlimit_group_table_name == table_name).ToImmutableArray() : CachedData.GetBy(q => q.request_orderlimit_group_table_name == table_name && q.request_orderlimit_group_name == item).ToImmutableArray();
@@ -32,6 +32,8 @@ namespace ALVITIA.Retail {
 						// An unknown group is logged and skipped, not thrown.
 						Log.Fatal($"Could not resolve orderlimit group '{item}' of table '{table_name}'.");
 					}
+				} else {
+					result.Add(item);
 				}
 			}
 			return result.ToImmutableArray();
