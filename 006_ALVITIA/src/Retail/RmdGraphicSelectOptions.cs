@@ -214,7 +214,7 @@ namespace ALVITIA.Retail
 				// stored graphic.
 				var row = _data.FirstOrDefault(r => (OptionKey)r.id.NullIfZero() == option.Key);
 				if (row != null) await row.SaveAsync();
-				rmd_media.rmd_media_rmd_graphic_id = (RowIdentifier)option.Key;
+				rmd_media.rmd_media_rmd_graphic_id = row != null ? row.id : (RowIdentifier)option.Key;
 
 				on_result?.Invoke(rmd_media);
 			}
