@@ -284,9 +284,11 @@ namespace ALVITIA.Retail
         {
             try
             {
-                // Search sets only the type id; the division is not copied here, unlike the
-                // step-by-step path.
+                // Search sets the type id and, as in the step-by-step path, copies its division.
                 rmd_space.rmd_space_type_rmd_space_id = (RowIdentifier)option.Key;
+                var selected_type = data.FirstOrDefault(row => Equals(row.id, rmd_space.rmd_space_type_rmd_space_id));
+                if (selected_type != null)
+                    rmd_space.rmd_space_division_id = selected_type.type_rmd_space_division_id;
                 if (pageToReturnTo != null)
                 {
                     await _window_context.GetNavigation().DeleteFromHistoryAsync(pageToReturnTo.GetType());
