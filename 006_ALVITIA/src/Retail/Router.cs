@@ -231,6 +231,8 @@ namespace ALVITIA.Retail
 
 				Device.BeginInvokeOnMainThread(async () => 
 				{ 
+					try
+					{
 					await window_context.SetMenuAsync(MenuDefinition.GetEmpty(window_context));
 
 					if(page == "barcode-postool")
@@ -291,6 +293,12 @@ namespace ALVITIA.Retail
 							Dialogs.OpenMessageBox(window_context, "Es wurde keine Shop-ID übergeben, oder der Shop wurde nicht gefunden.");
 							await window_context.GetNavigation().NavigateToAsync(new HomePage(window_context));
 						}
+					}
+					}
+					catch(Exception e)
+					{
+						Log.Important("{0}", "Fehler beim Verarbeiten des App-Links." + "\n\n" + "Link:" + "\n" + FormsApplication.LinkUrl + "\n\n" + "Parameter:" + "\n" + map.ToJson() + "\n\n" + "URL:" + "\n" + url + "\n\n" + "Exception:" + "\n" + e);
+						Dialogs.OpenMessageBox(window_context, "Fehler beim Verarbeiten des App-Links.");
 					}
 				} );
 			}
