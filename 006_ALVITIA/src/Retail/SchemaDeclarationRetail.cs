@@ -107,7 +107,7 @@ namespace ALVITIA.Retail
             RequireColumn("list_type_postool", "type_postool_has_title", "uint", RequireIndex.Index);
 
             RequireTable("list_type_postool_module");
-            RequireForeignKey("list_type_postool_module", "type_postool_module_parent_type_postool_id ", RequireIndex.MultipleUnique);
+            RequireForeignKey("list_type_postool_module", "type_postool_module_parent_type_postool_id", RequireIndex.MultipleUnique);
             RequireForeignKey("list_type_postool_module", "type_postool_module_type_postool_id", RequireIndex.MultipleUnique);
             RequireColumn("list_type_postool_module", "type_postool_module_order", "int", RequireIndex.Index);
             RequireColumn("list_type_postool_module", "type_postool_module_amount", "uint", RequireIndex.Index);
