@@ -16,6 +16,8 @@ namespace ALVITIA.Retail
     /// </summary>
     public class SerialEntryStockControl : FormattedTextControl
     {
+        private int _lookupGeneration;
+
         public SerialEntryStockControl(IWindowContext window_context) : base(window_context)
         {
             this.LineBreakMode = LineBreakMode.WordWrap;
@@ -68,6 +70,7 @@ namespace ALVITIA.Retail
                 else
                 {
                     // An empty serial clears and hides the label on the UI thread.
+                    System.Threading.Interlocked.Increment(ref _lookupGeneration);
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         FormattedText = new FormattedString();
@@ -83,6 +86,7 @@ namespace ALVITIA.Retail
         /// </summary>
         public void TriggerLookup(string serial)
         {
+            int generation = System.Threading.Interlocked.Increment(ref _lookupGeneration);
             Tasks.Forget(Task.Run(() =>
             {
                 try
@@ -130,6 +134,8 @@ namespace ALVITIA.Retail
                     }
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        if (System.Threading.Volatile.Read(ref _lookupGeneration) != generation)
+                            return;
                         FormattedText = fs;
                         LayoutScope.IsVisible[this] = true;
                     });
