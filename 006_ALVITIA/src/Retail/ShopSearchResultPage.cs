@@ -184,7 +184,7 @@ namespace ALVITIA.Retail
             {
                 try
                 {
-                    this._listview.IsRefreshing = true;
+                    Device.BeginInvokeOnMainThread(() => this._listview.IsRefreshing = true);
 
                     // The shortcut may put items into result. When allowJump is set and it reports
                     // a hit, the search stops here with no shop lookup, so the finally block still
@@ -259,7 +259,7 @@ namespace ALVITIA.Retail
                 }
                 finally
                 {
-                    this._listview.IsRefreshing = false;
+                    Device.BeginInvokeOnMainThread(() => this._listview.IsRefreshing = false);
                     this._window_context.GetWindowProgressHandler().Stop(WindowProgressHandler.TokenSearch);
                 }
             });
@@ -305,6 +305,7 @@ namespace ALVITIA.Retail
             // handed to the callback.
             this._wrapper.Get<GeotrackingService>().RequestLocationUpdate(this._window_context, TimeSpan.FromSeconds(10), (location) =>
             {
+                location = location ?? Geo.GetCurrentLocation(this._wrapper);
                 var default_server = this._wrapper.Get<ServerService>().GetDefaultServerForPing();
 
                 // Falls back to server id 1 when there is no default ping server.
