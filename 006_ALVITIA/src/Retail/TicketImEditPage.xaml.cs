@@ -89,6 +89,7 @@ namespace ALVITIA.Retail
 
 			// Photos are saved after the row so their file_param_3 can reference the row id.
 			await this.photo_control.SaveAsync();
+			await this.photo_control_progress.SaveAsync();
 			await this.photo_control_evidence.SaveAsync();
 			
 			await this._window_context.GetNavigation().NavigateBackAsync();
@@ -107,7 +108,7 @@ namespace ALVITIA.Retail
 			// Matches only tickets of the same shop whose postool is in that set, so a ticket on a
 			// sibling fixture under the same parent also triggers the warning.
 			var existing_tickets_same_postool = existing_tickets_same_shop
-				.Where(q => postool_ids.Contains(q.postool_id)).ToImmutableArray();
+				.Where(q => q.id != this._row.id && postool_ids.Contains(q.postool_id)).ToImmutableArray();
 			// If same postool
 			if (existing_tickets_same_postool.Any())
 			{
@@ -459,7 +460,7 @@ namespace ALVITIA.Retail
 			this.dropdown_product_id.Source = OptionSource.Create(() => this.Wrapper.Get<ProductService>().GetByShopID(this._row.server_id, this._row.ticket_ce_shop_id).Where(p => p.GetDivision().GetDivisionCluster() == this._getDivisionCluster() ).Select(DatabaseSchema.Table.ToOptionShort));
 			// The postool details read from the postool looked up above; that lookup only runs for
 			// ids above zero.
-			if (_row.postool_id != 0)
+			if (postool != null)
 			{
 				group_details_postool.SetVisible(true);
 				this.text_postool_ixdetra_order_id.Text = postool.ixdetra_order_id.NullIfEmpty() ?? "-";
