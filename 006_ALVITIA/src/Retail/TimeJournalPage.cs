@@ -37,9 +37,8 @@ namespace ALVITIA.Retail
             var user_guid = _wrapper.AuthenticationDetails.CurrentUser.user_guid;
 
             // Matches either end after the cutoff, so entries that started before but ended inside
-            // the window still appear. At most 100 rows are fetched, and the sort is applied after
-            // the limit.
-            var time_records = this.Wrapper.Get<TimeRecordService>().GetBy(query => query.Where(tr => tr.user_guid == user_guid).Where(tr => tr.time_record_time_start > since || tr.time_record_time_stop > since).Take(100).OrderBy(tr => tr.time_record_time_start));
+            // the window still appear. At most 100 rows are fetched, the most recent by start time.
+            var time_records = this.Wrapper.Get<TimeRecordService>().GetBy(query => query.Where(tr => tr.user_guid == user_guid).Where(tr => tr.time_record_time_start > since || tr.time_record_time_stop > since).OrderByDescending(tr => tr.time_record_time_start).Take(100));
             var alle_eintraege = new List<Tuple<UnixTimestamp, Item>>();
             var virtual_time_records = new List<TimeVirtualRecord>();
             foreach (var time_record in time_records)
