@@ -28,6 +28,9 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm.Rules {
 			foreach (AlgorithmTourDay day_plan in algorithm_result.TourDays) {
 				distance_total += day_plan.Route.DistanceTotal;
 			}
+			if (distance_total.IsNull()) {
+				return 0;
+			}
 			// The baseline is stored per operation group, starting point count, shop count and
 			// prio group range, so a different setup gets its own baseline.
 			string key = $"dk.tourplanner.rules.minimaldrive.maxtotaldrive[operation_group_name=\"{context.Rollout.OperationGroup.operation_group_name}\"][startingpoint_count={context.Rollout.Startingpoints.Count}][shop_count={context.Rollout.ShopCount}][prio_group_max={RuleSettings.PrioGroupMax}]";
