@@ -83,7 +83,6 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm.Variables
             foreach (var variable in this._variables)
             {
                 builder.Append(string.Format("{0}: {1:0.000}\n", variable.Description, variable.Value));
-                variable.MakeRandom();
             }
             return builder.ToString();
         }
