@@ -359,6 +359,7 @@ namespace ALVITIA.Retail.Tourplanner.Pages
         {
             // Starts as a no-op delegate, so calling it after an empty loop does nothing.
             var postEvent = new RolloutSpecialEventDelegate(Events.Empty);
+            var assignmentEvent = new RolloutSpecialEventDelegate(Events.Empty);
             // With no tour picked, the id is 0. The shops then only get the hardcoded flag, and
             // their assignment stays unchanged.
             var tourplannerTourId = (TourplannerTourIdentifier)(tour != null ? (long)tour.tour_id : 0L);
@@ -369,12 +370,14 @@ namespace ALVITIA.Retail.Tourplanner.Pages
                 if ((long)tourplannerTourId != 0L && shop.GetShopAssignment().TourId != tourplannerTourId)
                 {
                     shop.SetShopAssignment(tourplannerTourId, (TourplannerStartingpointIdentifier)0L,
-                        AssignmentSource.HARDCODED, out postEvent);
+                        AssignmentSource.HARDCODED, out assignmentEvent);
                 }
 
                 shop.SetIsHardcoded(true, out postEvent);
             }
-            // The collected event delegate is run once, after all shops have been changed.
+            // The assignment's and the hardcoding's event delegates are run once each, after all
+            // shops have been changed.
+            assignmentEvent();
             postEvent();
         }
 
