@@ -27,6 +27,43 @@ namespace ALVITIA.Tests.Framework
             });
         }
 
+        /// <summary>
+        /// Searches its cities as MaterialListPage does: the rows are read once per search and
+        /// kept until the list clears the custom search.
+        /// </summary>
+        private sealed class CustomSearchCityPage : ListPage
+        {
+            private readonly List<string> _cities;
+            private IReadOnlyList<Item> _for_search;
+
+            public CustomSearchCityPage(IWindowContext window_context, List<string> cities) : base(window_context, "#cities") => _cities = cities;
+
+            protected override bool _isSearchEnabled => true;
+            protected override bool _isCustomSearchEnabled => true;
+            protected override Task<IReadOnlyList<Item>> _updateListInternalAsync() => Task.FromResult<IReadOnlyList<Item>>(_cities.Select(c => new TableItem<string>(c)).ToArray());
+            protected override async Task<IReadOnlyList<Item>> _customSearchInternalAsync(string[] search_terms) => _for_search ??= await _updateListInternalAsync();
+            protected override void _customSearchClear() => _for_search = null;
+        }
+
+        private sealed class CustomSearchCityConfiguration : BaseListPageControlConfiguration
+        {
+            private readonly List<string> _cities;
+            private IReadOnlyList<Item> _for_search;
+            public Task Gate = Task.CompletedTask;
+
+            public CustomSearchCityConfiguration(IWindowContext window_context, List<string> cities) : base(window_context, new CityListPage(window_context)) => _cities = cities;
+
+            protected override bool _isSearchEnabled => true;
+            protected override bool _isCustomSearchEnabled => true;
+            protected override Task<IReadOnlyList<Item>> _updateListInternalAsync() => Task.FromResult<IReadOnlyList<Item>>(_cities.Select(c => new TableItem<string>(c)).ToArray());
+            protected override async Task<IReadOnlyList<Item>> _customSearchInternalAsync(string[] search_terms)
+            {
+                await Gate;
+                return _for_search ??= await _updateListInternalAsync();
+            }
+            protected override void _customSearchClear() => _for_search = null;
+        }
+
         public sealed class NoteTable : Table
         {
             public NoteTable() : base("test_preload_note", typeof(NoteModel)) { }
@@ -74,6 +111,57 @@ namespace ALVITIA.Tests.Framework
             await Device.InvokeOnMainThreadAsync(() => control.SearchAsync("BER"));
 
             Assert.Equal(new object[] { "east", "berlin" }, control.Source.Select(i => i.Payload));
+        }
+
+        /// <summary>
+        /// A reload (the list pulled down, or the page shown again) searches the new rows for the
+        /// search text that is still given, on a list page and on a list of a configuration.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task AReloadSearchesTheNewRowsForTheSearchStillGiven(bool list_page)
+        {
+            var window_context = _windowContext();
+            var cities = new List<string> { "berlin", "hamburg" };
+            var control = await Device.InvokeOnMainThreadAsync(() => new ListPageControl(window_context, list_page
+                ? new CustomSearchCityPage(window_context, cities)
+                : new CustomSearchCityConfiguration(window_context, cities)));
+            await Device.InvokeOnMainThreadAsync(() => control.TriggerUpdateListAsync());
+            await Device.InvokeOnMainThreadAsync(() => control.SearchAsync("ber"));
+
+            cities.Add("bergen");
+            await Device.InvokeOnMainThreadAsync(() => control.TriggerUpdateListAsync());
+
+            Assert.Equal(new object[] { "berlin", "bergen" }, control.Source.Select(i => i.Payload).OfType<string>());
+        }
+
+        [Fact]
+        public async Task EmptyingTheSearchBoxWhileASearchRunsEndsTheSpinner()
+        {
+            var window_context = _windowContext();
+            var gate = new TaskCompletionSource<bool>();
+            var configuration = new CustomSearchCityConfiguration(window_context, new List<string> { "berlin", "hamburg" });
+            var control = await Device.InvokeOnMainThreadAsync(() => new ListPageControl(window_context, configuration));
+            await Device.InvokeOnMainThreadAsync(() => control.TriggerUpdateListAsync());
+
+            configuration.Gate = gate.Task;
+            var search = Device.InvokeOnMainThreadAsync(() => control.SearchAsync("ber"));
+            await Device.InvokeOnMainThreadAsync(() => control.SearchAsync(""));
+            gate.SetResult(true);
+            await search;
+
+            Assert.False(await Device.InvokeOnMainThreadAsync(() => control.Descendants().OfType<ListControl>().Single().IsRefreshing));
+            Assert.Equal(new object[] { "berlin", "hamburg" }, control.Source.Select(i => i.Payload).OfType<string>());
+        }
+
+        private static IWindowContext _windowContext()
+        {
+            var wrapper = new Wrapper();
+            wrapper.ExcludeServiceScope("Platform", "Android");
+            wrapper.Services.AddFromAssembly<ListPageControl>();
+            wrapper.Services.AddFromAssembly<NoBluetoothService>();
+            return new NullWindowContext(wrapper);
         }
 
         /// <summary>
