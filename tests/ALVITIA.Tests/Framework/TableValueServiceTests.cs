@@ -39,6 +39,9 @@ namespace ALVITIA.Tests.Framework
         [Theory]
         [InlineData(typeof(TableValueService_V1))]
         [InlineData(typeof(TableValueService_V2))]
+        [InlineData(typeof(TableValueService_V3))]
+        [InlineData(typeof(TableValueService_V4))]
+        [InlineData(typeof(TableValueService_V5))]
         public void LookupFindsTheValueOfItsRowAndTableOnly(Type type)
         {
             var service = _service(type);
