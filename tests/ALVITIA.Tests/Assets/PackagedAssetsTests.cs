@@ -30,5 +30,16 @@ namespace ALVITIA.Tests.Assets
 
             Assert.Null(missing.GetStream());
         }
+
+        [Fact]
+        public void AnAssetTheAssemblyLacksLeavesNoFileThatWouldStopALaterExtraction()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            var missing = new PackagedAsset(typeof(PackagedAssets).Assembly, "ALVITIA.Assets.Standard.None.ttf", "None.ttf");
+
+            missing.ExtractToDirectory(dir);
+
+            Assert.False(File.Exists(Path.Combine(dir, "None.ttf")));
+        }
     }
 }
