@@ -1,11 +1,14 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using ALVITIA.DatabaseQueries;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Models;
 using ALVITIA.SQLite;
 using ALVITIA.SQLite.Generic;
+using ALVITIA.Retail;
 using ALVITIA.Standard;
+using ALVITIA.Tests.Framework006;
 using Xunit;
 
 namespace ALVITIA.Tests.Models006
@@ -111,6 +114,70 @@ namespace ALVITIA.Tests.Models006
             Assert.Equal(4711L, read.time_record_param_id_1);
             Assert.Equal(_time, read.time_record_time_start);
             Assert.Equal("WORK", read.time_record_type);
+        }
+    
+
+        private static async Task<(Wrapper wrapper, System.Func<System.Func<ModelParameters, Model>, Model> row)> _retailAsync()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
+            wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
+            return (wrapper, create => create(TableInstance.Create(wrapper, (ServerIdentifier)1)));
+        }
+
+        [Fact]
+        public async Task InquiryKeepsTheTimeItWasFinishedOnLaterSaves()
+        {
+            var (_, row) = await _retailAsync();
+            var inquiry = (InquiryModel)row(p => new InquiryModel(p) { inquiry_status = "DONE" });
+            await inquiry.SaveAsync();
+            Assert.Equal(1u, inquiry.inquiry_is_finished);
+            inquiry.inquiry_date_finished = _time;
+
+            inquiry.inquiry_delivery_addr_city = "Berlin";
+            await inquiry.SaveAsync();
+
+            Assert.Equal(_time, inquiry.inquiry_date_finished);
+        }
+
+        [Fact]
+        public async Task ActionSavedWithItsStatusStampsTheColumnsOfItsTypeOnTheTicketAndTheRequest()
+        {
+            var (wrapper, row) = await _retailAsync();
+            var ticket = (TicketIssueModel)row(p => new TicketIssueModel(p));
+            await ticket.SaveAsync();
+            var ticket_action = (TicketActionModel)row(p => new TicketActionModel(p) { ticket_action_ticket_issue_id = ticket.id, ticket_action_type = "DONE", ticket_action_status = "NOT OK" });
+            ticket_action.SetTicket(ticket);
+            await ticket_action.SaveAsync();
+            var request = (RequestIssueModel)row(p => new RequestIssueModel(p));
+            await request.SaveAsync();
+            var request_action = (RequestActionModel)row(p => new RequestActionModel(p) { request_action_request_issue_id = request.id, request_action_type = "DRIVE", request_action_status = "OK" });
+            request_action.SetRequest(request);
+            await request_action.SaveAsync();
+
+            var ticket_read = wrapper.Get<TicketIssueService>().GetBy(r => r.guid == ticket.guid).Single();
+            Assert.Equal("NOT OK", ticket_read.ticket_issue_action_status_done);
+            Assert.NotEqual(default, ticket_read.ticket_issue_action_time_done);
+            var request_read = wrapper.Get<RequestIssueService>().GetBy(r => r.guid == request.guid).Single();
+            Assert.Equal("OK", request_read.request_issue_action_status_drive);
+            Assert.NotEqual(default, request_read.request_issue_action_time_drive);
+        }
+
+        [Fact]
+        public async Task PostoolOfATicketOrRequestActionIsFoundByThatAction()
+        {
+            var (wrapper, row) = await _retailAsync();
+            var ticket_action = (TicketActionModel)row(p => new TicketActionModel(p));
+            var request_action = (RequestActionModel)row(p => new RequestActionModel(p));
+            var ticket_postool = (PostoolModel)row(p => new PostoolModel(p));
+            var request_postool = (PostoolModel)row(p => new PostoolModel(p));
+            ((IRolloutActionViewModel)new TicketActionFormViewModel(ticket_action)).WriteToPostool(ticket_postool);
+            ((IRolloutActionViewModel)new RequestActionFormViewModel(request_action)).WriteToPostool(request_postool);
+            await ticket_postool.SaveAsync();
+            await request_postool.SaveAsync();
+
+            Assert.Equal(ticket_postool.guid, wrapper.Get<PostoolService>().GetByTicketAction(ticket_action).Single().guid);
+            Assert.Equal(request_postool.guid, wrapper.Get<PostoolService>().GetByRequestAction(request_action).Single().guid);
         }
     }
 }
