@@ -51,5 +51,31 @@ namespace ALVITIA.Tests.Android
                 settings.Set(FrameworkSettings.CameraImplementation, camera, camera_parameters);
             }
         }
+    
+
+        [Fact]
+        public void DrawingOverAPhotoAndSavingItLeaveNoBytesOfTheOldFile()
+        {
+            var photo = Path.Combine(Path.GetTempPath(), "alvitia-tests-paint-" + Guid.NewGuid().ToString("N") + ".jpg");
+            var fresh = Path.ChangeExtension(photo, ".fresh.jpg");
+            using (var bitmap = new SKBitmap(320, 240))
+            {
+                var random = new Random(7);
+                for (int y = 0; y < bitmap.Height; y++)
+                    for (int x = 0; x < bitmap.Width; x++)
+                        bitmap.SetPixel(x, y, new SKColor((uint)random.Next() | 0xFF000000));
+                File.WriteAllBytes(photo, bitmap.Encode(SKEncodedImageFormat.Jpeg, 100).ToArray());
+            }
+            var taken = new FileInfo(photo).Length;
+            var paint = new NativeView_PaintControl(_host.Activity);
+            paint.Layout(0, 0, 40, 30);
+
+            // PhotoPaintDialog: the photo is drawn over when it appears (again as JPEG, at quality 80), then saved.
+            Assert.True(paint.DrawOverFile(photo));
+            Assert.True(new FileInfo(photo).Length < taken);
+            Assert.True(paint.Save(photo));
+            Assert.True(paint.Save(fresh));
+            Assert.Equal(File.ReadAllBytes(fresh), File.ReadAllBytes(photo));
+        }
     }
 }
