@@ -151,6 +151,92 @@ namespace ALVITIA.Tests.Expressions
         }
 
         [Fact]
+        public async Task TokensOfComparisonsEscapesAndTrailingComments()
+        {
+            Assert.Equal("\"true\"", await _evalAsync("$a = 3; $b = 4; $a<5 && $a<=$b"));
+            Assert.Equal("3", await _evalAsync("LENGTH(\"a\\\\b\")"));
+            await _evalAsync("$c = 1 + 2 // three");
+            Assert.Equal("3", await _evalAsync("$c"));
+        }
+
+        [Fact]
+        public async Task ArrowCallsAMethodOnItsObject()
+        {
+            Assert.Equal("\"ABC\"", await _evalAsync("$s = \"abc\"; $s->STRUPPER()"));
+        }
+
+        [Fact]
+        public async Task RangeIncludesItsUpperBound()
+        {
+            Assert.Equal("[ 0 => 2, 1 => 3, 2 => 4, 3 => 5 ]", await _evalAsync("RANGE(2, 5)"));
+            Assert.Equal("[ 0 => 5 ]", await _evalAsync("RANGE(5, 5)"));
+        }
+
+        [Fact]
+        public async Task MarkdownKeepsTheCaseOfTheText()
+        {
+            var html = await _evalAsync("MARKDOWNTOHTML(\"[Link](https://Example.org/A)\")");
+            Assert.Contains("https://Example.org/A", html);
+            Assert.Contains(">Link</a>", html);
+        }
+
+        [Fact]
+        public async Task NativeCallTriesTheNextOverloadOnWrongArgumentTypes()
+        {
+            Assert.Equal("2", await _evalAsync("NATIVECALLMETHOD(NATIVETYPE(\"abc\"), \"abc\", \"IndexOf\", ARRAYNEW(\"c\"))"));
+        }
+
+        [Fact]
+        public async Task FindTypeReadsNestedGenericArguments()
+        {
+            Assert.StartsWith("\"class system::collections::generic::dictionary<system::collections::generic::list<string>,int>",
+                await _evalAsync("FINDTYPE(\"System.Collections.Generic.Dictionary<System.Collections.Generic.List<System.String>,System.Int32>\")"));
+        }
+
+        private async Task<object> _sqlValueAsync(string code)
+        {
+            _context.PushTarget(ExpressionTargetLanguage.SQL);
+            var sql = ExpressionHelper.ToString(await ExpressionCompiler.CompileExpressionSqlAsync(_context, _context.Parse(code), 0));
+            _context.PopTarget();
+            using var connection = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=:memory:");
+            connection.Open();
+            using var command = connection.CreateCommand();
+            command.CommandText = "SELECT " + sql;
+            return command.ExecuteScalar();
+        }
+
+        [Fact]
+        public async Task SqlOfHasVariableAndTimeParse()
+        {
+            await _evalAsync("$known = 0");
+            Assert.Equal(1L, await _sqlValueAsync("HASVARIABLE(\"known\")"));
+            Assert.Equal(0L, await _sqlValueAsync("HASVARIABLE(\"unknown\")"));
+            _context.SetVariable("day", "02.01.1970", VariableScope.GLOBAL);
+            Assert.Equal("1970-01-02 00:00:00", await _sqlValueAsync("TIMEPARSE($day)"));
+            Assert.Equal("1970-01-02 10:30:00", await _sqlValueAsync("TIMEPARSE(\"1970-01-02 10:30:00\")"));
+            Assert.Equal("1970-01-02 00:00:00", await _sqlValueAsync("TIMEPARSE(86400)"));
+        }
+
+        [Fact]
+        public void ShellRunsAScriptFileOnceAndPrintsOnlyItsResult()
+        {
+            var bin = new DirectoryInfo(System.AppContext.BaseDirectory.TrimEnd('/', '\\'));
+            var root = bin.Parent.Parent.Parent.Parent.Parent.FullName;
+            var dll = Path.Combine(root, "ExpressionShell", "bin", bin.Parent.Name, bin.Name, "dk-expression.dll");
+            var script = Path.Combine(Path.GetTempPath(), "expr-script-" + System.Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(script, "1 + 1");
+            var start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, RedirectStandardInput = true };
+            foreach (var a in new[] { dll, "--script", script }) start.ArgumentList.Add(a);
+            using var process = System.Diagnostics.Process.Start(start);
+            process.StandardInput.Close();
+            _ = process.StandardError.ReadToEndAsync();
+            var output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            File.Delete(script);
+            Assert.Equal("2", output.Trim());
+        }
+
+        [Fact]
         public async Task SyntaxErrorThrows()
         {
             await Assert.ThrowsAsync<ExpressionException>(() => _evalAsync("1 + (2"));
