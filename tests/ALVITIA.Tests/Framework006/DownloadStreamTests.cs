@@ -56,5 +56,25 @@ namespace ALVITIA.Tests.Framework006
             Assert.Equal(42L, database.ExecuteScalar<long>("SELECT note_count FROM note WHERE note_text = ?", "hello"));
             Assert.Equal(1L, database.ExecuteScalar<long>("SELECT COUNT(*) FROM note WHERE note_count IS NULL"));
         }
+
+        [Fact]
+        public void FrameCutShortByTheEndOfTheStreamIsNotApplied()
+        {
+            var wrapper = FrameworkTestWrapper.Create(out _);
+            var window = new NullWindowContext(wrapper);
+            var server = new ALVITIA.Standard.Server((ServerIdentifier)1, default, default, "test", "", "", null, null);
+            var loggers = SyncService_DownloadData.PrepareLogger(new SyncLoggerCollection(window, new SyncLoggerTarget(_ => { })));
+            var service = new SyncService_DownloadData(window, server, new SyncProcessCancellation(), loggers);
+            var database = Database.Of(wrapper).GetPersistentConnection();
+            database.Execute("CREATE TABLE note (note_text TEXT, note_count INTEGER)");
+            var frame = _frame("sql-transaction:INSERT INTO note (note_text, note_count) VALUES ('hello', 42)\x1eINSERT INTO note (note_text, note_count) VALUES ('world', 7)");
+            var cut = frame.Take(frame.Length - 61).ToArray();
+            var read_command = typeof(SyncService_DownloadData).GetMethod("_readCommand", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            var complete = (bool)read_command.Invoke(service, new object[] { new StreamPipe(new MemoryStream(cut)) });
+
+            Assert.False(complete);
+            Assert.Equal(0L, database.ExecuteScalar<long>("SELECT COUNT(*) FROM note"));
+        }
     }
 }
