@@ -28,6 +28,10 @@ namespace ALVITIA.Tests.Fms
             "{\"id\":\"name\",\"type\":\"editText\",\"required\":1,\"parentSurveyId\":1,\"label\":\"Name\"}," +
             "{\"id\":\"share\",\"type\":\"WEIGHTING\",\"parentSurveyId\":1,\"values\":[\"Shelf\",\"Floor\"],\"param_3\":\"100\",\"param_4\":\"5\"}]}]}";
 
+        // A weighting whose three parts must add up to 1 (param_4 5: ==).
+        private const string _survey_fractions = "{\"data\":[{\"id\":\"root\",\"type\":\"linearLayout\",\"parentSurveyId\":1,\"data\":[" +
+            "{\"id\":\"share\",\"type\":\"WEIGHTING\",\"parentSurveyId\":1,\"values\":[\"Shelf\",\"Floor\",\"Door\"],\"param_3\":\"1\",\"param_4\":\"5\"}]}]}";
+
         public FmsSurveyTests()
         {
             FormsTestPlatform.Init();
@@ -50,12 +54,12 @@ namespace ALVITIA.Tests.Fms
         /// Parses and loads the survey with the given saved answers; returns the parser and the
         /// result of its last required-fields check.
         /// </summary>
-        private static async Task<(FmsParser parser, bool? required_ok)> _loadAsync(Dictionary<string, string> answers)
+        private static async Task<(FmsParser parser, bool? required_ok)> _loadAsync(Dictionary<string, string> answers, string survey_json = _survey)
         {
             var wrapper = FrameworkTestWrapper.Create(out _);
             var window = new NullWindowContext(wrapper);
             var server = (ServerIdentifier)1;
-            var survey = new FmsSurveyModel(TableInstance.Create(wrapper, server)) { fms_survey_data_gzip_base64 = _gzipBase64(_survey) };
+            var survey = new FmsSurveyModel(TableInstance.Create(wrapper, server)) { fms_survey_data_gzip_base64 = _gzipBase64(survey_json) };
             var action = new FmsSurveyActionModel(TableInstance.Create(wrapper, server)) { fms_survey_action_data = new ActionDataJson { mValues = answers }.ToJson() };
             var parser = new FmsParser(window, survey, ref action, null, new Dictionary<string, object>(), new SerializableState(), ImmutableArray<ValidationSubmitTextButton>.Empty);
             bool? required_ok = null;
@@ -95,6 +99,14 @@ namespace ALVITIA.Tests.Fms
             await weighting.LoadAsync(data);
 
             Assert.False(weighting.PerformValidation());
+        }
+
+        [Fact]
+        public async Task WeightingOfDecimalPartsAddingUpToTheLimitIsValid()
+        {
+            var (parser, _) = await _loadAsync(new Dictionary<string, string> { ["share_1"] = "0.2", ["share_2"] = "0,7", ["share_3"] = "0.1" }, _survey_fractions);
+
+            Assert.True(parser.AllFmsControls.OfType<FmsWeighting>().Single().PerformValidation());
         }
     }
 }
