@@ -48,5 +48,14 @@ namespace ALVITIA.Tests.Android
             Assert.IsType<ScrollViewRenderer_Android>(Xamarin.Forms.Platform.Android.Platform.GetRenderer(scroll));
             Assert.True(Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => scroll.ScrollToAsync(0, 10, true)).Wait(TimeSpan.FromSeconds(30)));
         }
+
+        [Fact]
+        public void AKeyTypedWithNoBluetoothScannerPairedGoesOnToTheNormalDispatch()
+        {
+            // The activity first offers every key to the Bluetooth service (a scanner in keyboard mode); without one it must not take it.
+            var handled = true;
+            _android.Host.RunOnMainSync(() => handled = _android.Activity.DispatchKeyEvent(new global::Android.Views.KeyEvent(global::Android.Views.KeyEventActions.Down, global::Android.Views.Keycode.A, 'a')));
+            Assert.False(handled);
+        }
     }
 }
