@@ -93,6 +93,47 @@ namespace ALVITIA.Tests.Ui
         }
 
         /// <summary>
+        /// Keys typed into an edit field: Tab moves the focus to the next field, and ctrl+Z undoes
+        /// the last typing in the field's text.
+        /// </summary>
+        [Fact]
+        public async Task TabMovesToTheNextFieldAndCtrlZUndoesTheLastTyping()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = new Wrapper();
+            wrapper.Services.AddFromAssembly<SkiaHost>();
+            wrapper.Services.Add<SkiaRendererFactory<SkiaTextEditControlRenderer, TextEditControl>, ISkiaRendererFactory<TextEditControl>>();
+            var first = new TextEditControl(null) { HeightRequest = 40 };
+            var second = new TextEditControl(null) { HeightRequest = 40 };
+            const int width = 200, height = 80;
+            var buffer = Marshal.AllocHGlobal(width * height * 4);
+            try
+            {
+                var focused = await Device.InvokeOnMainThreadAsync(() =>
+                {
+                    var host = new SkiaHost(wrapper, new ContentPage { Content = new StackLayout { Spacing = 0, Children = { first, second } } }.ToElementModel());
+                    var surface = NativeSkiaSurface.Create(width, height, buffer);
+                    host.SendPaintSurface(new SkiaPaintEventArgs(surface, new DrawInfo(width, height)));
+                    ((IDisposable)surface).Dispose();
+                    SkiaRegistrar.GetRenderer(first.ToElementModel()).SendFocus();
+                    host.SendTextInput("a");
+                    host.SendTextInput("b");
+                    host.SendKeyDown(SkiaKey.LeftCtrl);
+                    host.SendKeyDown(SkiaKey.Z);
+                    host.SendKeyUp(SkiaKey.LeftCtrl);
+                    host.SendKeyDown(SkiaKey.Tab);
+                    return host.FindFocusedElement(out var renderer) ? renderer.Model.Element : null;
+                });
+                Assert.Equal("a", first.Text);
+                Assert.Same(second, focused);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
+        }
+
+        /// <summary>
         /// A scroll asked of a hosted scroll view (a form's validation scrolls to its first invalid
         /// field and then shows its message) finishes, and the next frame shows the content moved.
         /// </summary>
