@@ -28,5 +28,25 @@ namespace ALVITIA.Tests.Ui
             Assert.Equal(line_height, truncated.Height, 3);
             Assert.True(truncated.Width > 100);
         }
+
+        /// <summary>
+        /// A wrapped block is as wide as its widest line, also when its last line is short.
+        /// </summary>
+        [Fact]
+        public void AWrappedBlockIsAsWideAsItsWidestLine()
+        {
+            var wrapper = new Wrapper();
+            wrapper.Services.AddFromAssembly<TextPaint>();
+            var paint = new TextPaint(wrapper, DrawColors.Red, 16);
+            var text = new SimplifiedTextRendering(paint);
+            var m = text.GetDesiredSize(paint, "m", LineBreakMode.TailTruncation, TextAlignment.Start, TextAlignment.Start, 100, 1000, true, false).Width;
+            // one full line of m, then a line of one dot
+            var line = new string('m', (int)(100 / m)) + ".";
+
+            var wrapped = text.GetDesiredSize(paint, line, LineBreakMode.CharacterWrap, TextAlignment.Start, TextAlignment.Start, 100, 1000, true, false);
+
+            Assert.Equal(2 * paint.GetLineHeight(), wrapped.Height, 3);
+            Assert.True(wrapped.Width > 100 - m, $"wrapped {wrapped}, m {m}");
+        }
     }
 }
