@@ -47,5 +47,44 @@ namespace ALVITIA.Tests.Android
             Assert.True(SpinWait.SpinUntil(() => !root_page.HasDialog(d => d is CameraDialog), TimeSpan.FromSeconds(30)));
             Assert.IsType<ShopPhotoPage>(root_page.GetCurrentPage());
         }
+
+        /// <summary>
+        /// With the old camera API set (ForceCameraApi1) on a device without a camera, the camera
+        /// view's start finds no camera to open and leaves it closed, without throwing.
+        /// </summary>
+        [Fact]
+        public void WithTheOldCameraApiAndNoCameraTheStartLeavesTheCameraClosed()
+        {
+            var host = _android.Host;
+            var root_page = (RootPageControl)_android.Activity.FormsApplication.MainPage;
+            int shown;
+            lock (global::Android.App.AlertDialog.Shown) shown = global::Android.App.AlertDialog.Shown.Count;
+            Exception error = null;
+            var opened = true;
+            ALVITIA.PlatformAndroid.Extensions.CameraView.CameraViewConfig.ForceCameraApi1 = true;
+            try
+            {
+                host.RunOnMainSync(() => error = Record.Exception(() =>
+                {
+                    var view = new ALVITIA.PlatformAndroid.Extensions.CameraView.CameraView(_android.Activity, root_page);
+                    view.Start();
+                    opened = view.IsCameraOpened();
+                }));
+            }
+            finally
+            {
+                ALVITIA.PlatformAndroid.Extensions.CameraView.CameraViewConfig.ForceCameraApi1 = false;
+                // the messages of the failed opens are answered
+                host.RunOnMainSync(() =>
+                {
+                    lock (global::Android.App.AlertDialog.Shown)
+                        foreach (var dialog in global::Android.App.AlertDialog.Shown.Skip(shown).ToList())
+                            dialog.GetButton((int)global::Android.Content.DialogButtonType.Positive)?.PerformClick();
+                });
+            }
+
+            Assert.Null(error);
+            Assert.False(opened);
+        }
     }
 }
