@@ -18,7 +18,8 @@ namespace ALVITIA.Tests.Retail006
     /// <summary>
     /// The save button of an edit page opened without a SavedCommand (as the shop menus open it):
     /// the row is saved and the save pipeline ends without an error, unless a prevent_saving hook
-    /// of the app's rules answers false.
+    /// of the app's rules answers false. Opened for a new photo, a competitor page opens the
+    /// camera once, not again each time it is shown anew.
     /// </summary>
     [Collection("DatabaseTests")]
     public class CompetitorPostoolEditPageTests
@@ -28,6 +29,41 @@ namespace ALVITIA.Tests.Retail006
             public readonly List<string> Messages = new List<string>();
 
             public override void OpenMessageBox(MessageBoxParameters p) => Messages.Add(p.Message);
+        }
+
+        private sealed class RecordingCameraService : BaseCameraService
+        {
+            public int PhotosTaken;
+
+            public override bool IsCameraAvailable => true;
+
+            public override void TakePhoto(IWindowContext window_context, System.Func<PhotoStorageInstructions> get_storage_instructions, double scale, PhotoTakeOptions options) => PhotosTaken++;
+        }
+
+        [Fact]
+        public async Task APageOpenedForANewPhotoOpensTheCameraOnlyOnItsFirstAppearance()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
+            var camera = new RecordingCameraService();
+            wrapper.Services.Add<RecordingCameraService, ICameraService>(int.MaxValue, () => camera);
+            var window = new NullWindowContext(wrapper);
+            var instance = TableInstance.Create(wrapper, (ServerIdentifier)1);
+            // the pages the shop's competitor list opens with "new photo" (TakePhotoOnLoad)
+            var pages = new BasePageControl[]
+            {
+                new CompetitorPopmaterialEditPage(window, EditPageMode.View, new CompetitorPopmaterialModel(instance)) { TakePhotoOnLoad = true },
+                new CompetitorPostoolEditPage(window, EditPageMode.View, new CompetitorPostoolModel(instance)) { TakePhotoOnLoad = true },
+            };
+
+            foreach (IPageNavigationController page in pages)
+            {
+                // shown, then shown again when the user comes back to it
+                await page.SendAppearedAsync();
+                await page.SendAppearedAsync();
+            }
+
+            Assert.Equal(pages.Length, camera.PhotosTaken);
         }
 
         [Fact]
