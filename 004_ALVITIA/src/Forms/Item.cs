@@ -62,7 +62,7 @@ namespace ALVITIA.Forms
 
 		/// <summary>
 		/// How well the entry matches a search: 0 when a term is found in none of its texts
-		/// (the payload's search texts, or the payload's text), otherwise one point per term and
+		/// (the payload's search texts, a row's search label and long name, or the payload's text), otherwise one point per term and
 		/// one more for each term that starts a text. No terms match everything with 1.
 		/// </summary>
 		public virtual int SearchRanking(string[] search_terms, SearchOptions search_options)
@@ -72,7 +72,9 @@ namespace ALVITIA.Forms
 			{
 				return 1;
 			}
-			var texts = (Payload is ISearchableValue searchable ? searchable.GetSearchTexts() : new[] { Payload?.ToString() })
+			var texts = (Payload is ISearchableValue searchable ? searchable.GetSearchTexts()
+					: Payload is ALVITIA.DatabaseSchema.Model model ? new[] { model.SearchLabel, model.DisplayNameLong }
+					: new[] { Payload?.ToString() })
 				.Where(t => !string.IsNullOrEmpty(t))
 				.ToArray();
 			var ranking = 0;

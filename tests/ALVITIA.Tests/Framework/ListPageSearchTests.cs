@@ -79,6 +79,8 @@ namespace ALVITIA.Tests.Framework
                 item.SetParam("note text for the cell");
                 return Task.CompletedTask;
             }
+
+            protected override string _getDisplayNameLong() => "note about berlin";
         }
 
         private sealed class NoteListPage : ListPage
@@ -87,7 +89,7 @@ namespace ALVITIA.Tests.Framework
 
             public NoteListPage(IWindowContext window_context, NoteModel note) : base(window_context, "#notes") => _note = note;
 
-            protected override bool _isSearchEnabled => false;
+            protected override bool _isSearchEnabled => true;
 
             protected override Task<IReadOnlyList<Item>> _updateListInternalAsync() => Task.FromResult<IReadOnlyList<Item>>(new Item[] { new TableItem<NoteModel>(_note) });
         }
@@ -206,6 +208,10 @@ namespace ALVITIA.Tests.Framework
             await Device.InvokeOnMainThreadAsync(() => control.TriggerUpdateListAsync());
 
             Assert.Equal("note text for the cell", control.Source.OfType<TableItem<NoteModel>>().Single().GetParam<string>());
+
+            // a row is found by its name, as a shop by the name the shop list shows
+            await Device.InvokeOnMainThreadAsync(() => control.SearchAsync("berlin"));
+            Assert.Single(control.Source.OfType<TableItem<NoteModel>>());
         }
     }
 }
