@@ -97,7 +97,7 @@ namespace ALVITIA.Forms
                                 // source.
                                 canvas.DrawBitmap(imageOriginal, 0, 0, null);
 
-                                using (Stream streamScaled = Wrappers.LatestInstance.Get<IStorageFileService>().OpenStream(fullPath, FileMode.OpenOrCreate, FileAccess.Write))
+                                using (Stream streamScaled = Wrappers.LatestInstance.Get<IStorageFileService>().OpenStream(fullPath, FileMode.Create, FileAccess.Write))
                                 {
                                     // Quality 90 on a 0 to 100 scale; the stream is closed before
                                     // the path is reported, so the caller receives a fully written

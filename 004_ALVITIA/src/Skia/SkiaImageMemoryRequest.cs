@@ -173,9 +173,9 @@ namespace ALVITIA.Skia
                 {
                     using (var responseStream = response.GetResponseStream())
                     {
-                        // OpenWrite does not truncate, so a shorter download over an older file
-                        // would leave its trailing bytes.
-                        using (var stream = File.OpenWrite(output_file))
+                        // Create truncates, so a shorter download over an older file leaves none
+                        // of its trailing bytes.
+                        using (var stream = File.Create(output_file))
                         {
                             responseStream.CopyTo(stream);
                         }

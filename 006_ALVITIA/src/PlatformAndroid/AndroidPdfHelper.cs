@@ -49,7 +49,7 @@ namespace ALVITIA.PlatformAndroid
 
 					var fullPathPage = System.IO.Path.Combine(dirTemp, prefix + "-" + i.ToString() + ".jpg");
 
-					using (var streamScaled = global::Wrappers.LatestInstance.Get<IStorageFileService>().OpenStream(fullPathPage, FileMode.OpenOrCreate, FileAccess.Write))
+					using (var streamScaled = global::Wrappers.LatestInstance.Get<IStorageFileService>().OpenStream(fullPathPage, FileMode.Create, FileAccess.Write))
 					{
 						await bitmap.CompressAsync(Android.Graphics.Bitmap.CompressFormat.Jpeg, 90, streamScaled);
 					}

@@ -199,7 +199,7 @@ namespace ALVITIA.PlatformAndroid
 
         try
         {
-          using (Stream stream = File.OpenWrite(filepath))
+          using (Stream stream = File.Create(filepath))
           {
             CanvasBitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
           }
