@@ -90,6 +90,7 @@ namespace ALVITIA.Retail.Tourplanner.Services {
 		/// </summary>
 		private void ImportAssignmentData(ParsedResultAssignment parsed, TourplannerContext context) {
 			RolloutSpecialEventDelegate trigger_after = Events.Empty;
+			RolloutSpecialEventDelegate assignment_trigger_after = Events.Empty;
 			Dictionary<TourplannerTourIdentifier, RolloutTour> rollout_tour_map = new();
 			ImmutableArray<ParsedExcelRowAssignment> data_rows = parsed.Rows;
 			int progress = 0;
@@ -126,7 +127,7 @@ namespace ALVITIA.Retail.Tourplanner.Services {
 						if (parsed.option_remove_existing_assignments) {
 							foreach (RolloutShop shop in context.Rollout.Shops) {
 								if (shop.HasShopAssignment(tour.tour_id)) {
-									shop.SetShopAssignment(0, 0, AssignmentSource.HARDCODED, out trigger_after);
+									shop.SetShopAssignment(0, 0, AssignmentSource.HARDCODED, out assignment_trigger_after);
 								}
 							}
 						}
@@ -151,7 +152,7 @@ namespace ALVITIA.Retail.Tourplanner.Services {
 				// Rows naming an unknown shop are skipped without an error entry.
 				if (rollout_shop != null) {
 					RolloutTour? rollout_tour = context.Rollout.Tours.EnumerateRaw().FirstOrDefault(t => t.Title == tour_title);
-					rollout_shop.SetShopAssignment(rollout_tour?.tour_id ?? 0, 0, AssignmentSource.HARDCODED, out trigger_after);
+					rollout_shop.SetShopAssignment(rollout_tour?.tour_id ?? 0, 0, AssignmentSource.HARDCODED, out assignment_trigger_after);
 					rollout_shop.SetIsHardcoded(true, out trigger_after);
 				}
 			}
@@ -160,7 +161,9 @@ namespace ALVITIA.Retail.Tourplanner.Services {
 				rollout_tour.IsLocked = true;
 				rollout_tour.Save();
 			}
-			// Only the last trigger returned by the shop setters is run, once after all changes.
+			// The last trigger of the assignments and the last of the hardcoding are each run once,
+			// after all changes.
+			assignment_trigger_after();
 			trigger_after();
 		}
 
