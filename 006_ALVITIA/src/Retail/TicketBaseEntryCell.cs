@@ -39,8 +39,11 @@ namespace ALVITIA.Retail
 				Grid.SetColumn(bottom, column_start + 1);
 				Grid.SetColumnSpan(bottom, 2);
 				bottom.Behaviors.Add(new OnlyVisibleIfNotEmptyBehavior(_window_context));
+				top.Behaviors.Add(new OnlyVisibleIfNotEmptyBehavior(_window_context));
 				// The caption follows its value, so an empty value collapses the whole grid row.
 				top.SetMaster(bottom, MasterSlaveRelationshipType.GridRowCollapse);
+				((Grid)this.Content).Children.Add(top);
+				((Grid)this.Content).Children.Add(bottom);
 				_additionalRows.Add((top: top, bottom: bottom));
 			}
 			_additional_rows = _additionalRows.ToImmutableArray();
@@ -61,7 +64,7 @@ namespace ALVITIA.Retail
 					if (i < pairs.Count)
 					{
 						var (caption, value) = pairs[i];
-						top.Text = caption;
+						top.Text = String.IsNullOrWhiteSpace(value) ? String.Empty : caption;
 						bottom.Text = value;
 					}
 					else

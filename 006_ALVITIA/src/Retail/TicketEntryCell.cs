@@ -32,15 +32,22 @@ namespace ALVITIA.Retail
                 ColumnDefinitions =
                 {
                     new ColumnDefinition { Width = GridLength.Star },
+                    new ColumnDefinition { Width = GridLength.Star },
                     new ColumnDefinition { Width = GridLength.Auto },
                 },
             };
-            grid.Children.Add(_title, 0, 2, 0, 1);
-            grid.Children.Add(_status, 0, 1);
-            grid.Children.Add(_time_created, 1, 1);
-            grid.Children.Add(_shop, 0, 2, 2, 3);
-            grid.Children.Add(_description, 0, 2, 3, 4);
+            grid.Children.Add(_title, 0, 3, 0, 1);
+            grid.Children.Add(_status, 0, 2, 1, 2);
+            grid.Children.Add(_time_created, 2, 1);
+            grid.Children.Add(_shop, 0, 3, 2, 3);
+            grid.Children.Add(_description, 0, 3, 3, 4);
+            // The extra fields take rows 4 to 13 and the three columns: caption, then the value
+            // over the other two. The rows fit their content, so rows of hidden fields take no
+            // space.
+            for (var row = 0; row < 14; row++)
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             Content = grid;
+            _initializeAdditionalFields(0);
         }
 
         protected override void SetupCell()
