@@ -79,9 +79,10 @@ namespace ALVITIA.Retail
 			if( request_form != null ) {
 				var data = request_form.GetFormDatasInListCell();
 				
-				// Fields come from the item param, not from data. They must be set whenever a
-				// request form exists; past ten fields they are not shown.
-				var field_name_values = item.GetParam<IReadOnlyList<(string name, string value)>>();
+				// Fields come from the item param, not from data. The preload sets them only when
+				// the status also has a type issue, so without one no field is shown; past ten
+				// fields they are not shown.
+				var field_name_values = item.GetParam<IReadOnlyList<(string name, string value)>>() ?? Array.Empty<(string name, string value)>();
 				
 				for( int i = 0 ; i < _additional_rows.Length ;i++ ) {
 					var tuple = _additional_rows[i];

@@ -55,7 +55,8 @@ namespace ALVITIA.Retail
 			if (form != null)
 			{
 				form.GetFormDatasInListCell();
-				var pairs = item.GetParam<IReadOnlyList<(String caption, String value)>>();
+				// The preload sets no pairs when the status has no list type.
+				var pairs = item.GetParam<IReadOnlyList<(String caption, String value)>>() ?? Array.Empty<(String caption, String value)>();
 				// Rows past the number of pairs are blanked so values from a recycled cell never
 				// linger; pairs beyond ten are not shown.
 				for (var i = 0; i < _additional_rows.Length; i++)

@@ -46,5 +46,32 @@ namespace ALVITIA.Tests.Retail006
 
             Assert.Equal(new[] { "Broken shelf", "Damage", "loose board" }, shown.Where(t => !string.IsNullOrEmpty(t)));
         }
+
+        [Fact]
+        public async Task AStatusWithAFormButNoTypeShowsTheRequestWithoutFields()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
+            wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
+            var server = (ServerIdentifier)1;
+            var form = new RequestFormModel(TableInstance.Create(wrapper, server));
+            await form.SaveAsync();
+            var status = new RequestStatusModel(TableInstance.Create(wrapper, server)) { request_status_request_form_id = form.id };
+            await status.SaveAsync();
+            var issue = new RequestIssueModel(TableInstance.Create(wrapper, server)) { request_issue_title = "Broken shelf", request_issue_request_status_id = status.id };
+            await issue.SaveAsync();
+            var item = new TableItem<RequestIssueModel>(issue);
+            // as the list readies it: without a type the preload renders no fields
+            await issue.PreloadAsync(item);
+
+            var shown = await Device.InvokeOnMainThreadAsync(() =>
+            {
+                var cell = new RequestEntryCell(new NullWindowContext(wrapper));
+                ((BindableObject)cell).BindingContext = item;
+                return ((Grid)cell.Content).Children.OfType<TextControl>().Where(t => t.IsVisible).Select(t => t.Text).ToArray();
+            });
+
+            Assert.Equal(new[] { "Broken shelf" }, shown.Where(t => !string.IsNullOrEmpty(t)));
+        }
     }
 }
