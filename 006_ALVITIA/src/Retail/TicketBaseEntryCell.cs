@@ -39,8 +39,11 @@ namespace ALVITIA.Retail
 				Grid.SetColumn(bottom, column_start + 1);
 				Grid.SetColumnSpan(bottom, 2);
 				bottom.Behaviors.Add(new OnlyVisibleIfNotEmptyBehavior(_window_context));
+				top.Behaviors.Add(new OnlyVisibleIfNotEmptyBehavior(_window_context));
 				// The caption follows its value, so an empty value collapses the whole grid row.
 				top.SetMaster(bottom, MasterSlaveRelationshipType.GridRowCollapse);
+				((Grid)this.Content).Children.Add(top);
+				((Grid)this.Content).Children.Add(bottom);
 				_additionalRows.Add((top: top, bottom: bottom));
 			}
 			_additional_rows = _additionalRows.ToImmutableArray();
@@ -52,7 +55,8 @@ namespace ALVITIA.Retail
 			if (form != null)
 			{
 				form.GetFormDatasInListCell();
-				var pairs = item.GetParam<IReadOnlyList<(String caption, String value)>>();
+				// The preload sets no pairs when the status has no list type.
+				var pairs = item.GetParam<IReadOnlyList<(String caption, String value)>>() ?? Array.Empty<(String caption, String value)>();
 				// Rows past the number of pairs are blanked so values from a recycled cell never
 				// linger; pairs beyond ten are not shown.
 				for (var i = 0; i < _additional_rows.Length; i++)
@@ -61,7 +65,7 @@ namespace ALVITIA.Retail
 					if (i < pairs.Count)
 					{
 						var (caption, value) = pairs[i];
-						top.Text = caption;
+						top.Text = String.IsNullOrWhiteSpace(value) ? String.Empty : caption;
 						bottom.Text = value;
 					}
 					else
