@@ -79,7 +79,7 @@ namespace ALVITIA.Forms
                     // reacts to it.
                     await Task.Yield();
 
-                    await NewSelectedCommand.ExecuteAsync(e);
+                    await NewSelectedCommand.ExecuteCommandAsync(e);
                     Tasks.Forget(this.TriggerValidationAsync(ValidationReason.CHANGED));
                 }),
                 OptionSelectedCommand = new AsyncCommand<OptionSelectedEventArgs>(async (e) =>
@@ -266,16 +266,16 @@ namespace ALVITIA.Forms
                 // ordinary selections, not empty or new entries.
                 if (new_value.IsEmpty)
                 {
-                    await NothingSelectedCommand.ExecuteAsync(new OptionSelectedEventArgs(old_value, new_value));
+                    await NothingSelectedCommand.ExecuteCommandAsync(new OptionSelectedEventArgs(old_value, new_value));
                 }
                 else if (new_value.IsNewEntry)
                 {
-                    await NewSelectedCommand.ExecuteAsync(new OptionSelectedEventArgs(old_value, new_value));
+                    await NewSelectedCommand.ExecuteCommandAsync(new OptionSelectedEventArgs(old_value, new_value));
                 }
                 else
                 {
                     this._xamlValueChangedHandler?.Invoke(new XamlValueChangedEventArgs<OptionKey>(old_value.Key, new_value.Key));
-                    await OptionSelectedCommand.ExecuteAsync(new OptionSelectedEventArgs(old_value, new_value));
+                    await OptionSelectedCommand.ExecuteCommandAsync(new OptionSelectedEventArgs(old_value, new_value));
                 }
             }
             catch(Exception ex)

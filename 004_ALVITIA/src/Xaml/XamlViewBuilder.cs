@@ -24,7 +24,8 @@ namespace ALVITIA.Xaml
 	/// Element names resolve in Xamarin.Forms, then in the namespaces of the root's Usings
 	/// attribute; a "clr-namespace:" prefix names its namespace (its assembly part is ignored: the
 	/// parts build into one assembly). Attribute values may be {Binding Path, Mode=...} (also
-	/// written {x:Bind ...}) and {x:Reference name}, set once every element exists.
+	/// written {x:Bind ...}; on an option control, x:Bind binds its value through XamlBinding)
+	/// and {x:Reference name}, set once every element exists.
 	/// </summary>
 	public sealed class XamlViewBuilder
 	{
@@ -263,6 +264,13 @@ namespace ALVITIA.Xaml
 				{
 					case "x:Reference":
 						_references.Add(() => Assign(target, owner, name, (type, member) => _names.FindByName(arguments[0]) ?? throw Error(where, "no element is named " + arguments[0]), where));
+						return;
+					case "x:Bind" when target is IXamlBindableControl<OptionKey> control:
+						// An option control's value (it has no BindableProperty): loaded from the view's binding
+						// context's property of that name and each choice written back to it (XamlBinding).
+						Func<object, PropertyInfo> column = context => context?.GetType().GetProperty(arguments[0]);
+						Extensions.XamlBinding.BindProperty(() => _view.BindingContext, control, context => new Extensions.XamlStringValue(column(context)?.GetValue(context)?.ToString()),
+							(context, e) => column(context)?.SetValue(context, Convert(e.NewValue, column(context).PropertyType, column(context))));
 						return;
 					case "Binding":
 					case "x:Bind":
