@@ -34,7 +34,8 @@ namespace ALVITIA.Forms
 			DefaultStyle(this);
 		}
 
-		public static readonly BindableProperty OptionsProperty = BindableProperty.Create(nameof(Options), typeof(ImmutableArray<Option>), typeof(SelectBox), ImmutableArray<Option>.Empty);
+		public static readonly BindableProperty OptionsProperty = BindableProperty.Create(nameof(Options), typeof(ImmutableArray<Option>), typeof(SelectBox), ImmutableArray<Option>.Empty,
+			propertyChanged: (b, o, n) => ((SelectBox)b).Text = ((SelectBox)b).TextForDisplay);
 		public static readonly BindableProperty SelectedOptionProperty = BindableProperty.Create(nameof(SelectedOption), typeof(Option), typeof(SelectBox), null, BindingMode.TwoWay,
 			coerceValue: (b, v) => ((SelectBox)b)._coerce((Option)v),
 			propertyChanged: (b, o, n) => ((SelectBox)b)._onSelectedOptionChanged((Option)o, (Option)n),
@@ -59,12 +60,13 @@ namespace ALVITIA.Forms
 		}
 
 		/// <summary>
-		/// Setting a key selects the option with that key (the empty option when there is none).
+		/// Setting a key selects the option with that key (one showing the key itself when there is
+		/// none yet: options set later show their title for it).
 		/// </summary>
 		public OptionKey SelectedOptionKey
 		{
 			get => SelectedOption.Key;
-			set => SelectedOption = TryResolveOptionKey(value, out var option) ? option : Option.EmptyOption;
+			set => SelectedOption = TryResolveOptionKey(value, out var option) ? option : Option.From(value, (string)value);
 		}
 
 		/// <summary>
@@ -137,7 +139,7 @@ namespace ALVITIA.Forms
 			return _source.TryResolveKey(key, out option);
 		}
 
-		public string TextForDisplay => SelectedOption.IsEmpty ? (Placeholder ?? string.Empty) : FormatText(SelectedOption.Title);
+		public string TextForDisplay => SelectedOption.IsEmpty ? (Placeholder ?? string.Empty) : FormatText((Options.FirstOrDefault(o => o == SelectedOption) ?? SelectedOption).Title);
 
 		public string Placeholder
 		{

@@ -128,6 +128,18 @@ namespace ALVITIA.Forms
             _selectbox.SetSupportsElementValidation(false);
             _selectbox.SetTriggersValidationOnChange(false);
             Children.Add(_selectbox);
+            // Options that arrive after the value (an edit page loads its row before it sets the
+            // sources) show the value's own option instead of "other" with the key typed in.
+            _selectbox.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(_selectbox.Options) && _selectbox.SelectedOption.IsOtherEntry && _selectbox.TryResolveOptionKey(SelectedOption.Key, out Option resolved))
+                {
+                    _selectedoption_change_event_prevent_from_inner_controls = true;
+                    _selectbox.SelectedOption = resolved;
+                    _selectedoption_change_event_prevent_from_inner_controls = false;
+                    _updateInternalVisibility();
+                }
+            };
 
             _entry = new TextEditControl(window_context)
             {

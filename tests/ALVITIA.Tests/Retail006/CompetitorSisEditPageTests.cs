@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.DatabaseSchema;
 using ALVITIA.Forms;
@@ -45,6 +46,27 @@ namespace ALVITIA.Tests.Retail006
             Assert.Empty(dialogs.Messages);
             Assert.Equal("price", row.competitor_sis_pros);
             Assert.True(row.IsSavedLocally);
+        }
+
+        [Fact]
+        public async Task AReopenedSisRowShowsItsChosenOptions()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
+            var server = (ServerIdentifier)1;
+            await new ListModel(TableInstance.Create(wrapper, server)) { list_name = "COMPETITOR_SIS_CUSTOMER_MAGNET", list_key = "queue", list_value_EN = "Queue at the counter", in_app = 1 }.SaveAsync();
+            await new ListModel(TableInstance.Create(wrapper, server)) { list_name = "COMPETITOR_SIS_PROS", list_key = "price", list_value_EN = "Price", in_app = 1 }.SaveAsync();
+            ListService.IsRefreshedOnce = true; // as after the first sync
+            var row = new CompetitorSisModel(TableInstance.Create(wrapper, server)) { competitor_sis_shop_id = (RowIdentifier)7L, competitor_sis_competitor_id = (RowIdentifier)3L, competitor_sis_time_delivery = UnixTimestamp.Now, competitor_sis_customer_magnet = "queue", competitor_sis_pros = "price" };
+            await row.SaveAsync();
+
+            var page = new CompetitorSisEditPage(new NullWindowContext(wrapper), EditPageMode.View, row, true, true);
+            await ((IPageNavigationController)page).SendInitializationAsync();
+
+            Assert.Equal("Queue at the counter", page.FindByName<SelectBox>("dropdown_competitor_sis_customer_magnet").TextForDisplay);
+            Assert.Equal("Price", page.FindByName<SelectBoxWithOther>("dropdown_competitor_sis_pros").Children.OfType<SelectBox>().Single().TextForDisplay);
+            Assert.Equal("queue", row.competitor_sis_customer_magnet);
+            Assert.Equal("price", row.competitor_sis_pros);
         }
     }
 }
