@@ -24,7 +24,8 @@ namespace ALVITIA.Xaml
 	/// Element names resolve in Xamarin.Forms, then in the namespaces of the root's Usings
 	/// attribute; a "clr-namespace:" prefix names its namespace (its assembly part is ignored: the
 	/// parts build into one assembly). Attribute values may be {Binding Path, Mode=...} (also
-	/// written {x:Bind ...}; on an option control, x:Bind binds its value through XamlBinding)
+	/// written {x:Bind ...}; on an option control, x:Bind binds its value through XamlBinding and
+	/// Save="{Binding ...}" only writes each choice back)
 	/// and {x:Reference name}, set once every element exists.
 	/// </summary>
 	public sealed class XamlViewBuilder
@@ -225,9 +226,10 @@ namespace ALVITIA.Xaml
 		private void AddToProperty(object target, string name, List<object> values, IXmlLineInfo where)
 		{
 			var property = FindProperty(target.GetType(), name) ?? throw Error(where, target.GetType().Name + " has no property " + name);
-			if (property.CanWrite && values.Count == 1 && property.PropertyType.IsInstanceOfType(values[0]))
+			// A set-only content property (ResponsiveTable's AutoDetect) takes each value in turn.
+			if (property.CanWrite && (values.Count == 1 || !property.CanRead) && values.All(property.PropertyType.IsInstanceOfType))
 			{
-				property.SetValue(target, values[0]);
+				values.ForEach(value => property.SetValue(target, value));
 				return;
 			}
 			var collection = property.GetValue(target) ?? throw Error(where, name + " is null");
@@ -271,6 +273,11 @@ namespace ALVITIA.Xaml
 						Func<object, PropertyInfo> column = context => context?.GetType().GetProperty(arguments[0]);
 						Extensions.XamlBinding.BindProperty(() => _view.BindingContext, control, context => new Extensions.XamlStringValue(column(context)?.GetValue(context)?.ToString()),
 							(context, e) => column(context)?.SetValue(context, Convert(e.NewValue, column(context).PropertyType, column(context))));
+						return;
+					case "Binding" when name == "Save" && target is IXamlBindableSaveControl<OptionKey> save_control:
+						// Save="{Binding column}" on an option control: each choice is only written back (the page's code shows the row's value).
+						column = context => context?.GetType().GetProperty(arguments[0]);
+						Extensions.XamlBinding.BindPropertySave(() => _view.BindingContext, save_control, (context, e) => column(context)?.SetValue(context, Convert(e.NewValue, column(context).PropertyType, column(context))));
 						return;
 					case "Binding":
 					case "x:Bind":
