@@ -291,7 +291,8 @@ namespace ALVITIA.Xaml
 						throw Error(where, "markup extension not supported: " + text);
 				}
 			}
-			Assign(target, owner, name, (type, member) => Convert(text, type, member), where);
+			// A text written in the XAML and marked "#" (or "EN#") is shown translated, as code sets its texts.
+			Assign(target, owner, name, (type, member) => Convert(type == typeof(string) ? text.Translate() : text, type, member), where);
 		}
 
 		private void Assign(object target, Type owner, string name, Func<Type, MemberInfo, object> make_value, IXmlLineInfo where)

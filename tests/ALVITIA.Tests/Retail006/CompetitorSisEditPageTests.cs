@@ -46,5 +46,18 @@ namespace ALVITIA.Tests.Retail006
             Assert.Equal("price", row.competitor_sis_pros);
             Assert.True(row.IsSavedLocally);
         }
+
+        [Fact]
+        public async Task TheSisPagesMarkedTextsComeOutTranslated()
+        {
+            FormsTestPlatform.Init();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
+            var row = new CompetitorSisModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { competitor_sis_shop_id = (RowIdentifier)7L, competitor_sis_competitor_id = (RowIdentifier)3L };
+            var page = new CompetitorSisEditPage(new NullWindowContext(wrapper), EditPageMode.Paste, row, true, true);
+
+            Assert.Equal("#save".Translate(), page.FindByName<TextButton>("button_save").Text);
+            Assert.Equal("#competitor_sis_comment placeholder".Translate(), page.FindByName<TextEditMultilineControl>("editor_competitor_sis_comment").Placeholder);
+            Assert.DoesNotContain("#", page.FindByName<TextButton>("button_save").Text);
+        }
     }
 }
