@@ -31,7 +31,7 @@ namespace ALVITIA.Forms
 			{
 				FontSize = AppStyleBase.DefaultFontSize,
 				TextColorNormal = HardcodedStyles.ColorTextValidationInfoLabel,
-				Text = "#this is a required field"
+				Text = "#this is a required field".Translate()
 			};
 			Children.Add(_infotext);
 		}

@@ -34,7 +34,7 @@ namespace ALVITIA.Framework
 
 			this._photos_prohibited_explanation = new TextPhotoControlRow( window_context );
 
-			this._photos_prohibited_explanation.Text.Text 					= "#shop_shop_asset_is_prohibited explanation";
+			this._photos_prohibited_explanation.Text.Text 					= "#shop_shop_asset_is_prohibited explanation".Translate();
 			this._photos_prohibited_explanation.Text.TextColorNormal 		= Xamarin.Forms.Color.FromHex( "#f43639" );
 			this._photos_prohibited_explanation.Text.FontAttributes 		= Xamarin.Forms.FontAttributes.Bold;
 			this._photos_prohibited_explanation.Text.FontSize				= AppStyle.DefaultFontSize + 2;
