@@ -31,7 +31,7 @@ namespace ALVITIA.DatabaseSchema
             server_id = parameters.server_id;
             id = parameters.id;
             // A new row gets a temporary id in the queue range and its guid at once, so it can be
-            // referenced before the server knows it.
+            // referenced before the server knows it; made in the app, it is meant for the app.
             if (CreationMode == ModelCreationMode.Create && (long)id == 0)
             {
                 lock (_random)
@@ -39,6 +39,7 @@ namespace ALVITIA.DatabaseSchema
                     id = (RowIdentifier)_random.NextInt64((long)OFFSET_QUEUE_ID_TRANSLATE, (long)MAX_QUEUE_ID_TRANSLATE);
                 }
                 guid = Guid.NewGuid().ToString();
+                in_app = 1;
             }
         }
 

@@ -46,6 +46,8 @@ namespace ALVITIA.Tests.Retail006
             Assert.Empty(dialogs.Messages);
             Assert.Equal("price", row.competitor_sis_pros);
             Assert.True(row.IsSavedLocally);
+            // the competitor's page finds it there, and opens it instead of making a second one
+            Assert.Equal(row.guid, wrapper.Get<CompetitorSisService>().GetRow(s => s.competitor_sis_competitor_id == (RowIdentifier)3L)?.guid);
         }
 
         [Fact]
