@@ -24,13 +24,6 @@ namespace ALVITIA.Tests.Retail006
     [Collection("DatabaseTests")]
     public class CompetitorPostoolEditPageTests
     {
-        private sealed class RecordingDialogService : StandardDialogService
-        {
-            public readonly List<string> Messages = new List<string>();
-
-            public override void OpenMessageBox(MessageBoxParameters p) => Messages.Add(p.Message);
-        }
-
         private sealed class RecordingCameraService : BaseCameraService
         {
             public int PhotosTaken;

@@ -21,13 +21,6 @@ namespace ALVITIA.Tests.Retail006
     [Collection("DatabaseTests")]
     public class CompetitorSisEditPageTests
     {
-        private sealed class RecordingDialogService : StandardDialogService
-        {
-            public readonly List<string> Messages = new List<string>();
-
-            public override void OpenMessageBox(MessageBoxParameters p) => Messages.Add(p.Message);
-        }
-
         [Fact]
         public async Task AnOptionChosenOnANewSisPageIsSavedInTheRow()
         {

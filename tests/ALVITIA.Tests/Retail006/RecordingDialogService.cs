@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using ALVITIA.Framework;
+using ALVITIA.Standard;
+
+namespace ALVITIA.Tests.Retail006
+{
+    /// <summary>
+    /// The app's dialogs, with the messages its message boxes would show kept for the test.
+    /// </summary>
+    internal sealed class RecordingDialogService : StandardDialogService
+    {
+        public readonly List<string> Messages = new List<string>();
+
+        public override void OpenMessageBox(MessageBoxParameters p) => Messages.Add(p.Message);
+    }
+}
