@@ -270,14 +270,12 @@ namespace ALVITIA.Xaml
 					case "x:Bind" when target is IXamlBindableControl<OptionKey> control:
 						// An option control's value (it has no BindableProperty): loaded from the view's binding
 						// context's property of that name and each choice written back to it (XamlBinding).
-						Func<object, PropertyInfo> column = context => context?.GetType().GetProperty(arguments[0]);
-						Extensions.XamlBinding.BindProperty(() => _view.BindingContext, control, context => new Extensions.XamlStringValue(column(context)?.GetValue(context)?.ToString()),
-							(context, e) => column(context)?.SetValue(context, Convert(e.NewValue, column(context).PropertyType, column(context))));
+						Extensions.XamlBinding.BindProperty(() => _view.BindingContext, control, context => new Extensions.XamlStringValue(context?.GetType().GetProperty(arguments[0])?.GetValue(context)?.ToString()),
+							(context, e) => SetColumn(context, arguments[0], e.NewValue));
 						return;
 					case "Binding" when name == "Save" && target is IXamlBindableSaveControl<OptionKey> save_control:
 						// Save="{Binding column}" on an option control: each choice is only written back (the page's code shows the row's value).
-						column = context => context?.GetType().GetProperty(arguments[0]);
-						Extensions.XamlBinding.BindPropertySave(() => _view.BindingContext, save_control, (context, e) => column(context)?.SetValue(context, Convert(e.NewValue, column(context).PropertyType, column(context))));
+						Extensions.XamlBinding.BindPropertySave(() => _view.BindingContext, save_control, (context, e) => SetColumn(context, arguments[0], e.NewValue));
 						return;
 					case "Binding":
 					case "x:Bind":
@@ -346,6 +344,15 @@ namespace ALVITIA.Xaml
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// Writes an option control's choice to the binding context's property of that name.
+		/// </summary>
+		private static void SetColumn(object context, string column_name, string value)
+		{
+			var column = context?.GetType().GetProperty(column_name);
+			column?.SetValue(context, Convert(value, column.PropertyType, column));
 		}
 
 		private static object Convert(string text, Type type, MemberInfo member)
