@@ -65,29 +65,10 @@ namespace ALVITIA.Forms
 		/// (the payload's search texts, a row's search label and long name, or the payload's text), otherwise one point per term and
 		/// one more for each term that starts a text. No terms match everything with 1.
 		/// </summary>
-		public virtual int SearchRanking(string[] search_terms, SearchOptions search_options)
-		{
-			var terms = search_terms?.Where(t => !string.IsNullOrWhiteSpace(t)).ToArray() ?? Array.Empty<string>();
-			if (terms.Length == 0)
-			{
-				return 1;
-			}
-			var texts = (Payload is ISearchableValue searchable ? searchable.GetSearchTexts()
-					: Payload is ALVITIA.DatabaseSchema.Model model ? new[] { model.SearchLabel, model.DisplayNameLong }
-					: new[] { Payload?.ToString() })
-				.Where(t => !string.IsNullOrEmpty(t))
-				.ToArray();
-			var ranking = 0;
-			foreach (var term in terms)
-			{
-				if (!texts.Any(t => t.Contains(term, StringComparison.OrdinalIgnoreCase)))
-				{
-					return 0;
-				}
-				ranking += texts.Any(t => t.StartsWith(term, StringComparison.OrdinalIgnoreCase)) ? 2 : 1;
-			}
-			return ranking;
-		}
+		public virtual int SearchRanking(string[] search_terms, SearchOptions search_options) =>
+			Payload is ISearchableValue searchable ? ALVITIA.Standard.SearchableValueExtensions.SearchRanking(searchable.GetSearchTexts(), search_terms)
+			: Payload is ALVITIA.DatabaseSchema.Model model ? model.SearchRanking(search_terms, search_options)
+			: ALVITIA.Standard.SearchableValueExtensions.SearchRanking(new[] { Payload?.ToString() }, search_terms);
 	}
 
 	/// <summary>
