@@ -32,6 +32,9 @@ namespace ALVITIA.Tests.Framework006
             var wrapper = Create(out _);
             wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
             global::Assembly_Module_Retail.LoadAssemblies(wrapper);
+            // pages ask the device for their bottom padding on Android, where an earlier host test
+            // may have left the process's platform
+            wrapper.Services.Add<ALVITIA.PlatformConsole.ConsoleDeviceService, ALVITIA.DeviceInformation.IDeviceService>(int.MaxValue, () => new ALVITIA.PlatformConsole.ConsoleDeviceService());
             await wrapper.SetupDatabaseAccessAsync();
             return wrapper;
         }

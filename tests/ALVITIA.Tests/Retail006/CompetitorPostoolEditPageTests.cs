@@ -40,8 +40,6 @@ namespace ALVITIA.Tests.Retail006
             var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
             var camera = new RecordingCameraService();
             wrapper.Services.Add<RecordingCameraService, ICameraService>(int.MaxValue, () => camera);
-            // the page's bottom padding asks the device, on Android too (the host tests leave that platform behind)
-            wrapper.Services.Add<ALVITIA.PlatformConsole.ConsoleDeviceService, ALVITIA.DeviceInformation.IDeviceService>(int.MaxValue, () => new ALVITIA.PlatformConsole.ConsoleDeviceService());
             var window = new NullWindowContext(wrapper);
             var instance = TableInstance.Create(wrapper, (ServerIdentifier)1);
             // the pages the shop's competitor list opens with "new photo" (TakePhotoOnLoad)
