@@ -95,6 +95,9 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 
         private void _onDoubleClick(_Row row)
         {
+            if (row == null)
+                return;
+
             // The tab is removed before the callback runs, so any tab or dialog the callback opens
             // comes after this one is gone.
             _tabcontrol.RemoveTab(_tabcontrol.FindTabWithContent(this));
