@@ -31,7 +31,7 @@ namespace ALVITIA.Retail.Tourplanner.Pages
             HeightRequest = 700;
 
             _datagrid = new DataGridControl(window_context);
-            _datagrid.CommandDoubleClick = new Command<object>((o) => _onDoubleClick(o as RolloutStartingpoint));
+            _datagrid.CommandDoubleClick = new Command<object>((o) => _onDoubleClick((o as GridModelStartingpoint)?.ViewModelContext));
 
             _datagrid.SetRow(0);
             _datagrid.SetColumn(0);
