@@ -575,6 +575,30 @@ namespace ALVITIA.Tests.App
             Assert.NotNull(await _elementAsync<RolloutExecIdleView>(v => v.IsVisible));
         }
 
+        /// <summary>
+        /// A plan the server holds for a rollout it does not have cannot be read: opening it shows
+        /// the error and its progress dialog closes.
+        /// </summary>
+        [Fact]
+        public async Task AStoredPlanOfAnUnknownRolloutShowsTheErrorAndClosesItsProgressDialog()
+        {
+            _serverStore.Save("tourplanner_plan", 1, 71, (System.Text.Json.Nodes.JsonObject)System.Text.Json.Nodes.JsonNode.Parse("{\"tourplanner_plan_operation_group_id\": 99, \"tourplanner_plan_mode\": \"MANUAL\", \"tourplanner_plan_source\": \"APP\"}"), _serverStore.NextStime());
+            Assert.True(await _loginAsync("secret"));
+            var tenants = await _onMainThreadAsync(async () => await _window.GetNavigation().NavigateToAsync(new TourplannerSelectTenantPage(_window), NavigationFlags.Replace));
+            await _tapAsync(tenants.Descendants().OfType<TextButton>().First(b => b.Text == "SEG valteria"));
+            await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "Planung öffnen" && b.Parent is WelcomeTabView));
+            await _tapAsync(await _elementAsync<TextButton>(b => b.Text == "Planung öffnen" && b.Parent is LoadPlanView));
+            var plans = await _elementAsync<DataGridControl>(g => g.Parent is LoadPlanFromSaveView && g.Rows.GetRows().Any(r => r.RowContext is TourplannerPlanModel { id: (RowIdentifier)71 }));
+            await _onMainThreadAsync(() => { plans.SendDoubleClick(plans.Rows.GetRows().First(r => ((TourplannerPlanModel)r.RowContext).id == (RowIdentifier)71).RowContext); return Task.FromResult(true); });
+
+            var error = await _elementAsync<ConfirmDialog>(d => d.Descendants().OfType<TextControl>().Any(t => t.Text?.Contains("operation_group") == true));
+            var open = true;
+            for (var i = 0; i < 100 && open; i++, await Task.Delay(100))
+                open = await _onMainThreadAsync(() => Task.FromResult(_window.GetNavigation().HasDialog(d => d is ProgressDialog2)));
+            await _tapAsync(error.Descendants().OfType<TextButton>().First(b => b.IsVisible));
+            Assert.False(open);
+        }
+
         [Fact]
         public async Task LogoutLeadsBackToTheLoginPage()
         {

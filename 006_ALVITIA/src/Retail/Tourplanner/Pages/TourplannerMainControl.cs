@@ -232,17 +232,26 @@ namespace ALVITIA.Retail.Tourplanner.Pages
                 ProgressDialog2.StartCaching(_window_context, "#please wait", $"load_{ServerInfo.SelectedServerId}",
                     () => !is_created, out Action<string> offline_switch);
 
-                var tourplanner_plan = definition.Source.GetService<TourplannerPlanAdapter>().NewPlan(definition);
-                tourplanner_plan.Save();
+                try
+                {
+                    var tourplanner_plan = definition.Source.GetService<TourplannerPlanAdapter>().NewPlan(definition);
+                    tourplanner_plan.Save();
 
-                var rollout = new RolloutFromWeb(definition, tourplanner_plan, _global_data);
-                // Set only after the plan is saved and the rollout built; if either throws, the
-                // flag stays false.
-                is_created = true;
+                    var rollout = new RolloutFromWeb(definition, tourplanner_plan, _global_data);
+                    // Set after the plan is saved and the rollout built; if either throws, the
+                    // flag is set in the handler below.
+                    is_created = true;
 
-                // This calls the Rollout overload, which must run on the main thread because it
-                // creates views.
-                Device.BeginInvokeOnMainThread(() => CreateRollout(rollout));
+                    // This calls the Rollout overload, which must run on the main thread because it
+                    // creates views.
+                    Device.BeginInvokeOnMainThread(() => CreateRollout(rollout));
+                }
+                catch (Exception ex)
+                {
+                    is_created = true;
+                    Log.Fatal(ex);
+                    Dialogs.OpenMessageBox(_window_context, $"{ex}");
+                }
             }));
         }
 
@@ -316,7 +325,7 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 
                     if (context != null)
                     {
-                        // If deserialization returns null, no tab opens and nothing is reported.
+                        // If deserialization returns null, no tab opens and a message is shown.
                         is_loaded = true;
                         Device.BeginInvokeOnMainThread(() =>
                         {
@@ -333,10 +342,16 @@ namespace ALVITIA.Retail.Tourplanner.Pages
                             }
                         });
                     }
+                    else
+                    {
+                        is_loaded = true;
+                        Dialogs.OpenMessageBox(_window_context, "Planung konnte nicht geladen werden.");
+                    }
 
                 }
                 catch (Exception ex)
                 {
+                    is_loaded = true;
                     Log.Fatal(ex);
                     Dialogs.OpenMessageBox(_window_context, $"{ex}");
                 }
