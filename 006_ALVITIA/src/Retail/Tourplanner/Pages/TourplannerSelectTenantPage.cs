@@ -93,8 +93,8 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 			}
 
 			// Candidates are ordered the same way as the visible buttons and the final one is
-			// taken; Last() throws when no server has tenant display name "SEG".
-			var s2 = _wrapper.Get<ServerService>().GetAll().Where(s => s.TenantDisplayName == "SEG").OrderByDescending(s => s.DisplayName.Split(' ').Last()).ThenBy(s => s.ServerId).Last();
+			// taken; s2 is null when no server has tenant display name "SEG".
+			var s2 = _wrapper.Get<ServerService>().GetAll().Where(s => s.TenantDisplayName == "SEG").OrderByDescending(s => s.DisplayName.Split(' ').Last()).ThenBy(s => s.ServerId).LastOrDefault();
 			layout_main.Children.Add(new TextButton(_window_context)
 			{
 				Text = "",
@@ -105,8 +105,9 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 					try
 					{
 						// Opens the same tenant path with skipSync set, although _selectServer
-						// does not read that flag.
-						this._selectServer(s2, skipSync: true);
+						// does not read that flag. Without a "SEG" tenant the button does nothing.
+						if (s2 != null)
+							this._selectServer(s2, skipSync: true);
 					}
 					catch (Exception ex)
 					{
@@ -218,21 +219,38 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 				_isLoaded = false;
 				Framework.ProgressDialog2.StartCaching(_window_context, "#please wait", "load_" + ServerInfo.SelectedServerId, () => !_isLoaded, out var send_progress_func);
 
-				var global_data = new PreloadData(_window_context.Wrapper, selected_server_id, title =>
+				PreloadData global_data;
+				try
 				{
-					send_progress_func(title);
-				});
+					global_data = new PreloadData(_window_context.Wrapper, selected_server_id, title =>
+					{
+						send_progress_func(title);
+					});
 
-				// Forces a full collection once the preload finishes and before the planner page
-				// is built.
-				GC.Collect(GC.MaxGeneration, GCCollectionMode.Forced);
-				Framework.ServerInfo.MakeReady();
+					// Forces a full collection once the preload finishes and before the planner page
+					// is built.
+					GC.Collect(GC.MaxGeneration, GCCollectionMode.Forced);
+					Framework.ServerInfo.MakeReady();
+				}
+				catch (Exception ex)
+				{
+					_isLoaded = true;
+					Device.BeginInvokeOnMainThread(() =>
+					{
+						foreach (var c in _layout_buttons.Children)
+						{
+							DeclarationScope.IsEnabled[c] = true;
+						}
+						Dialogs.OpenMessageBox(_window_context, ex);
+					});
+					return;
+				}
 
 				_isLoaded = true;
 
 				// Navigation and window maximizing touch the UI, so they are dispatched to the
-				// main thread. Any exception in the task goes to Forget() and never reaches the
-				// click handler's message box.
+				// main thread. A preload failure above is shown in a message box on the main
+				// thread instead of reaching the click handler.
 				Device.BeginInvokeOnMainThread(() =>
 				{
 					this.ToElementModel().GetRenderer().Platform.SkiaWindow.SendWindowMaximize();
