@@ -18,7 +18,8 @@ namespace ALVITIA.Tests.Retail006
 {
     /// <summary>
     /// The tour planner on a small rollout: one team "NORD" with one tour whose starting point is
-    /// in Vienna (two days, shops up to 1000 km around home), shops of one operation with 60 minutes' work each.
+    /// in Vienna (two days, shops up to 1000 km around home), shops of one operation with 60 minutes' work each,
+    /// and two users.
     /// </summary>
     [Collection("DatabaseTests")]
     public class TourplannerAlgorithmTests
@@ -95,7 +96,8 @@ namespace ALVITIA.Tests.Retail006
 
             var input = new RolloutInput(shops, tourplanner_shops, operation_shops, ImmutableArray.Create(operation),
                 ImmutableArray.Create(tour), ImmutableArray.Create(startingpoint), ImmutableArray.Create(team),
-                ImmutableArray<UserModel>.Empty, ImmutableArray<StaffUserModel>.Empty, ImmutableArray<DensityPoint>.Empty);
+                ImmutableArray.Create(row(p => new UserModel(p) { user_name = "anna.berger", user_first = "Anna", user_last = "Berger" }), row(p => new UserModel(p) { user_name = "bernd.huber", user_first = "Bernd", user_last = "Huber" })),
+                ImmutableArray<StaffUserModel>.Empty, ImmutableArray<DensityPoint>.Empty);
             var rollout = new TestRollout(new RolloutDefinition(group), plan, input);
             rollout.Context = new TourplannerContext(rollout);
             return rollout;
@@ -140,6 +142,18 @@ namespace ALVITIA.Tests.Retail006
 
             Assert.Equal(Home, route.Steps[0].StartLocation);
             Assert.Equal(new[] { near.Location, middle.Location, far.Location }, route.Steps.Select(s => s.StopLocation));
+        }
+
+        [Fact]
+        public async Task SetUserName_WithoutLettersFindsNoUser()
+        {
+            var rollout = await _rolloutAsync();
+            var tour = rollout.Tours.EnumerateValid().Single();
+
+            Assert.Throws<Exception>(() => tour.SetUserName("4711", TourplannerTourUserKind.Candidate, true));
+            Assert.Equal("", tour.GetUserName(TourplannerTourUserKind.Candidate));
+            Assert.True(tour.SetUserName("huber", TourplannerTourUserKind.Candidate, true));
+            Assert.Equal("bernd.huber", tour.GetUserName(TourplannerTourUserKind.Candidate));
         }
     }
 }

@@ -218,17 +218,17 @@ namespace ALVITIA.Retail.Tourplanner.Services
                 // name, then in first and last name, then in id and all names. The first stage
                 // with any hit wins and its first user is returned.
                 var results = rollout_users.Where(u => u.user_name == value).ToImmutableArray();
-                if (results.Length == 0)
+                if (results.Length == 0 && specific_name_parts_nonempty.Length > 0)
                 {
-                    // If the value has no a-z letters at all, the part list is empty and every
-                    // user matches here, so the first user is returned.
+                    // If the value has no a-z letters at all, the part list is empty and the
+                    // part stages are skipped, so only an exact user name can match.
                     results = rollout_users.Where(u => specific_name_parts_nonempty.All(v => (u.user_name ?? "").ToLower().Contains(v))).ToImmutableArray();
                 }
-                if (results.Length == 0)
+                if (results.Length == 0 && specific_name_parts_nonempty.Length > 0)
                 {
                     results = rollout_users.Where(u => specific_name_parts_nonempty.All(v => (" " + u.user_first + " " + u.user_last).ToLower().Contains(v))).ToImmutableArray();
                 }
-                if (results.Length == 0)
+                if (results.Length == 0 && specific_name_parts_nonempty.Length > 0)
                 {
                     results = rollout_users.Where(u => specific_name_parts_nonempty.All(v => (string.Format("{0} {1} {2} {3}", u.id, u.user_name, u.user_first, u.user_last)).ToLower().Contains(v))).ToImmutableArray();
                 }
