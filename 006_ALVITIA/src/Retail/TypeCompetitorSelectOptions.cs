@@ -128,6 +128,7 @@ namespace ALVITIA.Retail
 				// The new record is created on the shop's server, not on _server_id.
 				row = new CompetitorModel(TableInstance.Create(_wrapper, _shop.server_id));
 				row.AssignToShop(_shop, _shop_department);
+				row.competitor_type_competitor_id = type_competitor.id;
 			}
 
 			await _handleResultAsync(row);
@@ -164,6 +165,7 @@ namespace ALVITIA.Retail
 			{
 				row = new CompetitorModel(TableInstance.Create(_wrapper, _shop.server_id));
 				row.AssignToShop(_shop, _shop_department);
+				row.competitor_type_competitor_id = type_competitor_id;
 			}
 
 			await _handleResultAsync(row);
