@@ -119,7 +119,19 @@ namespace ALVITIA.Retail
         {
             // Scans arrive on a worker thread, so handling moves to the main thread; the code is
             // reported handled before the lookup has finished.
-            MainThread.Of(_wrapper).BeginInvokeOnMainThread(async () => await _tryHandleSerialReceivedAsync(code));
+            MainThread.Of(_wrapper).BeginInvokeOnMainThread(async () =>
+            {
+                // A new code goes into the field, whose completed handler looks it up and falls
+                // back to the list search; the code already in the field is looked up here.
+                if (_entry_product_imei.Text != code.ToUpper())
+                {
+                    _entry_product_imei.Text = code;
+                }
+                else if (!await _tryHandleSerialReceivedAsync(code))
+                {
+                    await search();
+                }
+            });
 
             return BarcodeHandleResult.BarcodeHandled;
         }
