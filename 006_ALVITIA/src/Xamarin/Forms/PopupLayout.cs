@@ -46,7 +46,7 @@ namespace Xamarin.Forms {
     public void ShowPopup(View popupView, Constraint xConstraint, Constraint yConstraint, Constraint widthConstraint = null, Constraint heightConstraint = null) {
       DismissPopup();
       popup = popupView;
-      this.layout.InputTransparent = true;
+      this.layout.InputTransparent = false;
       if (content != null) {
         this.content.InputTransparent = true;
       }
