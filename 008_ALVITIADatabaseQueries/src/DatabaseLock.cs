@@ -37,7 +37,7 @@ namespace ALVITIA.DatabaseQueries
 		/// </summary>
 		public static bool IsDatabaseThread
 		{
-			get { return _thread.IsInvokeRequired; }
+			get { return _thread != null && !_thread.IsInvokeRequired; }
 		}
 
 		/// <summary>
