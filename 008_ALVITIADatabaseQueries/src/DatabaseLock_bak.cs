@@ -50,9 +50,9 @@ namespace ALVITIA.DatabaseQueries
 
     public static bool IsDatabaseThread
     {
-      // Reads the field without calling _ensureInitialized, so before the first invoke it is null
-      // and this getter throws NullReferenceException.
-      get { return lll_thread_do_not_use_directly.IsInvokeRequired; }
+      // Reads the field without calling _ensureInitialized, so before the first invoke no worker
+      // thread exists and this getter returns false.
+      get { var thread = lll_thread_do_not_use_directly; return thread != null && !thread.IsInvokeRequired; }
     }
 
     #endregion
