@@ -443,7 +443,15 @@ namespace ALVITIA.DatabaseQueries
             }
             else if (call.Method.Name == "get_Item" && num_args > 0)
             { // collection[i] -> collection(i)
-                // Only the index argument is emitted. The indexed object is not compiled.
+                // An indexed captured value is read and bound as one argument. Otherwise only the
+                // index argument is emitted.
+                var owner = o == null ? null : CompileExpression(o, new List<object>(), context).Value;
+                if (owner != null)
+                {
+                    var element = Expression.Lambda(call).Compile().DynamicInvoke();
+                    queryArgs.Add(element);
+                    return new ExpressionCompileResult("?", element);
+                }
                 res += compileArgumentAt(0);
             }
             else if (call.Method.Name == "IsAny" && num_args >= 1)

@@ -1,10 +1,16 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Linq.Expressions;
 using ALVITIA.DatabaseQueries;
+using ALVITIA.DatabaseSchema;
+using ALVITIA.Models;
+using ALVITIA.SQLite.Generic;
 using Xunit;
 
 namespace ALVITIA.Tests.Data
 {
+    [Collection("DatabaseTests")]
     public class ExpressionCompilerTests
     {
         private sealed class Row
@@ -58,6 +64,23 @@ namespace ALVITIA.Tests.Data
         {
             int? missing = null;
             Assert.Throws<ExpressionCompilerException>(() => Compile<System.Func<Row, bool>>(r => r.Age > missing));
+        }
+
+        [Fact]
+        public void CapturedListElementIsComparedAsTheElement()
+        {
+            global::Assembly_Module_Retail.LoadAssemblies(new Wrapper());
+            var path = Path.Combine(Path.GetTempPath(), $"alvitia-compiler-{System.Guid.NewGuid():N}.db");
+            var service = new SQLiteService_Generic();
+            using (var connection = service.Connect(null, path))
+            {
+                SchemaUpdater.UpdateTables(connection);
+                connection.Execute("INSERT INTO request_issue (guid) VALUES (?), (?)", "a", "b");
+                var guids = new List<string> { "b" };
+
+                Assert.Equal("b", new DatabaseQuery<RequestIssueModel>(null, connection).Where(r => r.guid == guids[0]).ExecuteQuery().Single().guid);
+            }
+            Assert.True(service.DeleteDatabase(path));
         }
     }
 }
