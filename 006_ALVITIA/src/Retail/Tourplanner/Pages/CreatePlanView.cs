@@ -103,6 +103,11 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 
 		private void _onDoubleClick(_Row row)
 		{
+			if (row == null)
+			{
+				return;
+			}
+
 			// An offset of 0 or 1 is rejected here before any dialog opens, so a plan is only ever
 			// started for a rollout whose tour offset is at least 2.
 			if (row.Definition.OperationGroup.operation_group_tour_offset <= 1)
