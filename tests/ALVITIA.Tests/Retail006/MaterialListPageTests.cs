@@ -17,11 +17,6 @@ namespace ALVITIA.Tests.Retail006
     [Collection("DatabaseTests")]
     public class MaterialListPageTests
     {
-        private static System.Collections.Generic.IEnumerable<Element> _descendants(Element element)
-        {
-            return new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(_descendants));
-        }
-
         [Fact]
         public async Task InitializedPageOffersTheBarcodePickupButton()
         {
@@ -42,7 +37,7 @@ namespace ALVITIA.Tests.Retail006
                 return p;
             });
 
-            Assert.Contains(_descendants(page), e => e.StyleId == "button-pickup-barcode");
+            Assert.Contains(page.Descendants(), e => e.StyleId == "button-pickup-barcode");
         }
     }
 }

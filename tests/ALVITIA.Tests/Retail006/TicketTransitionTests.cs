@@ -56,12 +56,7 @@ namespace ALVITIA.Tests.Retail006
 
         private static bool _offers(TicketIssueControl control, TicketTransitionModel transition)
         {
-            return _descendants(control).Any(e => e.StyleId == "button_transition_" + transition.id);
-        }
-
-        private static System.Collections.Generic.IEnumerable<Element> _descendants(Element element)
-        {
-            return new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(_descendants));
+            return control.Descendants().Any(e => e.StyleId == "button_transition_" + transition.id);
         }
 
         [Fact]
