@@ -64,8 +64,7 @@ namespace ALVITIA.Tests.Retail006
         {
             FormsTestPlatform.Init();
             var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
-            var dialogs = new RecordingDialogService();
-            wrapper.Services.Add<RecordingDialogService, ALVITIA.Standard.Services.BaseDialogService>(int.MaxValue, () => dialogs);
+            var dialogs = RecordingDialogService.AddTo(wrapper);
             var window = new NullWindowContext(wrapper);
             var row = new CompetitorPostoolModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { competitor_postool_shop_id = (RowIdentifier)7L };
             var page = new CompetitorPostoolEditPage(window, EditPageMode.CreateNew, row);

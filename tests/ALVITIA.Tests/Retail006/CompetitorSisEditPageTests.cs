@@ -26,8 +26,7 @@ namespace ALVITIA.Tests.Retail006
         {
             FormsTestPlatform.Init();
             var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
-            var dialogs = new RecordingDialogService();
-            wrapper.Services.Add<RecordingDialogService, ALVITIA.Standard.Services.BaseDialogService>(int.MaxValue, () => dialogs);
+            var dialogs = RecordingDialogService.AddTo(wrapper);
             var window = new NullWindowContext(wrapper);
             var row = new CompetitorSisModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { competitor_sis_shop_id = (RowIdentifier)7L, competitor_sis_competitor_id = (RowIdentifier)3L, competitor_sis_time_delivery = UnixTimestamp.Now };
             var page = new CompetitorSisEditPage(window, EditPageMode.Paste, row, true, true);

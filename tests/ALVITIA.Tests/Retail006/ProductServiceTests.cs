@@ -41,8 +41,7 @@ namespace ALVITIA.Tests.Retail006
             FormsTestPlatform.Init();
             var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
             wrapper.Services.AddFromAssembly<ALVITIA.Tests.Framework.NoBluetoothService>();
-            var dialogs = new RecordingDialogService();
-            wrapper.Services.Add<RecordingDialogService, ALVITIA.Standard.Services.BaseDialogService>(int.MaxValue, () => dialogs);
+            var dialogs = RecordingDialogService.AddTo(wrapper);
             wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
             var server = (ServerIdentifier)1;
             var shop = new ShopModel(TableInstance.Create(wrapper, server)) { shop_name = "Corner shop" };

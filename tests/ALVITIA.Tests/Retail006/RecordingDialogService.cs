@@ -11,6 +11,16 @@ namespace ALVITIA.Tests.Retail006
     {
         public readonly List<string> Messages = new List<string>();
 
+        /// <summary>
+        /// Registers a new one as the wrapper's dialog service, before the app's own.
+        /// </summary>
+        public static RecordingDialogService AddTo(Wrapper wrapper)
+        {
+            var dialogs = new RecordingDialogService();
+            wrapper.Services.Add<RecordingDialogService, ALVITIA.Standard.Services.BaseDialogService>(int.MaxValue, () => dialogs);
+            return dialogs;
+        }
+
         public override void OpenMessageBox(MessageBoxParameters p) => Messages.Add(p.Message);
     }
 }

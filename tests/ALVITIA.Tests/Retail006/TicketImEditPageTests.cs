@@ -25,8 +25,7 @@ namespace ALVITIA.Tests.Retail006
         {
             FormsTestPlatform.Init();
             var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
-            var dialogs = new RecordingDialogService();
-            wrapper.Services.Add<RecordingDialogService, ALVITIA.Standard.Services.BaseDialogService>(int.MaxValue, () => dialogs);
+            var dialogs = RecordingDialogService.AddTo(wrapper);
             var window = new NullWindowContext(wrapper);
             var row = new TicketCeModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { ticket_ce_shop_id = (RowIdentifier)7L, ticket_ce_status = "OPEN", ticket_ce_priority = "NORMAL", ticket_ce_time_created = UnixTimestamp.Now, ticket_ce_category = "DEFAULT" };
             var page = new TicketImEditPage(window, EditPageMode.New, row);
