@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 """Regenerates a project's LeftOut.props (ALVITIA/LeftOut.props unless a project is named): builds the
 project with nothing left out, leaves out every file with an error, and repeats until the build is
-clean. Errors in files that must build (new parts 009, GlobalUsings, stubs) stop it; the Android
+clean. Errors in files that must build (ALVITIAStandard, GlobalUsings, stubs) stop it; the Android
 head's own files (App.Android/) may be left out like the parts' files. Run from the checkout root: python3 ALVITIA/leftout.py [--keep] [App.Android/App.Android.csproj]
 --keep: start from the current LeftOut.props instead of from nothing."""
 import os, re, subprocess, sys, collections
@@ -37,7 +37,7 @@ for it in range(60):
         if not m or not line.strip().endswith(f"[{project}]"): continue
         path = os.path.relpath(os.path.abspath(m.group(1)), root)
         msg = f"{m.group(4)}: {m.group(5)}"
-        if not re.match(r"^(00[1-8]_|App\.Android/)", path):
+        if not re.match(r"^(ALVITIA(Framework|Expressions|Forms|Assets|Retail|Crypto|DatabaseQueries)/|App\.Android/)", path):
             hard.append(f"{path}({m.group(2)}): {msg}")
             continue
         errs.setdefault(path, msg[:160])

@@ -1,4 +1,4 @@
-// The platform renderers and the touch effect of 004 and 006, exported for Xamarin.Forms (SmtImageWithTouch's renderer exports itself).
+// The platform renderers and the touch effect of ALVITIAForms and ALVITIARetail, exported for Xamarin.Forms (SmtImageWithTouch's renderer exports itself).
 using Xamarin.Forms;
 
 [assembly: ExportRenderer(typeof(ALVITIA.Forms.MaterialFrame), typeof(ALVITIA.PlatformAndroid.AndroidMaterialFrameRenderer))]

@@ -1,6 +1,6 @@
 // Namespaces that the Android head's files import with `using` but that hold none of the types those
 // files use: declared here so the using lines resolve (the library declares the same ones for its
-// own files, 009_ALVITIAStandard/src/Global/Namespaces.*.cs; such empty namespaces do not reach a
+// own files, ALVITIAStandard/src/Global/Namespaces.*.cs; such empty namespaces do not reach a
 // referencing assembly).
 namespace ALVITIA.AppFramework.Translation { }
 namespace ALVITIA.AppModels { }

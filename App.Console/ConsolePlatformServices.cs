@@ -105,7 +105,7 @@ namespace ALVITIA.PlatformConsole
 
         /// <summary>
         /// A view drawn by its own Skia renderer is measured by it (as the web platform measures
-        /// through its renderers); Xamarin.Forms' text views, which 004 draws with no renderer of
+        /// through its renderers); Xamarin.Forms' text views, which ALVITIAForms draws with no renderer of
         /// their own, measure their text at the font size (0.6 em a character, 1.2 em a line);
         /// other views ask for their width and height requests.
         /// </summary>

@@ -1,5 +1,5 @@
 // Stand-in for CryptSharp's Crypter (the library is not served here): the Blowfish crypter that
-// 007_ALVITIA calls, handing the bcrypt work on to BCrypt.Net-Next.
+// ALVITIACrypto calls, handing the bcrypt work on to BCrypt.Net-Next.
 namespace CryptSharp
 {
     public static class Crypter

@@ -1,7 +1,7 @@
 /* Stand-in for the app's native syvonex-framework library (libsyvonex-framework.so of the APK),
- * which is not to be had here: the 8 calls that libsyvonex_android binds (006_ALVITIA/src/
+ * which is not to be had here: the 8 calls that libsyvonex_android binds (ALVITIARetail/src/
  * PlatformAndroid/libsyvonex_android.cs; Cdecl, strings as null-terminated UTF-16), doing the same
- * work as libsyvonex_managed (006_ALVITIA/src/Framework/libsyvonex_native.cs): single-line
+ * work as libsyvonex_managed (ALVITIARetail/src/Framework/libsyvonex_native.cs): single-line
  * msgid/msgstr entries of .po files kept per language (two lower-case letters in a uint), the key
  * without its marker when there is no translation, a log buffer handed out and cleared, file copy
  * and move returning 0 on success. Built into libsyvonex-framework.so by App.Android.csproj. */

@@ -1,4 +1,4 @@
-// Namespaces that 006_ALVITIA's Models files import with `using` but that hold none of the types
+// Namespaces that ALVITIARetail's Models files import with `using` but that hold none of the types
 // those files use: declared here so the using lines resolve. Names that would hide a type of the
 // same name (Database, Text, Json, Worker, Wrappers) are left out; those using lines are dropped.
 namespace ALVITIA.AppFramework.Commands.Rollouts { }

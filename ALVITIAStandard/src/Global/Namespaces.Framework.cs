@@ -1,4 +1,4 @@
-// Namespaces that 002_ALVITIAFramework's files import with `using` but that hold none of the
+// Namespaces that ALVITIAFramework's files import with `using` but that hold none of the
 // types those files use: declared here so the using lines resolve.
 namespace ALVITIA.AppModels { }
 namespace ALVITIA.Collections { }

@@ -5,7 +5,7 @@ namespace ALVITIA.Forms
 {
 	/// <summary>
 	/// The fonts, icons and images the framework's own controls use. Fonts come from the packaged
-	/// assets (005); images are resources of this assembly under RESOURCE_NAMESPACE.
+	/// assets (ALVITIAAssets); images are resources of this assembly under RESOURCE_NAMESPACE.
 	/// </summary>
 	public static class AssetsForms
 	{

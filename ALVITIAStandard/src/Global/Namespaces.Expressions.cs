@@ -1,4 +1,4 @@
-// Namespaces that 003_ALVITIAExpressions's files import with `using` but that hold none of the
+// Namespaces that ALVITIAExpressions' files import with `using` but that hold none of the
 // types those files use: declared here so the using lines resolve.
 namespace ALVITIA.Ast { }
 namespace ALVITIA.Data { }

@@ -1,4 +1,4 @@
-// Namespaces that 006_ALVITIA's retail files import with `using` but that hold none of the types
+// Namespaces that ALVITIARetail's retail files import with `using` but that hold none of the types
 // those files use: declared here so the using lines resolve. Names that would hide a type of
 // the same name (Geo, Json, Task, Text, ...) are left out.
 namespace ALVITIA.AppEnvironment.WebAPI { }

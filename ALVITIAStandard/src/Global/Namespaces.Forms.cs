@@ -1,4 +1,4 @@
-// Namespaces that 004_ALVITIA's files import with `using` but that hold none of the types those
+// Namespaces that ALVITIAForms' files import with `using` but that hold none of the types those
 // files use: declared here so the using lines resolve.
 namespace ALVITIA.AcccessControl { }
 namespace ALVITIA.AppEnvironment { }

@@ -1,4 +1,4 @@
-// Namespaces that 006_ALVITIA/src/Framework's files import with `using` but that hold none of the
+// Namespaces that ALVITIARetail/src/Framework's files import with `using` but that hold none of the
 // types those files use: declared here so the using lines resolve.
 namespace ALVITIA.AppFramework.Database.Access { }
 namespace ALVITIA.AppFramework.Expressions { }
