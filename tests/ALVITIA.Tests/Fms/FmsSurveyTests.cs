@@ -11,7 +11,7 @@ using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Models;
 using ALVITIA.Standard;
-using ALVITIA.Tests.Framework006;
+using ALVITIA.Tests.Framework;
 using Xunit;
 
 namespace ALVITIA.Tests.Fms
