@@ -593,7 +593,7 @@ namespace ALVITIA.Framework
                 // The cache is reset after the rows are deleted, then rebuilt from the now empty
                 // table.
                 TableCacheService.ResetCache(this, (DatabaseSchema.TableType)table_type);
-                TableCacheService.UpdateCache((IDatabaseConnection)this, (DatabaseSchema.TableType)table_type);
+                TableCacheService.UpdateCache(this, (DatabaseSchema.TableType)table_type);
                 var count = ExecuteScalar<string>($@"SELECT COUNT(*) FROM ""{table_name}"" ORDER BY stime DESC LIMIT 1");
                 Log.Information("count: {0}", count);
                 success = true;
