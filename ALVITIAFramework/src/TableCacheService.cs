@@ -78,7 +78,7 @@ namespace ALVITIA.Framework
 			UnixTimestamp stime;
 			// Server id zero means no filter. With several server rows, ExecuteScalar returns the
 			// first row's value, not a maximum.
-			if (server_id != (ServerIdentifier)0)
+			if (server_id != ServerIdentifier.None)
 				stime = connection.ExecuteScalar<UnixTimestamp>(@"SELECT latest_stime FROM " + TABLENAME_METADATA + " WHERE table_name = ?" +
 					@" AND server_id = ?", (string)table, (int)server_id);
 			else
@@ -96,7 +96,7 @@ namespace ALVITIA.Framework
                 return;
 
             long rowid;
-			if (server_id != (ServerIdentifier)0)
+			if (server_id != ServerIdentifier.None)
 				rowid = connection.ExecuteScalar<long>(@"SELECT rowid FROM " + TABLENAME_METADATA + " WHERE table_name = ?" +
 					@" AND server_id = ?", (string)table, (int)server_id);
 			else
@@ -119,7 +119,7 @@ namespace ALVITIA.Framework
                 return "";
 
 			string ids;
-			if (server_id != (ServerIdentifier)0)
+			if (server_id != ServerIdentifier.None)
 				ids = connection.ExecuteScalar<string>(@"SELECT latest_ids FROM " + TABLENAME_METADATA + " WHERE table_name = ?" +
 					@" AND server_id = ?", (string)table, (int)server_id);
 			else
@@ -137,7 +137,7 @@ namespace ALVITIA.Framework
                 return UnixTimestamp.Epoch;
 
 			UnixTimestamp stime;
-			if (server_id != (ServerIdentifier)0)
+			if (server_id != ServerIdentifier.None)
 				stime = connection.ExecuteScalar<UnixTimestamp>(@"SELECT latest_stime_deleted FROM " + TABLENAME_METADATA + " WHERE table_name = ?" +
 					@" AND server_id = ?", (string)table, (int)server_id);
 			else
@@ -156,7 +156,7 @@ namespace ALVITIA.Framework
                 return "";
 
 			string ids;
-			if (server_id != (ServerIdentifier)0)
+			if (server_id != ServerIdentifier.None)
 				ids = connection.ExecuteScalar<string>(@"SELECT latest_ids_deleted FROM " + TABLENAME_METADATA + " WHERE table_name = ?" +
 					@" AND server_id = ?", (string)table, (int)server_id);
 			else
@@ -296,7 +296,7 @@ namespace ALVITIA.Framework
 		static string _writeSyncState(IDatabaseConnection connection, TableType table, Server server)
 		{
 			// server is dereferenced unconditionally below, so a null server still fails later.
-			var server_id = server?.ServerId ?? (ServerIdentifier)0;
+			var server_id = server?.ServerId ?? ServerIdentifier.None;
 
 			var (module_name, service_name) = Tables.GetZendInfo(table.ModelType);
 			UnixTimestamp latest_stime = default(UnixTimestamp), latest_stime_deleted = default(UnixTimestamp);
@@ -311,7 +311,7 @@ namespace ALVITIA.Framework
 			});
 
 			// The value is 1 for servers with a parent and 0 for top-level servers.
-			int skip_zero_tenant_rows = server.ParentServerId == (ServerIdentifier)0 ? 0 : 1;
+			int skip_zero_tenant_rows = server.ParentServerId == ServerIdentifier.None ? 0 : 1;
 
 			StringWriter stringWriter = new StringWriter();
 			using (JsonWriter writer = new JsonTextWriter(stringWriter))
