@@ -113,8 +113,7 @@ namespace ALVITIA.DatabaseQueries
                     propertyExprList.Add(CompileExpression(memberBindingAssignment.Expression, queryArgs, context).CommandText);
                 }
             }
-            var outstr = propertyExprList.Join(", ");
-            return new ExpressionCompileResult(outstr);
+            return new ExpressionCompileResult(propertyExprList.Join(", "));
         }
 
         private static ExpressionCompileResult _compileExpression(BinaryExpression p, List<object> queryArgs, IExpressionCompilerContext context)

@@ -64,8 +64,7 @@ namespace ALVITIA.Framework
 
         // Loads or creates the options under the mutex, so a concurrent start cannot run the
         // after-start hook twice.
-        var c = _encureConfigLoaded();
-        c.SendAfterAppStart(_wrapper);
+        _encureConfigLoaded().SendAfterAppStart(_wrapper);
       }
     }
 

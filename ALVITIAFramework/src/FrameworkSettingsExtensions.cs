@@ -23,12 +23,10 @@ namespace ALVITIA.Framework
     {
       var value = wrapper.Settings().Get(RecentShopIds);
 
-      var parts = ((string)value ?? string.Empty)
+      return ((string)value ?? string.Empty)
         .Split(',')
         .Select(i => (RowIdentifier)i.ToLong())
         .ToImmutableArray();
-
-      return parts;
     }
 
     public static void SetRecentShopIds(this Wrapper wrapper, ImmutableArray<RowIdentifier> value)

@@ -147,7 +147,7 @@ namespace ALVITIA.Framework
 
             // stack
 
-            var stack = new StackLayout
+            return new StackLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Padding = new Thickness(5, 3),
@@ -157,8 +157,6 @@ namespace ALVITIA.Framework
                 },
                 Spacing = 1,
             };
-
-            return stack;
         }
 
         protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)

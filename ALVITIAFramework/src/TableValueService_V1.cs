@@ -150,8 +150,7 @@ namespace ALVITIA.Framework
 				}
 			}
 
-			var temp = references;
-			foreach (var r in temp)
+			foreach (var r in references)
 			{
 				if (r.TryGetTarget(out var row))
 				{
