@@ -64,7 +64,7 @@ namespace ALVITIA.Framework
 
         // Loads or creates the options under the mutex, so a concurrent start cannot run the
         // after-start hook twice.
-        _encureConfigLoaded().SendAfterAppStart(_wrapper);
+        _ensureConfigLoaded().SendAfterAppStart(_wrapper);
       }
     }
 
@@ -72,7 +72,7 @@ namespace ALVITIA.Framework
     /// Returns the cached options, or loads them with up to 30 attempts and backoff; it returns
     /// null only if every attempt hit a read failure or threw.
     /// </summary>
-    private DK_SettingsOptions _encureConfigLoaded()
+    private DK_SettingsOptions _ensureConfigLoaded()
     {
       var config = _config_cached;
 
