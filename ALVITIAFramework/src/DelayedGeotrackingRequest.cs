@@ -16,7 +16,7 @@ namespace ALVITIA.Framework
 		public long DelaySeconds => UnixTimestamp.Now.UnixTimeSeconds - RequestTimestamp.UnixTimeSeconds;
 
 		[JsonProperty("is_expired")]
-		public bool IsExpired => DelaySeconds > 30 * Test.ValueMin;
+		public bool IsExpired => DelaySeconds > 30 * Seconds.PerMinute;
 
 		[JsonProperty("reason")]
 		public GeotrackingReason Reason { get; set; }

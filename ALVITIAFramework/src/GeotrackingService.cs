@@ -50,9 +50,9 @@ namespace ALVITIA.Framework
 
 					Log.Debug("location old: " + location.ToJson(false, true, true, false));
 					// A fresh fix is only requested when the stored one is implausible or its
-					// sensor time is more than 2 Test.ValueMin away from now.
+					// sensor time is more than 2 minutes away from now.
 					if (location.IsPlausible == false
-						|| Math.Abs(UnixTimestamp.Now.UnixTimeSeconds - location.TimestampSensor.UnixTimeSeconds) > 2 * Test.ValueMin)
+						|| Math.Abs(UnixTimestamp.Now.UnixTimeSeconds - location.TimestampSensor.UnixTimeSeconds) > 2 * Seconds.PerMinute)
 					{
 						bool is_busy = true;
 						var handler = new InstantGeotrackingRequest();

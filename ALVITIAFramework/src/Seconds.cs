@@ -3,8 +3,8 @@ namespace ALVITIA.Framework
     /// <summary>
     /// Time spans in seconds, for comparing Unix timestamps.
     /// </summary>
-    public static class Test
+    public static class Seconds
     {
-        public const long ValueMin = 60;
+        public const long PerMinute = 60;
     }
 }
