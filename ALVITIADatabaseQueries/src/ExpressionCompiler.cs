@@ -248,15 +248,15 @@ namespace ALVITIA.DatabaseQueries
             else if (p.NodeType == ExpressionType.Not)
             {
                 var res = CompileExpression(p.Operand, queryArgs, context);
-                var cmd = res.Value;
-                if (cmd is bool)
+                var operandValue = res.Value;
+                if (operandValue is bool)
                 {
-                    var t = (bool)cmd;
+                    var t = (bool)operandValue;
                     // A known bool value is negated along with the NOT so that the tracked value
                     // stays consistent.
-                    cmd = !t;
+                    operandValue = !t;
                 }
-                return new ExpressionCompileResult($"NOT({res.CommandText})", cmd);
+                return new ExpressionCompileResult($"NOT({res.CommandText})", operandValue);
             }
             throw new ExpressionCompilerException($"Cannot compile unary expression: node type = {p.NodeType}");
         }
