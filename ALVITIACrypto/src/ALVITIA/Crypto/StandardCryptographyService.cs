@@ -50,15 +50,15 @@ namespace ALVITIA.Crypto
 
         public bool PasswordVerify_Bcrypt(string password, string cryptedPassword)
         {
-            byte[] ba = null;
+            byte[] passwordBytes = null;
             try
             {
-                ba = System.Text.Encoding.UTF8.GetBytes(password);
-                return SecureComparison.Equals(Crypter.Blowfish.Crypt(ba, cryptedPassword), cryptedPassword);
+                passwordBytes = System.Text.Encoding.UTF8.GetBytes(password);
+                return SecureComparison.Equals(Crypter.Blowfish.Crypt(passwordBytes, cryptedPassword), cryptedPassword);
             }
             finally
             {
-                Security.Clear(ba);
+                Security.Clear(passwordBytes);
             }
         }
 
@@ -70,14 +70,14 @@ namespace ALVITIA.Crypto
                 cost = 10;
             }
 
-            CrypterOptions so = new CrypterOptions(){
+            CrypterOptions options = new CrypterOptions(){
                 { CrypterOption.Variant, BlowfishCrypterVariant.Corrected },
                 { CrypterOption.Rounds, cost },
             };
 
             if (salt == null)
             {
-                salt = Crypter.Blowfish.GenerateSalt(so);
+                salt = Crypter.Blowfish.GenerateSalt(options);
             }
             else
             {
