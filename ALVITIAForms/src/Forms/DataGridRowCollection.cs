@@ -36,7 +36,7 @@ namespace ALVITIA.Forms
         {
             var width   = (double)_columns.GetWidthMax();
             // With no rendered rows the height falls back to 1 rather than 0.
-            var height  = (float?)_rows_rendered.LastOrDefault()?.RowBounds.Bottom ?? 1f;
+            var height  = _rows_rendered.LastOrDefault()?.RowBounds.Bottom ?? 1f;
             return new Size(width, height);
         }
 

@@ -68,7 +68,7 @@ namespace ALVITIA.Forms
     {
       // Only the button matching a non-null value gets the pressed color; null leaves both gray.
       _button_true.SetBackgroundColorNormal(value.HasValue && value.Value ? HardcodedStyles.ColorBlockPressed : Color.Gray);
-      _button_false.SetBackgroundColorNormal(value.HasValue && !(bool)value.Value ? HardcodedStyles.ColorBlockPressed : Color.Gray);
+      _button_false.SetBackgroundColorNormal(value.HasValue && !value.Value ? HardcodedStyles.ColorBlockPressed : Color.Gray);
     }
 
     /// <summary>

@@ -661,8 +661,8 @@ namespace ALVITIA.PlatformAndroid.Extensions.CameraView
 
 		private Resolution _findBestPreviewResolution ()
 		{
-			var width = (int)_preview.Width;
-			var height = (int)_preview.Height;
+			var width = _preview.Width;
+			var height = _preview.Height;
 			int surfaceLonger, surfaceShorter;
 			// Comparing the longer and shorter sides lets portrait and landscape views match the
 			// same sizes.
