@@ -33,8 +33,7 @@ namespace ALVITIA.Forms
 		{
 			base.LoadText();
 			var def = (DataGridImageColumn)Column.ColumnDefintion;
-			var image_resource = def.PropertyImage.Load(RenderedCell.Row.RowContext);
-			_image_resource = image_resource;
+			_image_resource = def.PropertyImage.Load(RenderedCell.Row.RowContext);
 			_aspect = def.AspectRatio;
 			_use_original_size = def.UseOriginalSize;
 		}
