@@ -94,9 +94,9 @@ namespace ALVITIA.Forms
         /// </summary>
         internal void EnsureContextIsCurrent()
         {
-            if (_row_context is IDataGridAwareObject awl)
+            if (_row_context is IDataGridAwareObject aware_object)
             {
-                var changed_count = awl.PropertyChangedCount;
+                var changed_count = aware_object.PropertyChangedCount;
                 if (_property_changed_count != changed_count)
                 {
                     _property_changed_count = changed_count;
@@ -110,9 +110,9 @@ namespace ALVITIA.Forms
         /// </summary>
         internal void SetContextAsChanged()
         {
-            if (_row_context is IDataGridAwareObject awl)
+            if (_row_context is IDataGridAwareObject aware_object)
             {
-                awl.SetChanged();
+                aware_object.SetChanged();
             }
         }
 

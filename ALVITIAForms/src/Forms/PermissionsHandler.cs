@@ -80,9 +80,9 @@ namespace ALVITIA.Forms
                 }
 
                 // Ensure help menu is available for each control
-                if (element is IHelpElement help_punch)
+                if (element is IHelpElement help_element)
                 {
-                    help_punch.TryEnableHelp(element_info.PageType, element_info.ControlName);
+                    help_element.TryEnableHelp(element_info.PageType, element_info.ControlName);
                 }
             }
         }

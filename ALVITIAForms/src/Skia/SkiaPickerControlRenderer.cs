@@ -179,8 +179,8 @@ namespace ALVITIA.Skia
                 ValueOrigin = 1,
                 ExecuteWhileRunning = (args) =>
                 {
-                    var peil = scroll_index_target - scroll_index_orig;
-                    double scroll_index = scroll_index_orig + peil * args.PercentageElapsed;
+                    var scroll_distance = scroll_index_target - scroll_index_orig;
+                    double scroll_index = scroll_index_orig + scroll_distance * args.PercentageElapsed;
                     _performScroll(scroll_index, relative: false);
                 },
                 ExecuteWhenSuccess = () =>

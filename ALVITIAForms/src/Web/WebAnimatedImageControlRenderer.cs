@@ -48,8 +48,8 @@ namespace ALVITIA.Web
 			{
 				// The path is encrypted with the script service's passphrase, then Base64-encoded
 				// and URL-encoded, so it fits in a query value.
-				var encrpyted = Convert.ToBase64String(Encoding.ASCII.GetBytes(EncryptionExtensions.Encrypt(file, _wrapper.Get<IJavascriptService>().EncryptionPassphrase)));
-				_html.Attr["src"] = "../asset/get-file?file_alias=" + HttpUtility.UrlEncode(encrpyted);
+				var encrypted = Convert.ToBase64String(Encoding.ASCII.GetBytes(EncryptionExtensions.Encrypt(file, _wrapper.Get<IJavascriptService>().EncryptionPassphrase)));
+				_html.Attr["src"] = "../asset/get-file?file_alias=" + HttpUtility.UrlEncode(encrypted);
 			}
 				
 			// AspectFill maps to cover, AspectFit to contain and Fill to fill. Any other aspect

@@ -431,13 +431,13 @@ namespace ALVITIA.Forms.Properties
 		{
 			Log.Information(message: "ScrollToFirstInvalidControl");
 
-			bool scolled_somewhere = false;
+			bool scrolled_somewhere = false;
 			foreach (var entry in _entries)
 			{
 				var validation_layout = ValidatableElementLayout.Nearest(entry.Control);
 				// After the first successful scroll the loop keeps iterating but does nothing; if
 				// scrolling fails, the next invalid entry is tried.
-				if (validation_layout is not null && !entry.Result && !scolled_somewhere)
+				if (validation_layout is not null && !entry.Result && !scrolled_somewhere)
 				{
 					try
 					{
@@ -455,7 +455,7 @@ namespace ALVITIA.Forms.Properties
 								validation_layout,
 								ScrollToPosition.Center).Y,
 							animated: true);
-						scolled_somewhere = true;
+						scrolled_somewhere = true;
 					}
 					catch (Exception e)
 					{
