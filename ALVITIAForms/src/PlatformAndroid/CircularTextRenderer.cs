@@ -99,16 +99,16 @@ namespace ALVITIA.PlatformAndroid
 			int width = Width;
 			// The diameter is the larger of the two sides. For 80x60 px that gives 80, radius 40,
 			// centre (40,40).
-			int min = height > width ? height : width;
-			int radius = min / 2;
+			int diameter = height > width ? height : width;
+			int radius = diameter / 2;
 
-			SetHeight(min);
-			SetWidth(min);
+			SetHeight(diameter);
+			SetWidth(diameter);
 			// The stroke circle is drawn at full radius and the fill is inset by strokeWidth,
 			// leaving a ring. strokeWidth stays 0 until setStrokeWidth is called, so by default
 			// the fill hides the ring.
-			canvas.DrawCircle(min / 2, min / 2, radius, strokePaint);
-			canvas.DrawCircle(min / 2, min / 2, radius - strokeWidth, circlePaint);
+			canvas.DrawCircle(diameter / 2, diameter / 2, radius, strokePaint);
+			canvas.DrawCircle(diameter / 2, diameter / 2, radius - strokeWidth, circlePaint);
 
 			// Text is drawn last so it sits on top of the circles.
 			base.Draw(canvas);

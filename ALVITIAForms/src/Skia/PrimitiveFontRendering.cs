@@ -142,18 +142,18 @@ namespace ALVITIA.Skia
 			var draw_start_x = offset.X;
 			var draw_start_y = offset.Y;
 			// Starts the loops at the clip edge when the glyph begins left of or above it.
-			var max_loop_x = Math.Max(0, clip_left - draw_start_x);
+			var min_loop_x = Math.Max(0, clip_left - draw_start_x);
 			var max_x = clip_right - draw_start_x;
-			var max_loop_y = Math.Max(0, clip_top - draw_start_y);
+			var min_loop_y = Math.Max(0, clip_top - draw_start_y);
 			var max_y = clip_bottom - draw_start_y;
 
 			var rt = font_color.Red;
 			var gn = font_color.Green;
 			var bu = font_color.Blue;
 
-			for (int i = max_loop_x; i < width && i < character_width && i <= max_x; i++)
+			for (int i = min_loop_x; i < width && i < character_width && i <= max_x; i++)
 			{
-				for (int j = max_loop_y; j < height && j < character_height && j <= max_y; j++)
+				for (int j = min_loop_y; j < height && j < character_height && j <= max_y; j++)
 				{
 					var target_x = i + draw_start_x;
 					var target_y = j + draw_start_y;
