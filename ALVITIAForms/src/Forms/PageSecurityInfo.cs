@@ -51,9 +51,7 @@ namespace ALVITIA.Forms
                 default_code_read = "\"permissions are disabled for page\"";
             }
             // A page without the attribute ends with an empty default code rather than null.
-            var info = new PageSecurityInfo(page_type, are_permissions_disabled, default_code_read ?? string.Empty);
-
-            return info;
+            return new PageSecurityInfo(page_type, are_permissions_disabled, default_code_read ?? string.Empty);
         }
 
         public static PageSecurityInfo From(BasePageControl page)

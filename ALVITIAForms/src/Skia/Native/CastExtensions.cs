@@ -18,9 +18,7 @@ namespace ALVITIA.Skia.Native
 		/// </summary>
 		public static SkiaSharp.SKPath ToSkia(this DrawPath that)
 		{
-			var path = new SkiaSharp.SKPath();
-
-			return path;
+			return new SkiaSharp.SKPath();
 		}
 	}
 }
