@@ -90,8 +90,7 @@ namespace ALVITIA.Retail
 				var itemView = (VisualElement)item;
 				// Width is at least 500 so a narrow constraint still gives the table room; only
 				// the first child is measured.
-				var request = itemView.Measure(Math.Max(widthConstraint, 500), double.PositiveInfinity);
-				return request;
+				return itemView.Measure(Math.Max(widthConstraint, 500), double.PositiveInfinity);
 			}
 			return base.OnMeasure(widthConstraint, heightConstraint);
 		}
