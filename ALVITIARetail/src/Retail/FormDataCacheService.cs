@@ -16,9 +16,9 @@ namespace ALVITIA.Retail {
 		public Task<T> CacheAsync<T>(string key, Func<Task<T>> func) {
 			var collection = _dict.GetValue(_wrapper);
 			lock (_lock) {
-				if (collection.TryGetValue(key, out var rezult)) {
+				if (collection.TryGetValue(key, out var result)) {
 					// An entry stored under a different T does not match and is overwritten.
-					if (rezult is Task<T> task) {
+					if (result is Task<T> task) {
 						return task;
 					}
 				}

@@ -52,44 +52,44 @@ namespace ALVITIA.Retail
 
 		protected override bool _viewValue (Item item, out Type page_type, out Func<BasePageControl> page_func)
 		{
-			var b = base._viewValue (item, out page_type, out page_func);
-			if (!b) {
+			var result = base._viewValue (item, out page_type, out page_func);
+			if (!result) {
 				if (item is TableItem<PostoolModel> itemPostool) {
 					// Only saved (id above zero) active stations open an edit page; passive ones
 					// open through their placeholder instead.
 					if (itemPostool.Payload.id > 0 && !itemPostool.Payload.IsPassive) {
 						page_type = typeof (PostoolEditPage);
 						page_func = () => new PostoolEditPage (_window_context, EditPageMode.View, itemPostool.Payload, useOnline: true, useOffline: true);
-						b = true;
+						result = true;
 					}
 				} else if (item is NonTableItem<PassivePostoolPlaceholder> itemPassivePostoolPlaceholder) {
 					page_type = typeof (PostoolListPage);
 					// The placeholder's passive stations become the preselection of a new list
 					// page, so that page shows only those.
 					page_func = () => new PostoolListPage (_window_context, _shop, itemPassivePostoolPlaceholder.Payload.PassivePostools);
-					b = true;
+					result = true;
 				}
 			}
-			return b;
+			return result;
 		}
 
 		protected override bool _customValue (String type, Item item, out Type page_type, out Func<BasePageControl> page_func)
 		{
-			var b = base._customValue (type, item, out page_type, out page_func);
-			if (!b) {
+			var result = base._customValue (type, item, out page_type, out page_func);
+			if (!result) {
 				if (item is TableItem<PostoolModel> itemPostool) {
 					if (type == "ProductModel") {
 						page_type = typeof (ProductListPage);
 						page_func = () => new ProductListPage (_window_context, _shop, itemPostool.Payload);
-						b = true;
+						result = true;
 					} else if (type == "MaterialModel") {
 						page_type = typeof (MaterialListPage);
 						page_func = () => new MaterialListPage (_window_context, _shop, itemPostool.Payload);
-						b = true;
+						result = true;
 					}
 				}
 			}
-			return b;
+			return result;
 		}
 
 		protected override async Task<IReadOnlyList<Item>> _updateListInternalAsync ()
@@ -100,10 +100,10 @@ namespace ALVITIA.Retail
 			// Stays null without a preselection, which the loop below reads as "no filtering".
 			IReadOnlyList<RowIdentifier> postools_preselected = _postools_preselected?.Select (o => o.id).ToImmutableArray ();
 
-			var d = Wrapper.Get<ShopService> ().GetPostoolsAndProductsAndMaterials (_shop.server_id, _shop.id);
+			var products_and_materials_by_postool = Wrapper.Get<ShopService> ().GetPostoolsAndProductsAndMaterials (_shop.server_id, _shop.id);
 			// Counts are written onto the station objects themselves, so the same instances must
 			// reach the filter and the items below.
-			foreach (var (postool, (products, materials)) in d) {
+			foreach (var (postool, (products, materials)) in products_and_materials_by_postool) {
 				postool._count_products = products.Count;
 				postool._count_materials = materials.Count;
 				postool._show_button_products = true;
@@ -112,7 +112,7 @@ namespace ALVITIA.Retail
 
 			// Only stations with a null postool_time_pickup go to the filter; the rest never
 			// appear here.
-			var groups = _filterPostools (d.Keys.Where (postool => postool.postool_time_pickup.IsNull ()))
+			var groups = _filterPostools (products_and_materials_by_postool.Keys.Where (postool => postool.postool_time_pickup.IsNull ()))
 			.GroupBy (o => o.Item1.GetDivision ())
 			.Select (g => new Grouping<Division, (PostoolModel, IReadOnlyList<PostoolModel>)> (g.Key, g.OrderBy (o => Table.ToLabelLong (o.Item1, "null"))));
 

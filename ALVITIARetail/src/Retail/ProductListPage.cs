@@ -46,14 +46,14 @@ namespace ALVITIA.Retail
 
         protected override bool _viewValue(Item item, out Type page_type, out Func<BasePageControl> page_func)
         {
-            var b = base._viewValue(item, out page_type, out page_func);
-            if (!b && item is TableItem<ProductModel> item_product)
+            var result = base._viewValue(item, out page_type, out page_func);
+            if (!result && item is TableItem<ProductModel> item_product)
             {
                 page_type = typeof(ProductEditPage);
                 page_func = () => new ProductEditPage(_window_context, EditPageMode.Edit, item_product.Payload);
-                b = true;
+                result = true;
             }
-            return b;
+            return result;
         }
 
         protected override Task<IReadOnlyList<Item>> _updateListInternalAsync()

@@ -176,17 +176,17 @@ namespace ALVITIA.Retail
         {
             // Rows without group, subgroup or name are dropped, so they can never be reached by
             // the step-by-step selection, though search still lists them.
-            var validStuff = data.Where(row => !String.IsNullOrEmpty(row.type_rmd_space_group) && !String.IsNullOrEmpty(row.type_rmd_space_group_sub) && !String.IsNullOrEmpty(row.type_rmd_space_name));
+            var valid_rows = data.Where(row => !String.IsNullOrEmpty(row.type_rmd_space_group) && !String.IsNullOrEmpty(row.type_rmd_space_group_sub) && !String.IsNullOrEmpty(row.type_rmd_space_name));
             if (!String.IsNullOrEmpty(type_rmd_space_type))
             {
-                validStuff = validStuff.Where(t => t.type_rmd_space_type == type_rmd_space_type);
+                valid_rows = valid_rows.Where(t => t.type_rmd_space_type == type_rmd_space_type);
             }
-            IEnumerable<Option> x;
+            IEnumerable<Option> options;
             if (state.Name == "division")
             {
                 // Divisions are keyed by their option, so the later steps compare the selected
                 // option key against the division id with zero mapped to null.
-                var list_of_groups = validStuff.GroupBy(row => row.GetDivision().ToOption(), row => row).ToList();
+                var list_of_groups = valid_rows.GroupBy(row => row.GetDivision().ToOption(), row => row).ToList();
                 foreach (var entry in list_of_groups)
                 {
                     // The image is looked up per division id; the option key is cast to string, so
@@ -194,12 +194,12 @@ namespace ALVITIA.Retail
                     OptionExtensions.AddIndexedImage(_wrapper, entry.Key, "rmd_theme", "division_id=" + (string)entry.Key.Key, null);
                 }
                 // Custom final options always come first, ahead of the divisions sorted by title.
-                x = CustomFinalOptions.Concat(
+                options = CustomFinalOptions.Concat(
                     list_of_groups.Select(ToOption).OrderBy(o => o.Title));
             }
             else if (state.Name == "group")
             {
-                x = validStuff
+                options = valid_rows
                     .Where(row => (row.type_rmd_space_division_id.NullIfZero())?.ToString("D") == values["division"])
                     .GroupBy(row => row.type_rmd_space_group, row => row)
                     .Select(ToOption)
@@ -207,7 +207,7 @@ namespace ALVITIA.Retail
             }
             else if (state.Name == "group_sub")
             {
-                x = validStuff
+                options = valid_rows
                     .Where(row => (row.type_rmd_space_division_id.NullIfZero())?.ToString("D") == values["division"] && row.type_rmd_space_group.NullIfZero() == values["group"])
                     .GroupBy(row => row.type_rmd_space_group_sub, row => row)
                     .Select(ToOption)
@@ -216,16 +216,16 @@ namespace ALVITIA.Retail
             else if (state.Name == "rmd_space")
             {
                 Log.Debug("FilterOptions: {0}", values.ToJson());
-                x = validStuff
+                options = valid_rows
                     .Where(row => (row.type_rmd_space_division_id.NullIfZero())?.ToString("D") == values["division"] && row.type_rmd_space_group.NullIfZero() == values["group"] && row.type_rmd_space_group_sub.NullIfZero() == values["group_sub"])
                     .Select(r => ToOption(r))
                     .OrderBy(o => o.Title);
             }
             else
             {
-                x = new Option[] { };
+                options = new Option[] { };
             }
-            return x.ToImmutableArray();
+            return options.ToImmutableArray();
         }
 
         protected override ListTypeRmdSpaceModel GetSelection(Dictionary<string, string> values)

@@ -51,8 +51,8 @@ namespace ALVITIA.Retail
         {
             // The base class gets the first chance to handle the tap; only items it declines and
             // that wrap a ShopContactModel open the edit page.
-            var b = base._viewValue(item, out page_type, out page_func);
-            if (!b)
+            var result = base._viewValue(item, out page_type, out page_func);
+            if (!result)
             {
                 var itemShopContact = item as TableItem<ShopContactModel>;
                 if (itemShopContact != null)
@@ -60,11 +60,11 @@ namespace ALVITIA.Retail
                     page_type = typeof(ShopContactEditPage);
                     // Opened in View mode, so an existing contact is shown read-only.
                     page_func = () => new ShopContactEditPage(_window_context, EditPageMode.View, itemShopContact.Payload);
-                    b = true;
+                    result = true;
                 }
             }
 
-            return b;
+            return result;
         }
 
         protected override async Task<IReadOnlyList<Item>> _updateListInternalAsync()

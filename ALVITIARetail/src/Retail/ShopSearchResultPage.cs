@@ -209,14 +209,14 @@ namespace ALVITIA.Retail
                     // for shops outside that set.
                     async ValueTask<bool> _matches(ShopModel s)
                     {
-                        bool b = shop_ids_of_user.Contains(s.id);
+                        bool matches = shop_ids_of_user.Contains(s.id);
 
-                        if (b == false)
+                        if (matches == false)
                         {
-                            b = await rules.MatchesTargetShopAsync(s, uv => uv.shop_visibility_can_enumerate_shop == 1);
+                            matches = await rules.MatchesTargetShopAsync(s, uv => uv.shop_visibility_can_enumerate_shop == 1);
                         }
 
-                        return b;
+                        return matches;
                     }
 
 

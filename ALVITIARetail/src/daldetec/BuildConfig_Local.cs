@@ -34,9 +34,9 @@ namespace daldetec {
     }
 
     public override ImmutableArray<Server> GetStaticServers() {
-      var a = base.GetStaticServers();
+      var servers = base.GetStaticServers();
 
-      a = a.Add(new Server(
+      servers = servers.Add(new Server(
           id: ServerIdentifier.Primary,
           ServerIdentifier.None,
           tenantId: TenantIdentifier.Wb,
@@ -53,7 +53,7 @@ namespace daldetec {
           documentTypes: ImmutableArray<string>.Empty
       ));
 
-      a = a.Add(new Server(
+      servers = servers.Add(new Server(
           id: ServerIdentifier.Secondary,
           ServerIdentifier.None,
           tenantId: TenantIdentifier.Pritator,
@@ -70,7 +70,7 @@ namespace daldetec {
           documentTypes: ImmutableArray<string>.Empty
       ));
 
-      return a;
+      return servers;
     }
 
     protected override Task _navigateToMainPageAsync(IWindowContext window_context) {
