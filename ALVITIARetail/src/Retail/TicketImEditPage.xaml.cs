@@ -84,7 +84,7 @@ namespace ALVITIA.Retail
 			}
 			);
 
-			// Log all actions to order corresponding to time records to tickets #7223245
+			// Log all actions to order corresponding to time records to tickets
 			await this._createTimeRecordAsync();
 
 			// Photos are saved after the row so their file_param_3 can reference the row id.
