@@ -286,8 +286,8 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm
                                 p.Value = shops_assigned.Count;
                             }
 
-                            bool _x = false;
-                            for (var prio_group = RuleSettings.PrioGroupMin; !_x && prio_group <= RuleSettings.PrioGroupMax; prio_group++)
+                            bool shop_assigned = false;
+                            for (var prio_group = RuleSettings.PrioGroupMin; !shop_assigned && prio_group <= RuleSettings.PrioGroupMax; prio_group++)
                             {
                                 IntermediateShop shop_nearest;
                                 var tour_drives_home = tour.DrivesHome;
@@ -365,7 +365,7 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm
                                     if (day.CanDoShop(shop_nearest, true))
                                     {
                                         Assign(shop_nearest, tour, day);
-                                        _x = true;
+                                        shop_assigned = true;
                                         break;
                                     }
                                 }
@@ -373,7 +373,7 @@ namespace ALVITIA.Retail.Tourplanner.Algorithm
 
                             // A day that got no shop in this sweep is closed by driving home,
                             // which keeps the while loop from spinning on it.
-                            if (_x == false)
+                            if (shop_assigned == false)
                             {
                                 day.DriveHome();
                             }

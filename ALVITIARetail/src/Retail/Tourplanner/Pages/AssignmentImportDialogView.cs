@@ -91,12 +91,12 @@ namespace ALVITIA.Retail.Tourplanner.Pages
                         tour.SetTitle(tourname);
                         _parent.Context.Rollout.Tours.AddTour(tour);
                         tour.IsLocked = true;
-                        var sh = tour.tour_id;
+                        var new_tour_id = tour.tour_id;
                         // Any shop already assigned to the new tour's id has that assignment
                         // cleared, so the new tour starts with no shops.
                         foreach (var loop_shop in tour.Rollout.Shops)
                         {
-                            if (loop_shop.HasShopAssignment(sh))
+                            if (loop_shop.HasShopAssignment(new_tour_id))
                             {
                                 loop_shop.SetShopAssignment(TourplannerTourIdentifier.Empty, TourplannerStartingpointIdentifier.Empty, AssignmentSource.HARDCODED, out eventDelegate);
                             }
