@@ -32,7 +32,7 @@ namespace ALVITIA.DatabaseSchema
             id = parameters.id;
             // A new row gets a temporary id in the queue range and its guid at once, so it can be
             // referenced before the server knows it; made in the app, it is meant for the app.
-            if (CreationMode == ModelCreationMode.Create && (long)id == 0)
+            if (CreationMode == ModelCreationMode.Create && id == 0)
             {
                 lock (_random)
                 {
@@ -271,7 +271,7 @@ namespace ALVITIA.DatabaseSchema
         /// </summary>
         public virtual void Load()
         {
-            if (IsSavedLocally || (long)id == 0 || Wrapper == null)
+            if (IsSavedLocally || id == 0 || Wrapper == null)
             {
                 return;
             }

@@ -50,10 +50,10 @@ public static class NumericExtensions
         return string.IsNullOrEmpty(text) || text.Trim() == "0" ? null : text;
     }
 
-    public static long? NullIfZero(this long value) => value == 0 ? (long?)null : value;
-    public static int? NullIfZero(this int value) => value == 0 ? (int?)null : value;
-    public static uint? NullIfZero(this uint value) => value == 0 ? (uint?)null : value;
-    public static double? NullIfZero(this double value) => value == 0 ? (double?)null : value;
+    public static long? NullIfZero(this long value) => value == 0 ? null : value;
+    public static int? NullIfZero(this int value) => value == 0 ? null : value;
+    public static uint? NullIfZero(this uint value) => value == 0 ? null : value;
+    public static double? NullIfZero(this double value) => value == 0 ? null : value;
 
     public static T Clamp<T>(this T value, T min, T max) where T : IComparable<T>
     {

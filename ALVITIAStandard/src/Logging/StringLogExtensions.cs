@@ -32,6 +32,6 @@ namespace ALVITIA.Logging
             return all;
         }
 
-        public static void Log(this Exception exception) => ALVITIA.Logging.Log.Error((object)exception);
+        public static void Log(this Exception exception) => ALVITIA.Logging.Log.Error(exception);
     }
 }

@@ -8,7 +8,7 @@ namespace ALVITIA.Standard
         /// <summary>
         /// Null for the id 0, so that "no row" reads as null.
         /// </summary>
-        public static RowIdentifier? NullIfZero(this RowIdentifier id) => id == RowIdentifier.Zero ? (RowIdentifier?)null : id;
+        public static RowIdentifier? NullIfZero(this RowIdentifier id) => id == RowIdentifier.Zero ? null : id;
 
         public static bool IsNull(this ServerIdentifier id) => id == ServerIdentifier.None;
     }

@@ -127,7 +127,7 @@ namespace ALVITIA.Standard
         {
             return flags.HasFlag(ReferenceFlags.Weak) && value is object && !typeof(T).IsValueType
                 ? new WeakReference<object>(value)
-                : (object)new StrongBox<T>(value);
+                : new StrongBox<T>(value);
         }
 
         internal static bool TryRead<T>(object stored, DateTime created, ReferenceFlags flags, out T value)

@@ -129,7 +129,7 @@ namespace ALVITIA.Standard
         /// </summary>
         public bool? GetAuthenticated(ServerIdentifier server_id, string user_guid)
         {
-            return _authenticated.TryGetValue((server_id, user_guid ?? string.Empty), out var is_authenticated) ? is_authenticated : (bool?)null;
+            return _authenticated.TryGetValue((server_id, user_guid ?? string.Empty), out var is_authenticated) ? is_authenticated : null;
         }
 
         private static bool _hasDynamicServers() => global::Platform.ApplicationDetails?.HasDynamicServers ?? false;

@@ -43,7 +43,7 @@ namespace ALVITIA.Tests.Android
         public void AScrollRequestOfAShownScrollViewFinishes()
         {
             // ScrollViewRenderer_Android scrolls only while its view is in the window (a validation's scroll to the first invalid field awaits it)
-            var root_page = (Xamarin.Forms.Page)_android.Activity.FormsApplication.MainPage;
+            var root_page = _android.Activity.FormsApplication.MainPage;
             var scroll = Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => System.Linq.Enumerable.First(System.Linq.Enumerable.OfType<Xamarin.Forms.ScrollView>(root_page.Descendants()))).Result;
             Assert.IsType<ScrollViewRenderer_Android>(Xamarin.Forms.Platform.Android.Platform.GetRenderer(scroll));
             Assert.True(Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => scroll.ScrollToAsync(0, 10, true)).Wait(TimeSpan.FromSeconds(30)));

@@ -124,7 +124,7 @@ namespace ALVITIA.Tests.Retail
             var result = _run(rollout).AlgoResult;
 
             Assert.Equal(3, result.Assignments.Count);
-            Assert.DoesNotContain((ShopIdentifier)rollout.Shops.Last().shop_id, result.Assignments.Keys);
+            Assert.DoesNotContain(rollout.Shops.Last().shop_id, result.Assignments.Keys);
             Assert.All(result.TourDays, day => Assert.True(day.MinutesUsed <= day.MinutesMax));
         }
 

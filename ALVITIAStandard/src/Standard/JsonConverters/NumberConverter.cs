@@ -27,7 +27,7 @@ namespace ALVITIA.Standard.JsonConverters
 
             var nullable = Nullable.GetUnderlyingType(objectType) != null || IsNullable;
             if (number == null)
-                return nullable ? null : (object)_box(objectType, default(T));
+                return nullable ? null : _box(objectType, default(T));
             return _box(objectType, number.Value);
         }
 

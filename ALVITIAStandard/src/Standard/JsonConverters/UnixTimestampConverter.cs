@@ -23,7 +23,7 @@ namespace ALVITIA.Standard.JsonConverters
             switch (reader.TokenType)
             {
                 case JsonToken.Null:
-                    return objectType == typeof(UnixTimestamp?) ? (object)null : UnixTimestamp.Epoch;
+                    return objectType == typeof(UnixTimestamp?) ? null : UnixTimestamp.Epoch;
                 case JsonToken.Integer:
                 case JsonToken.Float:
                     return UnixTimestamp.FromUnixTimeSeconds(Convert.ToInt64(reader.Value));
