@@ -81,8 +81,7 @@ namespace ALVITIA.Standard
                         continue;
                     }
 
-                    var implementation = type;
-                    _register(type, 0, () => Activator.CreateInstance(implementation));
+                    _register(type, 0, () => Activator.CreateInstance(type));
                 }
             }
         }
