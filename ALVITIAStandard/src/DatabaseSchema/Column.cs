@@ -52,6 +52,6 @@ namespace ALVITIA.DatabaseSchema
         /// <summary>
         /// The column's part of a CREATE TABLE statement, e.g. <c>"shop_name" TEXT</c>.
         /// </summary>
-        public string ColumnDefintion => $"\"{Name}\" {SqlTypes.ToSqlType(Type)}";
+        public string ColumnDefinition => $"\"{Name}\" {SqlTypes.ToSqlType(Type)}";
     }
 }
