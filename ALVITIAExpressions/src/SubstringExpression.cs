@@ -26,11 +26,11 @@ namespace ALVITIA.Expressions
       string s = ExpressionHelper.ToString(await interpreter.evaluate_param_async(0));
       // The start index and length are read as long and then cast to int.
       int startIndex = (int)ExpressionHelper.ToLong(await interpreter.evaluate_param_async(1));
-      int lenght = (int)ExpressionHelper.ToLong(await interpreter.evaluate_param_async(2));
+      int length = (int)ExpressionHelper.ToLong(await interpreter.evaluate_param_async(2));
 
       // The start is zero-based, so SUBSTRING("hello", 1, 3) gives "ell". String.Substring throws
       // ArgumentOutOfRangeException for a negative value or a range past the end of the text.
-      return s.Substring(startIndex, lenght);
+      return s.Substring(startIndex, length);
     }
 
     #endregion
