@@ -106,11 +106,11 @@ namespace ALVITIA.Expressions {
                     ((IFrameWithVariables)frame).SetVariable(captured_variable_name, captured_variable_value);
                 }
 
-                var xx = await actually_execute_async();
-                context.AddLog(LogLevel.DEBUG, 0, () => $"result of lambda call: {xx.FormatForDebugOutput()} (lambda parameter was: {p.FormatForDebugOutput()})");
+                var result = await actually_execute_async();
+                context.AddLog(LogLevel.DEBUG, 0, () => $"result of lambda call: {result.FormatForDebugOutput()} (lambda parameter was: {p.FormatForDebugOutput()})");
                 // The frame is released only after the body's result is in hand.
                 frame_cleanup_async();
-                return xx;
+                return result;
             };
             context.AddLog(LogLevel.DEBUG, 4, $"created lambda object: {func} ({func?.GetType().Name})");
             return func;
