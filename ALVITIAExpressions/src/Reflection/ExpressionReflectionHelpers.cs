@@ -302,9 +302,9 @@ namespace ALVITIA.Expressions.Reflection
 					return v;
 				}
 
-				object vv;
-				if (PrimitiveConverter.FromString (typeof (T), ExpressionHelper.ToString(o), out vv)) {
-					return vv;
+				object converted;
+				if (PrimitiveConverter.FromString (typeof (T), ExpressionHelper.ToString(o), out converted)) {
+					return converted;
 				}
 
 				if (o != null) {
@@ -413,32 +413,32 @@ namespace ALVITIA.Expressions.Reflection
 				var parsed_desired_name = ParsedTypeName.Parse(desired_name.Value);
 
 				var generic_type_definition_name = parsed_desired_name.GetClrGenericTypeDefinitionName();
-				var cr = new List<Type>();
+				var found_types = new List<Type>();
 				foreach (var (T, t) in _assemblies.Values.SelectMany(tuple => tuple.Types))
 				{
 					if (T.Value == generic_type_definition_name)
 					{
-						cr.Add(t);
+						found_types.Add(t);
 					}
 				}
 				// The exact full-name match wins; only when it finds nothing are names matched by
 				// their last "::" segment, and that can return several types from different
 				// namespaces.
-				if (cr.Count == 0)
+				if (found_types.Count == 0)
 				{
-					var foo = "::" + generic_type_definition_name;
+					var name_suffix = "::" + generic_type_definition_name;
 					foreach (var (T, t) in _assemblies.Values.SelectMany(tuple => tuple.Types))
 					{
-						if (T.Value.EndsWith(foo))
+						if (T.Value.EndsWith(name_suffix))
 						{
-							cr.Add(t);
+							found_types.Add(t);
 						}
 					}
 				}
 
 				if (parsed_desired_name.Parameters.Length > 0)
 				{
-					cr = cr
+					found_types = found_types
 						.Select(t =>
 						{
 							try {
@@ -455,7 +455,7 @@ namespace ALVITIA.Expressions.Reflection
 						.ToList();
 				}
 
-				return cr.ToImmutableArray();
+				return found_types.ToImmutableArray();
 			}
 		}
 
