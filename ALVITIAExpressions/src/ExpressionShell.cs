@@ -22,7 +22,7 @@ namespace ALVITIA.Expressions
   {
     #region Private Class Variables
 
-    private static MonoOptionSet p; // Options Set
+    private static MonoOptionSet _options; // Options Set
 
     #endregion
 
@@ -43,7 +43,7 @@ namespace ALVITIA.Expressions
       string[] extra_parameters = new string[] { };
       // The "<>" entry sees every argument no option takes: a bare argument is a script file
       // (Parse returns it); only an unknown option is reported.
-      p = new MonoOptionSet
+      _options = new MonoOptionSet
           {
             { 
               "interactive", 
@@ -87,7 +87,7 @@ namespace ALVITIA.Expressions
             },
             { 
               "<>", 
-              (v) => { if (v.StartsWith("-")) ShowError("Unknown parameter: " + v, p); }
+              (v) => { if (v.StartsWith("-")) ShowError("Unknown parameter: " + v, _options); }
             }
           };
 
@@ -95,11 +95,11 @@ namespace ALVITIA.Expressions
       try
       {
         // Whatever Parse does not consume becomes the list of script files for script mode.
-        extra_parameters = p.Parse(args).ToArray();
+        extra_parameters = _options.Parse(args).ToArray();
       }
       catch (MonoOptionException ex)
       {
-        ShowError(ex, p);
+        ShowError(ex, _options);
         return;
       }
 
@@ -185,7 +185,7 @@ namespace ALVITIA.Expressions
       // were given, and the interactive prompt otherwise.
       if (show_help)
       {
-        ShowHelp(p);
+        ShowHelp(_options);
       }
       else if (run_script)
       {
@@ -365,7 +365,7 @@ namespace ALVITIA.Expressions
 
     #region ShowHelp
 
-    private static void ShowHelp(MonoOptionSet p)
+    private static void ShowHelp(MonoOptionSet options)
     {
       string file_name = Process.GetCurrentProcess().ProcessName;
 
@@ -373,7 +373,7 @@ namespace ALVITIA.Expressions
       Console.WriteLine("Version: " + Platform.MSBuild.AppVersionName);
       Console.WriteLine();
       Console.WriteLine("Options:");
-      p.WriteOptionDescriptions(Console.Out);
+      options.WriteOptionDescriptions(Console.Out);
       Console.WriteLine();
     }
 
@@ -381,16 +381,16 @@ namespace ALVITIA.Expressions
 
     #region ShowError
 
-    private static void ShowError(Exception ex, MonoOptionSet p)
+    private static void ShowError(Exception ex, MonoOptionSet options)
     {
-      ShowError(ex.ToString(), p);
+      ShowError(ex.ToString(), options);
     }
 
     /// <summary>
     /// Prints the usage text, then the message indented four spaces per line; CR characters are
     /// removed first so CRLF text splits cleanly.
     /// </summary>
-    private static void ShowError(string errorMessage, MonoOptionSet p)
+    private static void ShowError(string errorMessage, MonoOptionSet options)
     {
       string file_name = Process.GetCurrentProcess().ProcessName;
 
@@ -398,7 +398,7 @@ namespace ALVITIA.Expressions
       Console.WriteLine("Version: " + Platform.MSBuild.AppVersionName);
       Console.WriteLine();
       Console.WriteLine("Options:");
-      p.WriteOptionDescriptions(Console.Out);
+      options.WriteOptionDescriptions(Console.Out);
       Console.WriteLine();
 
       Console.WriteLine("Exception:");
