@@ -193,7 +193,7 @@ namespace ALVITIA.Expressions
         public static string ToValueSortable(this object o)
         {
             // The input is normalised first, so numeric strings sort as numbers.
-            var obj = (object)ExpressionHelper.ToActualValue(o);
+            var obj = ExpressionHelper.ToActualValue(o);
 
             if (obj is long)
             {
