@@ -218,8 +218,7 @@ namespace ALVITIA.Expressions
       {
         try
         {
-          string file_content = File.ReadAllText(extra_file);
-          ret += file_content;
+          ret += File.ReadAllText(extra_file);
         }
         catch (Exception ex)
         {
@@ -229,8 +228,7 @@ namespace ALVITIA.Expressions
 
       try
       {
-        string line = Console.In.ReadToEnd();
-        ret += line;
+        ret += Console.In.ReadToEnd();
       }
       catch (Exception ex)
       {

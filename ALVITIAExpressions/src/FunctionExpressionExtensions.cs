@@ -32,8 +32,7 @@ namespace ALVITIA.Expressions
       if (parameters.Count >= 2)
       {
         int key = parameters.MaxKey;
-        var val = parameters[key];
-        return val;
+        return parameters[key];
       }
 
       return null;

@@ -83,8 +83,7 @@ namespace ALVITIA.Expressions.Parser
         {
             // Tokens are joined with no separators, so any spacing has to come from the tokens
             // themselves.
-            var code = tokens.Select(t => t.ToFormattedText()).Join("");
-            return code;
+            return tokens.Select(t => t.ToFormattedText()).Join("");
         }
     }
 
