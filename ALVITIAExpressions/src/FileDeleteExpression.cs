@@ -21,8 +21,7 @@ namespace ALVITIA.Expressions
             var context = interpreter.Context;
             var exp = interpreter.Expression;
 
-            var path2 = await interpreter.evaluate_param_async(0);
-            var path = ExpressionHelper.ToString(path2);
+            var path = ExpressionHelper.ToString(await interpreter.evaluate_param_async(0));
 
             object ret = null;
             try

@@ -22,13 +22,11 @@ namespace ALVITIA.Expressions
             var context = interpreter.Context;
             var exp = interpreter.Expression;
 
-            var path2 = await interpreter.evaluate_param_async(0);
-            var path = ExpressionHelper.ToString(path2);
+            var path = ExpressionHelper.ToString(await interpreter.evaluate_param_async(0));
 
-            var content2 = await interpreter.evaluate_param_async(1);
             // Keys are dropped and values are converted to strings in the dictionary's enumeration
             // order.
-            var content = ExpressionHelper.ToDictionary(content2).Values.Select(v => ExpressionHelper.ToString(v)).ToArray();
+            var content = ExpressionHelper.ToDictionary(await interpreter.evaluate_param_async(1)).Values.Select(v => ExpressionHelper.ToString(v)).ToArray();
 
             // The result is true on success and false after a logged write error.
             object ret = null;

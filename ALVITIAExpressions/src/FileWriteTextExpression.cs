@@ -21,11 +21,9 @@ namespace ALVITIA.Expressions
             var context = interpreter.Context;
             var exp = interpreter.Expression;
 
-            var path2 = await interpreter.evaluate_param_async(0);
-            var path = ExpressionHelper.ToString(path2);
+            var path = ExpressionHelper.ToString(await interpreter.evaluate_param_async(0));
 
-            var content2 = await interpreter.evaluate_param_async(1);
-            var content = ExpressionHelper.ToString(content2);
+            var content = ExpressionHelper.ToString(await interpreter.evaluate_param_async(1));
 
             // The result is true on success and false when writing throws. The exception is logged
             // and not passed on to the script.
