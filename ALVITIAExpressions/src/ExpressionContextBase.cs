@@ -137,7 +137,7 @@ namespace ALVITIA.Expressions
                     {
                         DeclarationCollector = decl,
                         SourceModules = _module_names,
-                        SourceEntityId = (RowIdentifier) 0L,
+                        SourceEntityId = RowIdentifier.Zero,
                     } );
                 }
                 catch( Exception ex )

@@ -140,7 +140,7 @@ namespace ALVITIA.Retail
 			{
 				shop_asset.shop_id = _row.competitor_popmaterial_shop_id;
 				// If no competitor is found, the department id falls back to 0.
-				shop_asset.shop_department_id = _row.GetCompetitor()?.competitor_shop_department_id ?? (RowIdentifier)0L;
+				shop_asset.shop_department_id = _row.GetCompetitor()?.competitor_shop_department_id ?? RowIdentifier.Zero;
 				shop_asset.competitor_id = _row.competitor_popmaterial_competitor_id;
 				shop_asset.competitor_popmaterial_id = _row.id;
 			});

@@ -73,7 +73,7 @@ namespace ALVITIA.Retail
 				shop_asset =>
 				{
 					shop_asset.shop_id = _row.competitor_sis_shop_id;
-					shop_asset.shop_department_id = _row.GetCompetitor()?.competitor_shop_department_id ?? ( RowIdentifier )0;
+					shop_asset.shop_department_id = _row.GetCompetitor()?.competitor_shop_department_id ?? RowIdentifier.Zero;
 					shop_asset.competitor_id = _row.competitor_sis_competitor_id;
                     shop_asset.competitor_sis_id = _row.id;
 				} );

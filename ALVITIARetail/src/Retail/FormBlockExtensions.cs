@@ -20,9 +20,9 @@ namespace ALVITIA.Retail
         public class MainFormBlock : IFormBlock, IFormItem
         {
             long IFormItem.form_item_order => 0L;
-            RowIdentifier IFormBlock.form_block_id => (RowIdentifier)0L;
-            RowIdentifier IFormBlock.form_block_parent_block_id => (RowIdentifier)0L;
-            RowIdentifier IFormBlock.form_block_parent_tab_id => (RowIdentifier)0L;
+            RowIdentifier IFormBlock.form_block_id => RowIdentifier.Zero;
+            RowIdentifier IFormBlock.form_block_parent_block_id => RowIdentifier.Zero;
+            RowIdentifier IFormBlock.form_block_parent_tab_id => RowIdentifier.Zero;
             string IFormBlock.form_block_name => "DEFAULT";
             string IFormBlock.form_block_title => "";
             uint IFormBlock.form_block_show_title => 0;

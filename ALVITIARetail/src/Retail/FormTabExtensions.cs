@@ -17,7 +17,7 @@ namespace ALVITIA.Retail
         public class MainFormTab : IFormTab, IFormItem
         {
             long IFormItem.form_item_order => 0L;
-            RowIdentifier IFormTab.form_tab_id => (RowIdentifier)0L;
+            RowIdentifier IFormTab.form_tab_id => RowIdentifier.Zero;
             string IFormTab.form_tab_name => "DEFAULT";
             string IFormTab.form_tab_title => "Details";
             Table IFormTab.Table => null;

@@ -39,7 +39,7 @@ namespace ALVITIA.Retail
 			// Menus are cached per window id and shop id; a null shop maps to id 0, so all
 			// shop-less menus of one window share one instance. The factory runs only on a cache
 			// miss.
-			var ret = _cache.Get(_window_context.Wrapper, (                              _window_context.GetId(),                  shop?.id ?? (RowIdentifier)0L),
+			var ret = _cache.Get(_window_context.Wrapper, (                              _window_context.GetId(),                  shop?.id ?? RowIdentifier.Zero),
 				() => new MenuDefinition_Shop(_window_context, shop));
 			// Called on every GetAsync, cached or new, so InitializeAsync has to tolerate repeated
 			// calls on the same instance; the base class handles that.
@@ -202,7 +202,7 @@ namespace ALVITIA.Retail
 							// scripts can decide which links to return for this store.
 							var res = await add_links_hook.ExecuteAsync(_wrapper, new ExpressionHookParameters
 							{
-								ServerId = (ServerIdentifier)0,
+								ServerId = ServerIdentifier.None,
 								ContextFunc = c =>
 								{
 									c.SetVariable("element_name", element_name);

@@ -111,10 +111,10 @@ namespace ALVITIA.Retail
                   {
                      _is_not_yet_explicitly_saved = 1u,
                      request_issue_request_status_id = first_status.id,
-                     request_issue_shop_id = _shop?.id ?? (RowIdentifier)0L,
-                     request_issue_user_id_creator = _wrapper.AuthenticationDetails.CurrentUser.user_ids[() => _shop?.server_id ?? (ServerIdentifier)0],
+                     request_issue_shop_id = _shop?.id ?? RowIdentifier.Zero,
+                     request_issue_user_id_creator = _wrapper.AuthenticationDetails.CurrentUser.user_ids[() => _shop?.server_id ?? ServerIdentifier.None],
                      request_issue_time_created = UnixTimestamp.Now,
-                     request_issue_user_id_modifier = _wrapper.AuthenticationDetails.CurrentUser.user_ids[() => _shop?.server_id ?? (ServerIdentifier)0],
+                     request_issue_user_id_modifier = _wrapper.AuthenticationDetails.CurrentUser.user_ids[() => _shop?.server_id ?? ServerIdentifier.None],
                      request_issue_time_modified = UnixTimestamp.Now
                   }));
       }
@@ -163,7 +163,7 @@ namespace ALVITIA.Retail
 
          // The query compiler reads every value the condition names, so the shop's id is read
          // here, where a missing shop gives 0.
-         RowIdentifier shop_id = _shop?.id ?? (RowIdentifier)0;
+         RowIdentifier shop_id = _shop?.id ?? RowIdentifier.Zero;
          IReadOnlyList<RequestIssueModel> requests = _filterListInternal(await _wrapper
           .Get<RequestIssueService>().GetByAsync(row => row._is_not_yet_explicitly_saved == 0 && (_shop == null || row.request_issue_shop_id == shop_id)));
          if (_shop != null)
@@ -174,7 +174,7 @@ namespace ALVITIA.Retail
                RowIdentifier[] statuses_ids = requests.Select(r => r.request_issue_request_status_id).Distinct().ToArray();
                RowIdentifier[] user_ids = requests.Select(r => r.request_issue_user_id_creator).Distinct()
                   .Concat(requests.Select(r => r.request_issue_user_id_modifier)).Distinct().ToArray();
-               requests = requests.Where(r => (ulong)(long)r.request_issue_request_issue_group_id == 0 || r.request_issue_request_issue_group_id == requests.Where(r2 => r2.request_issue_request_issue_group_id == (RowIdentifier)0)
+               requests = requests.Where(r => (ulong)(long)r.request_issue_request_issue_group_id == 0 || r.request_issue_request_issue_group_id == requests.Where(r2 => r2.request_issue_request_issue_group_id == RowIdentifier.Zero)
                                           .FirstOrDefault()?.id).ToImmutableArray();
             }
 

@@ -265,7 +265,7 @@ namespace ALVITIA.Retail
 
 						if(!shop_id.IsEmpty)
 						{
-							shop = wrapper.Get<ShopService>().GetById((ServerIdentifier)0, (RowIdentifier)shop_id);
+							shop = wrapper.Get<ShopService>().GetById(ServerIdentifier.None, (RowIdentifier)shop_id);
 						}
 
 						if(null != shop)

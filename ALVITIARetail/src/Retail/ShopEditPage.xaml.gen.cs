@@ -205,7 +205,7 @@ namespace ALVITIA.Retail
 				// One checkbox is added for each cached division with the same server_id as the
 				// shop. Id 0 is skipped.
 				foreach (var division in Wrapper.Get<ListDivisionService>().CachedData.GetBy(r => r.server_id == _row.server_id)) {
-					if (division.id != (RowIdentifier)0) {
+					if (division.id != RowIdentifier.Zero) {
 						var checkbox = new LabeledCheckBoxControl(_window_context) {
 							Text = division.division_title,
 							Checked = _row._shop_has_division.Contains(division.id),
@@ -368,7 +368,7 @@ namespace ALVITIA.Retail
 				o.account_channel == _row.shop_channel
 				&& o.account_detail_channel == _row.shop_detail_channel
 				&& o.account_name == _row.shop_account
-				&& o.account_cluster == _row.shop_channel_cluster)?.id ?? (RowIdentifier)0L;
+				&& o.account_cluster == _row.shop_channel_cluster)?.id ?? RowIdentifier.Zero;
 
 			// The flag is only reset on this normal path. An exception thrown above would leave it
 			// set, and later channel changes would be ignored.

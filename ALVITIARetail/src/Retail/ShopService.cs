@@ -143,7 +143,7 @@ namespace ALVITIA.Retail
 			System.Collections.Generic.IEnumerable<MaterialModel> activeMaterials 
 				= Wrapper.Get<MaterialService>().GetByUnfiltered<MaterialModel>(query => query.Where(row => row.material_shop_id == shop_id)).Where(row => row.material_time_pickup.IsNull());
 			
-			if (server_id != (ServerIdentifier)0)
+			if (server_id != ServerIdentifier.None)
 			{
 				activePostools = activePostools.Where(row => row.server_id == server_id);
 				activeProducts = activeProducts.Where(row => row.server_id == server_id);

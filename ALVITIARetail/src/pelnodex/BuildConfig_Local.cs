@@ -22,7 +22,7 @@ namespace pelnodex
         public override ImmutableArray<Server> GetStaticServers()
         {
             var servers = base.GetStaticServers();
-            servers = servers.Add(new Server((ServerIdentifier)1, (ServerIdentifier)0, (TenantIdentifier)1, "jalvirio", "", "smt",
+            servers = servers.Add(new Server((ServerIdentifier)1, ServerIdentifier.None, (TenantIdentifier)1, "jalvirio", "", "smt",
                 hint => "http://203.0.113.10/",
                 hint => "http://203.0.113.10/",
                 true, true, true, true, true, ImmutableArray<string>.Empty));

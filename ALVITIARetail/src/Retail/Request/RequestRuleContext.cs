@@ -99,7 +99,7 @@ namespace ALVITIA.Models
                     new RequestRuleContext(
                         wrapper: wrapper,
                         window_context: null,
-                        server_id: (ServerIdentifier)0,
+                        server_id: ServerIdentifier.None,
                         source: caller,
                         issue: null),
                     code);
