@@ -56,8 +56,7 @@ namespace ALVITIA.Framework
 
 			// Notifications with the same hash appear once, keeping the first in service order;
 			// the newest 20 by start time are shown.
-			var list = app_notifications.GroupBy(n => n.GetHash()).Select(g => g.First()).OrderByDescending(n => n.app_notification_time_start).Take(20).UnWrapList();
-			return list;
+			return app_notifications.GroupBy(n => n.GetHash()).Select(g => g.First()).OrderByDescending(n => n.app_notification_time_start).Take(20).UnWrapList();
 		}
 
 		protected override bool _isSearchEnabled => false;

@@ -12,8 +12,7 @@ namespace ALVITIA.Framework
 		/// </summary>
 		public string GetValue(string key)
 		{
-			var confige = CachedData.GetBy(c => c.config_key == key);
-			return confige.FirstOrDefault()?.config_value;
+			return CachedData.GetBy(c => c.config_key == key).FirstOrDefault()?.config_value;
 		}
 
 	}

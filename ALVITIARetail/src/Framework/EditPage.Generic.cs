@@ -122,9 +122,7 @@ namespace ALVITIA.Framework
                 // The JSON snapshot is taken before SaveAsync, so the admin dialog shows the row
                 // as it stood after the before-save hooks, not any changes SaveAsync makes.
                 var row_json = await Task.Run(() => {
-                    var o = _row is IModel m ? m.AsJson() : _row!.AsJson();
-
-                    return o;
+                    return _row is IModel m ? m.AsJson() : _row!.AsJson();
                 });
 
                 await SaveAsync();

@@ -74,7 +74,7 @@ namespace ALVITIA.Framework
 
             // The query is deferred: it runs each time the result is enumerated, once for each
             // expanded module name.
-            var scriptnames_b = _expandModuleNames(modules, server)
+            return _expandModuleNames(modules, server)
                 .SelectMany(module =>
                 {
                     var sql = $"SELECT DISTINCT a.expression_function_name " +
@@ -89,7 +89,6 @@ namespace ALVITIA.Framework
                 })
                 .Where(c => !string.IsNullOrEmpty(c))
                 .Select(s => (ScriptName)s);
-            return scriptnames_b;
         }
 
         /// <summary>

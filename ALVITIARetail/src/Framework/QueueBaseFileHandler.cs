@@ -555,9 +555,7 @@ namespace ALVITIA.Framework
 
             this._wrapper.Get <IStorageFileService> ().SetSkipBackupAttribute (file_uploaded, skip_backup: true);
 
-            var file_queued = new FileQueued (this._wrapper, this, file_uploaded);
-
-            return file_queued;
+            return new FileQueued (this._wrapper, this, file_uploaded);
         }
     }
 }

@@ -38,8 +38,7 @@ namespace ALVITIA.Framework
 			// work is measured.
 			this._l1.Finish();
 
-			var result = new SyncStepAttemptResult(result_status);
-			return result;
+			return new SyncStepAttemptResult(result_status);
 		}
 	}
 }

@@ -38,8 +38,7 @@ namespace ALVITIA.Framework
 				sh.ProcessPendingThumbnails(this._l, cancellation, diag_step_attempt);
 			}
 
-			var result = new SyncStepAttemptResult(SyncStepAttemptResultStatus.Success);
-			return result;
+			return new SyncStepAttemptResult(SyncStepAttemptResultStatus.Success);
 		}
 	}
 }

@@ -69,8 +69,7 @@ namespace ALVITIA.Framework
 			}
 
 			var result_status = await new SyncService_UploadRow(this._window_context, this._server, cancellation, this._l).ExecuteAsync(diag_step_attempt);
-			var result = new SyncStepAttemptResult(result_status);
-			return result;
+			return new SyncStepAttemptResult(result_status);
 		}
 	}
 }

@@ -68,8 +68,7 @@ namespace ALVITIA.Framework
 
 			// Same upload service as plain files, selecting the shop asset queue table instead.
 			var result_status = await new SyncService_UploadFile(this._window_context, this._server, cancellation, this._l, SyncUploadQueueFileTable.ShopAsset).ExecuteAsync(diag_step_attempt);
-			var result = new SyncStepAttemptResult(result_status);
-			return result;
+			return new SyncStepAttemptResult(result_status);
 		}
 	}
 }

@@ -23,12 +23,10 @@ namespace ALVITIA.Models {
 				var server_identifier = this.server_id;
 				var tenant_id = server.TenantId;
 				
-				var user_idendifier = this.id;
-				
 				// Nulls are mapped to empty strings so the user never carries null text fields.
 				var user = new ServerSpecificUser {
 					server_id = server_identifier,
-					user_id = user_idendifier,
+					user_id = this.id,
 					user_guid = guid ?? string.Empty,
 					user_roles =
 						new[] { this.account_user_role }

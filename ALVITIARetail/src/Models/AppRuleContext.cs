@@ -57,8 +57,7 @@ namespace ALVITIA.Models
 				if (table_def.WrapperName == wrapper_name
 					&& table_def.ServiceName.EqualsWithIgnoreCase(service_name))
 				{
-					var service = table_def.ServiceFunc(context.Wrapper);
-					return service;
+					return table_def.ServiceFunc(context.Wrapper);
 				}
 			}
 
@@ -81,19 +80,14 @@ namespace ALVITIA.Models
 				// The parse context has no window and server id 0, so the cached expression does
 				// not depend on any single caller.
 				var context = new AppRuleContext(wrapper, null, 0, caller);
-				var eval = ExpressionParser.Parse(context, code, default(ExpressionParserOptions));
-
-				return eval;
+				return ExpressionParser.Parse(context, code, default(ExpressionParserOptions));
 			});
 		}
 
 		public override IExpressionContext CreateNewContext(ExpressionSource caller)
 		{
 			var window_context = caller.WindowContext as IWindowContext;
-			var new_context = new AppRuleContext(_wrapper, window_context, _server_id, caller);
-
-
-			return new_context;
+			return new AppRuleContext(_wrapper, window_context, _server_id, caller);
 		}
 	}
 }

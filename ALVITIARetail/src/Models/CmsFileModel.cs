@@ -98,9 +98,7 @@ public RowIdentifier cms_file_user_id
 		/// </summary>
 		public CmsModel GetCms()
 		{
-			var cmss = GetRelated<CmsModel>(cms_file_cms_id);
-
-			return cmss?.FirstOrDefault();
+			return GetRelated<CmsModel>(cms_file_cms_id)?.FirstOrDefault();
 		}
 
 		/// <summary>

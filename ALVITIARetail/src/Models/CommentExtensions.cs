@@ -16,8 +16,7 @@ namespace ALVITIA.Models
 			}
 			var wrapper = comment.Wrapper;
 			var user = wrapper.Get<StandardUserService>().GetUserByGuid(comment.user_guid);
-			var userFormatted = user.Format(wrapper, "#unknown user".Translate());
-			return userFormatted;
+			return user.Format(wrapper, "#unknown user".Translate());
 		}
 
 		public static string GetHeaderCellText(this IComment comment)
@@ -28,8 +27,7 @@ namespace ALVITIA.Models
 
 			// Two lines: the author first, then the local date, or a translated placeholder when
 			// the date is missing.
-			var text = comment.GetUserFormatted() + "\n" + comment.date.FormatLocal("#unknown date".Translate());
-			return text;
+			return comment.GetUserFormatted() + "\n" + comment.date.FormatLocal("#unknown date".Translate());
 		}
 
 	}

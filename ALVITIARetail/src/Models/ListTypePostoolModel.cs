@@ -59,8 +59,7 @@ namespace ALVITIA.Models
 
             // Only the first related row is used; if several rows share the identifier, the rest
             // are ignored.
-            var model = mapped_list.FirstOrDefault();
-            return model;
+            return mapped_list.FirstOrDefault();
         }
 
         /// <summary>Gets the related list of type "ListDivisionSubModel".</summary>
@@ -72,8 +71,7 @@ namespace ALVITIA.Models
             if (mapped_list == null)
                 return null;
 
-            var model = mapped_list.FirstOrDefault();
-            return model;
+            return mapped_list.FirstOrDefault();
         }
 
         /// <summary>Gets the related list of type "ListTypeValidatorModel".</summary>
@@ -85,8 +83,7 @@ namespace ALVITIA.Models
             if (mapped_list == null)
                 return null;
 
-            var model = mapped_list.FirstOrDefault();
-            return model;
+            return mapped_list.FirstOrDefault();
         }
 
         #endregion

@@ -33,8 +33,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 			
-			var theResult = theRequestIssueModels.FirstOrDefault();
-			return theResult;
+			return theRequestIssueModels.FirstOrDefault();
         }
         /// <summary>
         /// Returns the first related user, or null when GetRelated yields no list or an empty one.
@@ -49,8 +48,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 			
-			var theResult = theUserModels.FirstOrDefault();
-			return theResult;
+			return theUserModels.FirstOrDefault();
         }
 
 #endregion

@@ -131,8 +131,7 @@ namespace ALVITIA.Models
 			}
 			
 			// Only the first related row is used; any further rows with the same id are ignored.
-			var theResult = theListDivisionModels.FirstOrDefault();
-			return theResult;
+			return theListDivisionModels.FirstOrDefault();
         }
         /// <summary>
         /// Same lookup pattern as GetListDivision, keyed by the division cluster id; null when
@@ -148,8 +147,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 			
-			var theResult = theListDivisionClusterModels.FirstOrDefault();
-			return theResult;
+			return theListDivisionClusterModels.FirstOrDefault();
         }
         /// <summary>
         /// Used by both display names; a null result makes them fall back to rmd_graphic_name.
@@ -164,8 +162,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 			
-			var theResult = theRmdThemeModels.FirstOrDefault();
-			return theResult;
+			return theRmdThemeModels.FirstOrDefault();
         }
         /// <summary>
         /// Returns the first related space model for rmd_graphic_rmd_space_id, or null when none is
@@ -181,8 +178,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 			
-			var theResult = theRmdSpaceModels.FirstOrDefault();
-			return theResult;
+			return theRmdSpaceModels.FirstOrDefault();
         }
         /// <summary>
         /// Returns the first related material type for rmd_graphic_type_material_id, or null when
@@ -198,8 +194,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 			
-			var theResult = theListTypeMaterialModels.FirstOrDefault();
-			return theResult;
+			return theListTypeMaterialModels.FirstOrDefault();
         }
         /// <summary>
         /// Returns the first related space type for rmd_graphic_type_rmd_space_id, or null when
@@ -215,8 +210,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 			
-			var theResult = theListTypeRmdSpaceModels.FirstOrDefault();
-			return theResult;
+			return theListTypeRmdSpaceModels.FirstOrDefault();
         }
 
 

@@ -53,9 +53,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 
-			var item = result.FirstOrDefault();
-
-			return item;
+			return result.FirstOrDefault();
 		}
 
 		public TicketActionModel GetTicketAction()
@@ -66,9 +64,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 
-			var item = result.FirstOrDefault();
-
-			return item;
+			return result.FirstOrDefault();
 		}
 
 		public TicketFieldModel GetTicketField()
@@ -79,9 +75,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 
-			var item = result.FirstOrDefault();
-
-			return item;
+			return result.FirstOrDefault();
 		}
 
 		public UserModel GetUser()
@@ -92,9 +86,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 
-			var item = result.FirstOrDefault();
-
-			return item;
+			return result.FirstOrDefault();
 		}
 		/// <summary>
 		/// Guid of the stored file. Both local path getters below derive the path from it, so

@@ -49,9 +49,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 
-			var item = result.FirstOrDefault();
-
-			return item;
+			return result.FirstOrDefault();
 		}
 		[Column("ticket_filter_code")]
 		[JsonProperty("ticket_filter_code")]

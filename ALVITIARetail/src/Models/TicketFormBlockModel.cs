@@ -41,9 +41,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 
-			var item = result.FirstOrDefault();
-
-			return item;
+			return result.FirstOrDefault();
 		}
 
 		public TicketFormTabModel GetTicketFormTab()
@@ -54,9 +52,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 
-			var item = result.FirstOrDefault();
-
-			return item;
+			return result.FirstOrDefault();
 		}
 
 		/// <summary>
@@ -71,9 +67,7 @@ namespace ALVITIA.Models
 				return null;
 			}
 
-			var item = result.FirstOrDefault();
-
-			return item;
+			return result.FirstOrDefault();
 		}
 		[Column("ticket_form_block_has_border")]
 		[JsonProperty("ticket_form_block_has_border")]
@@ -203,9 +197,7 @@ namespace ALVITIA.Models
 			};
 
 			// The code is parsed again on every call and the result is not cached on the model.
-			var expression = TicketRuleContext.ParseCode(_wrapper, ticket_form_block_read_ticket_rule_code, source);
-
-			return expression;
+			return TicketRuleContext.ParseCode(_wrapper, ticket_form_block_read_ticket_rule_code, source);
 		}
 		/// <summary>
 		/// Same as the read rule, but uses the write-rule column. The column name in the source
@@ -225,9 +217,7 @@ namespace ALVITIA.Models
 				CodeEntityId = id,
 			};
 
-			var expression = TicketRuleContext.ParseCode(_wrapper, ticket_form_block_write_ticket_rule_code, source);
-
-			return expression;
+			return TicketRuleContext.ParseCode(_wrapper, ticket_form_block_write_ticket_rule_code, source);
 		}
 	}
 	

@@ -96,9 +96,7 @@ namespace ALVITIA.Models
                 return null!;
             }
 
-            var user = users.FirstOrDefault();
-
-            return user;
+            return users.FirstOrDefault();
         }
 
         [Column(User2tenantTable.user2tenant_tenant_id), JsonProperty(PropertyName = User2tenantTable.user2tenant_tenant_id)]
