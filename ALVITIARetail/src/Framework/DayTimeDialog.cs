@@ -126,7 +126,7 @@ namespace ALVITIA.Framework
                 };
 
                 // Daytime resolution selection.
-                var select_daytme_resolution = new SelectBox(window_context)
+                var select_daytime_resolution = new SelectBox(window_context)
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     HeightRequest = 28,

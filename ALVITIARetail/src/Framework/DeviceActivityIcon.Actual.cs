@@ -113,7 +113,7 @@ namespace ALVITIA.Framework
 			}
 		}
 
-		private void OnStateChanged(object sender, DeviceActitiyStateChangedEventArgs e)
+		private void OnStateChanged(object sender, DeviceActivityStateChangedEventArgs e)
 		{
 			var entries = e.Stack;
 

@@ -13,11 +13,11 @@ using Xamarin.Forms;
 
 namespace ALVITIA.Framework
 {
-    public class DeviceActitiyStateChangedEventArgs : EventArgs
+    public class DeviceActivityStateChangedEventArgs : EventArgs
     {
         public readonly ImmutableArray<DeviceActivityStateEntry> Stack;
 
-        public DeviceActitiyStateChangedEventArgs(ImmutableArray<DeviceActivityStateEntry> stack)
+        public DeviceActivityStateChangedEventArgs(ImmutableArray<DeviceActivityStateEntry> stack)
         {
             Stack = stack;
         }
@@ -32,7 +32,7 @@ namespace ALVITIA.Framework
         /// <summary>
         /// Static, so ids and tokens are unique across all instances of the service.
         /// </summary>
-        static long _Last_SERVIDCE_ID = 0;
+        static long _Last_SERVICE_ID = 0;
         static ulong _last_token = 0;
         static object _timeout_task_lock = new object();
         static bool _timeout_task_is_running = false;
@@ -41,9 +41,9 @@ namespace ALVITIA.Framework
         /// <summary>
         /// Every new instance gets the next id from the static counter.
         /// </summary>
-        public long SERVIDCE_ID = ++_Last_SERVIDCE_ID;
+        public long SERVICE_ID = ++_Last_SERVICE_ID;
 
-        public EventHandler<DeviceActitiyStateChangedEventArgs> StateChanged;
+        public EventHandler<DeviceActivityStateChangedEventArgs> StateChanged;
 
         ImmutableArray<DeviceActivityStateEntry> _stack = ImmutableArray<DeviceActivityStateEntry>.Empty;
 
@@ -132,7 +132,7 @@ namespace ALVITIA.Framework
 
         public void SendStatusChanged()
         {
-            StateChanged?.Invoke(this, new DeviceActitiyStateChangedEventArgs(_stack));
+            StateChanged?.Invoke(this, new DeviceActivityStateChangedEventArgs(_stack));
         }
 
         void _ensureTimeoutTaskIsRunning()

@@ -504,14 +504,14 @@ namespace ALVITIA.Framework
                                         if (colon_at == -1)
                                             continue;
 
-                                        var tipe = token.Slice(0, colon_at);
+                                        var type_name = token.Slice(0, colon_at);
                                         var payload = token.Slice(colon_at + 1);
 
-                                        if (_equals(tipe, "string"))
+                                        if (_equals(type_name, "string"))
                                             command1.BindText(stmt, ref payload);
-                                        else if (_equals(tipe, "ulong"))
+                                        else if (_equals(type_name, "ulong"))
                                             command1.BindUnsignedLong(stmt, payload.ToLongUnsigned());
-                                        else if (_equals(tipe, "binary2"))
+                                        else if (_equals(type_name, "binary2"))
                                         {
                                             if (_blob_buffer.Length < payload.Length)
                                             {

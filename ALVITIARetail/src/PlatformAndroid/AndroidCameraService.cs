@@ -87,11 +87,11 @@ namespace ALVITIA.PlatformAndroid
 			{
 				// Calculate ratios of height and width to requested height and width
 				var halfHeight = (int)(height / 2);
-				var halfWidht = (int)(width / 2);
+				var halfWidth = (int)(width / 2);
 
 				// Calculate the largest inSampleSize value that is a power of 2 and keeps both
 				// height and width larger than the requested height and width.
-				while ((halfHeight / inSampleSize) > reqHeight && (halfWidht / inSampleSize) > reqWidth)
+				while ((halfHeight / inSampleSize) > reqHeight && (halfWidth / inSampleSize) > reqWidth)
 				{
 					inSampleSize *= 2;
 				}

@@ -181,10 +181,10 @@ namespace ALVITIA.PlatformAndroid
                                 // maps to a renderer.
                                 foreach (var wref in TextControlFastRenderer_Android.WeakRefs)
                                 {
-                                    if (wref.TryGetTarget(out var frendy))
+                                    if (wref.TryGetTarget(out var renderer))
                                     {
                                         totalRenderers++;
-                                        var element = ((Xamarin.Forms.Platform.Android.IVisualElementRenderer)frendy).Element;
+                                        var element = ((Xamarin.Forms.Platform.Android.IVisualElementRenderer)renderer).Element;
                                         if (element != null)
                                         {
                                             rendererWithElementCount++;
