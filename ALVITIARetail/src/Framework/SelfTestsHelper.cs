@@ -13,7 +13,7 @@ namespace ALVITIA.Framework
     {
         public static void Start(IWindowContext window_context, SelfTestsState given_state)
         {
-            var w = ((IBaseWindowHandle)window_context).Wrapper;
+            var w = window_context.Wrapper;
 
             w.Get<ServerService>().TryRetrieveDynamicServerList();
             w.Get<ServerService>().TryAuthenticationOnDynamicServers();

@@ -25,7 +25,7 @@ namespace ALVITIA.Framework
 
 		protected IWindowContext _window_context => _logger.GetWindowContext();
 
-		protected Wrapper _wrapper => ((IBaseWindowHandle)_window_context).Wrapper;
+		protected Wrapper _wrapper => _window_context.Wrapper;
 
 		protected SyncStep(SyncLoggerCollection logger, Server server = null)
 		{

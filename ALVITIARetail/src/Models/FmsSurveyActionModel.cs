@@ -82,15 +82,15 @@ namespace ALVITIA.Models {
 		/// Returns the first related survey found by fms_survey_id, or null when the lookup gives
 		/// no result or no rows.
 		/// </summary>
-		public FmsSurveyModel GetFmsSurvey() => (this as Model<FmsSurveyActionTable>).GetRelated<FmsSurveyModel>(this.fms_survey_id)?.FirstOrDefault();
+		public FmsSurveyModel GetFmsSurvey() => this.GetRelated<FmsSurveyModel>(this.fms_survey_id)?.FirstOrDefault();
 		/// <summary>
 		/// Same lookup by shop_id. The result may be null, so callers must check it.
 		/// </summary>
-		public ShopModel GetShop() => (this as Model<FmsSurveyActionTable>).GetRelated<ShopModel>(this.shop_id)?.FirstOrDefault();
+		public ShopModel GetShop() => this.GetRelated<ShopModel>(this.shop_id)?.FirstOrDefault();
 		/// <summary>
 		/// Same lookup by user_id. The result may be null.
 		/// </summary>
-		public UserModel GetUser() => (this as Model<FmsSurveyActionTable>).GetRelated<UserModel>(this.user_id)?.FirstOrDefault();
+		public UserModel GetUser() => this.GetRelated<UserModel>(this.user_id)?.FirstOrDefault();
 
 
 
