@@ -13,14 +13,14 @@ namespace ALVITIA.Framework
     {
         public static void Start(IWindowContext window_context, SelfTestsState given_state)
         {
-            var w = window_context.Wrapper;
+            var wrapper = window_context.Wrapper;
 
-            w.Get<ServerService>().TryRetrieveDynamicServerList();
-            w.Get<ServerService>().TryAuthenticationOnDynamicServers();
+            wrapper.Get<ServerService>().TryRetrieveDynamicServerList();
+            wrapper.Get<ServerService>().TryAuthenticationOnDynamicServers();
             
             // Checked after the server calls and before any test is queued; without a valid
             // database the run is refused with a message box and nothing starts.
-            if (!DatabaseSetup.HasValidDatabase(w))
+            if (!DatabaseSetup.HasValidDatabase(wrapper))
             {
                 Dialogs.OpenMessageBox(window_context, "No valid database. Cannot do anything.");
                 return;
@@ -30,8 +30,8 @@ namespace ALVITIA.Framework
             // from the runner are not seen by the caller.
             Tasks.Forget(Task.Run(async () =>
             {
-                var r = new SelfTestsRunner(w, window_context);
-                await r.RunAsync(given_state);
+                var runner = new SelfTestsRunner(wrapper, window_context);
+                await runner.RunAsync(given_state);
             }));
         }
 

@@ -486,7 +486,7 @@ namespace ALVITIA.Framework
 
                                 try
                                 {
-                                    var command1 = _database.CreateZeroCopyCommand();
+                                    var sql_command = _database.CreateZeroCopyCommand();
                                     var stmt = (global::SQLite.Net.Interop.IDbStatement) null;
                                     var sql = default(ReadOnlySpan<byte>);
 
@@ -495,7 +495,7 @@ namespace ALVITIA.Framework
                                         if (sql == default)
                                         {
                                             sql = token;
-                                            stmt = command1.Prepare(sql);
+                                            stmt = sql_command.Prepare(sql);
                                             continue;
                                         }
 
@@ -508,9 +508,9 @@ namespace ALVITIA.Framework
                                         var payload = token.Slice(colon_at + 1);
 
                                         if (_equals(type_name, "string"))
-                                            command1.BindText(stmt, ref payload);
+                                            sql_command.BindText(stmt, ref payload);
                                         else if (_equals(type_name, "ulong"))
-                                            command1.BindUnsignedLong(stmt, payload.ToLongUnsigned());
+                                            sql_command.BindUnsignedLong(stmt, payload.ToLongUnsigned());
                                         else if (_equals(type_name, "binary2"))
                                         {
                                             if (_blob_buffer.Length < payload.Length)
@@ -519,13 +519,13 @@ namespace ALVITIA.Framework
                                             }
 
                                             var blob = payload.ToBinaryArray(_blob_buffer);
-                                            command1.BindBlob(stmt, ref blob);
+                                            sql_command.BindBlob(stmt, ref blob);
                                         }
                                         else
-                                            command1.BindNull(stmt);
+                                            sql_command.BindNull(stmt);
                                     }
 
-                                    command1.ExecuteNonQuery(stmt);
+                                    sql_command.ExecuteNonQuery(stmt);
                                 }
                                 catch (Exception ex) when (_database.HandleException(ex))
                                 {

@@ -66,33 +66,33 @@ namespace ALVITIA.Models
 
             // Empty title example: the split gives one empty word, so the method falls through to
             // the translated "#unknown".
-            var tmpRetVal = type_material_title ?? string.Empty;
+            var category = type_material_title ?? string.Empty;
 
             // The '[' cut runs before the '(' cut, so anything after either bracket is dropped.
             // "Jacket Slim [S-M-L]" becomes "Jacket Slim".
-            tmpRetVal = tmpRetVal.Split('[')[0];//Remove all numbers and sizes after [t-s-m-l or similar
-            tmpRetVal = tmpRetVal.Split('(')[0];//Remove all numbers and sizes after (2-3-4-5-6 )
-            tmpRetVal = tmpRetVal.TrimEnd();
+            category = category.Split('[')[0];//Remove all numbers and sizes after [t-s-m-l or similar
+            category = category.Split('(')[0];//Remove all numbers and sizes after (2-3-4-5-6 )
+            category = category.TrimEnd();
             //Get first word ( i.e just the product name )
-            var tmpRetSplit = tmpRetVal.Split(' ');
+            var words = category.Split(' ');
             // Split always gives at least one element, so this always keeps only the first word,
             // with its case normalised. "JACKET Slim" becomes "Jacket".
-            if (tmpRetSplit.Length >= 1) tmpRetVal = tmpRetSplit[0].ToLowerInvariant().UppercaseFirst();
+            if (words.Length >= 1) category = words[0].ToLowerInvariant().UppercaseFirst();
 
             // A single word has no whitespace, so this pattern never matches here and the trim
             // always runs. "Pants" loses its 's' and becomes "Pant". "Top2-" becomes "Top".
-            if (!System.Text.RegularExpressions.Regex.IsMatch(tmpRetVal, @"\s[A-Za-z][0-9]$"))
+            if (!System.Text.RegularExpressions.Regex.IsMatch(category, @"\s[A-Za-z][0-9]$"))
             {
                 //Remove trailing numbers and size letters, unless it looks like the end of a true size.
-                tmpRetVal = tmpRetVal.TrimEnd(new char[] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9', '-', '(', 's', 'f', 'w' });
+                category = category.TrimEnd(new char[] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9', '-', '(', 's', 'f', 'w' });
             }
 
             //Uppercase a short leading prefix before a dash.
-            tmpRetVal = Regex.Replace(tmpRetVal, @"^([A-Za-z]{1,3})-", m => $"{m.Groups[1].Value.ToUpperInvariant()}-");
+            category = Regex.Replace(category, @"^([A-Za-z]{1,3})-", m => $"{m.Groups[1].Value.ToUpperInvariant()}-");
 
             // An empty result falls back to the translated "#unknown" text, so callers never get
             // an empty category.
-            return tmpRetVal.NullIfEmpty() ?? "#unknown".Translate();
+            return category.NullIfEmpty() ?? "#unknown".Translate();
         }
         /// <summary>
         /// Same as GetCategory, but built from the first two words. When the title has fewer than
@@ -102,28 +102,28 @@ namespace ALVITIA.Models
         {
             if (!string.IsNullOrWhiteSpace(type_material_category_sub)) return type_material_category_sub;
 
-            var tmpRetVal = type_material_title ?? string.Empty;
+            var category = type_material_title ?? string.Empty;
 
-            tmpRetVal = tmpRetVal.Split('[')[0];//Remove all numbers and sizes after [t-s-m-l or similar
-            tmpRetVal = tmpRetVal.Split('(')[0];//Remove all numbers and sizes after (2-3-4-5-6 )
-            tmpRetVal = tmpRetVal.TrimEnd();
+            category = category.Split('[')[0];//Remove all numbers and sizes after [t-s-m-l or similar
+            category = category.Split('(')[0];//Remove all numbers and sizes after (2-3-4-5-6 )
+            category = category.TrimEnd();
             //Get first two words
-            var tmpRetSplit = tmpRetVal.Split(' ');
+            var words = category.Split(' ');
             // "cable a5 [x]" becomes "Cable A5".
-            if (tmpRetSplit.Length >= 2) tmpRetVal = $"{tmpRetSplit[0].ToLowerInvariant().UppercaseFirst()} {tmpRetSplit[1].ToLowerInvariant().UppercaseFirst()}";
+            if (words.Length >= 2) category = $"{words[0].ToLowerInvariant().UppercaseFirst()} {words[1].ToLowerInvariant().UppercaseFirst()}";
 
             // Only a two-word result ending in a letter and a digit, such as "Cable A5", skips the
             // trim. Any other result loses its trailing digits, '-', '(', 's', 'f' and 'w'.
-            if (!System.Text.RegularExpressions.Regex.IsMatch(tmpRetVal, @"\s[A-Za-z][0-9]$"))
+            if (!System.Text.RegularExpressions.Regex.IsMatch(category, @"\s[A-Za-z][0-9]$"))
             {
                 //Remove trailing numbers and size letters, unless it looks like the end of a true size.
-                tmpRetVal = tmpRetVal.TrimEnd(new char[] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9', '-', '(', 's', 'f', 'w' });
+                category = category.TrimEnd(new char[] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9', '-', '(', 's', 'f', 'w' });
             }
 
             //Uppercase a short leading prefix before a dash.
-            tmpRetVal = Regex.Replace(tmpRetVal, @"^([A-Za-z]{1,3})-", m => $"{m.Groups[1].Value.ToUpperInvariant()}-");
+            category = Regex.Replace(category, @"^([A-Za-z]{1,3})-", m => $"{m.Groups[1].Value.ToUpperInvariant()}-");
 
-            return tmpRetVal.NullIfEmpty() ?? "#unknown".Translate();
+            return category.NullIfEmpty() ?? "#unknown".Translate();
         }
 
         /// <summary>
