@@ -442,24 +442,24 @@ namespace ALVITIA.Framework
         private readonly Wrapper _wrapper;
         private readonly ALVITIA.Network.Http.IHttpTransferLogService _svcHttpTransferLog;
 
-        private readonly TextControl _textlabel1;
-        private readonly TextControl _textlabel2;
-        private readonly TextControl _textlabel3;
-        private readonly TextControl _textlabel4;
+        private readonly TextControl _label_downloaded;
+        private readonly TextControl _label_uploaded;
+        private readonly TextControl _label_download_speed;
+        private readonly TextControl _label_upload_speed;
 
         private readonly string _text_this_time = TranslationExtensions.Translate("#stats value sum this time: ");
         private readonly string _text_since_start = TranslationExtensions.Translate("#stats value sum since start: ");
         private readonly string _text_average = TranslationExtensions.Translate("#stats value average: ");
         private readonly string _text_currently = TranslationExtensions.Translate("#stats value currently: ");
 
-        private readonly TextControl _textdata1;
-        private readonly TextControl _textdata2;
-        private readonly TextControl _textdata3;
-        private readonly TextControl _textdata4;
-        private readonly TextControl _textdata5;
-        private readonly TextControl _textdata6;
-        private readonly TextControl _textdata7;
-        private readonly TextControl _textdata8;
+        private readonly TextControl _data_downloaded_this_time;
+        private readonly TextControl _data_uploaded_this_time;
+        private readonly TextControl _data_downloaded_since_start;
+        private readonly TextControl _data_uploaded_since_start;
+        private readonly TextControl _data_download_speed_current;
+        private readonly TextControl _data_upload_speed_current;
+        private readonly TextControl _data_download_speed_average;
+        private readonly TextControl _data_upload_speed_average;
 
         /// <summary>
         /// Each StartThread loop captures the generation it set; bumping the counter from anywhere
@@ -476,77 +476,77 @@ namespace ALVITIA.Framework
             _wrapper = window_context.Wrapper;
             _svcHttpTransferLog = _wrapper.Get<ALVITIA.Network.Http.IHttpTransferLogService>();
 
-            _textlabel1 = new TextControl(window_context)
+            _label_downloaded = new TextControl(window_context)
             {
                 Text = "#megabytes downloaded: ".Translate(),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = AppStyle.DefaultFontSize - 1
             };
-            _textlabel2 = new TextControl(window_context)
+            _label_uploaded = new TextControl(window_context)
             {
                 Text = "#megabytes uploaded: ".Translate(),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = AppStyle.DefaultFontSize - 1
             };
-            _textlabel3 = new TextControl(window_context)
+            _label_download_speed = new TextControl(window_context)
             {
                 Text = "#megabit per second download speed: ".Translate(),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = AppStyle.DefaultFontSize - 1
             };
-            _textlabel4 = new TextControl(window_context)
+            _label_upload_speed = new TextControl(window_context)
             {
                 Text = "#megabit per second upload speed: ".Translate(),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = AppStyle.DefaultFontSize - 1
             };
 
-            _textdata1 = new TextControl(window_context)
+            _data_downloaded_this_time = new TextControl(window_context)
             {
                 FontSize = AppStyle.DefaultFontSize - 1
             };
-            _textdata2 = new TextControl(window_context)
+            _data_uploaded_this_time = new TextControl(window_context)
             {
                 FontSize = AppStyle.DefaultFontSize - 1
             };
-            _textdata3 = new TextControl(window_context)
+            _data_downloaded_since_start = new TextControl(window_context)
             {
                 FontSize = AppStyle.DefaultFontSize - 1
             };
-            _textdata4 = new TextControl(window_context)
+            _data_uploaded_since_start = new TextControl(window_context)
             {
                 FontSize = AppStyle.DefaultFontSize - 1
             };
-            _textdata5 = new TextControl(window_context)
+            _data_download_speed_current = new TextControl(window_context)
             {
                 FontSize = AppStyle.DefaultFontSize - 1
             };
-            _textdata6 = new TextControl(window_context)
+            _data_upload_speed_current = new TextControl(window_context)
             {
                 FontSize = AppStyle.DefaultFontSize - 1
             };
-            _textdata7 = new TextControl(window_context)
+            _data_download_speed_average = new TextControl(window_context)
             {
                 FontSize = AppStyle.DefaultFontSize - 1
             };
-            _textdata8 = new TextControl(window_context)
+            _data_upload_speed_average = new TextControl(window_context)
             {
                 FontSize = AppStyle.DefaultFontSize - 1
             };
 
-            Children.Add(_textlabel1);
-            Children.Add(_textlabel2);
-            Children.Add(_textlabel3);
-            Children.Add(_textlabel4);
+            Children.Add(_label_downloaded);
+            Children.Add(_label_uploaded);
+            Children.Add(_label_download_speed);
+            Children.Add(_label_upload_speed);
 
-            Children.Add(_textdata1);
-            Children.Add(_textdata2);
-            Children.Add(_textdata3);
-            Children.Add(_textdata4);
-            Children.Add(_textdata5);
-            Children.Add(_textdata6);
-            Children.Add(_textdata7);
-            Children.Add(_textdata8);
+            Children.Add(_data_downloaded_this_time);
+            Children.Add(_data_uploaded_this_time);
+            Children.Add(_data_downloaded_since_start);
+            Children.Add(_data_uploaded_since_start);
+            Children.Add(_data_download_speed_current);
+            Children.Add(_data_upload_speed_current);
+            Children.Add(_data_download_speed_average);
+            Children.Add(_data_upload_speed_average);
 
             HeightRequest = AppStyleBase.BaseElementHeight * 2;
         }
@@ -561,17 +561,17 @@ namespace ALVITIA.Framework
             Device.BeginInvokeOnMainThread(() =>
             {
                 // Counts since the last ResetCounter; 2500000 bytes show as 2.5 MB.
-                _textdata1.Text = $"{_text_this_time} {(_svcHttpTransferLog.BytesDownloaded - _resetBytesDownloaded) / 1000000.0:0.0} MB";
-                _textdata2.Text = $"{_text_this_time} {(_svcHttpTransferLog.BytesUploaded - _resetBytesUploaded) / 1000000.0:0.0} MB";
+                _data_downloaded_this_time.Text = $"{_text_this_time} {(_svcHttpTransferLog.BytesDownloaded - _resetBytesDownloaded) / 1000000.0:0.0} MB";
+                _data_uploaded_this_time.Text = $"{_text_this_time} {(_svcHttpTransferLog.BytesUploaded - _resetBytesUploaded) / 1000000.0:0.0} MB";
 
-                _textdata3.Text = $"{_text_since_start} {_svcHttpTransferLog.BytesDownloaded / 1000000.0:0.0} MB";
-                _textdata4.Text = $"{_text_since_start} {_svcHttpTransferLog.BytesUploaded / 1000000.0:0.0} MB";
+                _data_downloaded_since_start.Text = $"{_text_since_start} {_svcHttpTransferLog.BytesDownloaded / 1000000.0:0.0} MB";
+                _data_uploaded_since_start.Text = $"{_text_since_start} {_svcHttpTransferLog.BytesUploaded / 1000000.0:0.0} MB";
 
-                _textdata5.Text = $"{_text_currently} {_svcHttpTransferLog.SpeedDownload.GetCurrentRate() / 1e6 * 8:0.0} Mbit/s";
-                _textdata6.Text = $"{_text_currently} {_svcHttpTransferLog.SpeedUpload.GetCurrentRate() / 1e6 * 8:0.0} Mbit/s";
+                _data_download_speed_current.Text = $"{_text_currently} {_svcHttpTransferLog.SpeedDownload.GetCurrentRate() / 1e6 * 8:0.0} Mbit/s";
+                _data_upload_speed_current.Text = $"{_text_currently} {_svcHttpTransferLog.SpeedUpload.GetCurrentRate() / 1e6 * 8:0.0} Mbit/s";
 
-                _textdata7.Text = $"{_text_average} {_calcAverageRate(_svcHttpTransferLog.SpeedDownload.GetRateHistory()) / 1e6 * 8:0.0} Mbit/s";
-                _textdata8.Text = $"{_text_average} {_calcAverageRate(_svcHttpTransferLog.SpeedUpload.GetRateHistory()) / 1e6 * 8:0.0} Mbit/s";
+                _data_download_speed_average.Text = $"{_text_average} {_calcAverageRate(_svcHttpTransferLog.SpeedDownload.GetRateHistory()) / 1e6 * 8:0.0} Mbit/s";
+                _data_upload_speed_average.Text = $"{_text_average} {_calcAverageRate(_svcHttpTransferLog.SpeedUpload.GetRateHistory()) / 1e6 * 8:0.0} Mbit/s";
             });
         }
 
@@ -667,20 +667,20 @@ namespace ALVITIA.Framework
         {
             // Labels take the left 40%; the value columns start at 40% and 70%, each 30% wide, so
             // together they fill the width.
-            _textlabel1.Layout(new Rectangle(x, y, width * 40 / 100, height / 4));
-            _textlabel2.Layout(new Rectangle(x, y + (height / 4), width * 40 / 100, height / 4));
-            _textlabel3.Layout(new Rectangle(x, y + (2 * height / 4), width * 40 / 100, height / 4));
-            _textlabel4.Layout(new Rectangle(x, y + (3 * height / 4), width * 40 / 100, height / 4));
+            _label_downloaded.Layout(new Rectangle(x, y, width * 40 / 100, height / 4));
+            _label_uploaded.Layout(new Rectangle(x, y + (height / 4), width * 40 / 100, height / 4));
+            _label_download_speed.Layout(new Rectangle(x, y + (2 * height / 4), width * 40 / 100, height / 4));
+            _label_upload_speed.Layout(new Rectangle(x, y + (3 * height / 4), width * 40 / 100, height / 4));
 
-            _textdata1.Layout(new Rectangle(x + width * 40 / 100, y, width * 30 / 100, height / 4));
-            _textdata2.Layout(new Rectangle(x + width * 40 / 100, y + (height / 4), width * 30 / 100, height / 4));
-            _textdata3.Layout(new Rectangle(x + width * 70 / 100, y, width * 30 / 100, height / 4));
-            _textdata4.Layout(new Rectangle(x + width * 70 / 100, y + (height / 4), width * 30 / 100, height / 4));
+            _data_downloaded_this_time.Layout(new Rectangle(x + width * 40 / 100, y, width * 30 / 100, height / 4));
+            _data_uploaded_this_time.Layout(new Rectangle(x + width * 40 / 100, y + (height / 4), width * 30 / 100, height / 4));
+            _data_downloaded_since_start.Layout(new Rectangle(x + width * 70 / 100, y, width * 30 / 100, height / 4));
+            _data_uploaded_since_start.Layout(new Rectangle(x + width * 70 / 100, y + (height / 4), width * 30 / 100, height / 4));
 
-            _textdata5.Layout(new Rectangle(x + width * 40 / 100, y + (2 * height / 4), width * 30 / 100, height / 4));
-            _textdata6.Layout(new Rectangle(x + width * 40 / 100, y + (3 * height / 4), width * 30 / 100, height / 4));
-            _textdata7.Layout(new Rectangle(x + width * 70 / 100, y + (2 * height / 4), width * 30 / 100, height / 4));
-            _textdata8.Layout(new Rectangle(x + width * 70 / 100, y + (3 * height / 4), width * 30 / 100, height / 4));
+            _data_download_speed_current.Layout(new Rectangle(x + width * 40 / 100, y + (2 * height / 4), width * 30 / 100, height / 4));
+            _data_upload_speed_current.Layout(new Rectangle(x + width * 40 / 100, y + (3 * height / 4), width * 30 / 100, height / 4));
+            _data_download_speed_average.Layout(new Rectangle(x + width * 70 / 100, y + (2 * height / 4), width * 30 / 100, height / 4));
+            _data_upload_speed_average.Layout(new Rectangle(x + width * 70 / 100, y + (3 * height / 4), width * 30 / 100, height / 4));
         }
 
         /// <summary>
