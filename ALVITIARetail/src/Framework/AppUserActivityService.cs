@@ -28,10 +28,10 @@ namespace ALVITIA.Framework
             // A new record starts when none exists, the shop name or guid differs, or the last
             // stop is over 3600 s old; e.g. stop at 1000, now 4601 gives a new record.
             if (model == null)
-                model = AppUserActivityModel.Create(_wrapper, AppUserActivityType.SHOP, (ServerIdentifier)0);
+                model = AppUserActivityModel.Create(_wrapper, AppUserActivityType.SHOP, ServerIdentifier.None);
 
             else if (model.app_user_activity_param_text_1 != shop.shop_name || model.app_user_activity_param_guid_1 != shop.guid || now.UnixTimeSeconds - model.app_user_activity_time_stop.UnixTimeSeconds > 3600L)
-                model = AppUserActivityModel.Create(_wrapper, AppUserActivityType.SHOP, (ServerIdentifier)0);
+                model = AppUserActivityModel.Create(_wrapper, AppUserActivityType.SHOP, ServerIdentifier.None);
             
             // Eintrag aktualisieren!
             model.app_user_activity_param_text_1 = shop.shop_name;

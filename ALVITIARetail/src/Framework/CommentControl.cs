@@ -63,7 +63,7 @@ namespace ALVITIA.Framework
 
         RowIdentifier _getEntityId()
         {
-            return _reference_row?.id ?? (RowIdentifier)0L;
+            return _reference_row?.id ?? RowIdentifier.Zero;
         }
 
         string _getEntityColumn()

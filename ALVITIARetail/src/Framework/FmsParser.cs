@@ -64,7 +64,7 @@ namespace ALVITIA.Framework
 					guid = Guid.NewGuid().ToStringUpper(),
 					fms_survey_id = fms_survey.id,
 					user_id = this._wrapper.AuthenticationDetails.CurrentUser.user_ids[() => fms_survey.server_id],
-					shop_id = shop?.id ?? (RowIdentifier)0L,
+					shop_id = shop?.id ?? RowIdentifier.Zero,
 					fms_survey_action_frontend = "APP"
 				};
 			}

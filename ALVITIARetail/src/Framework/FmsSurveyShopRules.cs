@@ -205,7 +205,7 @@ namespace ALVITIA.Framework
             // ReSharper disable once ReplaceWithSingleAssignment.False
             var result = true;
 
-            if (rule_value != (RowIdentifier)0)
+            if (rule_value != RowIdentifier.Zero)
             {
                 result &= rule_value == entry_value;
             }

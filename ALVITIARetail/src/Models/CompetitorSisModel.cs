@@ -383,9 +383,9 @@ CompetitorSisModel
 				: new Division(
                     this._wrapper,
                     this.server_id,
-                    (RowIdentifier)0L,
+                    RowIdentifier.Zero,
                     Divisions.CM.ToString(),
-                    (RowIdentifier)0L
+                    RowIdentifier.Zero
                 );
 	}
 

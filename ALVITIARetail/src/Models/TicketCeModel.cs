@@ -416,7 +416,7 @@ namespace ALVITIA.Models
     /// </summary>
     public DivisionCluster GetDivisionCluster()
     {
-      if (ticket_ce_division_cluster_id == (RowIdentifier)0)
+      if (ticket_ce_division_cluster_id == RowIdentifier.Zero)
       {
         return GetDivision().GetDivisionCluster();
       }
