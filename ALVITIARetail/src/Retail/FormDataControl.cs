@@ -61,7 +61,7 @@ namespace ALVITIA.Retail
 				case "SHOP":
 					return new FormDataShopControl(window_context, row, form_data, field, view_collection);
 				case "PHOTO":
-					return new FormDataPhotoControl(window_context, (IFormEntity)row, form_data, field, view_collection);
+					return new FormDataPhotoControl(window_context, row, form_data, field, view_collection);
 				case "COMMENT":
 					return new FormDataCommentControl(window_context, row, form_data, field, view_collection);
 				case "DATETIME":
