@@ -117,7 +117,7 @@ namespace ALVITIA.Retail
 
 			// True when the shop-wide Total is zero or below. In that case every type-postool
 			// whose group still has room is hidden by the else-if branch below.
-			var group_limit_not_reached  = inquiry_postool_limit.Total <= 0;
+			var total_limit_reached  = inquiry_postool_limit.Total <= 0;
 			// only show postool if a postool of same module is free (to book)
 			if (limits.Remaining <= 0) {
 				// For realignpick, a group whose limit is used up is still offered if the shop
@@ -130,19 +130,19 @@ namespace ALVITIA.Retail
 
 					if (is_there_already_a_module_in_the_same_cluster) {
 						// YES
-						Log.Debug($"[IPL] Show type-postool #{type_postool.id} ({type_postool.type_postool_title}) because the shop already has one (group limit: {limits}, total limit is {(group_limit_not_reached ? "reached":"not reached")}, but total limit doesnt matter because of realignpick).");
+						Log.Debug($"[IPL] Show type-postool #{type_postool.id} ({type_postool.type_postool_title}) because the shop already has one (group limit: {limits}, total limit is {(total_limit_reached ? "reached":"not reached")}, but total limit doesnt matter because of realignpick).");
 						return true;
 					// no
 					} else {
-						Log.Debug($"[IPL] Don't show type-postool #{type_postool.id} ({type_postool.type_postool_title}) because the group limit is {limits} (the total limit is {(group_limit_not_reached ? "reached":"not reached")} but that doesnt matter because the group limit is not okay)");
+						Log.Debug($"[IPL] Don't show type-postool #{type_postool.id} ({type_postool.type_postool_title}) because the group limit is {limits} (the total limit is {(total_limit_reached ? "reached":"not reached")} but that doesnt matter because the group limit is not okay)");
 						return false;
 					}
 				}
 				// Reached when the group limit is used up and the action is anything other than
 				// realignpick.
-				Log.Debug($"[IPL] Don't show type-postool #{type_postool.id} ({type_postool.type_postool_title}) because the group limit is {limits} (the total limit is {(group_limit_not_reached ? "reached":"not reached")} but that doesnt matter because the group limit is not okay)");
+				Log.Debug($"[IPL] Don't show type-postool #{type_postool.id} ({type_postool.type_postool_title}) because the group limit is {limits} (the total limit is {(total_limit_reached ? "reached":"not reached")} but that doesnt matter because the group limit is not okay)");
 				return false;
-			} else if (group_limit_not_reached) {
+			} else if (total_limit_reached) {
 				Log.Debug($"[IPL] Dont show type-postool #{type_postool.id} ({type_postool.type_postool_title}) even though the group limit is {limits} because the total limit is reached");
 				return false;
 			}
