@@ -213,40 +213,40 @@ namespace ALVITIA.Retail
             }
             else
             {
-                var svc1 = this.Wrapper.Get<CompetitorSisService>();
+                var svcCompetitorSis = this.Wrapper.Get<CompetitorSisService>();
                 // Only entries whose pickup time is still null are listed, so anything already
                 // picked up drops off the page; the other two queries below apply the same rule to
                 // their own pickup field.
-                var value1 = svc1.GetBy((CompetitorSisModel c) => c.competitor_sis_competitor_id == _competitor.id).Where(c => c.competitor_sis_time_pickup.IsNull()).ToImmutableArray();
-                var svc2 = this.Wrapper.Get<CompetitorPostoolService>();
-                var value2 = svc2.GetBy((CompetitorPostoolModel c) => c.competitor_postool_competitor_id == _competitor.id).Where(c => c.competitor_postool_time_pickup.IsNull()).ToImmutableArray();
-                var svc3 = this.Wrapper.Get<CompetitorPopmaterialService>();
-                var value3 = svc3.GetBy((CompetitorPopmaterialModel c) => c.competitor_popmaterial_competitor_id == _competitor.id).Where(c => c.competitor_popmaterial_time_pickup.IsNull()).ToImmutableArray();
+                var competitor_siss = svcCompetitorSis.GetBy((CompetitorSisModel c) => c.competitor_sis_competitor_id == _competitor.id).Where(c => c.competitor_sis_time_pickup.IsNull()).ToImmutableArray();
+                var svcCompetitorPostool = this.Wrapper.Get<CompetitorPostoolService>();
+                var competitor_postools = svcCompetitorPostool.GetBy((CompetitorPostoolModel c) => c.competitor_postool_competitor_id == _competitor.id).Where(c => c.competitor_postool_time_pickup.IsNull()).ToImmutableArray();
+                var svcCompetitorPopmaterial = this.Wrapper.Get<CompetitorPopmaterialService>();
+                var competitor_popmaterials = svcCompetitorPopmaterial.GetBy((CompetitorPopmaterialModel c) => c.competitor_popmaterial_competitor_id == _competitor.id).Where(c => c.competitor_popmaterial_time_pickup.IsNull()).ToImmutableArray();
                 // Each kind gets a header followed by its rows, newest stime first, in the fixed
                 // order shop-in-shop, point-of-sale tools, promotional materials. A kind with no
                 // open entries gets no header at all. For example, two open tools and no other
                 // entries give three items: one header and two rows.
                 var items = new List<Item>();
-                if (value1.Length > 0)
+                if (competitor_siss.Length > 0)
                 {
                     items.Add(new HeaderItem<string>("#headeritem competitor_sis"));
-                    foreach (CompetitorSisModel competitor_sis in value1.OrderByDescending(c => c.stime))
+                    foreach (CompetitorSisModel competitor_sis in competitor_siss.OrderByDescending(c => c.stime))
                     {
                         items.Add(new TableItem<CompetitorSisModel>(competitor_sis));
                     }
                 }
-                if (value2.Length > 0)
+                if (competitor_postools.Length > 0)
                 {
                     items.Add(new HeaderItem<string>("#headeritem competitor_postool"));
-                    foreach (CompetitorPostoolModel competitor_postool in value2.OrderByDescending(c => c.stime))
+                    foreach (CompetitorPostoolModel competitor_postool in competitor_postools.OrderByDescending(c => c.stime))
                     {
                         items.Add(new TableItem<CompetitorPostoolModel>(competitor_postool));
                     }
                 }
-                if (value3.Length > 0)
+                if (competitor_popmaterials.Length > 0)
                 {
                     items.Add(new HeaderItem<string>("#headeritem competitor_popmaterial"));
-                    foreach (CompetitorPopmaterialModel competitor_popmaterial in value3.OrderByDescending(c => c.stime))
+                    foreach (CompetitorPopmaterialModel competitor_popmaterial in competitor_popmaterials.OrderByDescending(c => c.stime))
                     {
                         items.Add(new TableItem<CompetitorPopmaterialModel>(competitor_popmaterial));
                     }

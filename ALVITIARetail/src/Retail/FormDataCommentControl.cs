@@ -137,18 +137,18 @@ namespace ALVITIA.Retail
 
 			// ADD BUTTONS
 			this.Add(firstButtonCell = new ResponsiveCell(window_context) { Content = editorComment, S = 100, M = 100, L = 100 });
-			var buttonRow1_1header = new ResponsiveHeaderCell(window_context) { Clear = true, S = 50, M = 50, L = 50 };
-			this.Add(buttonRow1_1header);
+			var submitCommentHeader = new ResponsiveHeaderCell(window_context) { Clear = true, S = 50, M = 50, L = 50 };
+			this.Add(submitCommentHeader);
 			this.Add(new ResponsiveCell(window_context) { Content = buttonSubmitComment, S = 50, M = 50, L = 50 });
 
-			var buttonRow2header = new ResponsiveHeaderCell(window_context) { Clear = true, S = 50, M = 50, L = 50 };
-			this.Add(buttonRow2header);
+			var showCommentHeader = new ResponsiveHeaderCell(window_context) { Clear = true, S = 50, M = 50, L = 50 };
+			this.Add(showCommentHeader);
 			this.Add(new ResponsiveCell(window_context) { Content = buttonShowComment, S = 50, M = 50, L = 50 });
 
 			// Each half-width header cell follows the visibility of its button, so an empty header
 			// is never left beside a hidden button.
-			buttonRow1_1header.SetMaster(buttonSubmitComment, type: MasterSlaveRelationshipType.HideBoth);
-			buttonRow2header.SetMaster(buttonShowComment, type: MasterSlaveRelationshipType.HideBoth);
+			submitCommentHeader.SetMaster(buttonSubmitComment, type: MasterSlaveRelationshipType.HideBoth);
+			showCommentHeader.SetMaster(buttonShowComment, type: MasterSlaveRelationshipType.HideBoth);
 
 			// Sets the initial hidden state before the existing comments are added.
 			_updateEditor();
