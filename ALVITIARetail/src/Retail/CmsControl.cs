@@ -38,20 +38,20 @@ namespace ALVITIA.Retail
                 txt += "\r\n\r\n" + _formatMarkdown(cms.cms_content);
             }
 
-            FormattedString _fs = new FormattedString();
-            _fs.Spans.Add(new Span() { Text = cms.cms_heading, ForegroundColor = AppStyle.NewsHeadlineColor, FontSize = 12 });
-            _fs.Spans.Add(new Span() { Text = "  " });
+            FormattedString formatted_string = new FormattedString();
+            formatted_string.Spans.Add(new Span() { Text = cms.cms_heading, ForegroundColor = AppStyle.NewsHeadlineColor, FontSize = 12 });
+            formatted_string.Spans.Add(new Span() { Text = "  " });
             // Keeps only the part before the first space of the local date string, dropping the
             // time portion.
-            _fs.Spans.Add(new Span() { Text = cms.cms_date.FormatLocal().Split(' ')[0], ForegroundColor = AppStyle.NewsDateColor, FontSize = 12 });
-            _fs.Spans.Add(new Span() { Text = txt });
+            formatted_string.Spans.Add(new Span() { Text = cms.cms_date.FormatLocal().Split(' ')[0], ForegroundColor = AppStyle.NewsDateColor, FontSize = 12 });
+            formatted_string.Spans.Add(new Span() { Text = txt });
 
             // InputTransparent lets touches reach the frame so the touch effect on this control
             // receives them.
             FormattedTextControl text = new FormattedTextControl(_window_context)
             {
                 FontAttributes = FontAttributes.None,
-                FormattedText = _fs,
+                FormattedText = formatted_string,
                 BackgroundColor = Color.White,
                 LineBreakMode = LineBreakMode.WordWrap,
                 InputTransparent = true

@@ -133,10 +133,10 @@ namespace ALVITIA.Retail
 			
 				editor_competitor_sis_staff_presence.ClickedCommand = new Command( () =>
 				{
-					var f = new DayTimeDialog( _window_context, "#competitor_sis_staff_presence" );
-					f.Load( new DayTimeData( _row.competitor_sis_staff_presence_hex ?? string.Empty ) );
-					f.OpenDialog();
-					f.Done += ( _s, _e ) =>
+					var dialog = new DayTimeDialog( _window_context, "#competitor_sis_staff_presence" );
+					dialog.Load( new DayTimeData( _row.competitor_sis_staff_presence_hex ?? string.Empty ) );
+					dialog.OpenDialog();
+					dialog.Done += ( _s, _e ) =>
 					{
 						_row.competitor_sis_staff_presence_hex = _e.Data.ToHexString();
 						editor_competitor_sis_staff_presence.Text = _e.Data.FormatLocal( _wrapper.GetLanguage() );

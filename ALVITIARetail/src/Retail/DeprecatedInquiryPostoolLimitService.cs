@@ -299,7 +299,7 @@ namespace ALVITIA.Retail
 			/// without rebuilding the cluster. Example: "12,3,,7" gives "3#7#12", because empty
 			/// entries are dropped and the ids are sorted numerically.
 			/// </summary>
-			private string _str => Wrappers.LatestInstance.Get<ConfigService>().GetValue(config_value).Split(
+			private string _sorted_ids_joined => Wrappers.LatestInstance.Get<ConfigService>().GetValue(config_value).Split(
 				new[] { ',' },
 				StringSplitOptions.RemoveEmptyEntries
 			).Select(s => s.ToLong()).OrderBy(i => i).Join("#");

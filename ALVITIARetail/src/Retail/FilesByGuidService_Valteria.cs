@@ -138,8 +138,8 @@ namespace ALVITIA.Retail
 			}
 
 			logger.GetWindowContext();
-			var cp = Database.Of(_wrapper);
-			var conn = cp.GetPersistentConnection();
+			var database = Database.Of(_wrapper);
+			var conn = database.GetPersistentConnection();
 
 			var guids_from_rules = new HashSet<string>();
 			var guids_grouped_file = new Dictionary<int, ImmutableArray<string>>();

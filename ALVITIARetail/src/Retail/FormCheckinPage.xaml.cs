@@ -218,16 +218,16 @@ namespace ALVITIA.Retail
 
 			// title
 
-			var label_label_ypos = photo_height;
-			var label_label_height = 80;
+			var title_ypos = photo_height;
+			var title_height = 80;
 
 			// The title starts directly under the photo row and has a fixed 80-unit height,
 			// whatever its text length.
-			_text_title.Layout(new Rectangle(x, y + label_label_ypos, width, label_label_height).Deflate(new Thickness(10, 0)));
+			_text_title.Layout(new Rectangle(x, y + title_ypos, width, title_height).Deflate(new Thickness(10, 0)));
 
 			// buttons
 
-			var buttons_ypos = (label_label_ypos + label_label_height);
+			var buttons_ypos = (title_ypos + title_height);
 			var buttons_height = 60;
 
 			// The buttons split the width into two halves, each capped at 150, and sit below the

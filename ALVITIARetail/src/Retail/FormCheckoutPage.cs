@@ -313,8 +313,8 @@ namespace ALVITIA.Retail {
 		/// </summary>
 		private async Task _handleCheckoutAsync() {
 
-			var scq = _wrapper.Get<QueueStateService>().ReportState(_window_context);
-			if (scq.CountQueuedRows != 0 || scq.CountQueuedShopAssets != 0 || scq.CountQueuedFiles != 0) {
+			var queue_state = _wrapper.Get<QueueStateService>().ReportState(_window_context);
+			if (queue_state.CountQueuedRows != 0 || queue_state.CountQueuedShopAssets != 0 || queue_state.CountQueuedFiles != 0) {
 				Dialogs.OpenMessageBox(_window_context, "#form checkout page title", "#form checkout warning not everything uploaded");
 			}
 

@@ -92,9 +92,9 @@ namespace ALVITIA.Retail
 
 				if (!string.IsNullOrEmpty(comment_text))
 				{
-					var tc = row.CreateCommentOfField(field, comment_text);
-					await tc.SaveAsync();
-					_add(tc);
+					var comment = row.CreateCommentOfField(field, comment_text);
+					await comment.SaveAsync();
+					_add(comment);
 				}
 			}
 
@@ -108,11 +108,11 @@ namespace ALVITIA.Retail
 
 			// Each comment adds a header cell and a disabled text cell, both placed just above the
 			// editor cell. Later comments therefore appear below earlier ones.
-			void _add(IFormCommentModel tc)
+			void _add(IFormCommentModel comment)
 			{
 				var label_header = new ResponsiveHeaderCell(_window_context)
 				{
-					Text = tc.GetHeaderCellText(),
+					Text = comment.GetHeaderCellText(),
 					IsMeasureContentAllowed = true
 				};
 				this.InsertBefore(label_header, firstButtonCell);
@@ -120,7 +120,7 @@ namespace ALVITIA.Retail
 				{
 					MarkupLanguage = MarkupLanguage._HtmlSafe,
 					HorizontalOptions = LayoutOptions.FillAndExpand,
-					Text = (tc.comment_text ?? string.Empty).Trim().UppercaseFirst(),
+					Text = (comment.comment_text ?? string.Empty).Trim().UppercaseFirst(),
 					LineBreakMode = LineBreakMode.WordWrap
 				};
 				DeclarationScope.IsEnabled[editorComment_section] = false;
@@ -156,9 +156,9 @@ namespace ALVITIA.Retail
 			var comments = row.GetCommentsOfField(field);
 			Log.Debug($"comments of field {field}: {comments.Select(_ => _.id).Join(", ")}");
 
-			foreach (var tc in comments)
+			foreach (var comment in comments)
 			{
-				_add(tc);
+				_add(comment);
 			}
 		}
 

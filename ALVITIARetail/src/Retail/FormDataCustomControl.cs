@@ -68,11 +68,11 @@ namespace ALVITIA.Retail
 						context.SetVariable("contentview", this, VariableScope.AccessibleAnywhere);
 					});
 				}
-				catch (Exception ce)
+				catch (Exception ex)
 				{
 					// If the rule fails, the exception text is shown in place of the content
 					// instead of being thrown to the caller.
-					this.Content = new TextControl(_window_context) { Text = ce.ToString(), LineBreakMode = LineBreakMode.WordWrap };
+					this.Content = new TextControl(_window_context) { Text = ex.ToString(), LineBreakMode = LineBreakMode.WordWrap };
 				}
 			});
 		}

@@ -58,7 +58,7 @@ namespace ALVITIA.Retail {
 
         private async Task<ImmutableArray<string>> _getGuidsAsync() {
 
-            var rv = ImmutableArray<string>.Empty;
+            var guids = ImmutableArray<string>.Empty;
 
             // get from rule
             {
@@ -77,7 +77,7 @@ namespace ALVITIA.Retail {
                         var result = await _view_collection.ExecuteRuleAsync(expression, string.Empty, expression_source) ?? string.Empty;
                         // Splits on commas and drops empty entries: "a,,b," gives two guids. Rule
                         // guids and stored guids are concatenated, so a duplicate is shown twice.
-                        rv = rv.AddRange(result.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+                        guids = guids.AddRange(result.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
                     }
                 }
             }
@@ -86,16 +86,16 @@ namespace ALVITIA.Retail {
             {
                 var file_value = _row.GetString(_field);
                 if(file_value != null) {
-                    rv = rv.AddRange(file_value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+                    guids = guids.AddRange(file_value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
                 }
             }
 
             // Sorting makes the cache key independent of source order: "b,a" and "a,b" both become
             // "a,b".
-            rv = rv.OrderBy(g => g).ToImmutableArray();
+            guids = guids.OrderBy(g => g).ToImmutableArray();
 
 
-            return rv;
+            return guids;
         }
 
         private string _previous_file_guids_cache_key;

@@ -78,13 +78,13 @@ namespace ALVITIA.Retail
             }
         }
 
-        private void _addFormFile(IFormFileModel tf)
+        private void _addFormFile(IFormFileModel form_file)
         {
             // Tracked here as well as shown, because validation counts these entries rather than
             // the visible cells.
-            _form_files.Add(tf);
+            _form_files.Add(form_file);
 
-            ModelBasedPhotoControlRow row = new OnlyImagePhotoControlRow(this, _window_context, new PhotoControlEntry(tf));
+            ModelBasedPhotoControlRow row = new OnlyImagePhotoControlRow(this, _window_context, new PhotoControlEntry(form_file));
             var formFileContainer = new ResponsiveCell(_window_context)
             {
                 Content = row
@@ -137,13 +137,13 @@ namespace ALVITIA.Retail
                 }, async (f) =>
                 {
                     await f.SaveAsync();
-                    var tf = _row.CreateFileOfField(_field, f);
-                    await tf.SaveAsync();
+                    var form_file = _row.CreateFileOfField(_field, f);
+                    await form_file.SaveAsync();
                     // The new cell is added on the main thread because this code runs on a pool
                     // thread via Task.Run.
                     await MainThread.Of(_wrapper).InvokeOnMainThreadAsync(() =>
                     {
-                        _addFormFile(tf);
+                        _addFormFile(form_file);
                     });
                 });
             });

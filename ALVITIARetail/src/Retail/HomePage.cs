@@ -162,7 +162,7 @@ namespace ALVITIA.Retail
 			{
 				if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("todo-appuser"))
 				{
-					this.mep(out this._entry_todo, "#todo page short", AssetsSyvonex.FONT_ICON_EVENT_AVAILABLE_BLACK, () =>
+					this._addTile(out this._entry_todo, "#todo page short", AssetsSyvonex.FONT_ICON_EVENT_AVAILABLE_BLACK, () =>
 					{
 						_window_context.GetNavigation().NavigateTo(new TodoUpdatePage(_window_context, (todo_cache, u) => new TodoListPage(_window_context, todo_cache, u)));
 					});
@@ -170,7 +170,7 @@ namespace ALVITIA.Retail
 
 				if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("fms-appuser"))
 				{
-					this.mep(out this._entry_incomplete_surveys, "#incomplete surveys", AssetsSyvonex.FONT_ICON_ASSIGNMENT_BLACK, () =>
+					this._addTile(out this._entry_incomplete_surveys, "#incomplete surveys", AssetsSyvonex.FONT_ICON_ASSIGNMENT_BLACK, () =>
 					{
 						_window_context.GetNavigation().NavigateTo(new FmsListIncompleteSurveysPage(_window_context));
 					});
@@ -178,7 +178,7 @@ namespace ALVITIA.Retail
 
 				if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("postool-appuser", "product-appuser"))
 				{
-					this.mep(out this._entry_barcode, "#scan barcode", AssetsForms.FONT_ICON_QRCODE_SCAN_BLACK, () =>
+					this._addTile(out this._entry_barcode, "#scan barcode", AssetsForms.FONT_ICON_QRCODE_SCAN_BLACK, () =>
 					{
 						this._handleScanBarcode();
 					});
@@ -188,7 +188,7 @@ namespace ALVITIA.Retail
 				// reached another way.
 				if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("nfc-appuser") && global::Platform.IsNot(OperatingSystem.iOS))
 				{
-					this.mep(out this._entry_nfc, "#scan nfc tag", AssetsSyvonex.FONT_ICON_NFC_BLACK, () =>
+					this._addTile(out this._entry_nfc, "#scan nfc tag", AssetsSyvonex.FONT_ICON_NFC_BLACK, () =>
 					{
 						this._handleScanNFC();
 					});
@@ -196,19 +196,19 @@ namespace ALVITIA.Retail
 
 				if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("shop-appuser"))
 				{
-					this.mep(out this._entry_shops_nearby, "#shops nearby", AssetsSyvonex.FONT_ICON_GPS_BLACK, () =>
+					this._addTile(out this._entry_shops_nearby, "#shops nearby", AssetsSyvonex.FONT_ICON_GPS_BLACK, () =>
 					{
 						this._handleSearchGpsList();
 					});
 
-					this.mep(out this._entry_shops_recent, "#last shops", AssetsSyvonex.FONT_ICON_STORE_MALL_DIRECTORY_BLACK, () =>
+					this._addTile(out this._entry_shops_recent, "#last shops", AssetsSyvonex.FONT_ICON_STORE_MALL_DIRECTORY_BLACK, () =>
 					{
 						this._handleSearchRecentShops();
 					});
 
 					if(_wrapper.AuthenticationDetails.CurrentUser.HasRole("root", "app-admin", "app-debug"))
 					{
-						this.mep(out var _, "#syvonex shops", AssetsSyvonex.FONT_ICON_STORE_MALL_DIRECTORY_BLACK, () =>
+						this._addTile(out var _, "#syvonex shops", AssetsSyvonex.FONT_ICON_STORE_MALL_DIRECTORY_BLACK, () =>
 						{
 							this._handleSearchTestShops();
 						});
@@ -220,7 +220,7 @@ namespace ALVITIA.Retail
 			{
 				// This writes _entry_nfc too, so for users with both roles the field ends up
 				// holding the news button, not the NFC one.
-				this.mep(out this._entry_nfc, "#cms button text", AssetsSyvonex.FONT_ICON_NEWSPAPER_VARIANT_BLACK, () =>
+				this._addTile(out this._entry_nfc, "#cms button text", AssetsSyvonex.FONT_ICON_NEWSPAPER_VARIANT_BLACK, () =>
 				{
 					_window_context.GetNavigation().NavigateTo(new CmsPage(_window_context));
 				});
@@ -463,7 +463,7 @@ namespace ALVITIA.Retail
 		/// Adds a framed tile to the grid; tile order follows the call order in
 		/// WhenInitializingAsync.
 		/// </summary>
-		private void mep(out SquareButton ref_button, string text, FontIcon fonticon, Action handle_clicked)
+		private void _addTile(out SquareButton ref_button, string text, FontIcon fonticon, Action handle_clicked)
 		{
 			// The icon is cloned so recoloring does not change the shared asset instance.
 			var icon = fonticon.Clone();

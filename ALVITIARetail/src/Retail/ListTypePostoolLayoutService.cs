@@ -17,11 +17,11 @@ namespace ALVITIA.Retail
         /// Only entries containing a letter are treated as layout keys and replaced by all matching
         /// ids; purely numeric entries are kept in the result as they are.
         /// </summary>
-        internal ImmutableArray<string> ResolveKeys(string s)
+        internal ImmutableArray<string> ResolveKeys(string keys)
         {
             // A null or empty input gives an empty array; empty items from doubled commas are
             // skipped.
-            var items = (s ?? string.Empty).Split(',')
+            var items = (keys ?? string.Empty).Split(',')
                 .Where(i => i.Length > 0)
                 .ToArray();
 
