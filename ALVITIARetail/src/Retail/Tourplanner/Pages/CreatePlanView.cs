@@ -56,19 +56,19 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 			var sid = ServerInfo.SelectedServerId;
 
 			// Starts as an empty array, so it stays empty when the adapter returns null.
-			TourplannerPlanModel[] tourplaner_plans = { };
-			var tourplaner_plans_list = api.GetService<TourplannerPlanAdapter>().GetBy(sid, null, true);
-			if (tourplaner_plans_list != null)
+			TourplannerPlanModel[] tourplanner_plans = { };
+			var tourplanner_plans_list = api.GetService<TourplannerPlanAdapter>().GetBy(sid, null, true);
+			if (tourplanner_plans_list != null)
 			{
 				// Keeps only manual plans from the app that are tied to a rollout, newest first.
 				// Newest is by planned time, or by stime when no planned time is set.
-				tourplaner_plans = tourplaner_plans_list.Where(t => t.tourplanner_plan_operation_group_id > 0)
+				tourplanner_plans = tourplanner_plans_list.Where(t => t.tourplanner_plan_operation_group_id > 0)
 					.Where(t => t.tourplanner_plan_mode.IsAny("MANUAL"))
 					.Where(t => t.tourplanner_plan_source.IsAny("APP"))
 					.OrderByDescending(t => (t.tourplanner_plan_time_planned.IsNotNull() ? t.tourplanner_plan_time_planned : t.stime))
 					.ToArray();
 				// MakeIndices is called only on the filtered and sorted array.
-				api.GetService<TourplannerPlanAdapter>().MakeIndices(tourplaner_plans);
+				api.GetService<TourplannerPlanAdapter>().MakeIndices(tourplanner_plans);
 			}
 
 			List<_Row> list = new List<_Row>();
@@ -80,7 +80,7 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 				RolloutDefinition definition = new RolloutDefinition(operation_group);
 				// The count is taken from the list the adapter returned, and becomes the number
 				// shown in the Planungen column and tested on double click.
-				int count_plans = tourplaner_plans_list.Where(tp => tp.tourplanner_plan_operation_group_id == operation_group.id).Count();
+				int count_plans = tourplanner_plans_list.Where(tp => tp.tourplanner_plan_operation_group_id == operation_group.id).Count();
 				list.Add(new _Row() {
 					Definition = definition,
 					count_plans = count_plans

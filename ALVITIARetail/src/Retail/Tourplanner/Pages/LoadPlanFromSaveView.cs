@@ -64,12 +64,12 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 				var api = new WebSource(window_context.Wrapper);
 				var sid = ServerInfo.SelectedServerId;
 
-				var tourplaner_plans_list = api.GetService<TourplannerPlanAdapter>().GetBy(sid, null, true);
-				if (tourplaner_plans_list != null)
+				var tourplanner_plans_list = api.GetService<TourplannerPlanAdapter>().GetBy(sid, null, true);
+				if (tourplanner_plans_list != null)
 				{
 					// This filter and order match the one in CreatePlanView: manual, app-sourced
 					// plans tied to a rollout, newest planned time first, falling back to stime.
-					var plans = tourplaner_plans_list.Where(t => t.tourplanner_plan_operation_group_id > 0)
+					var plans = tourplanner_plans_list.Where(t => t.tourplanner_plan_operation_group_id > 0)
 						.Where(t => t.tourplanner_plan_mode.IsAny("MANUAL"))
 						.Where(t => t.tourplanner_plan_source.IsAny("APP"))
 						.OrderByDescending(t => (t.tourplanner_plan_time_planned.IsNotNull() ? t.tourplanner_plan_time_planned : t.stime))
