@@ -224,7 +224,7 @@ namespace ALVITIA.Retail
 								// opens a message box naming the key and dumping the dictionary,
 								// then falls back to the default, so one incomplete hook result
 								// still yields a link but the dialog appears once per missing key.
-								object _f(string key, object default_value, ref ExpressionDictionary additional_link)
+								object _getLinkValue(string key, object default_value, ref ExpressionDictionary additional_link)
 								{
 									if (additional_link.TryGetValue(key, out object ret))
 									{
@@ -239,22 +239,22 @@ namespace ALVITIA.Retail
 									// Flags default to 1, so a dictionary that omits is_menu_item
 									// or is_tab_item adds the link to both the side menu and the
 									// tab bar.
-									var insert_in_menu = _f("is_menu_item", 1, ref additional_link).ToBool();
-									var insert_in_tab = _f("is_tab_item", 1, ref additional_link).ToBool();
-									var icon_name = (ExpressionHelper.ToString(_f("icon_name", "", ref additional_link)) ?? string.Empty);
+									var insert_in_menu = _getLinkValue("is_menu_item", 1, ref additional_link).ToBool();
+									var insert_in_tab = _getLinkValue("is_tab_item", 1, ref additional_link).ToBool();
+									var icon_name = (ExpressionHelper.ToString(_getLinkValue("icon_name", "", ref additional_link)) ?? string.Empty);
 									// page_type and page_factory default to null and the casts
 									// give null on a mismatched type. The menu item is still
 									// created; page_factory is only invoked when the item opens,
 									// not here.
-									var page_type = _f("page_type", null, ref additional_link) as Type;
-									var page_factory = _f("page_factory", null, ref additional_link) as Func<object, object>;
-									var is_tab_default_visible = _f("is_tab_default_visible", 1, ref additional_link).ToBool();
-									var title = (ExpressionHelper.ToString(_f("title", "title", ref additional_link)) ?? string.Empty);
-									var name = (ExpressionHelper.ToString(_f("name", "name", ref additional_link)) ?? string.Empty);
+									var page_type = _getLinkValue("page_type", null, ref additional_link) as Type;
+									var page_factory = _getLinkValue("page_factory", null, ref additional_link) as Func<object, object>;
+									var is_tab_default_visible = _getLinkValue("is_tab_default_visible", 1, ref additional_link).ToBool();
+									var title = (ExpressionHelper.ToString(_getLinkValue("title", "title", ref additional_link)) ?? string.Empty);
+									var name = (ExpressionHelper.ToString(_getLinkValue("name", "name", ref additional_link)) ?? string.Empty);
 									// The ACL page type falls back to the page type's simple name;
 									// with no page_type it becomes null and then the empty string.
-									var issue_type = (ExpressionHelper.ToString(_f("page_type_for_acls", page_type?.Name, ref additional_link)) ?? string.Empty);
-									var insert_after_name = (ExpressionHelper.ToString(_f("insert_after_name", "x", ref additional_link)) ?? string.Empty);
+									var issue_type = (ExpressionHelper.ToString(_getLinkValue("page_type_for_acls", page_type?.Name, ref additional_link)) ?? string.Empty);
+									var insert_after_name = (ExpressionHelper.ToString(_getLinkValue("insert_after_name", "x", ref additional_link)) ?? string.Empty);
 									if (insert_in_menu)
 									{
 										// FindIndex returns -1 when no item matches

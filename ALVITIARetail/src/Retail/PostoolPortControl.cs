@@ -401,12 +401,12 @@ namespace ALVITIA.Retail
                             // The new product is created on the postool's server and assigned to
                             // its shop. It is tied to this postool and port before the edit page
                             // opens in INSERT_OR_DUPLICATE mode.
-                            var p = new ProductModel(TableInstance.Create(_wrapper, _postool.server_id));
-                            p.AssignToShop(_postool.GetShop(), _postool);
-                            p.type_product_id = type_product.id;
-                            p.postool_id = _postool?.id ?? RowIdentifier.DefaultValue;
-                            p.postool_port = port;
-                            return new ProductEditPage(this._window_context, EditPageMode.INSERT_OR_DUPLICATE, p, false, true);
+                            var new_product = new ProductModel(TableInstance.Create(_wrapper, _postool.server_id));
+                            new_product.AssignToShop(_postool.GetShop(), _postool);
+                            new_product.type_product_id = type_product.id;
+                            new_product.postool_id = _postool?.id ?? RowIdentifier.DefaultValue;
+                            new_product.postool_port = port;
+                            return new ProductEditPage(this._window_context, EditPageMode.INSERT_OR_DUPLICATE, new_product, false, true);
                         });
                     }));
                 }

@@ -71,8 +71,8 @@ namespace ALVITIA.Retail
 			// sort, so the ranked result holds at most limit rows.
 			var query = _getSelect().Take(limit).Where( product => product.server_id == server_id && product.product_time_pickup.IsNull() );
 			foreach( var s in search_terms ) {
-				string ss = s.ToUpperInvariant();
-				query = query.Where( p => p.product_imei.Contains(ss) );
+				string term_upper = s.ToUpperInvariant();
+				query = query.Where( p => p.product_imei.Contains(term_upper) );
 			}
 			
 			if( ! include_passive ) {

@@ -40,11 +40,11 @@ namespace ALVITIA.Retail
 		{
 			// The table name forms part of the settings key, so each tool table has its own on/off
 			// switch.
-			var pt = Tables.GetTable (typeof(ListTypePostoolModel)).TableName;
+			var table_name = Tables.GetTable (typeof(ListTypePostoolModel)).TableName;
 
 			// check if enabled:
 
-			if (!_wrapper.Settings ().GetOrEnsureExists ((SettingsKey) ("request.orderlimit."+pt+".enabled"), () => true, new SettingsStorageParameters { Priority = SettingsPriority.Default, Storage = SettingsStorage.Account })) {
+			if (!_wrapper.Settings ().GetOrEnsureExists ((SettingsKey) ("request.orderlimit."+table_name+".enabled"), () => true, new SettingsStorageParameters { Priority = SettingsPriority.Default, Storage = SettingsStorage.Account })) {
 				// When the setting is off, every tool type is returned unfiltered and no debug
 				// notes are written.
 				return type_postools;

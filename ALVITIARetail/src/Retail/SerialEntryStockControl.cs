@@ -96,25 +96,25 @@ namespace ALVITIA.Retail
                     // visible label.
                     if (!string.IsNullOrEmpty(serial))
                     {
-                        var ser = Wrapper.Get<StockSerialService>().GetBySerial(serial);
-                        var stock = ser?.GetStock();
-                        var artic = ser?.GetStockArticle();
+                        var stock_serial = Wrapper.Get<StockSerialService>().GetBySerial(serial);
+                        var stock = stock_serial?.GetStock();
+                        var stock_article = stock_serial?.GetStockArticle();
 
-                        if (ser != null)
+                        if (stock_serial != null)
                         {
                             fs.Spans.Add(new Span { FontSize = AppStyle.DefaultFontSize, Text = "#ort: ".Translate(), FontAttributes = FontAttributes.Bold });
                             fs.Spans.Add(new Span { FontSize = AppStyle.DefaultFontSize, Text = ($"{stock?.stock_name}\r\n") });
 
                             fs.Spans.Add(new Span { FontSize = AppStyle.DefaultFontSize, Text = "#artikel: ".Translate(), FontAttributes = FontAttributes.Bold });
-                            fs.Spans.Add(new Span { FontSize = AppStyle.DefaultFontSize, Text = ($"{artic?.stock_article_name}\r\n") });
+                            fs.Spans.Add(new Span { FontSize = AppStyle.DefaultFontSize, Text = ($"{stock_article?.stock_article_name}\r\n") });
 
                             // Software details are added only when the article's extension table
                             // is the product list-type table.
-                            if (artic?.stock_article_ext_table == Tables.GetTableName(typeof(ListTypeProductModel)))
+                            if (stock_article?.stock_article_ext_table == Tables.GetTableName(typeof(ListTypeProductModel)))
                             {
                                 // The software row is looked up by the serial's property1 id on
                                 // the serial's own server.
-                                ListTypeProductSoftwareModel soft = Wrapper.Get<ListTypeProductSoftwareService>().GetById(ser.server_id, ser.stock_serial_property1_id);
+                                ListTypeProductSoftwareModel soft = Wrapper.Get<ListTypeProductSoftwareService>().GetById(stock_serial.server_id, stock_serial.stock_serial_property1_id);
                                 if (soft != null)
                                 {
                                     fs.Spans.Add(new Span { FontSize = AppStyle.DefaultFontSize, Text = "#type_product_software_id: ".Translate(), FontAttributes = FontAttributes.Bold });

@@ -175,7 +175,7 @@ namespace ALVITIA.Retail
 
             // Bumped atomically so that two searches started close together get different
             // generations. The checks further down compare against this field.
-            int g = Interlocked.Increment(ref this._search_generation_max);
+            int generation = Interlocked.Increment(ref this._search_generation_max);
 
             var result = new System.Collections.Generic.List<Item>();
 
@@ -245,7 +245,7 @@ namespace ALVITIA.Retail
                         if (shops.Count() > 0) break;
 
                         // if another keystroke occourd while loading then go out
-                        if (g != this._search_generation_max) return;
+                        if (generation != this._search_generation_max) return;
                     }
 
                     // Distances are worked out from the same center the search used, so the list
@@ -266,7 +266,7 @@ namespace ALVITIA.Retail
 
 
             // if another keystroke occourd while loading then do not show or do not add
-            if (g != this._search_generation_max) return;
+            if (generation != this._search_generation_max) return;
 
 
             if (result == null || result.Any() == false)
@@ -333,11 +333,11 @@ namespace ALVITIA.Retail
             object payload = (e.Item as Item)?.Payload;
             if (payload == null) return;
 
-            var o = (payload as ShopModel);
-            if (o != null)
+            var shop = (payload as ShopModel);
+            if (shop != null)
             {
                 BasePageControl.StartNavigationProgress(_window_context);
-                this._window_context.GetNavigation().NavigateTo(new ShopPage(this._window_context, o));
+                this._window_context.GetNavigation().NavigateTo(new ShopPage(this._window_context, shop));
             }
 
             var postool = (payload as PostoolModel);

@@ -50,13 +50,13 @@ namespace ALVITIA.Retail
         {
             _window_context = window_context;
 
-            var rid = ResponsiveCell.GetResponsiveIdiom(window_context);
+            var idiom = ResponsiveCell.GetResponsiveIdiom(window_context);
             // Large screens get a 90 high tile, and all other sizes get 55.
-            HeightRequest = (rid == ResponsiveIdiom.L ? 90 : 55);
+            HeightRequest = (idiom == ResponsiveIdiom.L ? 90 : 55);
             icon = new IconButton(_window_context, true)
             {
-                SizeRequest = (rid == ResponsiveIdiom.L ? 80 : 45),
-                FontSize = (rid == ResponsiveIdiom.L ? 70 : 35),
+                SizeRequest = (idiom == ResponsiveIdiom.L ? 80 : 45),
+                FontSize = (idiom == ResponsiveIdiom.L ? 70 : 35),
                 IsEnabled = false,
                 InputTransparent = true,
                 Transparency = ControlTransparency.TRANSPARENCY_NONE,

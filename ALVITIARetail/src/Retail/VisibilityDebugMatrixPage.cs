@@ -369,12 +369,12 @@ namespace ALVITIA.Retail
                                 {
                                     // The rules compare against the standard user object, so each
                                     // cached user is looked up again by guid.
-                                    var su = this._wrapper.Get<StandardUserService>().GetUserByGuid(u.guid);
+                                    var standard_user = this._wrapper.Get<StandardUserService>().GetUserByGuid(u.guid);
 
                                     // The filter that always returns true means only the
                                     // visibility rules decide the match; no extra condition is
                                     // applied.
-                                    if(rules.MatchesTargetUser(su, (v) => true))
+                                    if(rules.MatchesTargetUser(standard_user, (v) => true))
                                     {
                                         count_filtered = count_filtered + 1;
                                         // Partial results are posted every 400 matches so large

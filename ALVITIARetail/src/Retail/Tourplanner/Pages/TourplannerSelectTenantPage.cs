@@ -93,8 +93,8 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 			}
 
 			// Candidates are ordered the same way as the visible buttons and the final one is
-			// taken; s2 is null when no server has tenant display name "SEG".
-			var s2 = _wrapper.Get<ServerService>().GetAll().Where(s => s.TenantDisplayName == "SEG").OrderByDescending(s => s.DisplayName.Split(' ').Last()).ThenBy(s => s.ServerId).LastOrDefault();
+			// taken; seg_server is null when no server has tenant display name "SEG".
+			var seg_server = _wrapper.Get<ServerService>().GetAll().Where(s => s.TenantDisplayName == "SEG").OrderByDescending(s => s.DisplayName.Split(' ').Last()).ThenBy(s => s.ServerId).LastOrDefault();
 			layout_main.Children.Add(new TextButton(_window_context)
 			{
 				Text = "",
@@ -106,8 +106,8 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 					{
 						// Opens the same tenant path with skipSync set, although _selectServer
 						// does not read that flag. Without a "SEG" tenant the button does nothing.
-						if (s2 != null)
-							this._selectServer(s2, skipSync: true);
+						if (seg_server != null)
+							this._selectServer(seg_server, skipSync: true);
 					}
 					catch (Exception ex)
 					{
