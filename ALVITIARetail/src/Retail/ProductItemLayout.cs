@@ -28,7 +28,7 @@ namespace ALVITIA.Retail
             _image = _builder.AddImage();
 
             // Type produkt
-            _builder.AddText(0, 0, 1, 2, (it, o, row) => { o.TextColorNormal = Color.Black; var row2 = row.GetListTypeProduct(); if (row2 != null) { o.Text = row2.ToLabelShort("#unknown type_product"); } else { o.Text = "#unknown type_product".Translate(); } }, o => { o.FontAttributes = FontAttributes.Bold; });
+            _builder.AddText(0, 0, 1, 2, (it, o, row) => { o.TextColorNormal = Color.Black; var type_product = row.GetListTypeProduct(); if (type_product != null) { o.Text = type_product.ToLabelShort("#unknown type_product"); } else { o.Text = "#unknown type_product".Translate(); } }, o => { o.FontAttributes = FontAttributes.Bold; });
 
             // IMEI
             _builder.AddTextWithHeader(1, "S/N: ", (it, o, row) => { o.Text = row.product_imei; });
@@ -41,7 +41,7 @@ namespace ALVITIA.Retail
             _builder.AddTextWithHeader(3, "#timestamp pickup: ", (it, o, row) => { if (row.product_time_pickup.IsNotNull()) { o.Text = row.product_time_pickup.FormatLocal(TranslationExtensions.Translate("#no date"), ""); } else { o.Text = string.Empty; } });
 
             // Software
-            _builder.AddTextWithHeader(4, "#type_product_software_id:", (it, o, row) => { if (row.product_type_product_software_id > 0) { var row2 = row.GetListTypeProductSoftware(); if (row2 != null) { o.Text = row2.ToLabelLong("null"); return; } } o.Text = string.Empty; });
+            _builder.AddTextWithHeader(4, "#type_product_software_id:", (it, o, row) => { if (row.product_type_product_software_id > 0) { var software = row.GetListTypeProductSoftware(); if (software != null) { o.Text = software.ToLabelLong("null"); return; } } o.Text = string.Empty; });
 
             // Lager Name
             _builder.AddTextWithHeader(5, "#lager:", (it, o, row) => { o.Text = row._stock_name ?? string.Empty; });

@@ -330,9 +330,9 @@ namespace ALVITIA.Retail
 					Add(info.Cell);
 				}
 			}
-			foreach (FormControlInfo info2 in _form_control_infos)
+			foreach (FormControlInfo info in _form_control_infos)
 			{
-				if (info2.View is IFormDataControl idc)
+				if (info.View is IFormDataControl idc)
 				{
 					_pending_tasks.Add(idc.LoadAsync());
 				}
@@ -496,9 +496,9 @@ namespace ALVITIA.Retail
 			BindingProperties.SetMaster(cell_button_submit_header, buttonSubmitComment, ALVITIA.Forms.Properties.MasterSlaveRelationshipType.Visibility);
 			BindingProperties.SetMaster(cell_button_show_header, buttonShowComment, ALVITIA.Forms.Properties.MasterSlaveRelationshipType.Visibility);
 			_setShowCommentEditor();
-			foreach (RequestCommentModel tc2 in _comments)
+			foreach (RequestCommentModel comment in _comments)
 			{
-				_createCommentCell(tc2);
+				_createCommentCell(comment);
 			}
 			CollapseGroup group = new CollapseGroup(_window_context);
 			group.Add(new CollapseHeader(_window_context)

@@ -239,9 +239,9 @@ namespace ALVITIA.Retail
 							 // Only a saved shop contact is taken over; the handler is cleared
 							 // after the first save so a later save on that page does not change
 							 // this ticket again.
-							 if (e2.SavedRow is ShopContactModel row3)
+							 if (e2.SavedRow is ShopContactModel shop_contact)
 							 {
-								 this._row.shop_contact_id = row3.id;
+								 this._row.shop_contact_id = shop_contact.id;
 								 this._updateControls();
 							 }
 							page.SavedCommand = null;

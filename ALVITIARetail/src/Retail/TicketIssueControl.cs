@@ -196,13 +196,13 @@ namespace ALVITIA.Retail
                 option_select_box.Add( issueNameCell );
 
                 // SUBJECT
-                var headerCell2 = new ResponsiveHeaderCell( _window_context )
+                var titleHeaderCell = new ResponsiveHeaderCell( _window_context )
                 {
                     Text = "#ticket_issue_title:"
                 };
-                option_select_box.Add( headerCell2 );
+                option_select_box.Add( titleHeaderCell );
 
-                var rowCell2 = new ResponsiveDataCell( _window_context )
+                var titleDataCell = new ResponsiveDataCell( _window_context )
                 {
                     Content = new TextEditControl( _window_context )
                     {
@@ -210,30 +210,30 @@ namespace ALVITIA.Retail
                         TextChangedCommand = new AsyncCommand<TextChangedEventArgs>( this._updateIssueTitle ),
                     }
                 };
-                option_select_box.Add( rowCell2 );
+                option_select_box.Add( titleDataCell );
 
                 // SHOW
                 if ( _type_issue.ticket_type_issue_has_title == 1 )
                 {
-                    DeclarationScope.IsVisible[headerCell2] = true;
-                    DeclarationScope.IsVisible[rowCell2.Content] = true;
-                    DeclarationScope.IsValidatable[rowCell2.Content] = Validatability.Always;
+                    DeclarationScope.IsVisible[titleHeaderCell] = true;
+                    DeclarationScope.IsVisible[titleDataCell.Content] = true;
+                    DeclarationScope.IsValidatable[titleDataCell.Content] = Validatability.Always;
                 }
                 else
                 {
-                    DeclarationScope.IsVisible[headerCell2] = false;
-                    DeclarationScope.IsVisible[rowCell2.Content] = false;
-                    DeclarationScope.IsValidatable[rowCell2.Content] = Validatability.Never;
+                    DeclarationScope.IsVisible[titleHeaderCell] = false;
+                    DeclarationScope.IsVisible[titleDataCell.Content] = false;
+                    DeclarationScope.IsValidatable[titleDataCell.Content] = Validatability.Never;
                 }
 
                 // BESCHREIBUNG
-                var headerCell3 = new ResponsiveHeaderCell( _window_context )
+                var descriptionHeaderCell = new ResponsiveHeaderCell( _window_context )
                 {
                     Text = "#ticket_issue_description:"
                 };
-                option_select_box.Add( headerCell3 );
+                option_select_box.Add( descriptionHeaderCell );
 
-                var rowCell3 = new ResponsiveDataCell( _window_context )
+                var descriptionDataCell = new ResponsiveDataCell( _window_context )
                 {
                     Content = new TextEditMultilineControl( _window_context )
                     {
@@ -242,34 +242,34 @@ namespace ALVITIA.Retail
                         TextChangedCommand = new AsyncCommand<TextChangedEventArgs>( this._updateIssueDescription ),
                     }
                 };
-                option_select_box.Add( rowCell3 );
+                option_select_box.Add( descriptionDataCell );
 
                 // SHOW
                 if ( _type_issue.ticket_type_issue_has_description == 1 )
                 {
-                    DeclarationScope.IsVisible[headerCell3] = true;
-                    DeclarationScope.IsVisible[rowCell3.Content] = true;
-                    DeclarationScope.IsValidatable[rowCell3.Content] = Validatability.Always;
+                    DeclarationScope.IsVisible[descriptionHeaderCell] = true;
+                    DeclarationScope.IsVisible[descriptionDataCell.Content] = true;
+                    DeclarationScope.IsValidatable[descriptionDataCell.Content] = Validatability.Always;
                 }
                 else
                 {
-                    DeclarationScope.IsVisible[headerCell3] = false;
-                    DeclarationScope.IsVisible[rowCell3.Content] = false;
-                    DeclarationScope.IsValidatable[rowCell3.Content] = Validatability.Never;
+                    DeclarationScope.IsVisible[descriptionHeaderCell] = false;
+                    DeclarationScope.IsVisible[descriptionDataCell.Content] = false;
+                    DeclarationScope.IsValidatable[descriptionDataCell.Content] = Validatability.Never;
                 }
 
                 // STATUS
-                var headerCell4 = new ResponsiveHeaderCell( _window_context )
+                var statusHeaderCell = new ResponsiveHeaderCell( _window_context )
                 {
                     Text = "#ticket_status_title: "
                 };
-                option_select_box.Add( headerCell4 );
+                option_select_box.Add( statusHeaderCell );
 
-                var rowCell4 = new ResponsiveTextCell( _window_context )
+                var statusTextCell = new ResponsiveTextCell( _window_context )
                 {
                     Text = _status.ticket_status_title
                 };
-                option_select_box.Add( rowCell4 );
+                option_select_box.Add( statusTextCell );
 
                 // ERSTELLUNGSZEITPUNKT
                 if ( !_issue.IsSavedLocally && _issue.ticket_issue_user_id_creator > 0 )
@@ -367,13 +367,13 @@ namespace ALVITIA.Retail
                     } );
                 } ) );
 
-                var rowCell8 = new ResponsiveDataCell( _window_context )
+                var assigneeDataCell = new ResponsiveDataCell( _window_context )
                 {
                     Content = data_control
                 };
 
                 assigneeHeaderCell.SetMaster( data_control );
-                option_select_box.Add( rowCell8 );
+                option_select_box.Add( assigneeDataCell );
 
                 // SHOW
                 if ( _type_issue.ticket_type_issue_has_assignee == 1 )
@@ -868,17 +868,17 @@ namespace ALVITIA.Retail
             } ).ToImmutableArray();
 
             // STATUS
-            var headerCell4 = new ResponsiveHeaderCell( _window_context )
+            var statusHeaderCell = new ResponsiveHeaderCell( _window_context )
             {
                 Text = "#ticket_status_title: "
             };
-            collapsebody.Add( headerCell4 );
+            collapsebody.Add( statusHeaderCell );
 
-            var rowCell4 = new ResponsiveTextCell( _window_context )
+            var statusTextCell = new ResponsiveTextCell( _window_context )
             {
                 Text = await _issue.GetStatusTitleAsync( _window_context )
             };
-            collapsebody.Add( rowCell4 );
+            collapsebody.Add( statusTextCell );
 
             // CHANGE
 

@@ -60,9 +60,9 @@ public sealed class RolloutExecView : RolloutBaseView
 		// Starts idle; SetIsRunning switches panels later.
 		_layout.SetChildVisible(_exec_idle_view);
 
-		var tabitem1 = new DesktopTabItem(window_context, "Planung", "plan_control", p => _layout){IsClosable = false};
-		_tabcontrol.AddTab(tabitem1);
-		_tabcontrol.FocusTab(tabitem1);
+		var plan_tab = new DesktopTabItem(window_context, "Planung", "plan_control", p => _layout){IsClosable = false};
+		_tabcontrol.AddTab(plan_tab);
+		_tabcontrol.FocusTab(plan_tab);
 
 		ColumnDefinitions = new ColumnDefinitionCollection
 		{

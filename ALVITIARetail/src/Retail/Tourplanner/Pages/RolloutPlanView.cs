@@ -72,51 +72,51 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 
             int index_row = 0;
 
-            var l1 = new TextControl(_window_context) {
+            var title_label = new TextControl(_window_context) {
                 Text = "Name der Planung:",
                 LineBreakMode = LineBreakMode.WordWrap
             };
-            Grid.SetRow(l1, index_row);
-            Grid.SetColumn(l1, 0);
-            Children.Add(l1);
+            Grid.SetRow(title_label, index_row);
+            Grid.SetColumn(title_label, 0);
+            Children.Add(title_label);
             // The title is written into the model on every keystroke. Nothing here saves it; only
             // the final-marking path calls Save.
-            var t1 = new TextEditControl(_window_context)
+            var title_entry = new TextEditControl(_window_context)
             {
                 Text = _plan.tourplanner_plan_title,
                 TextChangedCommand = new Command<TextChangedEventArgs>((_)=> { _plan.tourplanner_plan_title = _.NewTextValue; })
             };
-            Grid.SetRow(t1, index_row);
-            Grid.SetColumn(t1, 1);
-            Children.Add(t1);
+            Grid.SetRow(title_entry, index_row);
+            Grid.SetColumn(title_entry, 1);
+            Children.Add(title_entry);
 
-            var l2 = new TextControl(_window_context)
+            var final_state_label = new TextControl(_window_context)
             {
                 LineBreakMode = LineBreakMode.WordWrap
             };
             if (is_final)
             {
-                l2.Text = string.Format("Die Planung ist die aktive Planung des Rollouts (ID {0}).", _plan.id);
+                final_state_label.Text = string.Format("Die Planung ist die aktive Planung des Rollouts (ID {0}).", _plan.id);
             }
             else
             {
-                l2.Text = "Die Planung ist NICHT die aktive Planung des Rollouts.";
+                final_state_label.Text = "Die Planung ist NICHT die aktive Planung des Rollouts.";
             }
-            Grid.SetRow(l2, index_row);
-            Grid.SetColumn(l2, 2);
-            Grid.SetColumnSpan(l2, 2);
-            Children.Add(l2);
+            Grid.SetRow(final_state_label, index_row);
+            Grid.SetColumn(final_state_label, 2);
+            Grid.SetColumnSpan(final_state_label, 2);
+            Children.Add(final_state_label);
 
             if (!is_final)
             {
-                var b1 = new TextButton(_window_context)
+                var make_final_button = new TextButton(_window_context)
                 {
                     Text = "Als final markieren",
                     ClickedCommand = new Command(() => _onMakePlanFinal())
                 };
-                Grid.SetRow(b1, 1);
-                Grid.SetColumn(b1, 1);
-                Children.Add(b1);
+                Grid.SetRow(make_final_button, 1);
+                Grid.SetColumn(make_final_button, 1);
+                Children.Add(make_final_button);
             }
 
             ++index_row;

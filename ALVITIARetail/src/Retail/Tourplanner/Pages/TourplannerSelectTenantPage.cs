@@ -34,18 +34,18 @@ namespace ALVITIA.Retail.Tourplanner.Pages
       Grid.SetColumn(_tabcontrol, 0);
       Content = _tabcontrol;
 
-      DesktopTabItem item1;
+      DesktopTabItem tenants_tab;
       {
         var tab1_layout = _makeLayout();
 
-        item1 = new DesktopTabItem(_window_context, "Mandanten-Auswahl", "tenants", parent => tab1_layout)
+        tenants_tab = new DesktopTabItem(_window_context, "Mandanten-Auswahl", "tenants", parent => tab1_layout)
         {
           IsClosable = false
         };
       }
 
-			_tabcontrol.AddTab(item1);
-			_tabcontrol.FocusTab(item1);
+			_tabcontrol.AddTab(tenants_tab);
+			_tabcontrol.FocusTab(tenants_tab);
 		}
 
 		private StackLayout _makeLayout()
@@ -123,10 +123,10 @@ namespace ALVITIA.Retail.Tourplanner.Pages
 				Transparency = !_wrapper.AuthenticationDetails.CurrentUser.user_names.Contains("sysop-demo") ? ControlTransparency.Transparent : ControlTransparency.Normal,
 				ClickedCommand = new Command(() =>
 				{
-          var item1 = new DesktopTabItem(_window_context, "Test", "test", parent => new DataGridExample(_window_context));
+          var test_tab = new DesktopTabItem(_window_context, "Test", "test", parent => new DataGridExample(_window_context));
 
-          _tabcontrol.AddTab(item1);
-					_tabcontrol.FocusTab(item1);
+          _tabcontrol.AddTab(test_tab);
+					_tabcontrol.FocusTab(test_tab);
 				})
 			});
 
