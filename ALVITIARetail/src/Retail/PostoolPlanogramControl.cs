@@ -110,13 +110,13 @@ namespace ALVITIA.Retail {
 
             foreach (var (view, i) in images.Select((o, i) => (o, i))) {
                 if (view is CachedImageControl image) {
-                    var column = (Int32) Math.Floor(i / 2d);
-                    var row    = i % 2;
+                    var row    = (Int32) Math.Floor(i / 2d);
+                    var column = i % 2;
 
-                    var width_2  = (Int32) Math.Floor(width / 2d);
-                    var height_2 = (Int32) Math.Floor(height / max_y);
+                    var cell_width  = (Int32) Math.Floor(width / 2d);
+                    var cell_height = (Int32) Math.Floor(height / max_y);
 
-                    image.Layout(new Rectangle(x + width_2 * row, y + height_2 * column, width_2, height_2));
+                    image.Layout(new Rectangle(x + cell_width * column, y + cell_height * row, cell_width, cell_height));
                 }
             }
         }
