@@ -22,10 +22,9 @@ namespace ALVITIA.Retail
 
 		void SetupTypeRmdSpaceText (Item it,ItemText o,RmdSpaceModel row)
 		{
-			var label1 = o;
 			// Without a type on the row, the name of the OTHER type for this server and division
 			// is shown.
-			label1.Text = (row.GetListTypeRmdSpace() ?? ALVITIA.Models.ListTypeRmdSpaceModel.OTHER(_wrapper, row.server_id, row.GetDivision()))?.type_rmd_space_name ?? string.Empty;
+			o.Text = (row.GetListTypeRmdSpace() ?? ALVITIA.Models.ListTypeRmdSpaceModel.OTHER(_wrapper, row.server_id, row.GetDivision()))?.type_rmd_space_name ?? string.Empty;
 		}
 
 		protected override void InitializeCell()

@@ -153,14 +153,12 @@ namespace ALVITIA.Retail
                     IReadOnlyList<TicketIssueModel> linked_issues = _issue.GetLinkedIssues();
                     if ( linked_issues.Count > 0 )
                     {
-                        var aio_options_linked_issues = await linked_issues.ToAsyncEnumerable().SelectAwait( async li =>
+                        var linked_issues_options = await linked_issues.ToAsyncEnumerable().SelectAwait( async li =>
                         {
                             var option_key = ( OptionKey ) li.id;
                             var option_text = await li.GetHeaderNameAsync();
                             return Option.From( option_key, option_text );
                         } ).ToArrayAsync();
-
-                        var linked_issues_options = aio_options_linked_issues;
 
                         var issueInIssueGroupHeaderCell = new ResponsiveHeaderCell( _window_context )
                         {
