@@ -13,7 +13,7 @@ namespace ALVITIA.Forms
     , IBluetoothGlobalStateHandler
     {
         private readonly DelegateLayout _layout;
-        private readonly TextControl _text1;
+        private readonly TextControl _state_text;
 
         public BluetoothHardwareStateControl(IWindowContext window_context)
         : base(window_context)
@@ -26,7 +26,7 @@ namespace ALVITIA.Forms
             BackgroundColor = Color.FromHex("#ffdede");
             HasShadow = false;
 
-            _text1 = new TextControl(window_context)
+            _state_text = new TextControl(window_context)
             {
                 FontAttributes = FontAttributes.None,
                 VerticalTextAlignment = TextAlignment.Start,
@@ -38,7 +38,7 @@ namespace ALVITIA.Forms
             {
                 InputTransparent = true
             };
-            _layout.Children.Add(_text1);
+            _layout.Children.Add(_state_text);
 
             Content = _layout;
         }
@@ -124,18 +124,18 @@ namespace ALVITIA.Forms
 
                 var font_size = AppStyleBase.DefaultFontSize;
                 var color = Color.FromHex("#000000");
-                if (_text1.FontSize != font_size)
+                if (_state_text.FontSize != font_size)
                 {
-                    _text1.FontSize = font_size;
+                    _state_text.FontSize = font_size;
                 }
-                if (_text1.TextColorNormal != color)
+                if (_state_text.TextColorNormal != color)
                 {
-                    _text1.TextColorNormal = color;
+                    _state_text.TextColorNormal = color;
                 }
-                var text1 = lines.Where(s => !string.IsNullOrWhiteSpace(s)).Join("\n");
-                if (_text1.Text != text1)
+                var state_text = lines.Where(s => !string.IsNullOrWhiteSpace(s)).Join("\n");
+                if (_state_text.Text != state_text)
                 {
-                    _text1.Text = text1;
+                    _state_text.Text = state_text;
                 }
             });
         }
@@ -143,7 +143,7 @@ namespace ALVITIA.Forms
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
         internal void InternalLayoutChildren(double x, double y, double width, double height)
         {
-            _text1.Layout(new Rectangle(x, y, width, height));
+            _state_text.Layout(new Rectangle(x, y, width, height));
         }
 
         /// <summary>

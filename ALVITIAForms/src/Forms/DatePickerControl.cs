@@ -11,9 +11,9 @@ namespace ALVITIA.Forms
   public sealed class DatePickerControl : Xamarin.Forms.Grid
   {
     private readonly IWindowContext _window_context;
-    private readonly PickerControl _pickercontrol1;
-    private readonly PickerControl _pickercontrol2;
-    private readonly PickerControl _pickercontrol3;
+    private readonly PickerControl _day_picker;
+    private readonly PickerControl _month_picker;
+    private readonly PickerControl _year_picker;
     private readonly TextButton _button_cancel;
     private readonly TextButton _button_ok;
     private Date _result_date;
@@ -35,26 +35,26 @@ namespace ALVITIA.Forms
       ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
       ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(100) });
 
-      _pickercontrol1 = new PickerControl(window_context) { OptionSelectedCommand = new Xamarin.Forms.Command(_validate), HorizontalTextAlignment = TextAlignment.Center };
+      _day_picker = new PickerControl(window_context) { OptionSelectedCommand = new Xamarin.Forms.Command(_validate), HorizontalTextAlignment = TextAlignment.Center };
       // Days always run 1 to 31; impossible dates like 31 February are rejected in _validate, not
       // hidden.
-      _pickercontrol1.Source = OptionSource.Create(() => Enumerable.Range(1, 31).Select(i => Option.From((OptionKey)i.ToString(), _formatDay(i))));
+      _day_picker.Source = OptionSource.Create(() => Enumerable.Range(1, 31).Select(i => Option.From((OptionKey)i.ToString(), _formatDay(i))));
 
-      SetColumn(_pickercontrol1, 0);
-      SetRow(_pickercontrol1, 0);
+      SetColumn(_day_picker, 0);
+      SetRow(_day_picker, 0);
 
-      _pickercontrol2 = new PickerControl(window_context) { OptionSelectedCommand = new Xamarin.Forms.Command(_validate), HorizontalTextAlignment = TextAlignment.Center };
-      _pickercontrol2.Source = OptionSource.Create(() => _getMonthOptions());
+      _month_picker = new PickerControl(window_context) { OptionSelectedCommand = new Xamarin.Forms.Command(_validate), HorizontalTextAlignment = TextAlignment.Center };
+      _month_picker.Source = OptionSource.Create(() => _getMonthOptions());
 
-      SetColumn(_pickercontrol2, 1);
-      SetRow(_pickercontrol2, 0);
+      SetColumn(_month_picker, 1);
+      SetRow(_month_picker, 0);
 
-      _pickercontrol3 = new PickerControl(window_context) { OptionSelectedCommand = new Xamarin.Forms.Command(_validate), HorizontalTextAlignment = TextAlignment.Center };
+      _year_picker = new PickerControl(window_context) { OptionSelectedCommand = new Xamarin.Forms.Command(_validate), HorizontalTextAlignment = TextAlignment.Center };
       // Years run from 2000 to the current year, e.g. 2000 through 2024 gives 25 entries.
-      _pickercontrol3.Source = OptionSource.Create(() => Enumerable.Range(2000, UnixTimestamp.Now.Date.Year - 2000 + 1).Select(i => Option.From((OptionKey)i.ToString(), i.ToString())));
+      _year_picker.Source = OptionSource.Create(() => Enumerable.Range(2000, UnixTimestamp.Now.Date.Year - 2000 + 1).Select(i => Option.From((OptionKey)i.ToString(), i.ToString())));
 
-      SetColumn(_pickercontrol3, 2);
-      SetRow(_pickercontrol3, 0);
+      SetColumn(_year_picker, 2);
+      SetRow(_year_picker, 0);
 
       // Initial date priority: the startDate argument, then the control's non-null Date, then
       // today.
@@ -71,9 +71,9 @@ namespace ALVITIA.Forms
       {
         a = Date.Today;
       }
-      _pickercontrol1.SelectedOption = Option.From((OptionKey)a.Day.ToString(), _formatDay(a.Day));
-      _pickercontrol2.SelectedOption = Option.From((OptionKey)a.Month.ToString(), _formatMonth(a.Month));
-      _pickercontrol3.SelectedOption = Option.From((OptionKey)a.Year.ToString(), a.Year.ToString());
+      _day_picker.SelectedOption = Option.From((OptionKey)a.Day.ToString(), _formatDay(a.Day));
+      _month_picker.SelectedOption = Option.From((OptionKey)a.Month.ToString(), _formatMonth(a.Month));
+      _year_picker.SelectedOption = Option.From((OptionKey)a.Year.ToString(), a.Year.ToString());
 
       _button_cancel = new TextButton(window_context) { Text = "#cancel".Translate(), ClickedCommand = new Xamarin.Forms.Command((Action)(() => Cancel?.Execute(null))) };
 
@@ -86,15 +86,15 @@ namespace ALVITIA.Forms
       {
         Date result_date = _result_date;
 
-        while (_pickercontrol1.IsBusy)
+        while (_day_picker.IsBusy)
         {
           await Task.Delay(50);
         }
-        while (_pickercontrol2.IsBusy)
+        while (_month_picker.IsBusy)
         {
           await Task.Delay(50);
         }
-        while (_pickercontrol3.IsBusy)
+        while (_year_picker.IsBusy)
         {
           await Task.Delay(50);
         }
@@ -104,9 +104,9 @@ namespace ALVITIA.Forms
       SetColumn(_button_ok, 2);
       SetRow(_button_ok, 1);
 
-      Children.Add(_pickercontrol1);
-      Children.Add(_pickercontrol2);
-      Children.Add(_pickercontrol3);
+      Children.Add(_day_picker);
+      Children.Add(_month_picker);
+      Children.Add(_year_picker);
       Children.Add(_button_cancel);
       Children.Add(_button_ok);
 
@@ -173,9 +173,9 @@ namespace ALVITIA.Forms
     {
       try
       {
-        int day = (int)_pickercontrol1.SelectedOption.Key;
-        int month = (int)_pickercontrol2.SelectedOption.Key; ;
-        int year = (int)_pickercontrol3.SelectedOption.Key; ;
+        int day = (int)_day_picker.SelectedOption.Key;
+        int month = (int)_month_picker.SelectedOption.Key; ;
+        int year = (int)_year_picker.SelectedOption.Key; ;
 
         DateTime dt = new DateTime(year, month, day);
         _result_date = Date.FromDateTime(dt);

@@ -17,8 +17,8 @@ namespace ALVITIA.Forms
     /// colon.
     /// </summary>
     readonly IWindowContext _window_context;
-    readonly PickerControl _pickercontrol1;
-    readonly PickerControl _pickercontrol2;
+    readonly PickerControl _hour_picker;
+    readonly PickerControl _minute_picker;
 
     readonly TextButton _button_cancel;
     readonly TextButton _button_ok;
@@ -51,16 +51,16 @@ namespace ALVITIA.Forms
       ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(10) });
       ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(100) });
 
-      _pickercontrol1 = new PickerControl(window_context)
+      _hour_picker = new PickerControl(window_context)
       {
         OptionSelectedCommand = new Command(_validate),
         HorizontalTextAlignment = TextAlignment.Center,
       };
       // Keys are the plain numbers 0 to 23 and are read back as ints in _validate; only the
       // display text is zero-padded, so hour 7 has key "7" and shows "07".
-      _pickercontrol1.Source = OptionSource.Create(() => { return Enumerable.Range(0, 24).Select(i => Option.From((OptionKey)i.ToString(), _formatHours(i))); });
-      SetColumn(_pickercontrol1, 0);
-      SetRow(_pickercontrol1, 0);
+      _hour_picker.Source = OptionSource.Create(() => { return Enumerable.Range(0, 24).Select(i => Option.From((OptionKey)i.ToString(), _formatHours(i))); });
+      SetColumn(_hour_picker, 0);
+      SetRow(_hour_picker, 0);
 
       var label_colon = new TextControl(window_context)
       {
@@ -71,17 +71,17 @@ namespace ALVITIA.Forms
       SetColumn(label_colon, 1);
       SetRow(label_colon, 0);
 
-      _pickercontrol2 = new PickerControl(window_context)
+      _minute_picker = new PickerControl(window_context)
       {
         OptionSelectedCommand = new Command(_validate),
         HorizontalTextAlignment = TextAlignment.Center,
       };
-      _pickercontrol2.Source = OptionSource.Create(() =>
+      _minute_picker.Source = OptionSource.Create(() =>
       {
         return Enumerable.Range(0, 60).Select(i => Option.From((OptionKey)i.ToString(), _formatMinutes(i)));
       });
-      SetColumn(_pickercontrol2, 2);
-      SetRow(_pickercontrol2, 0);
+      SetColumn(_minute_picker, 2);
+      SetRow(_minute_picker, 0);
 
       TimeOfDay time;
 
@@ -107,8 +107,8 @@ namespace ALVITIA.Forms
 
       // Setting a selection can run OptionSelectedCommand and so call _validate before the token
       // exists, which is why _validate uses ?. on it.
-      _pickercontrol1.SelectedOption = Option.From((OptionKey)time.Hours.ToString(), _formatHours(time.Hours));
-      _pickercontrol2.SelectedOption = Option.From((OptionKey)time.Minutes.ToString(), _formatMinutes(time.Minutes));
+      _hour_picker.SelectedOption = Option.From((OptionKey)time.Hours.ToString(), _formatHours(time.Hours));
+      _minute_picker.SelectedOption = Option.From((OptionKey)time.Minutes.ToString(), _formatMinutes(time.Minutes));
 
 
       _button_cancel = new TextButton(window_context)
@@ -131,12 +131,12 @@ namespace ALVITIA.Forms
           // stop being busy, polling every 50 ms.
           var result_date = _result_time;
 
-          while (_pickercontrol1.IsBusy)
+          while (_hour_picker.IsBusy)
           {
             await Task.Delay(50);
           }
 
-          while (_pickercontrol2.IsBusy)
+          while (_minute_picker.IsBusy)
           {
             await Task.Delay(50);
           }
@@ -148,9 +148,9 @@ namespace ALVITIA.Forms
       SetRow(_button_ok, 1);
 
 
-      Children.Add(_pickercontrol1);
+      Children.Add(_hour_picker);
       Children.Add(label_colon);
-      Children.Add(_pickercontrol2);
+      Children.Add(_minute_picker);
       Children.Add(_button_cancel);
       Children.Add(_button_ok);
 
@@ -186,8 +186,8 @@ namespace ALVITIA.Forms
     {
       try
       {
-        var hh = (int)_pickercontrol1.SelectedOption.Key;
-        var mm = (int)_pickercontrol2.SelectedOption.Key;
+        var hh = (int)_hour_picker.SelectedOption.Key;
+        var mm = (int)_minute_picker.SelectedOption.Key;
 
         _result_time = new TimeOfDay(hh, mm, 0);
         _result_is_valid = true;
