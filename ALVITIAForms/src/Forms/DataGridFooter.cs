@@ -22,7 +22,7 @@ namespace ALVITIA.Forms
         /// Fills the footer text from the given rows, reading this column's cell text; rows are
         /// indexed by ColumnIndex, so every row must have at least that many cells.
         /// </summary>
-        public void Calculate(ImmutableArray<DataGridRenderedRow> a)
+        public void Calculate(ImmutableArray<DataGridRenderedRow> rows)
         {
             int column_index = _column.ColumnIndex;
             string s = string.Empty;
@@ -30,7 +30,7 @@ namespace ALVITIA.Forms
             {
                 case DataGridFooterType.COUNT:
                 {
-                    int value = a.Length;
+                    int value = rows.Length;
                     s = string.Format(_footer_definition.Format, value);
                     break;
                 }
@@ -38,7 +38,7 @@ namespace ALVITIA.Forms
                 {
                     // Empty and null texts are not counted, so rows "a", "", "a", "b" give 2; the
                     // count is a double so the format sees the same type as MIN, MAX and SUM.
-                    double value = a.Length == 0 ? 0 : a.Select(row => row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).Where(s => !string.IsNullOrEmpty(s)).Distinct().Count();
+                    double value = rows.Length == 0 ? 0 : rows.Select(row => row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).Where(s => !string.IsNullOrEmpty(s)).Distinct().Count();
                     s = string.Format(_footer_definition.Format, value);
                     break;
                 }
@@ -46,8 +46,8 @@ namespace ALVITIA.Forms
                 {
                     // Only the exact text "1" counts as true; every other row, empty ones
                     // included, falls into the false count.
-                    int count_true = a.Length == 0 ? 0 : a.Count(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty) == "1");
-                    int count_false = a.Length - count_true;
+                    int count_true = rows.Length == 0 ? 0 : rows.Count(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty) == "1");
+                    int count_false = rows.Length - count_true;
                     // The format gets two arguments here, {0} for true and {1} for false.
                     s = string.Format(_footer_definition.Format, count_true, count_false);
                     break;
@@ -56,25 +56,25 @@ namespace ALVITIA.Forms
                 {
                     // The empty check matters because Max and Min over no elements throw; with no
                     // rows the footer shows 0.
-                    double value = a.Length == 0 ? 0 : a.Max(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).ToDouble());
+                    double value = rows.Length == 0 ? 0 : rows.Max(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).ToDouble());
                     s = string.Format(_footer_definition.Format, value);
                     break;
                 }
                 case DataGridFooterType.MIN:
                 {
-                    double value = a.Length == 0 ? 0 : a.Min(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).ToDouble());
+                    double value = rows.Length == 0 ? 0 : rows.Min(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).ToDouble());
                     s = string.Format(_footer_definition.Format, value);
                     break;
                 }
                 case DataGridFooterType.SUM:
                 {
-                    double value = a.Length == 0 ? 0 : a.Sum(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).ToDouble());
+                    double value = rows.Length == 0 ? 0 : rows.Sum(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).ToDouble());
                     s = string.Format(_footer_definition.Format, value);
                     break;
                 }
                 case DataGridFooterType.AVERAGE:
                 {
-                    double value = a.Length == 0 ? 0 : a.Average(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).ToDouble());
+                    double value = rows.Length == 0 ? 0 : rows.Average(row => (row.Cells[column_index].CellModel.GetTextForFooter() ?? string.Empty).ToDouble());
                     s = string.Format(_footer_definition.Format, value);
                     break;
                 }

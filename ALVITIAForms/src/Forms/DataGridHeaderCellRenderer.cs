@@ -51,10 +51,10 @@ namespace ALVITIA.Forms
                 // cells of 80 give width 160 beyond the first cell's right edge.
                 while (true)
                 {
-                    DataGridCaptionCell n = caption_cell.GetNeighborRight();
-                    if (n != null && n.GetText() == Element.GetText())
+                    DataGridCaptionCell neighbor = caption_cell.GetNeighborRight();
+                    if (neighbor != null && neighbor.GetText() == Element.GetText())
                     {
-                        caption_cell = n;
+                        caption_cell = neighbor;
                         width += caption_cell.Column.Width;
                     }
                     else
@@ -114,8 +114,8 @@ namespace ALVITIA.Forms
                 {
                     // The handle is a 10-unit strip centred on the cell's right edge, half of it
                     // reaching into the next cell.
-                    DrawRect b = new DrawRect(bounds.Right - 5, bounds.Top, bounds.Right + 5, bounds.Bottom);
-                    item.SendDraw(canvas, draw_info, b);
+                    DrawRect handle_bounds = new DrawRect(bounds.Right - 5, bounds.Top, bounds.Right + 5, bounds.Bottom);
+                    item.SendDraw(canvas, draw_info, handle_bounds);
                 }
             }
         }

@@ -166,8 +166,8 @@ namespace ALVITIA.Forms
         /// </summary>
         protected override bool _wouldGiveFocusTo(SkiaBaseRenderer new_focused_renderer)
         {
-            var be = _popup_view?.GetElementModel().SkiaRenderer;
-            if (new_focused_renderer == be || (be != null && be.IsDescendentRenderer(new_focused_renderer)))
+            var popup_renderer = _popup_view?.GetElementModel().SkiaRenderer;
+            if (new_focused_renderer == popup_renderer || (popup_renderer != null && popup_renderer.IsDescendentRenderer(new_focused_renderer)))
                 return false;
             return true;
         }

@@ -122,16 +122,16 @@ namespace ALVITIA.Forms
             _parent.SendInvalidateSkia();
             Task.Run(() =>
             {
-                var fr = rows;
+                var filtered_rows = rows;
                 foreach (var f in _filters)
-                    fr = f.Apply(fr);
+                    filtered_rows = f.Apply(filtered_rows);
                 foreach (var f in _footers)
-                    f.Calculate(fr);
+                    f.Calculate(filtered_rows);
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     if (generation != _filter_generation)
                         return;
-                    then(fr);
+                    then(filtered_rows);
                     _parent.SendInvalidateSkia();
                 });
             }).Forget();

@@ -58,22 +58,22 @@ namespace ALVITIA.Forms
 
       // Initial date priority: the startDate argument, then the control's non-null Date, then
       // today.
-      Date a;
+      Date initial_date;
       if (startDate is not null)
       {
-        a = startDate.GetValueOrDefault();
+        initial_date = startDate.GetValueOrDefault();
       }
       else if (control.Date.IsNotNull())
       {
-        a = control.Date;
+        initial_date = control.Date;
       }
       else
       {
-        a = Date.Today;
+        initial_date = Date.Today;
       }
-      _day_picker.SelectedOption = Option.From((OptionKey)a.Day.ToString(), _formatDay(a.Day));
-      _month_picker.SelectedOption = Option.From((OptionKey)a.Month.ToString(), _formatMonth(a.Month));
-      _year_picker.SelectedOption = Option.From((OptionKey)a.Year.ToString(), a.Year.ToString());
+      _day_picker.SelectedOption = Option.From((OptionKey)initial_date.Day.ToString(), _formatDay(initial_date.Day));
+      _month_picker.SelectedOption = Option.From((OptionKey)initial_date.Month.ToString(), _formatMonth(initial_date.Month));
+      _year_picker.SelectedOption = Option.From((OptionKey)initial_date.Year.ToString(), initial_date.Year.ToString());
 
       _button_cancel = new TextButton(window_context) { Text = "#cancel".Translate(), ClickedCommand = new Xamarin.Forms.Command((Action)(() => Cancel?.Execute(null))) };
 

@@ -46,9 +46,9 @@ namespace ALVITIA.Forms
 
 		public FontIcon CloneWithColor(Xamarin.Forms.Color value)
 		{
-			var b = Clone();
-			b.Color = value;
-			return b;
+			var icon = Clone();
+			icon.Color = value;
+			return icon;
 		}
 
 		public override string ToString()

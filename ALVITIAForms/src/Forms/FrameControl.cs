@@ -33,12 +33,12 @@ namespace ALVITIA.Forms
 
 		private void _updateColors()
 		{
-			var b = BorderColorType;
+			var border_color_type = BorderColorType;
 			if (global::Platform.IsIos())
 			{
 				HasShadow = false;
 				CornerRadius = 4;
-				BorderColor = Xamarin.Forms.Color.FromHex((b == FrameBorderColorType.Light ? "#e0e0e0" : "#4c4c4c"));
+				BorderColor = Xamarin.Forms.Color.FromHex((border_color_type == FrameBorderColorType.Light ? "#e0e0e0" : "#4c4c4c"));
 			}
 
 			if (global::Platform.IsAndroid())
@@ -47,14 +47,14 @@ namespace ALVITIA.Forms
 				// with 4-unit rounded corners.
 				HasShadow = true;
 				CornerRadius = 0;
-				BorderColor = Xamarin.Forms.Color.FromHex((b == FrameBorderColorType.Light ? "#e0e0e0" : "#4c4c4c"));
+				BorderColor = Xamarin.Forms.Color.FromHex((border_color_type == FrameBorderColorType.Light ? "#e0e0e0" : "#4c4c4c"));
 			}
 
 			if (global::Platform.IsUwp())
 			{
 				HasShadow = false;
 				CornerRadius = 4;
-				BorderColor = Xamarin.Forms.Color.FromHex((b == FrameBorderColorType.Light ? "#e0e0e0" : "#4c4c4c"));
+				BorderColor = Xamarin.Forms.Color.FromHex((border_color_type == FrameBorderColorType.Light ? "#e0e0e0" : "#4c4c4c"));
 			}
 		}
 	}

@@ -47,8 +47,8 @@ namespace ALVITIA.Forms
         {
             using (var __ = new LogScope())
             {
-                Xamarin.Forms.View t = (Xamarin.Forms.View)_touch_animation;
-                t.Layout(new Rectangle(0, 0, width, t.HeightRequest));
+                Xamarin.Forms.View touch_view = (Xamarin.Forms.View)_touch_animation;
+                touch_view.Layout(new Rectangle(0, 0, width, touch_view.HeightRequest));
 
                 foreach (var viewholder in _viewholders)
                 {
@@ -98,9 +98,9 @@ namespace ALVITIA.Forms
             _selected_item = viewholder.AssignedItem;
             _scroll_y_begin_touch = _scroll_y;
 
-            Xamarin.Forms.View s = (Xamarin.Forms.View)_touch_animation;
-            s.TranslationY = layout.Top;
-            s.HeightRequest= layout.Height;
+            Xamarin.Forms.View touch_view = (Xamarin.Forms.View)_touch_animation;
+            touch_view.TranslationY = layout.Top;
+            touch_view.HeightRequest= layout.Height;
             _touch_animation.StartAnimation();
             _touch_animation.InvalidateAnimation();
             // Each press gets its own generation number; a loop from an earlier press sees a
@@ -137,9 +137,9 @@ namespace ALVITIA.Forms
             var item = viewholder?.AssignedItem;
             if (layout == null || item == null || item.GetParam<bool>((SettingsKey)"DISABLE_HOVER"))
                 return;
-            Xamarin.Forms.View s = (Xamarin.Forms.View)_touch_animation;
-            s.TranslationY = layout.Top;
-            s.HeightRequest = layout.Height;
+            Xamarin.Forms.View touch_view = (Xamarin.Forms.View)_touch_animation;
+            touch_view.TranslationY = layout.Top;
+            touch_view.HeightRequest = layout.Height;
             _touch_animation.InvalidateAnimation();
         }
         #endregion

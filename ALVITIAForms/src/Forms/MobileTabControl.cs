@@ -74,12 +74,12 @@ namespace ALVITIA.Forms
 			if (item.IsTabFocused)
 				return;
 
-			foreach (MobileTabItem tmp in this._items)
+			foreach (MobileTabItem other_item in this._items)
 			{
-				if (tmp != item)
+				if (other_item != item)
 				{
-					tmp.SetActive(false);
-					this._setItemVisible(tmp, create_view: false, value_new: false);
+					other_item.SetActive(false);
+					this._setItemVisible(other_item, create_view: false, value_new: false);
 				}
 			}
 

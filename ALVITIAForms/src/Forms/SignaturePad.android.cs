@@ -67,10 +67,10 @@ namespace ALVITIA.Forms
                 // result.
                 if (signature.IsBlank)
                 {
-                    AlertDialog.Builder buildera = new AlertDialog.Builder(this);
-                    buildera.SetMessage("No signature to save.");
-                    buildera.SetNeutralButton("OK", (d, e) => { });
-                    buildera.Create().Show();
+                    AlertDialog.Builder builder = new AlertDialog.Builder(this);
+                    builder.SetMessage("No signature to save.");
+                    builder.SetNeutralButton("OK", (d, e) => { });
+                    builder.Create().Show();
                 }
                 else
                 {

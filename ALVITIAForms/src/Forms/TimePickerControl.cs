@@ -129,7 +129,7 @@ namespace ALVITIA.Forms
         {
           // The result is read at the click; the loops below only delay Done until both wheels
           // stop being busy, polling every 50 ms.
-          var result_date = _result_time;
+          var result_time = _result_time;
 
           while (_hour_picker.IsBusy)
           {
@@ -141,7 +141,7 @@ namespace ALVITIA.Forms
             await Task.Delay(50);
           }
 
-          Done?.Execute(result_date);
+          Done?.Execute(result_time);
         })
       };
       SetColumn(_button_ok, 2);

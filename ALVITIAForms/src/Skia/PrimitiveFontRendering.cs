@@ -147,9 +147,9 @@ namespace ALVITIA.Skia
 			var min_loop_y = Math.Max(0, clip_top - draw_start_y);
 			var max_y = clip_bottom - draw_start_y;
 
-			var rt = font_color.Red;
-			var gn = font_color.Green;
-			var bu = font_color.Blue;
+			var font_red = font_color.Red;
+			var font_green = font_color.Green;
+			var font_blue = font_color.Blue;
 
 			for (int i = min_loop_x; i < width && i < character_width && i <= max_x; i++)
 			{
@@ -170,7 +170,7 @@ namespace ALVITIA.Skia
 						ref byte r = ref data[pixel + 2];
 						ref byte a = ref data[pixel + 3];
 
-						DrawColor.With(ref r, ref g, ref b, ref a, rt, gn, bu, font_value);
+						DrawColor.With(ref r, ref g, ref b, ref a, font_red, font_green, font_blue, font_value);
 					}
 				}
 			}
