@@ -35,7 +35,7 @@ namespace ALVITIA.Forms
 		/// </summary>
 		public virtual void LoadText()
 		{
-			var definition = _column.ColumnDefintion;
+			var definition = _column.ColumnDefinition;
 			_text = definition.PropertyValue?.Load(_rowContext);
 			_text_for_display = definition.PropertyValueForDisplay != null ? definition.PropertyValueForDisplay.Load(_rowContext) : _text;
 		}
@@ -45,7 +45,7 @@ namespace ALVITIA.Forms
 		/// <summary>
 		/// The current value of the row, read again (an edit starts from what the row holds now).
 		/// </summary>
-		public string LoadTextForEdit() => _column.ColumnDefintion.PropertyValue?.Load(_rowContext);
+		public string LoadTextForEdit() => _column.ColumnDefinition.PropertyValue?.Load(_rowContext);
 
 		/// <summary>
 		/// The value footers add up: the footer accessor's when the column has one, else the
@@ -53,7 +53,7 @@ namespace ALVITIA.Forms
 		/// </summary>
 		public string GetTextForFooter()
 		{
-			var definition = _column.ColumnDefintion;
+			var definition = _column.ColumnDefinition;
 			return definition.PropertyValueForFooter != null ? definition.PropertyValueForFooter.Load(_rowContext) : LoadTextForEdit();
 		}
 
@@ -62,7 +62,7 @@ namespace ALVITIA.Forms
 		/// </summary>
 		public void StoreTextByEditor(string value)
 		{
-			_column.ColumnDefintion.PropertyValue?.Store(_rowContext, value);
+			_column.ColumnDefinition.PropertyValue?.Store(_rowContext, value);
 			LoadText();
 		}
 
@@ -77,13 +77,13 @@ namespace ALVITIA.Forms
 		/// <summary>
 		/// False when the column marks the row's value invalid.
 		/// </summary>
-		public bool IsValid => !(_column.ColumnDefintion.PropertyIsInvalid?.Load(_rowContext) ?? false);
+		public bool IsValid => !(_column.ColumnDefinition.PropertyIsInvalid?.Load(_rowContext) ?? false);
 
 		public abstract DataGridBaseCellRenderer MakeRenderer(SkiaPlatform platform);
 
 		public override Color GetBackgroundColor(ControlInteractionState state)
 		{
-			var definition = _column.ColumnDefintion;
+			var definition = _column.ColumnDefinition;
 			if (!IsValid)
 			{
 				return HardcodedStyles.ColorDataGridCellInvalidBackground;
@@ -91,8 +91,8 @@ namespace ALVITIA.Forms
 			return definition.PropertyBackgroundColor?.Load(_rowContext) ?? Color.Transparent;
 		}
 
-		public override bool CanHaveTooltip() => _column.ColumnDefintion.PropertyValueTooltipText != null;
+		public override bool CanHaveTooltip() => _column.ColumnDefinition.PropertyValueTooltipText != null;
 
-		public override string GetTooltipText() => _column.ColumnDefintion.PropertyValueTooltipText?.Load(_rowContext) ?? string.Empty;
+		public override string GetTooltipText() => _column.ColumnDefinition.PropertyValueTooltipText?.Load(_rowContext) ?? string.Empty;
 	}
 }

@@ -87,7 +87,7 @@ namespace ALVITIA.Forms
                     DrawRect rect = new DrawRect(bounds.Left, bounds.Top, bounds.Right, bounds.Bottom);
                     // Read-only columns get their own highlight colour, so focus shows the cell
                     // cannot be edited.
-                    canvas.DrawRectStroke(rect, Element.Column.ColumnDefintion.IsReadonly == false ? HardcodedStyles.ColorDataGridCellBorderHighlight : HardcodedStyles.ColorDataGridCellBorderHighlightReadonly);
+                    canvas.DrawRectStroke(rect, Element.Column.ColumnDefinition.IsReadonly == false ? HardcodedStyles.ColorDataGridCellBorderHighlight : HardcodedStyles.ColorDataGridCellBorderHighlightReadonly);
                 });
             }
         }
@@ -97,7 +97,7 @@ namespace ALVITIA.Forms
         /// </summary>
         protected virtual bool _canBeEdited()
         {
-            return !Element.Column.ColumnDefintion.IsReadonly;
+            return !Element.Column.ColumnDefinition.IsReadonly;
         }
 
         protected override Xamarin.Forms.VisualElement _getTooltipRootElement(DrawPoint p)

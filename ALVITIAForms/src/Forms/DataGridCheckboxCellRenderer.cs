@@ -40,7 +40,7 @@ namespace ALVITIA.Forms
             var value = Element.LoadTextForEdit();
             if (!string.IsNullOrEmpty(value))
             {
-                var coldef = (DataGridCheckboxColumn)Element.Column.ColumnDefintion;
+                var coldef = (DataGridCheckboxColumn)Element.Column.ColumnDefinition;
 
                 int fixed_extra = 6; // icon overdraw hack
 

@@ -92,9 +92,9 @@ namespace ALVITIA.Forms
             // Creates one caption row per index that at least one column's caption array reaches,
             // capped at 20; every Add replaces the rows with new objects, dropping their cached
             // renderers.
-            _header_rows.SetRows(Enumerable.Range(0, 20).Where(i => _columns.Any(c => i < c.ColumnDefintion.Header.Length)).Select(i => new DataGridHeaderRow(_parent, _header_rows, i, _columns)));
-            _filter_rows.SetRows(Enumerable.Range(0, 20).Where(i => _columns.Any(c => i < c.ColumnDefintion.Filter.Length)).Select(i => new DataGridFilterRow(_parent, _filter_rows, i, _columns)));
-            _footer_rows.SetRows(Enumerable.Range(0, 20).Where(i => _columns.Any(c => i < c.ColumnDefintion.Footer.Length)).Select(i => new DataGridFooterRow(_parent, _footer_rows, i, _columns)));
+            _header_rows.SetRows(Enumerable.Range(0, 20).Where(i => _columns.Any(c => i < c.ColumnDefinition.Header.Length)).Select(i => new DataGridHeaderRow(_parent, _header_rows, i, _columns)));
+            _filter_rows.SetRows(Enumerable.Range(0, 20).Where(i => _columns.Any(c => i < c.ColumnDefinition.Filter.Length)).Select(i => new DataGridFilterRow(_parent, _filter_rows, i, _columns)));
+            _footer_rows.SetRows(Enumerable.Range(0, 20).Where(i => _columns.Any(c => i < c.ColumnDefinition.Footer.Length)).Select(i => new DataGridFooterRow(_parent, _footer_rows, i, _columns)));
         }
 
         public IEnumerable<DataGridCaptionRowRenderer> GetVisibleHeaderRenderers(SkiaPlatform platform)

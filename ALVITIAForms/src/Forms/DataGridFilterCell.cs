@@ -15,7 +15,7 @@ namespace ALVITIA.Forms
 		{
 			// Picks the column filter definition matching this filter row's index; missing or null
 			// entries become None, so no column is ever without a definition.
-			var caption_definition = _caption_row.CaptionRowIndex < column.ColumnDefintion.Filter.Length ? column.ColumnDefintion.Filter[_caption_row.CaptionRowIndex] : null;
+			var caption_definition = _caption_row.CaptionRowIndex < column.ColumnDefinition.Filter.Length ? column.ColumnDefinition.Filter[_caption_row.CaptionRowIndex] : null;
 			if (caption_definition == null)
 			{
 				caption_definition = DataGridFilterDefinition.None;

@@ -15,7 +15,7 @@ namespace ALVITIA.Forms
         /// </summary>
         public DataGridFooterCell(DataGridControl parent, DataGridFooterRow footer_row,  DataGridRenderedColumn column) : base(parent, footer_row, column)
         {
-            _footer_definition = _caption_row.CaptionRowIndex < column.ColumnDefintion.Footer.Length ? column.ColumnDefintion.Footer[_caption_row.CaptionRowIndex] : null;
+            _footer_definition = _caption_row.CaptionRowIndex < column.ColumnDefinition.Footer.Length ? column.ColumnDefinition.Footer[_caption_row.CaptionRowIndex] : null;
             if (_footer_definition == null)
             {
                 _footer_definition = DataGridFooterDefinition.None;

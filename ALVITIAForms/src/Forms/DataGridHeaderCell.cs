@@ -15,7 +15,7 @@ namespace ALVITIA.Forms
         {
             _header_row = header_row;
 
-            _text = _caption_row.CaptionRowIndex < column.ColumnDefintion.Header.Length ? column.ColumnDefintion.Header[_caption_row.CaptionRowIndex] : null;
+            _text = _caption_row.CaptionRowIndex < column.ColumnDefinition.Header.Length ? column.ColumnDefinition.Header[_caption_row.CaptionRowIndex] : null;
             if (_text == null)
             {
                 _text = string.Empty;
@@ -37,12 +37,12 @@ namespace ALVITIA.Forms
 
         public override bool CanHaveTooltip()
         {
-            return !string.IsNullOrEmpty(Column.ColumnDefintion.HeaderTooltipText);
+            return !string.IsNullOrEmpty(Column.ColumnDefinition.HeaderTooltipText);
         }
 
         public override string GetTooltipText()
         {
-            return Column.ColumnDefintion.HeaderTooltipText;
+            return Column.ColumnDefinition.HeaderTooltipText;
         }
     }
 }

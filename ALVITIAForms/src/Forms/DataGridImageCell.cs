@@ -32,14 +32,14 @@ namespace ALVITIA.Forms
 		public override void LoadText()
 		{
 			base.LoadText();
-			var def = (DataGridImageColumn)Column.ColumnDefintion;
+			var def = (DataGridImageColumn)Column.ColumnDefinition;
 			_image_resource = def.PropertyImage.Load(RenderedCell.Row.RowContext);
 			_aspect = def.AspectRatio;
 			_use_original_size = def.UseOriginalSize;
 		}
 		public void SendClicked()
 		{
-			var def = (DataGridImageColumn)Column.ColumnDefintion;
+			var def = (DataGridImageColumn)Column.ColumnDefinition;
 			// Loaded fresh on each tap from the row's context; a null command makes the tap do
 			// nothing.
 			var command = def.PropertyCommand.Load(RenderedCell.Row.RowContext);

@@ -99,7 +99,7 @@ namespace ALVITIA.Forms
             {
                 default_color = HardcodedStyles.ColorDataGridCellSelectedBackground;
             }
-            DataGridBaseReadonlyPropertyAccess<Color> p = Element.Column.ColumnDefintion.PropertyBackgroundColor;
+            DataGridBaseReadonlyPropertyAccess<Color> p = Element.Column.ColumnDefinition.PropertyBackgroundColor;
             if (p != null)
             {
                 var bg_color = p.Load(Element.RenderedCell.Row.RowContext);

@@ -86,7 +86,7 @@ namespace ALVITIA.Forms
                 back = Color.White;
             else if (Element.RenderedCell.GridControl.Selection.IsSelectedRow(Element.RenderedCell))
                 back = HardcodedStyles.ColorDataGridCellSelectedBackground;
-            var getter = Element.Column.ColumnDefintion.PropertyBackgroundColor;
+            var getter = Element.Column.ColumnDefinition.PropertyBackgroundColor;
             if (getter != null)
             {
                 var color = getter.Load(Element.RenderedCell.Row.RowContext);
@@ -190,7 +190,7 @@ namespace ALVITIA.Forms
         private void _startEditing()
         {
             if (_is_editing) return;
-            if (Element.Column.ColumnDefintion.IsReadonly) return;
+            if (Element.Column.ColumnDefinition.IsReadonly) return;
             _is_editing = true;
             _has_focus = true;
 
@@ -199,7 +199,7 @@ namespace ALVITIA.Forms
 
             // A new popup is created on every start of editing and anchored at the bottom-left
             // corner of the cell as last drawn.
-            var popup = Element.Column.ColumnDefintion.PropertyPopupControl.Create(_model.GetWindowContext(), this);
+            var popup = Element.Column.ColumnDefinition.PropertyPopupControl.Create(_model.GetWindowContext(), this);
             var input_point = new DrawPoint(_bounds_previous_draw.Left, _bounds_previous_draw.Bottom);
             var hover = popup.GetHoveringControl();
             if (DesktopContextMenuContainer.CreateHoveringControl(_getTooltipRootElement(input_point), input_point, hover, DesktopContextMenuGravity.TOP_LEFT))

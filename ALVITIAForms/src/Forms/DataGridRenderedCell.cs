@@ -26,7 +26,7 @@ namespace ALVITIA.Forms
             _parent         = parent;
             _row            = row;
             _column         = column;
-            _cell_model     = column.ColumnDefintion.MakeCellModel(parent, this, column);
+            _cell_model     = column.ColumnDefinition.MakeCellModel(parent, this, column);
             // Text is loaded at construction, so the first draw already shows the row's value.
             _cell_model.LoadText();
         }

@@ -12,7 +12,7 @@ namespace ALVITIA.Forms
         /// A positive OverrideWidth wins over the definition's Width; 0 or less falls back to it.
         /// </summary>
         public int Width => _column_definition.OverrideWidth > 0 ? _column_definition.OverrideWidth : _column_definition.Width;
-        public DataGridBaseColumn ColumnDefintion => _column_definition;
+        public DataGridBaseColumn ColumnDefinition => _column_definition;
         public int ColumnIndex => _column_index;
 
         public DataGridRenderedColumn(DataGridControl parent, DataGridBaseColumn column_definition, int column_index)

@@ -82,7 +82,7 @@ namespace ALVITIA.Forms
       }
       // A non-default colour from the column's background property overrides every colour chosen
       // above, including the invalid one.
-      DataGridBaseReadonlyPropertyAccess<Color> bg_property = Element.Column.ColumnDefintion.PropertyBackgroundColor;
+      DataGridBaseReadonlyPropertyAccess<Color> bg_property = Element.Column.ColumnDefinition.PropertyBackgroundColor;
       if (bg_property != null)
       {
         Color result = bg_property.Load(Element.RenderedCell.Row.RowContext);
@@ -179,7 +179,7 @@ namespace ALVITIA.Forms
       {
         return;
       }
-      if (Element.Column.ColumnDefintion.IsReadonly)
+      if (Element.Column.ColumnDefinition.IsReadonly)
       {
         return;
       }
