@@ -152,9 +152,7 @@ namespace ALVITIA.Forms
         /// </summary>
         protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
         {
-            var width1 = 1000;
-            var height1 = HeightRequest;
-            return new SizeRequest(new Size(width1, height1));
+            return new SizeRequest(new Size(1000, HeightRequest));
         }
     }
 }

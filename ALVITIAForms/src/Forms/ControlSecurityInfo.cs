@@ -64,11 +64,10 @@ namespace ALVITIA.Forms
             ControlName control_name = (ControlName)element.StyleId;
             ControlType control_type = (ControlType)element.GetType().Name;
 
-            var info = new ControlSecurityInfo(page_type, control_type, control_name,
+            return new ControlSecurityInfo(page_type, control_type, control_name,
                 element is IPermissionsHasWritable,
                 element is IPermissionsHasRequired,
                 should_report);
-            return info;
         }
 
         /// <summary>

@@ -72,8 +72,7 @@ namespace ALVITIA.Forms
 			var content = Content;
 			// Measures by the content alone, ignoring the frame's own padding. With no content it
 			// asks for 10 by 10.
-			var s = content?.Measure(widthConstraint, heightConstraint).Request ?? new Xamarin.Forms.Size(10, 10);
-			return new Xamarin.Forms.SizeRequest(s);
+			return new Xamarin.Forms.SizeRequest(content?.Measure(widthConstraint, heightConstraint).Request ?? new Xamarin.Forms.Size(10, 10));
 		}
 
 		protected override void OnBindingContextChanged()

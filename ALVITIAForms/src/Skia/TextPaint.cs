@@ -33,8 +33,7 @@ namespace ALVITIA.Skia
 		{
 			// The cast truncates the size, so 8.2 and 8.7 both render at 8 even though their keys
 			// differ. Line height is the height of glyph 'A'.
-			var d = PrimitiveFontRendering.GetCharacter(_wrapper, 'A', _typeface, (int) _fontsize);
-			return d.Height;
+			return PrimitiveFontRendering.GetCharacter(_wrapper, 'A', _typeface, (int) _fontsize).Height;
 		}
 
 		public DrawSizeI MeasureCharacter(char character)
