@@ -581,7 +581,7 @@ namespace ALVITIA.Skia.Text
                 // This could happen e.g. when the input field is empty.
                 // For this case, we'll get the last available node, or the start node.
 
-                minimum_node = _text_characters.EnumerateCharacterNodes().Select(t => t.Item2).LastOrDefault() ?? (TextNodeBase)_text_characters.NodeStart;
+                minimum_node = _text_characters.EnumerateCharacterNodes().Select(t => t.Item2).LastOrDefault() ?? _text_characters.NodeStart;
                 minimum_prefer_left_side = false;
             }
 
