@@ -141,9 +141,9 @@ namespace ALVITIA.Forms {
             _updateVisibility ();
         }
         public override void SendPageChanged (BasePageControl old_page, BasePageControl new_page) {
-            var t = new_page.Title;
-            if (t is object) {
-                _title_label.Text = t.Translate ();
+            var title = new_page.Title;
+            if (title is object) {
+                _title_label.Text = title.Translate ();
             }
             _updateVisibility ();
         }

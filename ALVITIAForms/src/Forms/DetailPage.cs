@@ -241,15 +241,15 @@ namespace ALVITIA.Forms
       {
         return;
       }
-      var v = new DialogContainer(_window_context, dialog);
+      var container = new DialogContainer(_window_context, dialog);
 
       // The dialogs array keeps opening order, and event routing relies on it for topmost-first
       // delivery.
-      _dialogs = _dialogs.Add(v);
+      _dialogs = _dialogs.Add(container);
       // Each new dialog goes just below the progress overlay, so it sits above older dialogs while
       // the overlay stays on top.
       var index = Math.Min(_layout.Children.Count, _layout.Children.IndexOf(_progress_overlay));
-      _layout.Children.Insert(index, v);
+      _layout.Children.Insert(index, container);
     }
     public void RemoveDialog(DialogControl dialog)
     {
@@ -257,13 +257,13 @@ namespace ALVITIA.Forms
       {
         return;
       }
-      var v = _dialogs.FirstOrDefault(d => d.GetDialog() == dialog);
-      if (v != null)
+      var container = _dialogs.FirstOrDefault(d => d.GetDialog() == dialog);
+      if (container != null)
       {
-        _dialogs = _dialogs.Remove(v);
-        _layout.Children.Remove(v);
+        _dialogs = _dialogs.Remove(container);
+        _layout.Children.Remove(container);
         // The container is disposed only after it has left both the list and the layout.
-        v.Dispose();
+        container.Dispose();
       }
       else
       {
