@@ -91,7 +91,9 @@ namespace ALVITIA.Tests.Data
             finally
             {
                 connection.Close();
-                Directory.Delete(directory, true);
+                // Best effort: in a full parallel run an entry can appear in the folder while it is
+                // removed ("Directory not empty"); the temp folder is not what this test checks.
+                try { Directory.Delete(directory, true); } catch (IOException) { }
             }
         }
 
