@@ -57,14 +57,14 @@ namespace ALVITIA.Models
 		}
 
 		/// <summary>
-		///     Get any related instances in the "list_division_sub" table.
+		///     Get any related instances in the "list_division" table.
 		/// </summary>
 		/// <returns>This instance, or null if none exists.</returns>
-		public ListDivisionSubModel GetListDivisionSub()
+		public ListDivisionModel GetListDivision()
 		{
-			// The related rows are looked up in this same table by division_sub_division_id, which
-			// is documented as pointing at list_division; no match gives null.
-			var rows = GetRelated<ListDivisionSubModel>(division_sub_division_id);
+			// The parent division is looked up in list_division by division_sub_division_id; no
+			// match gives null.
+			var rows = GetRelated<ListDivisionModel>(division_sub_division_id);
 			// ReSharper disable once PossibleNullReferenceException
 			return rows?.FirstOrDefault();
 		}
