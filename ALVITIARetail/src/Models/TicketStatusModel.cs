@@ -38,7 +38,7 @@ namespace ALVITIA.Models
 		/// </summary>
 		[JsonConstructor]
 		private TicketStatusModel([JsonProperty] ServerIdentifier server_id, [JsonProperty] RowIdentifier id)
-			: base(new ModelParameters { Mode = ModelCreationMode.New, server_id = server_id, id = id })
+			: base(new ModelParameters { Mode = ModelCreationMode.Deserialized, server_id = server_id, id = id })
 		{}
 
 		#endregion Private Constructors
