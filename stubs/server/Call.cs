@@ -1,7 +1,7 @@
 // Stand-in for the app's server, written from the app's callers: one request and its reply.
 // The app (ZendHelper.BuildRequest) puts its default parameters (server_id, user_guid, user_id,
-// user_name, password, ...) into the query string and each caller's own parameters (AddParam)
-// into the form body; view-file URLs carry theirs as path pairs (/file_guid/<guid>/thumb/1).
+// user_name, ...) into the query string, and their password and each caller's own parameters
+// (AddParam) into the form body; view-file URLs carry theirs as path pairs (/file_guid/<guid>/thumb/1).
 using System.IO.Compression;
 using System.Text;
 using System.Text.Json.Nodes;

@@ -289,7 +289,12 @@ namespace ALVITIA.Framework
 			Log.Debug("URL: " + url);
 			HttpRequest request = HttpRequest.Create(wrapper, url);
 
-			request.AddParamQueryString(GetDefaultParams(wrapper, server_id, url));
+			// the password goes in the form body, so that it is in no URL that servers, proxies and logs keep
+			var default_params = System.Web.HttpUtility.ParseQueryString(GetDefaultParams(wrapper, server_id, url));
+			if (default_params["password"] != null)
+				request.AddParam("password", default_params["password"]);
+			default_params.Remove("password");
+			request.AddParamQueryString(default_params.ToString());
 
 			return request;
 		}

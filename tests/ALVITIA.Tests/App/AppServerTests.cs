@@ -162,6 +162,17 @@ namespace ALVITIA.Tests.App
         }
 
         [Fact]
+        public async Task ALoggedInUsersRequestCarriesThePasswordInItsBodyNotInItsUrl()
+        {
+            Assert.True(await _loginAsync("secret"));
+            var request = ZendHelper.BuildRequest(ConsoleStart.Wrapper, ConsoleStart.Wrapper.Get<ServerService>().GetById((ServerIdentifier)1), "app", "api", "ping");
+
+            Assert.DoesNotContain("secret", request.FullUrl);
+            using var response = await Task.Run(request.Post);
+            Assert.True((bool)System.Text.Json.Nodes.JsonNode.Parse(response.ReadAsString())["is_password_correct"]);
+        }
+
+        [Fact]
         public async Task ARowEditedInTheAppAndSyncedShowsOnTheServer()
         {
             Assert.True(await _loginAsync("secret"));
