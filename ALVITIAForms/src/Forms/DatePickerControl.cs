@@ -80,12 +80,10 @@ namespace ALVITIA.Forms
       SetColumn(_button_cancel, 0);
       SetRow(_button_cancel, 1);
 
-      // Captures _result_date before waiting, then polls each picker every 50 ms until none is
-      // busy before calling Done.
+      // Polls each picker every 50 ms until none is busy, then reads _result_date, so a selection
+      // still settling when OK is pressed is in the date handed to Done.
       _button_ok = new TextButton(window_context) { Text = "#ok".Translate(), ClickedCommand = new Xamarin.Forms.Command(async () =>
       {
-        Date result_date = _result_date;
-
         while (_day_picker.IsBusy)
         {
           await Task.Delay(50);
@@ -98,6 +96,7 @@ namespace ALVITIA.Forms
         {
           await Task.Delay(50);
         }
+        Date result_date = _result_date;
         Done?.Execute(result_date);
       }) };
 

@@ -11,7 +11,8 @@ using Xunit;
 namespace ALVITIA.Tests.Framework
 {
     /// <summary>
-    /// The four XAML dialogs of the framework, each built from its .xaml, opened and answered by a button.
+    /// The four XAML dialogs of the framework, each built from its .xaml, opened and answered by a button,
+    /// and the date control's picker dialog.
     /// </summary>
     public class XamlDialogsTests
     {
@@ -97,6 +98,22 @@ namespace ALVITIA.Tests.Framework
             await _click("OK");
 
             Assert.Equal("Anna", await result.WaitAsync(TimeSpan.FromSeconds(5)));
+        }
+
+        [Fact]
+        public async Task DatePickerOkTakenWhileTheDayWheelSettlesGivesTheDayItSettlesOn()
+        {
+            var control = await Device.InvokeOnMainThreadAsync(() => new DateControl(_root) { Date = Date.FromDateTime(new DateTime(2024, 3, 10)) });
+            await Device.InvokeOnMainThreadAsync(control.SendOpenDialog);
+            var day = (await _waitFor<DatePickerControl>(d => true)).Children.OfType<PickerControl>().First();
+            // OK is tapped while the day wheel still snaps; the snap then ends on the 12th
+            await Device.InvokeOnMainThreadAsync(() => day.IsBusy = true);
+            await _click("#ok".Translate());
+            await Device.InvokeOnMainThreadAsync(() => { day.IsBusy = false; day.SelectedOption = day.ItemsArray.Single(o => o.Key == (OptionKey)"12"); });
+            for (var i = 0; i < 100 && await _hasDialog(); i++)
+                await Task.Delay(50);
+
+            Assert.Equal(new DateTime(2024, 3, 12), await Device.InvokeOnMainThreadAsync(() => control.Date.DateTime));
         }
 
         [Fact]
