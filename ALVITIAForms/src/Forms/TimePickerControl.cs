@@ -127,10 +127,8 @@ namespace ALVITIA.Forms
         Text = "#ok".Translate(),
         ClickedCommand = new Command(async () =>
         {
-          // The result is read at the click; the loops below only delay Done until both wheels
-          // stop being busy, polling every 50 ms.
-          var result_time = _result_time;
-
+          // The loops below delay Done until both wheels stop being busy, polling every 50 ms;
+          // the result is read after them, so a wheel still settling at the click is included.
           while (_hour_picker.IsBusy)
           {
             await Task.Delay(50);
@@ -141,6 +139,7 @@ namespace ALVITIA.Forms
             await Task.Delay(50);
           }
 
+          var result_time = _result_time;
           Done?.Execute(result_time);
         })
       };
