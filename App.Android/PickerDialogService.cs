@@ -68,7 +68,7 @@ namespace ALVITIA.Forms
     /// <summary>
     /// Hands the date picked in a DatePickerDialog to a callback (the month counts from 0 there).
     /// </summary>
-    public class ListOnDateSetListener : Java.Lang.Object
+    public class ListOnDateSetListener : Java.Lang.Object, global::Android.App.DatePickerDialog.IOnDateSetListener
     {
         private readonly Action<DateTime> _on_set;
         private readonly Action _on_cancel;
@@ -86,14 +86,17 @@ namespace ALVITIA.Forms
     }
 
     /// <summary>
-    /// The date picker shown as a dialog fragment, starting at <see cref="TheValue"/>.
+    /// The date picker shown as a dialog fragment, starting at <see cref="TheValue"/>; the date set
+    /// goes to <see cref="Listener"/>.
     /// </summary>
     public class DatePickerFragment : AndroidX.Fragment.App.DialogFragment
     {
         public DateTime TheValue { get; set; } = DateTime.Today;
 
+        public global::Android.App.DatePickerDialog.IOnDateSetListener Listener { get; set; }
+
         public override Dialog OnCreateDialog(Android.OS.Bundle savedInstanceState)
-            => new global::Android.App.DatePickerDialog(Activity, null, TheValue.Year, TheValue.Month - 1, TheValue.Day);
+            => new global::Android.App.DatePickerDialog(Activity, Listener, TheValue.Year, TheValue.Month - 1, TheValue.Day);
     }
 
     public static class WindowContextActivityExtensions

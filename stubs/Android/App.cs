@@ -473,6 +473,12 @@ namespace Android.App
             DatePicker.UpdateDate(year, month, day_of_month);
         }
 
+        public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int month, int day_of_month) : base(context)
+        {
+            DatePicker = new Android.Widget.DatePicker(context);
+            DatePicker.UpdateDate(year, month, day_of_month);
+        }
+
         public Android.Widget.DatePicker DatePicker { get; }
 
         public class DateSetEventArgs : EventArgs
@@ -480,6 +486,11 @@ namespace Android.App
             public DateSetEventArgs(DateTime date) => Date = date;
 
             public DateTime Date { get; }
+        }
+
+        public interface IOnDateSetListener
+        {
+            void OnDateSet(Android.Widget.DatePicker view, int year, int month, int day_of_month);
         }
     }
 

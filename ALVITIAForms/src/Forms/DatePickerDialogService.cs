@@ -14,8 +14,7 @@ namespace ALVITIA.Forms
 
             var act = window_context.GetCurrentActivity();
 
-            // The listener is built here but never handed to the fragment, so nothing in this
-            // method connects it to the dialog.
+            // The listener goes to the fragment, whose date dialog calls it when the date is set.
             var listener = new ListOnDateSetListener(result =>
             {
                 // Only the date part comes from the picker; hour, minute, second and millisecond
@@ -26,7 +25,8 @@ namespace ALVITIA.Forms
 
             var fragment = new DatePickerFragment
             {
-                TheValue = value
+                TheValue = value,
+                Listener = listener
             };
 
             // The fragment is shown through the current activity's support fragment manager, under
