@@ -17,9 +17,8 @@ namespace ALVITIA.Forms
             // The submitted value is whatever the listener produces; this method does not merge it
             // with the original date.
             var listener = new MyTimeSetListener(result => { CallSubmit(control, result); }, null);
-            // The dialog is created with the application context rather than the current activity,
-            // and window_context is only null-checked.
-            var context = Android.App.Application.Context;
+            // The dialog is created on the current activity, whose window it is shown in.
+            var context = window_context.GetCurrentActivity();
             // The final true asks for a 24-hour clock; seconds and the date part of value are not
             // shown in the dialog.
             var dialog = new TimePickerDialog(context, listener, value.Hour, value.Minute, true);
