@@ -87,8 +87,8 @@ namespace ALVITIA.Forms
           {
             int move_to_index = i + diff;
 
-            // A target position of zero or past the end resets the selection to row index 0.
-            if (move_to_index > 0 && move_to_index < rendered_rows.Length)
+            // A target position before the first or past the last rendered row stops at that row.
+            if (move_to_index >= 0 && move_to_index < rendered_rows.Length)
             {
               DataGridRenderedRow next_row = rendered_rows[move_to_index];
 
@@ -96,7 +96,7 @@ namespace ALVITIA.Forms
             }
             else
             {
-              _selected_row_index = 0;
+              _selected_row_index = rendered_rows[move_to_index < 0 ? 0 : rendered_rows.Length - 1].RowIndex;
             }
           }
         }
