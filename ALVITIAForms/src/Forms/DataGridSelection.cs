@@ -103,7 +103,7 @@ namespace ALVITIA.Forms
       }
       else
       {
-        _selected_row_index = 0;
+        _selected_row_index = _rows.GetRowsRendered().FirstOrDefault()?.RowIndex ?? 0;
       }
     }
   }
