@@ -63,8 +63,8 @@ namespace ALVITIA.Forms
     {
       if (_selected_column_index != null)
       {
-        // The upper bound passed to Clamp is _columns.Count itself, so the index can reach Count.
-        _selected_column_index = global::NumericExtensions.Clamp(_selected_column_index.Value + diff, 0, _columns.Count);
+        // Clamped to the last column, _columns.Count - 1.
+        _selected_column_index = global::NumericExtensions.Clamp(_selected_column_index.Value + diff, 0, _columns.Count - 1);
       }
       else
       {
