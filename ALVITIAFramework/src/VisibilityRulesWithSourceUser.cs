@@ -21,12 +21,12 @@ namespace ALVITIA.Framework {
 
         /// <summary>
         /// A rule applies only when all six source conditions match; the company condition is
-        /// tested against the user's roles.
+        /// tested against the user's companies.
         /// </summary>
         protected override ImmutableArray<TVisibilityModel> _getRulesThatMatchSource(IUser source_user) {
             var commonRules = _getAllRules();
             return commonRules
-                .Where(o => o.source_user_company.Match(source_user.Roles)
+                .Where(o => o.source_user_company.Match(source_user.Companies)
                     && o.source_user_role.Match(source_user.Roles)
                     && o.source_user_name.Match(source_user.user_names)
                     && o.source_division_id.Match(source_user.user_division_ids)

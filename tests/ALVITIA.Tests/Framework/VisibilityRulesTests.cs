@@ -1,9 +1,14 @@
 using System.Collections.Immutable;
+using System.Threading.Tasks;
+using ALVITIA.DatabaseSchema;
 using ALVITIA.Framework;
+using ALVITIA.Models;
+using ALVITIA.Standard;
 using Xunit;
 
 namespace ALVITIA.Tests.Framework
 {
+    [Collection("DatabaseTests")]
     public class VisibilityRulesTests
     {
         private sealed class Rule : IVisibilityModel
@@ -68,6 +73,49 @@ namespace ALVITIA.Tests.Framework
 
             Assert.True(rules.IsVisible("open shop"));
             Assert.False(rules.IsVisible("closed shop"));
+        }
+
+        private static User _user(Wrapper wrapper, string company, string role) => new User(wrapper, new[]
+        {
+            new ServerSpecificUser { server_id = (ServerIdentifier)1, user_companies = new[] { company }.ToEquatableList(), user_roles = new[] { role }.ToEquatableList() }
+        }, null, null);
+
+        /// <summary>
+        /// A retail database (an edition gives the shops their server) whose current user is of
+        /// company ACME with the role merchandiser.
+        /// </summary>
+        private static async Task<Wrapper> _retailAsync()
+        {
+            FormsTestPlatform.Init();
+            global::BuildConfig.DetermineInstance("garnobex");
+            global::Platform.SetApplication(global::BuildConfig.Instance);
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
+            wrapper.AuthenticationDetails.CurrentUser = _user(wrapper, "ACME", "merchandiser");
+            return wrapper;
+        }
+
+        [Fact]
+        public async Task AShopRuleForTheUsersCompanyAppliesAndOneNamingTheUsersRoleDoesNot()
+        {
+            var wrapper = await _retailAsync();
+            async Task<ShopModel> shop(string name, string rule_company)
+            {
+                await new ShopVisibilityModel(TableInstance.Create(wrapper, (ServerIdentifier)1))
+                {
+                    shop_visibility_rule = "ALLOW", shop_visibility_importance = 1, shop_visibility_can_enumerate_shop = 1,
+                    shop_visibility_source_user_company = rule_company, shop_visibility_target_shop_name = name
+                }.SaveAsync();
+                var s = new ShopModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { shop_name = name };
+                await s.SaveAsync();
+                return s;
+            }
+            var acme_store = await shop("Acme store", "Acme");
+            var other_store = await shop("Other store", "merchandiser");
+
+            // the check the shop search makes of each shop
+            var rules = wrapper.Get<ShopVisibilityService>().GetCurrentVisibilityRules();
+            Assert.True(await rules.MatchesTargetShopAsync(acme_store, v => v.shop_visibility_can_enumerate_shop == 1));
+            Assert.False(await rules.MatchesTargetShopAsync(other_store, v => v.shop_visibility_can_enumerate_shop == 1));
         }
     }
 }
