@@ -33,14 +33,14 @@ namespace ALVITIA.Framework
 		}
 
 		/// <summary>
-		/// Company and role are both matched against the user's roles; the three division lists
-		/// must each match too.
+		/// Company and role are matched against the user's companies and roles; the three division
+		/// lists must each match too.
 		/// </summary>
 		bool _matchTargetModelAgainstRule(User user, UserVisibilityModel rule)
 		{
 			return
 			(
-				rule.target_user_company.Match(user.Roles) &&
+				rule.target_user_company.Match(user.Companies) &&
 				rule.target_user_role.Match(user.Roles) &&
 				rule.target_division_id.Match(user.user_division_ids) &&
 				rule.target_division_cluster_id.Match(user.user_division_cluster_ids) &&
@@ -50,7 +50,7 @@ namespace ALVITIA.Framework
 
 		/// <summary>
 		/// Same flow as MatchesTargetUser, but matches on UserModel company and role fields instead
-		/// of the user's roles.
+		/// of the user's companies and roles.
 		/// </summary>
 		[Obsolete("Wont work properly with 'UserModel'. Use MatchesTargetUser with 'User' object.")]
 		public bool MatchesTargetUserAsync(UserModel target_model, Predicate<UserVisibilityModel> predicate_permissions, List<string> debug = null)

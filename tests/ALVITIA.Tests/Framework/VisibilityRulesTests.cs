@@ -117,5 +117,20 @@ namespace ALVITIA.Tests.Framework
             Assert.True(await rules.MatchesTargetShopAsync(acme_store, v => v.shop_visibility_can_enumerate_shop == 1));
             Assert.False(await rules.MatchesTargetShopAsync(other_store, v => v.shop_visibility_can_enumerate_shop == 1));
         }
+
+        [Fact]
+        public async Task AUserRuleForATargetCompanyShowsTheUsersOfThatCompanyOnly()
+        {
+            var wrapper = await _retailAsync();
+            await new UserVisibilityModel(TableInstance.Create(wrapper, (ServerIdentifier)1))
+            {
+                user_visibility_rule = "ALLOW", user_visibility_importance = 1, user_visibility_can_see_todo = 1, user_visibility_target_user_company = "Acme"
+            }.SaveAsync();
+
+            // the check the to-do list makes of each user it offers
+            var rules = wrapper.Get<UserVisibilityService>().GetCurrentVisibilityRules();
+            Assert.True(rules.MatchesTargetUser(_user(wrapper, "ACME", "merchandiser"), v => v.user_visibility_can_see_todo == 1));
+            Assert.False(rules.MatchesTargetUser(_user(wrapper, "OTHER", "acme"), v => v.user_visibility_can_see_todo == 1));
+        }
     }
 }
