@@ -24,10 +24,10 @@ namespace ALVITIA.Framework
         public readonly List<ItemImage> Images = new List<ItemImage>();
         public readonly List<ItemButton> Buttons = new List<ItemButton>();
         /// <summary>
-        /// Each text is stored with its grid cell; note that _addText enqueues (y, x, y_span,
-        /// x_span), so the first tuple slot holds the row despite being named x.
+        /// Each text is stored with its grid cell as _addText enqueues it: (y, x, y_span, x_span),
+        /// the row first.
         /// </summary>
-        public readonly List<(int x, int x_span, int y, int y_span, View view)> Views
+        public readonly List<(int y, int x, int y_span, int x_span, View view)> Views
             = new List<(int, int, int, int, View)>();
         /// <summary>
         /// Run per bound entry in the order added; every text and every button contributes exactly
