@@ -38,9 +38,9 @@ namespace ALVITIA.Expressions
             if (!firstparamstr.IsStringNull() && !secondparamstr.IsStringNull())
                 return "(" + firstparamstr + " = " + secondparamstr + ")";
             else if (!firstparamstr.IsStringNull())
-                return "((" + secondparamstr + ") IS NULL OR (" + secondparamstr + ") = 0)";
-            else if (!secondparamstr.IsStringNull())
                 return "((" + firstparamstr + ") IS NULL OR (" + firstparamstr + ") = 0)";
+            else if (!secondparamstr.IsStringNull())
+                return "((" + secondparamstr + ") IS NULL OR (" + secondparamstr + ") = 0)";
             else return "1";
         }
     }

@@ -218,6 +218,26 @@ namespace ALVITIA.Tests.Expressions
         }
 
         [Fact]
+        public async Task SqlOfAComparisonWithNullTestsTheOtherSide()
+        {
+            // a filter as GETBY compiles it ($q its row), on a table of a named and an unnamed row
+            async Task<object> count(string code)
+            {
+                _context.PushTarget(ExpressionTargetLanguage.SQL);
+                var sql = ExpressionHelper.ToString(await ExpressionCompiler.CompileExpressionSqlAsync(_context, _context.Parse(code), 0));
+                _context.PopTarget();
+                using var connection = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=:memory:");
+                connection.Open();
+                using var command = connection.CreateCommand();
+                command.CommandText = "CREATE TABLE shop (name TEXT); INSERT INTO shop VALUES ('Corner shop'), (NULL); SELECT COUNT(*) FROM shop WHERE " + sql;
+                return command.ExecuteScalar();
+            }
+            Assert.Equal(1L, await count("$q.name == null"));
+            Assert.Equal(1L, await count("null == $q.name"));
+            Assert.Equal(1L, await count("$q.name != null"));
+        }
+
+        [Fact]
         public void ShellRunsAScriptFileOnceAndPrintsOnlyItsResult()
         {
             var bin = new DirectoryInfo(System.AppContext.BaseDirectory.TrimEnd('/', '\\'));
