@@ -244,11 +244,18 @@ namespace ALVITIA.Expressions
 			if(target_before_sql != ExpressionTargetLanguage.NONE)
 			{
 				Log.Debug($"Switch back from SQL to previous target {target_before_sql} to execute expression {expression?.GetType().Name}");
-				// Push and pop must stay paired. An exception thrown between them leaves the
-				// pushed target on the stack.
+				// Push and pop stay paired: the pushed target is popped even when the evaluation
+				// throws.
 				context.PushTarget(target_before_sql);
-				var result = await context.ProcessExpressionAsync(expression, indentation: 0);
-				context.PopTarget();
+				object result;
+				try
+				{
+					result = await context.ProcessExpressionAsync(expression, indentation: 0);
+				}
+				finally
+				{
+					context.PopTarget();
+				}
 				return ExpressionHelper.ToString(result);
 			}
 			return "unknown operator";

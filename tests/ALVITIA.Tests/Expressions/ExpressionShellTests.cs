@@ -238,6 +238,22 @@ namespace ALVITIA.Tests.Expressions
         }
 
         [Fact]
+        public async Task AFailedSqlCompileLeavesTheContextEvaluatingAsBefore()
+        {
+            // SUBSTRING has no SQL of its own and is evaluated, where a start past the text throws
+            _context.PushTarget(ExpressionTargetLanguage.SQL);
+            try
+            {
+                await Assert.ThrowsAsync<System.ArgumentOutOfRangeException>(() => ExpressionCompiler.CompileExpressionSqlAsync(_context, _context.Parse("$q.name == SUBSTRING(\"abc\", 5, 1)"), 0));
+            }
+            finally
+            {
+                _context.PopTarget();
+            }
+            Assert.Equal("3", await _evalAsync("1 + 2"));
+        }
+
+        [Fact]
         public void ShellRunsAScriptFileOnceAndPrintsOnlyItsResult()
         {
             var bin = new DirectoryInfo(System.AppContext.BaseDirectory.TrimEnd('/', '\\'));
