@@ -91,15 +91,19 @@ namespace ALVITIA.Expressions
                 {
                     // Any other expression is translated into SQL. The target language and the
                     // query variable name "q" are set only for this translation, then restored in
-                    // reverse order.
+                    // reverse order, also when the translation throws.
                     context.PushTarget(ExpressionTargetLanguage.SQL);
                     var old_name = context.SwitchSqlQueryVariableName("q");
-
-                    var sql_tmp1 = await ExpressionHelper.ProcessExpressionAsync(context, expression, 0);
-                    sql = ExpressionHelper.ToString(sql_tmp1)?.NullIfEmpty() ?? "1";
-
-                    context.SwitchSqlQueryVariableName(old_name);
-                    context.PopTarget();
+                    try
+                    {
+                        var sql_tmp1 = await ExpressionHelper.ProcessExpressionAsync(context, expression, 0);
+                        sql = ExpressionHelper.ToString(sql_tmp1)?.NullIfEmpty() ?? "1";
+                    }
+                    finally
+                    {
+                        context.SwitchSqlQueryVariableName(old_name);
+                        context.PopTarget();
+                    }
                 }
                 else
                 {

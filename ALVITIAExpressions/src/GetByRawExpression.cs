@@ -79,13 +79,20 @@ namespace ALVITIA.Expressions
 						break;
 
 					// Any other expression is compiled to SQL with the query variable named "q".
-					// The previous name and target are restored afterwards, in reverse order.
+					// The previous name and target are restored afterwards, in reverse order, also
+					// when the compilation throws.
 					case IExpression ex:
 						context.PushTarget(ExpressionTargetLanguage.SQL);
 						var qvn = context.SwitchSqlQueryVariableName("q");
-						whereClause = ExpressionHelper.ToString(await ExpressionHelper.ProcessExpressionAsync(context, ex)) is { } sqlWhereClause ? (sqlWhereClause.NullIfEmpty() ?? "1") : "1";
-						context.SwitchSqlQueryVariableName(qvn);
-						context.PopTarget();
+						try
+						{
+							whereClause = ExpressionHelper.ToString(await ExpressionHelper.ProcessExpressionAsync(context, ex)) is { } sqlWhereClause ? (sqlWhereClause.NullIfEmpty() ?? "1") : "1";
+						}
+						finally
+						{
+							context.SwitchSqlQueryVariableName(qvn);
+							context.PopTarget();
+						}
 						break;
 
 					default:

@@ -74,8 +74,15 @@ namespace ALVITIA.Expressions
 			else if (sqlTarget != ExpressionTargetLanguage.CSharp)
 			{
 				context.PushTarget(sqlTarget);
-				var ress = ExpressionHelper.ToString(await compiler.evaluate_param_async(1));
-				context.PopTarget();
+				string ress;
+				try
+				{
+					ress = ExpressionHelper.ToString(await compiler.evaluate_param_async(1));
+				}
+				finally
+				{
+					context.PopTarget();
+				}
 				return ress;
 			}
 			return "null";

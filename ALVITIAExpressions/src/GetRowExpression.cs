@@ -78,12 +78,19 @@ namespace ALVITIA.Expressions
 				else if (sql_query is IExpression sql_expression)
 				{
 					// Any other expression is compiled to SQL with the query variable named "q".
-					// Target and name are restored afterwards in reverse order.
+					// Target and name are restored afterwards in reverse order, also when the
+					// compilation throws.
 					context.PushTarget(ExpressionTargetLanguage.SQL);
 					var previous_sql_variable_name = context.SwitchSqlQueryVariableName("q");
-					evaluated_sql_query = ExpressionHelper.ToString(await ExpressionHelper.ProcessExpressionAsync(context, sql_expression))?.NullIfEmpty() ?? "1";
-					context.SwitchSqlQueryVariableName(previous_sql_variable_name);
-					context.PopTarget();
+					try
+					{
+						evaluated_sql_query = ExpressionHelper.ToString(await ExpressionHelper.ProcessExpressionAsync(context, sql_expression))?.NullIfEmpty() ?? "1";
+					}
+					finally
+					{
+						context.SwitchSqlQueryVariableName(previous_sql_variable_name);
+						context.PopTarget();
+					}
 				}
 				else
 				{

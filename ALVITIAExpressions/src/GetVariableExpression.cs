@@ -48,8 +48,12 @@ namespace ALVITIA.Expressions
 			// variable's value is inlined as a double-quoted string.
 			if (previous_target == ExpressionTargetLanguage.EVALUATION) {
 				context.PushTarget (previous_target);
-				string name = ExpressionHelper.ToString (await compiler.evaluate_param_async (0));
-				context.PopTarget ();
+				string name;
+				try {
+					name = ExpressionHelper.ToString (await compiler.evaluate_param_async (0));
+				} finally {
+					context.PopTarget ();
+				}
 				if (context.TryGetVariable ((Identifier)name, out object val)) {
 					return ExpressionHelper.EscapeWithDoubleQuote (ExpressionHelper.ToString (val));
 				}
@@ -58,8 +62,12 @@ namespace ALVITIA.Expressions
 			// nested directly in SQL, the result is "null".
 			if (previous_target != ExpressionTargetLanguage.SQL) {
 				context.PushTarget (previous_target);
-				string name = ExpressionHelper.ToString (await compiler.evaluate_param_async (0)).Trim (new char[]{ '"' });
-				context.PopTarget ();
+				string name;
+				try {
+					name = ExpressionHelper.ToString (await compiler.evaluate_param_async (0)).Trim (new char[]{ '"' });
+				} finally {
+					context.PopTarget ();
+				}
 				return name;
 			}
 			return "null";

@@ -40,17 +40,25 @@ namespace ALVITIA.Expressions
             var expression = compiler.Expression!;
 
             // Parameter 0 is compiled in the enclosing target language. That target is pushed here
-            // and popped right after, so later compilation sees the target unchanged.
+            // and popped right after, also when that throws, so later compilation sees the target
+            // unchanged.
             var peek = context.PeekPreviousTarget();
 
             if (peek == ExpressionTargetLanguage.EVALUATION)
             {
                 context.PushTarget(peek);
-                var sVarname = (await ExpressionHelper.GetStringDirectlyOrFromGetVariableAsync(context, expression, 0))?
-                    .Trim('"')
-                    .NullIfEmpty()
-                    ?? "";
-                context.PopTarget();
+                string sVarname;
+                try
+                {
+                    sVarname = (await ExpressionHelper.GetStringDirectlyOrFromGetVariableAsync(context, expression, 0))?
+                        .Trim('"')
+                        .NullIfEmpty()
+                        ?? "";
+                }
+                finally
+                {
+                    context.PopTarget();
+                }
 
                 // Under EVALUATION the name is looked up now and its existence is inlined as a
                 // constant condition.
@@ -59,9 +67,16 @@ namespace ALVITIA.Expressions
             else if (peek != ExpressionTargetLanguage.NULL)
             {
                 context.PushTarget(peek);
-                var sVarname = ExpressionHelper.ToString(await compiler.evaluate_param_async(0))
-                    .Trim('"');
-                context.PopTarget();
+                string sVarname;
+                try
+                {
+                    sVarname = ExpressionHelper.ToString(await compiler.evaluate_param_async(0))
+                        .Trim('"');
+                }
+                finally
+                {
+                    context.PopTarget();
+                }
 
                 return $"(({sVarname}) IS NULL OR ({sVarname}) = 0)";
             }

@@ -68,18 +68,23 @@ namespace ALVITIA.Expressions {
                 }
             }
             // The SQL operator wraps the body so it compiles to SQL with the parameter name as
-            // query variable. Target and variable name are restored in reverse order of setting.
+            // query variable. Target and variable name are restored in reverse order of setting,
+            // also when the body throws.
             if(Operator==@"SQL") {
                 var sql_func_async = actually_execute_async;
                 actually_execute_async = async () => {
                     context.PushTarget(ExpressionTargetLanguage.SQL);
                     string previous_sql_query_variable_name = context.SwitchSqlQueryVariableName(variable_name);
-                    var x = ExpressionHelper.ToString(await sql_func_async());
+                    string x;
+                    try {
+                        x = ExpressionHelper.ToString(await sql_func_async());
+                    } finally {
+                        context.SwitchSqlQueryVariableName(previous_sql_query_variable_name);
+                        context.PopTarget();
+                    }
                     // An empty or null SQL body becomes the condition "1" instead of an empty
                     // string.
                     x = x?.NullIfEmpty() ?? "1";
-                    context.SwitchSqlQueryVariableName(previous_sql_query_variable_name);
-                    context.PopTarget();
                     return x;
                 };
             }

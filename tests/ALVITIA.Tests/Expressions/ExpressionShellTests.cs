@@ -254,6 +254,17 @@ namespace ALVITIA.Tests.Expressions
         }
 
         [Fact]
+        public async Task AFilterThatThrowsWhileItIsCompiledLeavesTheNextLineEvaluated()
+        {
+            // SQL(...) makes a filter as GETBY takes it; SUBSTRING throws on a start past its text
+            foreach (var filter in new[] { "$q.name == SUBSTRING(\"abc\", 5, 1)", "HASVARIABLE(SUBSTRING(\"abc\", 5, 1))", "$q.name == GETFIELD($r, SUBSTRING(\"abc\", 5, 1))", "$q.name == GETVARIABLE(SUBSTRING(\"abc\", 5, 1))" })
+            {
+                await Assert.ThrowsAsync<System.ArgumentOutOfRangeException>(() => _evalAsync($"CALLLAMBDA(SQL(\"q\", {filter}), null)"));
+                Assert.Equal("3", await _evalAsync("1 + 2"));
+            }
+        }
+
+        [Fact]
         public void ShellRunsAScriptFileOnceAndPrintsOnlyItsResult()
         {
             var bin = new DirectoryInfo(System.AppContext.BaseDirectory.TrimEnd('/', '\\'));
