@@ -113,17 +113,21 @@ namespace ALVITIA.Models
 				).ToImmutableArray();
 			}
 
-			// Runs even when operation_shops is empty, in which case the IN filter gets an empty
+			// Stays empty when no operation links a shop, so the IN filter is never given an empty
 			// list.
-			ImmutableArray<ShopModel> shops = adapter_source.GetService<ShopAdapter>().GetBy
-			(
-				server_id: server_id,
-				filter_func: filter =>
-				{
-					filter["shop_id IN (?)"] = operation_shops.Select(o => o.operation_shop_shop_id).Join(",");
-				},
-				raw: true
-			).ToImmutableArray();
+			ImmutableArray<ShopModel> shops = ImmutableArray<ShopModel>.Empty;
+			if(operation_shops.Length > 0)
+			{
+				shops = adapter_source.GetService<ShopAdapter>().GetBy
+				(
+					server_id: server_id,
+					filter_func: filter =>
+					{
+						filter["shop_id IN (?)"] = operation_shops.Select(o => o.operation_shop_shop_id).Join(",");
+					},
+					raw: true
+				).ToImmutableArray();
+			}
 
 			ImmutableArray<TourplannerDensityModel> tdmo = adapter_source.GetService<TourplannerDensityAdapter>().GetBy
 			(

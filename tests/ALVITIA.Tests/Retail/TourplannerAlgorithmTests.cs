@@ -27,17 +27,24 @@ namespace ALVITIA.Tests.Retail
         private static readonly GeographicCoordinates Home = new GeographicCoordinates(48.2082, 16.3738);
 
         /// <summary>
-        /// Rows come from memory; a save changes nothing, a new row is not expected.
+        /// Rows come from memory (none for a filtered read, whose filter is kept); a save changes
+        /// nothing, a new row is not expected.
         /// </summary>
         private sealed class MemorySource : AdapterSource
         {
+            public readonly List<IReadOnlyDictionary<string, string>> Filters = new List<IReadOnlyDictionary<string, string>>();
+
             public MemorySource(Wrapper wrapper) : base(wrapper)
             {
             }
 
             public override T Insert<T>(ServerIdentifier server_id, AdapterService<T> service) => throw new InvalidOperationException("no new rows in this test");
             public override T Update<T>(ServerIdentifier server_id, AdapterService<T> service, T row) => row;
-            public override IReadOnlyList<T> GetBy<T>(ServerIdentifier server_id, AdapterService<T> service, IReadOnlyDictionary<string, string> filter, bool raw) => Array.Empty<T>();
+            public override IReadOnlyList<T> GetBy<T>(ServerIdentifier server_id, AdapterService<T> service, IReadOnlyDictionary<string, string> filter, bool raw)
+            {
+                Filters.Add(filter);
+                return Array.Empty<T>();
+            }
             public override IReadOnlyList<T> GetById<T>(ServerIdentifier server_id, AdapterService<T> service, RowIdentifier id, bool raw) => Array.Empty<T>();
         }
 
@@ -50,7 +57,7 @@ namespace ALVITIA.Tests.Retail
             /// <summary>
             /// The server's bulk lists (PreloadData loads them over the web): here without densities.
             /// </summary>
-            private static PreloadData _noPreload()
+            internal static PreloadData _noPreload()
             {
                 var data = (PreloadData)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(PreloadData));
                 typeof(PreloadData).GetField(nameof(PreloadData.Densities)).SetValue(data, ImmutableArray<DensityPoint>.Empty);
@@ -142,6 +149,22 @@ namespace ALVITIA.Tests.Retail
 
             Assert.Equal(Home, route.Steps[0].StartLocation);
             Assert.Equal(new[] { near.Location, middle.Location, far.Location }, route.Steps.Select(s => s.StopLocation));
+        }
+
+        /// <summary>
+        /// A rollout read from the server for an operation group without operations: with no
+        /// shop links there is no shop to read, and no read gets an empty id list.
+        /// </summary>
+        [Fact]
+        public async Task RolloutFromWeb_OfAGroupWithoutOperationsReadsNoShopsByAnEmptyIdList()
+        {
+            var rollout = await _rolloutAsync();
+            var source = (MemorySource)rollout.OperationGroup.GetService().Source;
+
+            var from_web = new RolloutFromWeb(rollout.Definition, rollout.Plan, TestRollout._noPreload());
+
+            Assert.Empty(from_web.Shops);
+            Assert.DoesNotContain(source.Filters, f => f.Any(kv => kv.Key.EndsWith("IN (?)") && kv.Value == ""));
         }
 
         [Fact]
