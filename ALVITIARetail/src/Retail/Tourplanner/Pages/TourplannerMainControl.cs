@@ -177,8 +177,8 @@ namespace ALVITIA.Retail.Tourplanner.Pages
                     filter["operation_group_id  = ?"] = operation_group.id.ToString();
                 }).ToImmutableArray();
 
-                // With no operations the shop query is skipped and the shop filter below gets an
-                // empty id list.
+                // With no operations the shop query is skipped, and with no shop links the shop
+                // read below is skipped too, so no filter gets an empty id list.
                 var operation_shops = ImmutableArray<OperationShopModel>.Empty;
                 if (operations.Length > 0)
                 {
@@ -190,10 +190,14 @@ namespace ALVITIA.Retail.Tourplanner.Pages
                     }).ToImmutableArray();
                 }
 
-                var shops = source.GetService<ShopAdapter>().GetBy(server_id, (filter) =>
+                var shops = ImmutableArray<ShopModel>.Empty;
+                if (operation_shops.Length > 0)
                 {
-                    filter["shop_id IN (?)"] = operation_shops.Select(o => o.operation_shop_shop_id).Join(",");
-                }).ToImmutableArray();
+                    shops = source.GetService<ShopAdapter>().GetBy(server_id, (filter) =>
+                    {
+                        filter["shop_id IN (?)"] = operation_shops.Select(o => o.operation_shop_shop_id).Join(",");
+                    }).ToImmutableArray();
+                }
 
                 var densities = source.GetService<TourplannerDensityAdapter>().GetBy(server_id, (filter) =>
                 {
