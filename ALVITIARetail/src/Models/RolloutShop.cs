@@ -154,14 +154,14 @@ namespace ALVITIA.Models
         public bool GetIsHardcoded() => (GetShopAssignment().Mode == ShopAssignmentMode.HARDCODED);
 
         /// <summary>
-        /// The value argument is never read. The source is set to hardcoded only when a tour
-        /// exists. The events are returned, not sent, so the caller can fire them after a batch of
-        /// changes.
+        /// The source is set to hardcoded (true) or back to the algorithm's (false) only when a
+        /// tour exists. The events are returned, not sent, so the caller can fire them after a
+        /// batch of changes.
         /// </summary>
         public void SetIsHardcoded(bool value, out RolloutSpecialEventDelegate delayed_events)
         {
             if (GetShopAssignment().HasTour) {
-                _row_tourplanner_shop.AssignmentSource = AssignmentSource.HARDCODED;
+                _row_tourplanner_shop.AssignmentSource = value ? AssignmentSource.HARDCODED : AssignmentSource.ALGO;
             }
 
             SetChanged();

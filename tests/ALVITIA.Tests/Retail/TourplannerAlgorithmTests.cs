@@ -167,6 +167,27 @@ namespace ALVITIA.Tests.Retail
             Assert.DoesNotContain(source.Filters, f => f.Any(kv => kv.Key.EndsWith("IN (?)") && kv.Value == ""));
         }
 
+        /// <summary>
+        /// The shops grid's lock column on a shop the planning put on its tour: a "1" locks it, a
+        /// "0" hands it back to the planning.
+        /// </summary>
+        [Fact]
+        public async Task ShopsGridLockColumn_LocksAndUnlocksAShopOnATour()
+        {
+            var rollout = await _rolloutAsync((48.21, 16.37));
+            var shop = rollout.Shops.Single();
+            shop.SetShopAssignment(rollout.Tours.EnumerateValid().Single().tour_id, TourplannerStartingpointIdentifier.Invalid, AssignmentSource.ALGO, out _);
+            FormsTestPlatform.Init();
+
+            var locks = await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
+            {
+                var lock_cell = new ALVITIA.Retail.Tourplanner.Pages.RolloutShopsView(null, null, rollout.Context).Children.OfType<ALVITIA.Forms.DataGridControl>().Single().Rows.GetRows().Single().Cells[3].CellModel;
+                return new[] { "1", "0" }.Select(v => { lock_cell.StoreTextByEditor(v); return shop.GetIsHardcodedNullable(); }).ToArray();
+            });
+
+            Assert.Equal(new bool?[] { true, false }, locks);
+        }
+
         [Fact]
         public async Task SetUserName_WithoutLettersFindsNoUser()
         {
