@@ -9,6 +9,7 @@ using ALVITIA.Retail.Adapters;
 using ALVITIA.Retail.Tourplanner.Algorithm;
 using ALVITIA.Retail.Tourplanner.Algorithm.Rules;
 using ALVITIA.Retail.Tourplanner.Models;
+using ALVITIA.Retail.Tourplanner.Pages;
 using ALVITIA.Retail.Tourplanner.Services.Adapters;
 using ALVITIA.Standard;
 using ALVITIA.Tests.Framework;
@@ -186,6 +187,27 @@ namespace ALVITIA.Tests.Retail
             });
 
             Assert.Equal(new bool?[] { true, false }, locks);
+        }
+
+        /// <summary>
+        /// The sub-areas grid of a rollout whose operation's shops are visited on days 1 and 3
+        /// shows 1 as its first day and 3 as its last.
+        /// </summary>
+        [Fact]
+        public async Task OperationsGrid_ShowsTheFirstAndLastDayOfAnOperation()
+        {
+            var rollout = await _rolloutAsync((48.21, 16.37), (48.30, 16.40));
+            rollout.Shops[0].AlgorithmResult = new AlgorithmResultOfShop(3, 1);
+            rollout.Shops[1].AlgorithmResult = new AlgorithmResultOfShop(1, 1);
+            FormsTestPlatform.Init();
+
+            var cells = await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
+            {
+                var grid = new RolloutOperationsView(null, null, rollout.Context).Children.OfType<ALVITIA.Forms.DataGridControl>().Single();
+                return grid.Rows.GetRows().Single().Cells.Skip(4).Select(c => c.CellModel.LoadTextForEdit()).ToArray();
+            });
+
+            Assert.Equal(new[] { "1", "3" }, cells);
         }
 
         [Fact]

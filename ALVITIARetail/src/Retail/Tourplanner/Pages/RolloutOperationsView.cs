@@ -94,7 +94,7 @@ namespace ALVITIA.Retail.Tourplanner.Pages
             _datagrid.Columns.Add(new DataGridTextColumn
             {
                 Header = new string[] { "letzter Tag" },
-                PropertyValue = new DataGridPropertyAccess<string, RolloutOperation> { Load = (o) => o._daynumber_min.ToString() },
+                PropertyValue = new DataGridPropertyAccess<string, RolloutOperation> { Load = (o) => o._daynumber_max.ToString() },
                 Width = 100, IsReadonly = true
             });
 
