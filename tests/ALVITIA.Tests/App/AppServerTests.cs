@@ -579,11 +579,34 @@ namespace ALVITIA.Tests.App
             var plans = await _elementAsync<DataGridControl>(g => g.Parent is LoadPlanFromSaveView && g.Rows.GetRows().Any(r => r.RowContext is TourplannerPlanModel { id: (RowIdentifier)60 }));
             // what the plan's cell hands on at a double click
             await _onMainThreadAsync(() => { plans.SendDoubleClick(plans.Rows.GetRows().First(r => ((TourplannerPlanModel)r.RowContext).id == (RowIdentifier)60).RowContext); return Task.FromResult(true); });
+            var rollout = (await _elementAsync<RolloutView>(v => v.Context.Rollout.Plan.id == (RowIdentifier)60)).Context.Rollout;
+            var events_off_main_thread = await _onMainThreadAsync(() => Task.FromResult(new OffMainThreadEvents(rollout)));
             await _tapAsync(await _elementAsync<DesktopTextButton>(b => b.Text == "Planung starten"));
             await _elementAsync<TextControl>(t => t.Parent is RolloutExecRunningView && t.Text?.EndsWith(" von 1000") == true && !t.Text.StartsWith("0 "));
             await _tapAsync(await _elementAsync<DesktopTextButton>(b => b.Text == "Stop"));
 
             Assert.NotNull(await _elementAsync<RolloutExecIdleView>(v => v.IsVisible));
+            // the planning's results reach the planner's grids, map and models on the main thread
+            Assert.Empty(events_off_main_thread.Events);
+        }
+
+        /// <summary>
+        /// Joins a rollout as its views do and keeps each event that reaches it off the app's main
+        /// thread.
+        /// </summary>
+        private sealed class OffMainThreadEvents : RolloutObject
+        {
+            public readonly System.Collections.Concurrent.ConcurrentQueue<RolloutSpecialEvent> Events = new System.Collections.Concurrent.ConcurrentQueue<RolloutSpecialEvent>();
+
+            public OffMainThreadEvents(Rollout rollout) : base(rollout)
+            {
+            }
+
+            public override void ReceiveSpecialEvent(RolloutSpecialEvent e)
+            {
+                if (Xamarin.Forms.Device.IsInvokeRequired)
+                    Events.Enqueue(e);
+            }
         }
 
         /// <summary>

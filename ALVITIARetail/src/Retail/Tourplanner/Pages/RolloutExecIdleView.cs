@@ -228,16 +228,18 @@ public sealed class RolloutExecIdleView : RolloutBaseView
 		// context's current result untouched.
 		if((_exec_view.ExecRunningView.ShowWorseResults == false) && (e.Type == EvaluationEventType.Worse)) return;
 
-		// The shared context result and grid updates happen on the algorithm thread; only model
-		// writing and the output event are marshalled below.
-		_context.AlgorithmResult = e.Evaluation_result.AlgoResult;
-		_context.Rollout.SendSpecialEvent(RolloutSpecialEvent.COMMAND_INVALIDATE_MAP);
-		_parent.ToursView.UpdateGrid();
-		_parent.StartingpointsView.UpdateGrid();
-		_parent.TeamsView.UpdateGrid();
-		_parent.OperationsView.UpdateGrid();
-		_parent.ShopsView.UpdateGrid();
-		_parent.ShopsView.UpdateGrid();
+		// The shared context result, the grid updates, the model writing and the output event
+		// are all marshalled to the main thread, in this order.
+		Device.BeginInvokeOnMainThread(() => {
+			_context.AlgorithmResult = e.Evaluation_result.AlgoResult;
+			_context.Rollout.SendSpecialEvent(RolloutSpecialEvent.COMMAND_INVALIDATE_MAP);
+			_parent.ToursView.UpdateGrid();
+			_parent.StartingpointsView.UpdateGrid();
+			_parent.TeamsView.UpdateGrid();
+			_parent.OperationsView.UpdateGrid();
+			_parent.ShopsView.UpdateGrid();
+			_parent.ShopsView.UpdateGrid();
+		});
 		Device.BeginInvokeOnMainThread(() => {
 			// Worse results from non-main threads are displayed but never written into the models.
 			if((e.Type == EvaluationEventType.Worse) && (e.Evaluation_result.Thread != EvaluationEventThread.Main)) return;
