@@ -193,7 +193,8 @@ namespace ALVITIA.Tests.Expressions
                 await _evalAsync("FINDTYPE(\"System.Collections.Generic.Dictionary<System.Collections.Generic.List<System.String>,System.Int32>\")"));
         }
 
-        private async Task<object> _sqlValueAsync(string code)
+        // the SQL of code, put into query at {0} (a SELECT of it by default) and run on an in-memory database
+        private async Task<object> _sqlValueAsync(string code, string query = "SELECT {0}")
         {
             _context.PushTarget(ExpressionTargetLanguage.SQL);
             var sql = ExpressionHelper.ToString(await ExpressionCompiler.CompileExpressionSqlAsync(_context, _context.Parse(code), 0));
@@ -201,7 +202,7 @@ namespace ALVITIA.Tests.Expressions
             using var connection = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=:memory:");
             connection.Open();
             using var command = connection.CreateCommand();
-            command.CommandText = "SELECT " + sql;
+            command.CommandText = string.Format(query, sql);
             return command.ExecuteScalar();
         }
 
@@ -221,17 +222,7 @@ namespace ALVITIA.Tests.Expressions
         public async Task SqlOfAComparisonWithNullTestsTheOtherSide()
         {
             // a filter as GETBY compiles it ($q its row), on a table of a named and an unnamed row
-            async Task<object> count(string code)
-            {
-                _context.PushTarget(ExpressionTargetLanguage.SQL);
-                var sql = ExpressionHelper.ToString(await ExpressionCompiler.CompileExpressionSqlAsync(_context, _context.Parse(code), 0));
-                _context.PopTarget();
-                using var connection = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=:memory:");
-                connection.Open();
-                using var command = connection.CreateCommand();
-                command.CommandText = "CREATE TABLE shop (name TEXT); INSERT INTO shop VALUES ('Corner shop'), (NULL); SELECT COUNT(*) FROM shop WHERE " + sql;
-                return command.ExecuteScalar();
-            }
+            Task<object> count(string code) => _sqlValueAsync(code, "CREATE TABLE shop (name TEXT); INSERT INTO shop VALUES ('Corner shop'), (NULL); SELECT COUNT(*) FROM shop WHERE {0}");
             Assert.Equal(1L, await count("$q.name == null"));
             Assert.Equal(1L, await count("null == $q.name"));
             Assert.Equal(1L, await count("$q.name != null"));
