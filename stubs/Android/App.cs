@@ -473,10 +473,9 @@ namespace Android.App
             DatePicker.UpdateDate(year, month, day_of_month);
         }
 
-        public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int month, int day_of_month) : base(context)
+        public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int month, int day_of_month)
+            : this(context, (EventHandler<DateSetEventArgs>)null, year, month, day_of_month)
         {
-            DatePicker = new Android.Widget.DatePicker(context);
-            DatePicker.UpdateDate(year, month, day_of_month);
         }
 
         public Android.Widget.DatePicker DatePicker { get; }
