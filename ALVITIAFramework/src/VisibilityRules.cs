@@ -154,10 +154,12 @@ namespace ALVITIA.Framework {
             else if (user1 != null && user2 == null) return false;
             else if (user1 == null && user2 != null) return false;
             else {
-                // Roles are compared in their stored order, while division, cluster and sub ids
-                // are sorted first, so id order across server-specific users does not matter but
-                // role order does.
+                // Roles, companies and names are compared in their stored order, while division,
+                // cluster and sub ids are sorted first, so id order across server-specific users
+                // does not matter but role order does.
                 return user1.Roles.Join(",") == user2.Roles.Join(",")
+                    && user1.Companies.Join(",") == user2.Companies.Join(",")
+                    && user1.user_names.Join(",") == user2.user_names.Join(",")
                     && user1.ServerSpecificUsers.SelectMany(u => u.user_division_ids).OrderBy(i => i).ToImmutableArray().Join(",")
                         == user2.ServerSpecificUsers.SelectMany(u => u.user_division_ids).OrderBy(i => i).ToImmutableArray().Join(",")
                     && user1.ServerSpecificUsers.SelectMany(u => u.user_division_cluster_ids).OrderBy(i => i).ToImmutableArray().Join(",")

@@ -116,6 +116,11 @@ namespace ALVITIA.Tests.Framework
             var rules = wrapper.Get<ShopVisibilityService>().GetCurrentVisibilityRules();
             Assert.True(await rules.MatchesTargetShopAsync(acme_store, v => v.shop_visibility_can_enumerate_shop == 1));
             Assert.False(await rules.MatchesTargetShopAsync(other_store, v => v.shop_visibility_can_enumerate_shop == 1));
+
+            // a next user of the device with the same role and another company
+            wrapper.AuthenticationDetails.CurrentUser = _user(wrapper, "OTHER", "merchandiser");
+            rules = wrapper.Get<ShopVisibilityService>().GetCurrentVisibilityRules();
+            Assert.False(await rules.MatchesTargetShopAsync(acme_store, v => v.shop_visibility_can_enumerate_shop == 1));
         }
 
         [Fact]
