@@ -25,10 +25,17 @@ namespace ALVITIA.Tests.Framework
         }
 
         /// <summary>
-        /// Such a wrapper with the retail module and its database set up, as the app's start has it.
+        /// Such a wrapper with the retail module and its database set up, as the app's start has it;
+        /// with an edition, that edition is the app's first (it gives rows their server: ShopModel.Load
+        /// reads its project name).
         /// </summary>
-        public static async Task<Wrapper> CreateRetailAsync()
+        public static async Task<Wrapper> CreateRetailAsync(string edition = null)
         {
+            if (edition != null)
+            {
+                global::BuildConfig.DetermineInstance(edition);
+                global::Platform.SetApplication(global::BuildConfig.Instance);
+            }
             var wrapper = Create(out _);
             wrapper.Services.AddFromAssembly<ALVITIA.SQLite.Generic.SQLiteService_Generic>();
             global::Assembly_Module_Retail.LoadAssemblies(wrapper);

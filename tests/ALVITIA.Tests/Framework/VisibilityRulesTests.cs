@@ -87,9 +87,7 @@ namespace ALVITIA.Tests.Framework
         private static async Task<Wrapper> _retailAsync()
         {
             FormsTestPlatform.Init();
-            global::BuildConfig.DetermineInstance("garnobex");
-            global::Platform.SetApplication(global::BuildConfig.Instance);
-            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync("garnobex");
             wrapper.AuthenticationDetails.CurrentUser = _user(wrapper, "ACME", "merchandiser");
             return wrapper;
         }

@@ -20,10 +20,7 @@ namespace ALVITIA.Tests.Retail
         public async Task LastShopsTileAndAPartOfANameFindTheirShops()
         {
             FormsTestPlatform.Init();
-            // an edition gives the shops their server (ShopModel.Load reads its project name)
-            global::BuildConfig.DetermineInstance("garnobex");
-            global::Platform.SetApplication(global::BuildConfig.Instance);
-            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync("garnobex");
             wrapper.AuthenticationDetails.CurrentUser = User.Empty(wrapper);
             ShopModel shop(string name) => new ShopModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { shop_name = name };
             var worked_on = shop("Corner shop");

@@ -70,9 +70,7 @@ namespace ALVITIA.Tests.Retail
 
         private static async Task<Rollout> _rolloutAsync(params (double lat, double lng)[] shop_locations)
         {
-            global::BuildConfig.DetermineInstance("garnobex");
-            global::Platform.SetApplication(global::BuildConfig.Instance);
-            var wrapper = await FrameworkTestWrapper.CreateRetailAsync();
+            var wrapper = await FrameworkTestWrapper.CreateRetailAsync("garnobex");
             var server = (ServerIdentifier)1;
             long next_id = 1;
             T row<T>(Func<ModelParameters, T> create) where T : Model
@@ -182,7 +180,7 @@ namespace ALVITIA.Tests.Retail
 
             var locks = await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
             {
-                var lock_cell = new ALVITIA.Retail.Tourplanner.Pages.RolloutShopsView(null, null, rollout.Context).Children.OfType<ALVITIA.Forms.DataGridControl>().Single().Rows.GetRows().Single().Cells[3].CellModel;
+                var lock_cell = new RolloutShopsView(null, null, rollout.Context).Children.OfType<ALVITIA.Forms.DataGridControl>().Single().Rows.GetRows().Single().Cells[3].CellModel;
                 return new[] { "1", "0" }.Select(v => { lock_cell.StoreTextByEditor(v); return shop.GetIsHardcodedNullable(); }).ToArray();
             });
 
