@@ -130,11 +130,11 @@ namespace ALVITIA.Retail
 
                 void _addAsUnsavedPostool(string serial)
                 {
-                    // This assumes type_postool_expected is not null. The caller only reaches here
-                    // after IsSerialValid was called on it, which would already have failed if it
-                    // were null.
+                    // Without an expected type (no module type, or a module type without a child
+                    // type) the module is queued with type_postool_id 0, and its row then reports
+                    // the missing type.
                     var unsaved_postool = new UnsavedModulePostool(_wrapper, server_id: parent_postool.server_id, serial: serial, 
-                        type_postool_id: type_postool_expected.id, type_postool_module: type_postool_module);
+                        type_postool_id: type_postool_expected?.id ?? 0, type_postool_module: type_postool_module);
                     _parent_control.AddAsUnsavedAddedModule(value: unsaved_postool);
                     unsaved_postool_actual = unsaved_postool;
                 }
@@ -176,7 +176,7 @@ namespace ALVITIA.Retail
                                     {
                                         // An invalid serial only shows a message. The existing
                                         // module stays in place and the typed text is not queued.
-                                        if(type_postool_expected.IsSerialValid(value: new_value))
+                                        if(type_postool_expected?.IsSerialValid(value: new_value) ?? true)
                                         {
                                             _removePostool();
                                             _addAsUnsavedPostool(serial: new_value);
