@@ -168,8 +168,7 @@ namespace ALVITIA.Retail
             }
 
             // The first entry has an empty column name and adds a column with no specific
-            // permission. Each entry is given the same representative user, so every column in a
-            // row shows the same counts.
+            // permission. Every other column counts only with the rules that grant its permission.
             var permissions = new List<(string, string)>()
             {
                 ("", "Keine spezifischen Rechte"),
@@ -371,10 +370,9 @@ namespace ALVITIA.Retail
                                     // cached user is looked up again by guid.
                                     var standard_user = this._wrapper.Get<StandardUserService>().GetUserByGuid(u.guid);
 
-                                    // The filter that always returns true means only the
-                                    // visibility rules decide the match; no extra condition is
-                                    // applied.
-                                    if(rules.MatchesTargetUser(standard_user, (v) => true))
+                                    // Only the rules granting the column's permission take part;
+                                    // the column with no specific permission takes every rule.
+                                    if(rules.MatchesTargetUser(standard_user, (v) => permission_name == "" || v.GetPropertyValue(permission_name, 0u) == 1))
                                     {
                                         count_filtered = count_filtered + 1;
                                         // Partial results are posted every 400 matches so large
@@ -394,7 +392,7 @@ namespace ALVITIA.Retail
                                 count_all = all_shops.Count;
                                 foreach(var s in all_shops)
                                 {
-                                    if(await rules.MatchesTargetShopAsync(s, (v) => true))
+                                    if(await rules.MatchesTargetShopAsync(s, (v) => permission_name == "" || v.GetPropertyValue(permission_name, 0u) == 1))
                                     {
                                         count_filtered = count_filtered + 1;
                                         if (count_filtered % 200 == 0)
@@ -410,7 +408,7 @@ namespace ALVITIA.Retail
                                 count_all = all_operation_groups.Count;
                                 foreach (var o in all_operation_groups)
                                 {
-                                    if(await rules.MatchesTargetOperationGroupAsync(o, (v) => true))
+                                    if(await rules.MatchesTargetOperationGroupAsync(o, (v) => permission_name == "" || v.GetPropertyValue(permission_name, 0u) == 1))
                                     {
                                         count_filtered = count_filtered + 1;
                                         if (count_filtered % 10 == 0)

@@ -1,9 +1,13 @@
 using System.Collections.Immutable;
+using System.Linq;
 using System.Threading.Tasks;
 using ALVITIA.DatabaseSchema;
+using ALVITIA.Forms;
 using ALVITIA.Framework;
 using ALVITIA.Models;
+using ALVITIA.Retail;
 using ALVITIA.Standard;
+using Xamarin.Forms;
 using Xunit;
 
 namespace ALVITIA.Tests.Framework
@@ -134,6 +138,28 @@ namespace ALVITIA.Tests.Framework
             var rules = wrapper.Get<UserVisibilityService>().GetCurrentVisibilityRules();
             Assert.True(rules.MatchesTargetUser(_user(wrapper, "ACME", "merchandiser"), v => v.user_visibility_can_see_todo == 1));
             Assert.False(rules.MatchesTargetUser(_user(wrapper, "OTHER", "acme"), v => v.user_visibility_can_see_todo == 1));
+        }
+
+        [Fact]
+        public async Task TheMatrixPageCountsEachPermissionColumnWithItsOwnPermission()
+        {
+            var wrapper = await _retailAsync();
+            await new UserModel(TableInstance.Create(wrapper, (ServerIdentifier)1)) { guid = "anna", user_name = "anna", user_company = "ACME", user_role = "merchandiser" }.SaveAsync();
+            await new UserVisibilityModel(TableInstance.Create(wrapper, (ServerIdentifier)1))
+            {
+                user_visibility_rule = "ALLOW", user_visibility_importance = 1, user_visibility_can_see_todo = 1, user_visibility_target_user_company = "Acme"
+            }.SaveAsync();
+            wrapper.AuthenticationDetails.CurrentUser = wrapper.Get<StandardUserService>().AllUsers.Single();
+
+            // the matrix the visibility debug page's "Matrix" button opens, as it appears
+            var page = new VisibilityDebugMatrixPage(new NullWindowContext(wrapper), VisibilityDebugType.User);
+            await ((IPageNavigationController)page).SendAppearedAsync();
+            await Device.InvokeOnMainThreadAsync(() => { });
+            var cells = page.Descendants().OfType<TextControl>().ToList();
+            string cell(string header) => cells.Single(c => Grid.GetRow(c) == 2 && Grid.GetColumn(c) == Grid.GetColumn(cells.Single(h => h.Text == header))).Text;
+
+            Assert.Equal("1 / 1", cell("can_see_todo"));
+            Assert.Equal("0 / 1", cell("can_contact_email"));
         }
     }
 }
