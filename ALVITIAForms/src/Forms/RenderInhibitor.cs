@@ -173,10 +173,14 @@ namespace ALVITIA.Forms
 
     
 
-		public static void RemoveAction(string id, bool verbose)
+		/// <summary>
+		/// Returns the action that was queued under the id (default when there was none).
+		/// </summary>
+		public static InhibitedRenderAction RemoveAction(string id, bool verbose)
 		{
 			lock(_lock)
 			{
+				var removed = _actions.FirstOrDefault(a => a.Id == id);
 				var count_before = _actions.Length;
         
         
@@ -192,6 +196,8 @@ namespace ALVITIA.Forms
 						Log.Warning($"Action {id} not found. There are {count_after} queued actions: {_actions.Join(",")}");
 					}
 				}
+
+				return removed;
 			}
 		}
 	}

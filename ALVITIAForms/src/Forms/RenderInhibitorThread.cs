@@ -95,8 +95,9 @@ namespace ALVITIA.Forms
 
 			if(!is_inhibited)
 			{
-				// A snapshot; actions queued meanwhile wait for the next step, and the id check
-				// below skips removed ones.
+				// A snapshot; actions queued meanwhile under other ids wait for the next step, one
+				// queued again under a snapshot id runs in its place, and the id check below skips
+				// removed ones.
 				var actions = RenderInhibitor.GetActions();
 				if(actions.Length > 0)
 				{
@@ -155,9 +156,9 @@ namespace ALVITIA.Forms
                 
 								try
 								{
-									RenderInhibitor.RemoveAction(action.Id, true);
+									var queued_action = RenderInhibitor.RemoveAction(action.Id, true);
                 
-									action.Execute(out var was_still_valid);
+									queued_action.Execute(out var was_still_valid);
                 
 									if(!was_still_valid)
 										Log.RemoveLater($"Was not valid any more: action {action_counter}. sw: {sw_step_mainthread.Elapsed.Milliseconds}");
