@@ -362,6 +362,7 @@ namespace ALVITIA.Retail
                             case VisibilityDebugType.User:
                             {
                                 var rules = new UserVisibilityRules(this._wrapper, user_example);
+                                var permission = permission_name == "" ? (v => true) : rules.CreatePredicateFromSelector(permission_name);
                                 count_all = all_users.Count;
 
                                 foreach (var u in all_users)
@@ -372,7 +373,7 @@ namespace ALVITIA.Retail
 
                                     // Only the rules granting the column's permission take part;
                                     // the column with no specific permission takes every rule.
-                                    if(rules.MatchesTargetUser(standard_user, (v) => permission_name == "" || v.GetPropertyValue(permission_name, 0u) == 1))
+                                    if(rules.MatchesTargetUser(standard_user, permission))
                                     {
                                         count_filtered = count_filtered + 1;
                                         // Partial results are posted every 400 matches so large
@@ -389,10 +390,11 @@ namespace ALVITIA.Retail
                             case VisibilityDebugType.Shop:
                             {
                                 var rules = new ShopVisibilityRules(this._wrapper, user_example);
+                                var permission = permission_name == "" ? (v => true) : rules.CreatePredicateFromSelector(permission_name);
                                 count_all = all_shops.Count;
                                 foreach(var s in all_shops)
                                 {
-                                    if(await rules.MatchesTargetShopAsync(s, (v) => permission_name == "" || v.GetPropertyValue(permission_name, 0u) == 1))
+                                    if(await rules.MatchesTargetShopAsync(s, permission))
                                     {
                                         count_filtered = count_filtered + 1;
                                         if (count_filtered % 200 == 0)
@@ -405,10 +407,11 @@ namespace ALVITIA.Retail
                             case VisibilityDebugType.OperationGroup:
                             {
                                 var rules = new OperationGroupVisibilityRules(this._wrapper, user_example);
+                                var permission = permission_name == "" ? (v => true) : rules.CreatePredicateFromSelector(permission_name);
                                 count_all = all_operation_groups.Count;
                                 foreach (var o in all_operation_groups)
                                 {
-                                    if(await rules.MatchesTargetOperationGroupAsync(o, (v) => permission_name == "" || v.GetPropertyValue(permission_name, 0u) == 1))
+                                    if(await rules.MatchesTargetOperationGroupAsync(o, permission))
                                     {
                                         count_filtered = count_filtered + 1;
                                         if (count_filtered % 10 == 0)
